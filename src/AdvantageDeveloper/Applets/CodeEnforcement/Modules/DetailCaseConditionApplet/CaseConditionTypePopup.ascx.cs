@@ -1,0 +1,51 @@
+using System;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.CDR.CodeEnforcement
+{
+	/// <summary>
+	///		Summary description for CaseConditionTypePopup.
+	/// </summary>
+	public abstract class CaseConditionTypePopup : System.Web.UI.UserControl
+	{
+		protected Welririx.UI.Web.Controls.EditBox ebConditionType;
+		protected SearchGridLayout SearchGridLayout1;
+		protected Welririx.UI.Web.Controls.CheckBox cbEffectiveOnly;
+		protected EditBox ebDesc;
+		protected Grid gdSearch;
+		
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+
+		#region --- ADVANTAGE GENERATED ---
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor
+		/// </summary>
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

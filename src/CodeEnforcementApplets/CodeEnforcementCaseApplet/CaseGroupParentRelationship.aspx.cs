@@ -1,0 +1,39 @@
+namespace Welririx.CDR.CodeEnforcement {
+	using System;
+	using System.Web;
+	using System.Web.UI;
+	using System.Web.UI.HtmlControls;
+	using System.Web.UI.WebControls;
+
+	using Welririx.Core;
+	using Welririx.Core.Business;
+	using Welririx.Core.Data;
+	using Welririx.Core.Collections;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
+	using Welririx.UI.Web.Validation;
+
+	public class CaseGroupParentRelationship : Welririx.UI.Web.Controls.Page  {	
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+		protected Welririx.UI.Web.Controls.Button button1;
+		protected Welririx.UI.Web.Controls.Button button2;
+		protected Welririx.UI.Web.Controls.Button button3;
+		protected Welririx.UI.Web.Controls.EditBox ebAppNo;
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox2;
+		protected Welririx.UI.Web.Controls.HTMLComments HTMLComments1;
+
+		private void Page_Load(object sender, System.EventArgs e) {
+		}
+
+		protected override void OnInit(System.EventArgs e) {
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		private void InitializeComponent() {
+			this.Load += new System.EventHandler(Page_Load);
+		}
+	}
+}

@@ -1,0 +1,38 @@
+namespace Welririx.CDR.CodeEnforcement {
+	using System;
+
+	using System.Web;
+	using System.Web.UI;
+	using System.Web.UI.WebControls;
+
+	using Welririx.Core;
+	using Welririx.Core.Business;
+	using Welririx.Core.Messaging;
+	using Welririx.Core.Enums;
+	using Welririx.Core.Data;
+	using Welririx.Core.Collections;
+	using Welririx.Core.Data.Paging;
+	using Welririx.Utility;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Validation;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
+	using Welririx.Resources;
+	using Welririx.Property;
+
+	public class CaseInfoExternal : System.Web.UI.UserControl  {	
+		protected Welririx.UI.Web.Controls.Grid gCaseInfoExternal;
+
+		private void Page_Load(object sender, System.EventArgs e) {
+		}
+
+		protected override void OnInit(System.EventArgs e) {
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		private void InitializeComponent() {
+			this.Load += new System.EventHandler(Page_Load);
+		}
+	}
+}

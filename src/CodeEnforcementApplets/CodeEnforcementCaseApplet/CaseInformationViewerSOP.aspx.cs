@@ -1,0 +1,43 @@
+namespace Welririx.CDR.CodeEnforcement
+{
+  using System;
+  using System.ComponentModel;
+  using System.Web;
+  using System.Web.SessionState;
+  using System.Web.UI;
+  using System.Web.UI.WebControls;
+  using System.Web.UI.HtmlControls;
+  using Welririx.UI.Web.Controls;
+  using Welririx.UI.Web;
+  using Welririx.Core;
+
+	public class CaseInformationViewerSOP : Welririx.UI.Web.Controls.Page
+	{
+		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+		public Welririx.UI.Web.Controls.SubProcessBox spbStdOpProc;
+
+    private void Page_Load(object sender, System.EventArgs e)
+    {
+    }
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using Welririx.CDR;
+using Welririx.CDR.Characteristics;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Query;
+using Welririx.Code;
+using Welririx.Code.Common;
+using Welririx.Licensing;
+using Welririx.Condition;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+using Welririx.UI.Web.Diagnostics;
+using Welririx.Property;
+
+namespace Welririx.CDR.CodeEnforcement
+{
+	/// <summary>
+	///		Summary description for CaseViewerCharacteristics.
+	/// </summary>
+	public  class CaseViewerCharacteristics : System.Web.UI.UserControl
+	{
+			
+
+        private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+        #region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{   
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();  
+			this.ID = "BaseModelPage";
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+	}
+}
