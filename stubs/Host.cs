@@ -1,0 +1,227 @@
+// Stands in for the Welririx platform, which these machines don't have: the web shell of one user
+// session. It creates applets by moniker and runs their lifecycle, builds the views they ask for
+// from their code-behind classes (one control per declared control field), routes the user's
+// actions, and records what happened for the shell to print.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Welririx.Core;
+using Welririx.Security;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web
+{
+	public class Host
+	{
+		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		private static readonly Assembly Module = typeof(Host).Assembly;
+
+		public static Host Current { get; private set; }
+
+		public readonly WelririxUser User = new WelririxUser("ceofficer");
+		public readonly Hashtable Session = new Hashtable();
+		public readonly List<VisualApplet> Applets = new List<VisualApplet>();
+		public readonly List<string> Output = new List<string>();
+
+		public Host()
+		{
+			Current = this;
+			Welririx.Core.Business.Store.Reset();
+		}
+
+		/// <summary>The applet the user is working in: the last one opened and not closed.</summary>
+		public VisualApplet Applet { get { return Applets.LastOrDefault(); } }
+
+		public void Print(string line) { Output.Add(line); }
+
+		/// <summary>Opens a page as a browser would: builds it and opens the applet that it names.</summary>
+		public VisualApplet OpenPage(string path)
+		{
+			System.Web.UI.Control view = BuildView(path);
+			string moniker = (view as Page)?.Applet;
+			Print("page " + path + " (" + view.GetType().Name + ") names applet " + (moniker ?? "none"));
+			return moniker == null ? null : OpenApplet(moniker, null, null, new object[0]);
+		}
+
+		/// <summary>Creates an applet by moniker (the short class name is enough) and runs its start:
+		/// SetDefaultValues, the InitView that fits the arguments, RetrieveStateSettings, its view and InitialLoad.</summary>
+		public VisualApplet OpenApplet(string moniker, VisualApplet parent, EventDelegate callback, object[] args)
+		{
+			Type type = Module.GetType(moniker) ?? Module.GetTypes().FirstOrDefault(t => t.Name == moniker && typeof(VisualApplet).IsAssignableFrom(t));
+			VisualApplet applet = type == null ? new StandInChildApplet { Moniker = moniker } : (VisualApplet)Activator.CreateInstance(type);
+			applet.Host = this;
+			applet.Parent = parent;
+			applet.Callback = callback;
+			Applets.Add(applet);
+			Print("opened " + (type == null ? "plain stand-in child " + moniker + " (not in this build)" : type.FullName)
+				+ "(" + string.Join(", ", args.Select(Show)) + ")");
+			if (type == null)
+				return applet;
+			Report(applet.RunSetDefaultValues(), "SetDefaultValues");
+			Report((Result)Invoke(applet, "InitView", args), "InitView");
+			Report(applet.RunRetrieveStateSettings(), "RetrieveStateSettings");
+			Refresh(applet);
+			return applet;
+		}
+
+		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name.</summary>
+		public object Do(string method, object[] args)
+		{
+			VisualApplet applet = Applet;
+			object result = Invoke(applet, method, args);
+			if (result is Result)
+				Report((Result)result, method);
+			Refresh(applet);
+			return result;
+		}
+
+		/// <summary>Closes an applet: returns to its parent and calls the callback (or the parent's method
+		/// that the first value names) with the values it closes with.</summary>
+		public Result Close(VisualApplet applet, object[] values)
+		{
+			if (!Applets.Contains(applet))
+				return Result.Success;
+			applet.RunCleanUp();
+			Applets.Remove(applet);
+			Print("closed " + Name(applet) + "(" + string.Join(", ", values.Select(Show)) + ")");
+			VisualApplet parent = applet.Parent;
+			if (parent == null)
+				return Result.Success;
+			if (applet.Callback != null)
+				Report(applet.Callback(values), "callback");
+			else if (values.Length > 0 && values[0] is string && parent.GetType().GetMethod((string)values[0]) != null)
+				Report((Result)Invoke(parent, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
+			Refresh(parent);
+			return Result.Success;
+		}
+
+		/// <summary>Types into a control of the current view.</summary>
+		public void SetControl(string id, string value)
+		{
+			System.Web.UI.Control control = Find(Applet.Page, id);
+			if (control == null)
+				throw new ArgumentException("No control " + id + " on the current view");
+			ValueControl valueControl = control as ValueControl;
+			if (valueControl != null)
+			{
+				valueControl.Text = value;
+				valueControl.RaiseTextChanged();
+			}
+			else
+				((System.Web.UI.ITextControl)control).Text = value;
+		}
+
+		/// <summary>Shows the view that the applet asked for, if any, and loads it.</summary>
+		private void Refresh(VisualApplet applet)
+		{
+			if (applet.PendingView == null || !Applets.Contains(applet))
+				return;
+			string path = applet.PendingView;
+			applet.PendingView = null;
+			System.Web.UI.Control view = BuildView(path);
+			applet.Page = view as Page ?? new Page();
+			if (view != applet.Page)
+				applet.Page.Controls.Add(view);
+			Print("view " + path + " (" + view.GetType().Name + ")");
+			Report(applet.RunInitialLoad(), "InitialLoad");
+		}
+
+		/// <summary>Creates a page or view by its file name as its code-behind class, with one stand-in
+		/// control for each control field it declares, and runs its OnInit and Load.</summary>
+		public System.Web.UI.Control BuildView(string path)
+		{
+			string name = Path.GetFileNameWithoutExtension(path);
+			Type type = Module.GetTypes().FirstOrDefault(t => t.Name == name && typeof(System.Web.UI.Control).IsAssignableFrom(t)) ?? typeof(Page);
+			System.Web.UI.Control view = (System.Web.UI.Control)Activator.CreateInstance(type);
+			view.ID = name;
+			for (Type t = type; t != typeof(Page) && t != typeof(System.Web.UI.UserControl); t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(Members | BindingFlags.DeclaredOnly))
+				{
+					Type fieldType = field.FieldType;
+					if (!typeof(System.Web.UI.Control).IsAssignableFrom(fieldType) || fieldType.IsAbstract || fieldType.GetConstructor(Type.EmptyTypes) == null)
+						continue;
+					System.Web.UI.Control control = (System.Web.UI.Control)Activator.CreateInstance(fieldType);
+					control.ID = field.Name;
+					view.Controls.Add(control);
+					field.SetValue(view, control);
+				}
+			}
+			typeof(System.Web.UI.Control).GetMethod("OnInit", Members).Invoke(view, new object[] { EventArgs.Empty });
+			typeof(System.Web.UI.Control).GetMethod("OnLoad", Members).Invoke(view, new object[] { EventArgs.Empty });
+			return view;
+		}
+
+		/// <summary>Finds a control by ID anywhere under a view.</summary>
+		public System.Web.UI.Control Find(System.Web.UI.Control root, string id)
+		{
+			if (root == null)
+				return null;
+			foreach (System.Web.UI.Control child in root.Controls)
+			{
+				System.Web.UI.Control found = child.ID == id ? child : Find(child, id);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>Calls the public method of that name whose parameters fit the arguments.</summary>
+		private static object Invoke(object target, string method, object[] args)
+		{
+			foreach (MethodInfo m in target.GetType().GetMethods().Where(m => m.Name == method))
+			{
+				object[] fitted = Fit(m.GetParameters(), args);
+				if (fitted == null)
+					continue;
+				try
+				{
+					return m.Invoke(target, fitted);
+				}
+				catch (TargetInvocationException e)
+				{
+					return new Result(-1, ResultSeverity.Exception, e.InnerException);
+				}
+			}
+			throw new MissingMethodException(target.GetType().Name + " has no " + method + " for (" + string.Join(", ", args.Select(Show)) + ")");
+		}
+
+		private static object[] Fit(ParameterInfo[] parameters, object[] args)
+		{
+			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]) && parameters[0].IsDefined(typeof(ParamArrayAttribute), false))
+				return new object[] { args };
+			if (parameters.Length != args.Length)
+				return null;
+			object[] fitted = new object[args.Length];
+			for (int i = 0; i < args.Length; i++)
+			{
+				Type type = parameters[i].ParameterType;
+				if (args[i] == null ? type.IsValueType : !type.IsInstanceOfType(args[i]))
+					return null;
+				fitted[i] = args[i];
+			}
+			return fitted;
+		}
+
+		private void Report(Result result, string step)
+		{
+			if (result != null && !result.IsSuccess)
+				Print(step + " failed: " + result + (result.Exception != null ? " (" + result.Exception.GetType().Name + ")" : ""));
+		}
+
+		public static string Name(VisualApplet applet)
+		{
+			StandInChildApplet standIn = applet as StandInChildApplet;
+			return standIn != null ? standIn.Moniker : applet.GetType().Name;
+		}
+
+		public static string Show(object value)
+		{
+			return value == null ? "null" : value is string ? "\"" + value + "\"" : value is Array ? "[" + string.Join(", ", ((Array)value).Cast<object>().Select(Show)) + "]" : value.ToString();
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// Stands in for the Welririx platform, which these machines don't have: the signed-in user. Every
+// access right is granted; every licence check is refused, always, with no setting to change it.
+using System.Security.Principal;
+
+namespace Welririx.Security
+{
+	public class WelririxUser : GenericPrincipal
+	{
+		public WelririxUser(string userName) : base(new GenericIdentity(userName), new string[0]) { }
+
+		public string UserName { get { return Identity.Name; } }
+
+		public bool HaveAccRight(params string[] accessPaths) { return true; }
+		public bool HasAccess(string[] accessPath) { return true; }
+
+		public bool HasLicense(string license) { return false; }
+		public bool HasPurchasedServerLicense(string license) { return false; }
+	}
+}
