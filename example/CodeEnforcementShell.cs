@@ -93,36 +93,25 @@ public static class CodeEnforcementShell
 	private static void RunGrid(Host host, string rest)
 	{
 		int dot = rest.IndexOf('.'), eq = rest.IndexOf('=');
-		Grid grid = (Grid)host.Find(host.Applet.Page, rest.Substring(0, dot));
+		GridState grid = ((Grid)host.Find(host.Applet.Page, rest.Substring(0, dot))).State;
 		string action = rest.Substring(dot + 1, eq - dot - 1), value = rest.Substring(eq + 1);
 		switch (action)
 		{
 			case "select":
-				grid.SelectedKeys.Clear();
-				grid.SelectedKeys.AddRange(value.Split(','));
+				grid.Select(value.Split(','));
 				break;
 			case "delete":
-				grid.RemoveRow(value);
+				grid.DeleteRow(value);
 				break;
 			case "add":
-				string key = grid.AddRow((grid.Rows.Count + 2).ToString());
-				SetCells(grid, key, value);
+				grid.AddUserRow(value);
 				break;
 			case "update":
 				int colon = value.IndexOf(':');
-				SetCells(grid, value.Substring(0, colon), value.Substring(colon + 1));
+				grid.UpdateRow(value.Substring(0, colon), value.Substring(colon + 1));
 				break;
 			default:
 				throw new ArgumentException("unknown grid action " + action);
-		}
-	}
-
-	private static void SetCells(Grid grid, string key, string cells)
-	{
-		foreach (string cell in cells.Split(';'))
-		{
-			int eq = cell.IndexOf('=');
-			grid.SetCellData(key, cell.Substring(0, eq), cell.Substring(eq + 1));
 		}
 	}
 

@@ -4,8 +4,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Welririx.Core;
 using Welririx.Security;
+using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web.Events
@@ -16,17 +19,30 @@ namespace Welririx.UI.Web.Events
 
 namespace Welririx.UI.Web
 {
+	/// <summary>The result codes of the applet framework.</summary>
+	public static class ResultCodesApplet
+	{
+		public const long NULLComponent = 2001;
+		public const long InvalidChildData = 2002;
+		public const long PromptForConfirmation = 2003;
+		public const long CourtesyInformationOperationInProgress = 2004;
+	}
+
 	/// <summary>The business components an applet holds, by ID.</summary>
-	public class ComponentList
+	public class ComponentList : IEnumerable
 	{
 		private readonly Dictionary<string, object> components = new Dictionary<string, object>();
 
 		public void Add(object component, string id) { components[id] = component; }
+		public void Add(string id, object component) { components[id] = component; }
 		public object GetByID(string id) { object c; return components.TryGetValue(id, out c) ? c : null; }
 		public object GetById(string id) { return GetByID(id); }
+		public T GetById<T>(string id) { return (T)GetByID(id); }
 		public void RemoveByID(string id) { components.Remove(id); }
+		public void Remove(string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
+		public IEnumerator GetEnumerator() { return components.Values.GetEnumerator(); }
 	}
 
 	/// <summary>Binds a page of the applet to a component of its CompList.</summary>
@@ -53,6 +69,58 @@ namespace Welririx.UI.Web
 		public Hashtable Session { get { return Host.Session; } }
 	}
 
+	/// <summary>The request an applet answers: the control that raised it, the session, the values of
+	/// the controls of the view.</summary>
+	public class VisualContext
+	{
+		internal VisualApplet Applet;
+
+		public VisualContext(object request, Page page, object session, string instanceId, string moniker, object data)
+		{
+			Page = page;
+			InstanceId = instanceId;
+			Moniker = moniker;
+			Data = data;
+		}
+
+		internal VisualContext(VisualApplet applet)
+		{
+			Applet = applet;
+			InstanceId = applet.GetType().Name + "_" + applet.GetHashCode();
+			Moniker = applet.GetType().FullName;
+		}
+
+		public string SourceID { get; set; }
+		public string InstanceId { get; private set; }
+		public string Moniker { get; private set; }
+		public object Data { get; set; }
+		public Page Page { get; private set; }
+		public Hashtable Session { get { return Host.Current.Session; } }
+
+		/// <summary>The value of every control of the applet's view, by control ID.</summary>
+		public IDictionary ControlValues
+		{
+			get
+			{
+				Hashtable values = new Hashtable();
+				foreach (System.Web.UI.Control control in Host.Controls(Applet == null ? null : Applet.Page))
+					values[control.ID] = Host.ValueOf(control);
+				return values;
+			}
+		}
+	}
+
+	/// <summary>A child applet that lives inside a container of its parent's view.</summary>
+	public class VisualDelegate
+	{
+		public string AppletID { get; internal set; }
+		public string Moniker { get; internal set; }
+		public string Bind { get; internal set; }
+		public string ContainerID { get; internal set; }
+		internal VisualApplet Applet;
+		internal readonly Dictionary<string, object> Properties = new Dictionary<string, object>();
+	}
+
 	/// <summary>The base of every applet: lifecycle, state, components, views and child applets.</summary>
 	public abstract class VisualApplet
 	{
@@ -62,21 +130,32 @@ namespace Welririx.UI.Web
 		internal string PendingView;
 		public readonly Dictionary<string, object> State = new Dictionary<string, object>();
 		private readonly ComponentList compList = new ComponentList();
+		private VisualContext context;
+		private readonly List<VisualDelegate> childDelegates = new List<VisualDelegate>();
 
-		public Welririx.UI.Web.Controls.Page Page { get; internal set; }
+		public Page Page { get; internal set; }
 		public ComponentList CompList { get { return compList; } }
 		public AppletContext Context { get { return new AppletContext { Host = Host }; } }
+		public VisualContext VContext { get { return context ?? (context = new VisualContext(this)); } }
 		public WelririxUser CurrentUser { get { return Host.User; } }
 		public string PagePath { get { return "/CodeEnforcement"; } }
 		protected virtual string PageUrl { get { return null; } }
+		public List<VisualDelegate> ChildDelegates { get { return childDelegates; } }
+		public VisualDelegate ParentDelegate { get { return Parent == null ? null : Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this); } }
+		public bool IsClean { get; set; }
+		public bool PerformToWindow { get; set; }
+		public bool InViewPage { get { return Page != null; } }
 
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
 		protected virtual void SaveStateSettings(bool final) { }
 		protected virtual void CleanUpStateSettings() { }
 		protected virtual Result InitialLoad() { return Result.Success; }
+		protected virtual Result InitialLoad(string id) { return Result.Success; }
 		public virtual Result InitView() { return ShowPageUrl(); }
 		public virtual Result InitView(object key) { return ShowPageUrl(); }
+		public virtual Result OnValidate() { return Result.Success; }
+		public virtual Result CleanUp() { return Result.Success; }
 
 		private Result ShowPageUrl()
 		{
@@ -94,17 +173,36 @@ namespace Welririx.UI.Web
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		internal Result RunRetrieveStateSettings() { return RetrieveStateSettings(); }
 		internal Result RunInitialLoad() { return InitialLoad(); }
+		internal Result RunInitialLoad(string id) { return InitialLoad(id); }
 		internal void RunCleanUp() { SaveStateSettings(true); CleanUpStateSettings(); }
 
+		#region Components and state
 		public object NewComponent(string moniker) { return ServerApplication.NewComponent(moniker, null, CurrentUser); }
 		public object NewComponent(string moniker, object user) { return ServerApplication.NewComponent(moniker, null, user); }
+		public T NewComponent<T>() { return (T)Welririx.Core.Business.Store.NewComponent(typeof(T)); }
 
 		public void SaveStateValue(string key, object value) { State[key] = value; }
 		public object GetStateValue(string key) { object v; return State.TryGetValue(key, out v) ? v : null; }
 		public T GetStateValue<T>(string key) { object v = GetStateValue(key); return v is T ? (T)v : default(T); }
 		public void ClearStateValue(string key) { State.Remove(key); }
 
-		public void SetViewPage(string path) { PendingView = path; }
+		/// <summary>Sets a value by its bind path ("Case.Address.AddressKey") on the components of the CompList.</summary>
+		public Result SetComponentProperty(string bind, object value)
+		{
+			string[] path = bind.Split('.');
+			object target = CompList.GetByID(path[0]);
+			for (int i = 1; target != null && i < path.Length - 1; i++)
+				target = Welririx.Core.Business.Store.GetPath(target, path[i]);
+			if (target == null)
+				return Result.NoDataFound;
+			Welririx.Core.Business.Store.SetPath(target, path[path.Length - 1], value);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Views
+		public Result SetViewPage(string path) { PendingView = path; return Result.Success; }
+		public Result SetViewPage(string path, bool keep) { PendingView = path; return Result.Success; }
 		public Result OpenWindow(string path, int width, int height) { PendingView = path; return Result.Success; }
 		public Result OpenModalWindow(string path, int width, int height, string title)
 		{
@@ -112,25 +210,186 @@ namespace Welririx.UI.Web
 			PendingView = path;
 			return Result.Success;
 		}
+		public void SetViewTabTitle(string title) { Host.Print("title: " + title); }
 
+		/// <summary>Shows a view inside a container of the current view, then loads it (InitialLoad(container)).</summary>
+		public Result SwapView(string containerId, string path)
+		{
+			return Host.ShowIn(this, containerId, path);
+		}
+
+		/// <summary>Fills a page of a tab pane with a view, then loads it.</summary>
+		public Result FillTab(string tabPaneId, string tabPageId, string path)
+		{
+			return Host.ShowIn(this, tabPageId, path);
+		}
+
+		public Result SetCurrentTab(string tabPaneId, string tabPageId)
+		{
+			TabPane pane = FindControl(tabPaneId) as TabPane;
+			if (pane == null)
+				return Result.NoDataFound;
+			pane.Current = FindControl(tabPageId) as TabPage ?? new TabPage { ID = tabPageId };
+			return Result.Success;
+		}
+		#endregion
+
+		#region Closing and children
 		public Result CloseView(params object[] values) { return Host.Close(this, values); }
 		public Result CloseModalView(params object[] values) { return Host.Close(this, values); }
+		public Result CloseAndCancel() { return Host.Close(this, new object[0]); }
+		public void CleanUpApplet() { RunCleanUp(); }
+		public void ReturnToHomePage() { Host.Close(this, new object[0]); }
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
 			return Host.OpenApplet(moniker, this, callback, args ?? new object[] { null }) != null ? Result.Success : Result.NoDataFound;
 		}
 
-		public void OpenMessageBox(string message) { Host.Print("message box: " + message); }
-		public void OpenErrorBox(Exception e) { Host.Print("error box: " + e.Message); }
-		public void OpenErrorBox(Result result) { Host.Print("error box: " + result.Description); }
-		public void OpenErrorBox(string message) { Host.Print("error box: " + message); }
+		/// <summary>Calls a method of a child applet inside this applet's view; a stand-in child records the call.</summary>
+		public Result CallChildApplet(VisualDelegate child, string method, params object[] args)
+		{
+			if (child.Applet != null)
+				return Host.Call(child.Applet, method, args);
+			child.Properties[method] = args.Length == 1 ? args[0] : args;
+			return Host.Print("child " + child.Moniker + ": " + method + "(" + string.Join(", ", args.Select(Host.Show)) + ")");
+		}
 
+		/// <summary>Opens an applet of its own, not a child: nothing is called back when it closes.</summary>
+		public Result OpenApplet(string moniker, params object[] args)
+		{
+			return Host.OpenApplet(moniker, null, null, args ?? new object[] { null }) != null ? Result.Success : Result.NoDataFound;
+		}
+
+		/// <summary>Adds a child applet inside a container of this applet's view.</summary>
+		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool visible, bool readOnly)
+		{
+			VisualDelegate child = new VisualDelegate { Moniker = moniker, Bind = bind, ContainerID = containerId, AppletID = moniker + "_" + containerId };
+			ChildDelegates.Add(child);
+			Host.Print("child applet " + moniker + " in " + containerId + (bind == null ? "" : " bound to " + bind));
+			return Result.Success;
+		}
+
+		public VisualDelegate FindChild(string moniker) { return ChildDelegates.FirstOrDefault(d => d.Moniker == moniker); }
+		public VisualDelegate FindChildContaining(string part) { return ChildDelegates.FirstOrDefault(d => d.Moniker.Contains(part)); }
+		public void RemoveChild(string appletId) { ChildDelegates.RemoveAll(d => d.AppletID == appletId); }
+		public Result ValidateChildApplets() { return Result.Success; }
+
+		public object GetDelegateProperty(VisualDelegate child, string name)
+		{
+			object value;
+			return child != null && child.Properties.TryGetValue(name, out value) ? value : null;
+		}
+
+		public Result SetDelegateProperty(VisualDelegate child, string name, object value)
+		{
+			child.Properties[name] = value;
+			return Result.Success;
+		}
+
+		/// <summary>Raises an event of the applet that owns the context: calls its public method of that name.</summary>
+		public static Result CallEventProc(VisualContext context, string method, object sender, params object[] args)
+		{
+			return (Result)context.Applet.GetType().GetMethod(method).Invoke(context.Applet, new object[] { args });
+		}
+		#endregion
+
+		#region Messages and strings
+		public Result OpenMessageBox(string message) { return Host.Print("message box: " + message); }
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type) { return Host.Print("message box (" + type + "): " + message); }
+		public Result OpenErrorBox(Exception e) { return Host.Print("error box: " + e.Message); }
+		public Result OpenErrorBox(Result result) { return Host.Print("error box: " + result.Description); }
+		public Result OpenErrorBox(string message) { return Host.Print("error box: " + message); }
+
+		/// <summary>A string of the applet's resources (NoDataFound leaves the text as it is).</summary>
+		public Result LoadLocalString(ref string text, string key) { return ServerApplication.Strings.LoadLocalString(ref text, this, key); }
+		public string LoadLocalString(string key) { return ServerApplication.Strings.LoadLocalString(key, this); }
+		public string LoadLocalString(string key, Type resourceOwner) { return LoadLocalString(key); }
+		#endregion
+
+		#region Controls
 		public System.Web.UI.Control FindControl(string id) { return Host.Find(Page, id); }
+		public T FindControl<T>(string id) where T : System.Web.UI.Control { return FindControl(id) as T; }
 		public string GetDecoratedName(string name) { return name; }
+
+		public object GetControlValue(string id) { return Host.ValueOf(FindControl(id)); }
+		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
+		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part))); }
+		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
+
+		public Result SetControlValue(string id, object value)
+		{
+			System.Web.UI.Control control = FindControl(id);
+			if (control == null)
+				return Result.NoDataFound;
+			Host.SetValue(control, value);
+			return Result.Success;
+		}
+
+		public Result SetControlValueContaining(string part, object value)
+		{
+			System.Web.UI.Control control = Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part));
+			return control == null ? Result.NoDataFound : SetControlValue(control.ID, value);
+		}
+
+		/// <summary>Sets an attribute (Visible, Enabled, Required, ReadOnly, ...) of a control.</summary>
+		public Result SetControlAttribute(string id, string attribute, object value)
+		{
+			System.Web.UI.Control control = FindControl(id);
+			PropertyInfo property = control == null ? null : control.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, attribute, StringComparison.OrdinalIgnoreCase) && p.CanWrite);
+			if (property == null)
+				return Result.NoDataFound;
+			property.SetValue(control, Convert.ChangeType(value, property.PropertyType));
+			return Result.Success;
+		}
+
+		public Result EnableControl(string id, bool enabled) { return SetControlAttribute(id, "Enabled", enabled); }
+		public Result ShowControl(string id, bool visible) { return SetControlAttribute(id, "Visible", visible); }
+
+		public Result SetValidationMessage(string id, string message)
+		{
+			Host.Print("validation message on " + id + ": " + message);
+			return Result.Success;
+		}
+
+		/// <summary>Checks the required controls of the view: each must hold a value.</summary>
+		public virtual bool ValidatePageControls()
+		{
+			bool valid = true;
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Required && string.IsNullOrEmpty(c.Text)))
+			{
+				SetValidationMessage(control.ID, control.ID + " is required");
+				valid = false;
+			}
+			return valid;
+		}
+		#endregion
 	}
 
 	public abstract class ChildVisualApplet : VisualApplet { }
+
+	/// <summary>An applet shown inside a container (user control container) of its parent's view.</summary>
+	public abstract class ContainedVisualApplet : VisualApplet
+	{
+		public virtual Result InitViewEx(object key, UserControlContainer ucc) { return InitView(key); }
+		protected virtual Result LoadPrimaryComponent() { return Result.Success; }
+	}
+
+	/// <summary>An applet whose view is a browser's detail pane.</summary>
+	public abstract class BrowserDetailApplet : ChildVisualApplet { }
+
+	/// <summary>An applet that runs as one task of a batch (the next-state task).</summary>
+	public interface ITaskApplet { }
+
+	/// <summary>A viewer over a list of records: InitInfoViewer names the key and the component; next and
+	/// previous step through the keys it was given.</summary>
+	public abstract class InfoViewerApplet : ChildVisualApplet
+	{
+		public virtual Result InitInfoViewer(object key, string componentName) { return Result.Success; }
+		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { return Result.Success; }
+		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { return Result.Success; }
+		protected virtual Result DeleteGridRows(GridState gs) { return Result.Success; }
+	}
 
 	/// <summary>The host's plain stand-in for an applet of another part of the product: it shows
 	/// nothing and waits for the user to close it with the values they pick.</summary>

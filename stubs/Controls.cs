@@ -3,32 +3,47 @@
 // control keeps its value in memory for the applets and the shell to read.
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.Linq;
-using System.Web.UI;
 using System.Web.UI.WebControls;
+using Welririx.Core;
+using Welririx.Core.Data.Paging;
+using Welririx.UI.Web;
 
 namespace Welririx.UI.Web.Controls
 {
+	/// <summary>The commands a page has been given for the browser (show a tab, set an attribute, ...).</summary>
+	public class CommandCollection
+	{
+		public readonly List<Command> Items = new List<Command>();
+	}
+
 	/// <summary>A page of the module; OnInit/Load set its title and the applet that drives it.</summary>
 	public class Page : System.Web.UI.Page
 	{
 		public string HeaderTitle { get; set; }
 		public string Applet { get; set; }
-		public readonly List<object> Commands = new List<object>();
+		public readonly CommandCollection Commands = new CommandCollection();
 
-		public void AddCommand(object command)
+		/// <summary>The file of the view the page shows.</summary>
+		public string ViewPage { get; internal set; }
+
+		public Result AddCommand(Command command)
 		{
-			Commands.Add(command);
-			Welririx.UI.Web.Host.Current?.Print("page command: " + command);
+			Commands.Items.Add(command);
+			Host.Current.Print("page command: " + command);
+			return Result.Success;
 		}
 	}
 
 	public class InfoViewerPage : Page { }
 
-	/// <summary>A control that shows one value: the shell types into it and reads it back.</summary>
+	/// <summary>A control that shows one value: the shell types into it and the applet reads it back.</summary>
 	public class ValueControl : WebControl
 	{
 		public virtual string Text { get; set; }
+		public object Value { get; set; }
 		public bool ReadOnly { get; set; }
 		public bool Required { get; set; }
 		public event EventHandler TextChanged;
@@ -36,18 +51,49 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	public class EditBox : ValueControl { }
-	public class TextTemplate : ValueControl { }
-	public class Label : ValueControl { }
 	public class HTMLComments : ValueControl { }
-	public class Button : ValueControl { }
 	public class MenuCommand : ValueControl { }
+	public class SearchRange : ValueControl
+	{
+		public readonly List<object> Items = new List<object>();
+	}
+
+	public class Label : ValueControl
+	{
+		public string InfoViewer { get; set; }
+		public bool InfoViewerEnabled { get; set; }
+		public int ZoomAccessId { get; set; }
+	}
+
+	public class TextTemplate : ValueControl
+	{
+		private readonly Label[] labels = { new Label(), new Label(), new Label(), new Label() };
+		public Label[] Labels { get { return labels; } }
+		public override string Text { get { return base.Text ?? string.Join(" ", labels.Select(l => l.Text).Where(t => t != null)); } set { base.Text = value; } }
+	}
+
+	public class Button : ValueControl
+	{
+		public bool ValidatesPageControls { get; set; }
+	}
+
 	public class CheckBox : ValueControl
 	{
 		public bool Checked { get { return Text == bool.TrueString; } set { Text = value.ToString(); } }
 	}
-	public class DropDownBox : ValueControl { }
-	public class DropDownItem : ValueControl { }
-	public class SearchRange : ValueControl { }
+
+	public class DropDownItem : ValueControl
+	{
+		public string Image { get; set; }
+	}
+
+	public class DropDownBox : ValueControl
+	{
+		public readonly List<DropDownItem> Items = new List<DropDownItem>();
+		public string DefaultValue { get; set; }
+		public bool IsVisible { get; set; }
+		public void AddItem(DropDownItem item) { Items.Add(item); }
+	}
 
 	/// <summary>Holds the markup of a sub process (the standard operating procedure text, ...).</summary>
 	public class SubProcessBox : ValueControl
@@ -55,48 +101,213 @@ namespace Welririx.UI.Web.Controls
 		public string Inner { get { return Text; } set { Text = value; } }
 	}
 
-	public class GroupBox : WebControl { }
+	public class GroupBox : WebControl
+	{
+		public string GroupBoxTitle { get; set; }
+	}
+
+	public class UserControlContainer : WebControl
+	{
+		public string AppletId { get; set; }
+		public string AppletMoniker { get; set; }
+	}
+
+	public class TabPage : WebControl
+	{
+		public string TabId { get; set; }
+		public string Title { get; set; }
+		public string Icon { get; set; }
+		public string Moniker { get; set; }
+		public string AppletId { get; set; }
+		public string Method { get; set; }
+		public bool LoadContent { get; set; }
+	}
+
+	public class TabPane : WebControl
+	{
+		public readonly List<TabPage> Pages = new List<TabPage>();
+		public TabPage Current { get; set; }
+	}
+
+	public class AttachmentsCtl : WebControl
+	{
+		public int ViewAccessId { get; set; }
+		public int AddAccessId { get; set; }
+		public int DeleteAccessId { get; set; }
+	}
+
+	public class AssetControl : WebControl
+	{
+		public bool AssetRequired { get; set; }
+		public bool AssetControlEnabled { get; set; }
+	}
+
+	public class AddressControl : ValueControl
+	{
+		public enum ControlType { View, Edit }
+		public ControlType Type { get; set; }
+	}
+
 	public class GroupArea : WebControl { }
 	public class NavigationBar : WebControl { }
-	public class TabPane : WebControl { }
-	public class TabPage : WebControl { }
-	public class UserControlContainer : WebControl { }
 	public class UCCBindOverride : WebControl { }
-	public class AttachmentsCtl : WebControl { }
 	public class SearchGridLayout : WebControl { }
 	public class MapDrawer : WebControl { }
-	public class GridColumn : WebControl { }
-	public class AssetControl : WebControl { }
 	public class GridMapCoordinatorControl : WebControl { }
 
-	/// <summary>A grid: rows by key, cells by column id.</summary>
-	public class Grid : WebControl
+	public enum DataType { String, Number, Date }
+
+	public class GridColumn : WebControl
 	{
-		public readonly List<KeyValuePair<string, Dictionary<string, object>>> Rows = new List<KeyValuePair<string, Dictionary<string, object>>>();
+		public string Bind { get; set; }
+		public bool HideAlways { get; set; }
+		public string ZoomColumn { get; set; }
+		public string Zoom { get; set; }
+		public string ZoomDelegate { get; set; }
+		public bool UseHTMLEditor { get; set; }
+		public DataType DataType { get; set; }
+	}
 
-		public string AddRow(string key)
+	/// <summary>The value of a grid: its rows (key and cells), what the user selected, added, changed and deleted.</summary>
+	public class GridState
+	{
+		public class GridCell
 		{
-			Rows.Add(new KeyValuePair<string, Dictionary<string, object>>(key, new Dictionary<string, object>()));
-			return key;
+			public GridColumn Column { get; set; }
+			public object Value { get; set; }
 		}
 
-		public readonly List<string> SelectedKeys = new List<string>();
-
-		public void SetCellData(string row, string column, object value)
+		public class GridCellCollection : List<GridCell>
 		{
-			Rows.Find(r => r.Key == row).Value[column] = value;
+			public GridCell this[string columnId]
+			{
+				get
+				{
+					GridCell cell = Find(c => c.Column.ID == columnId);
+					if (cell == null)
+						Add(cell = new GridCell { Column = new GridColumn { ID = columnId } });
+					return cell;
+				}
+			}
 		}
 
-		public void RemoveRow(string key)
+		public class GridRow
 		{
-			Rows.RemoveAll(r => r.Key == key);
+			public object Key { get; set; }
+			public readonly GridCellCollection Cells = new GridCellCollection();
 		}
+
+		public string ID { get; set; }
+		public readonly List<GridRow> Rows = new List<GridRow>();
+		public readonly List<GridColumn> Columns = new List<GridColumn>();
+		public readonly List<object> SelectedKeys = new List<object>();
+		public readonly List<GridRow> AddedRows = new List<GridRow>();
+		public readonly List<GridRow> UpdatedRows = new List<GridRow>();
+		public readonly List<object> DeletedKeys = new List<object>();
+		public string PrimaryColumn { get; set; }
+		public bool CanAdd { get; set; }
+		public bool CanEdit { get; set; }
+		public bool CanDelete { get; set; }
+		public DataTable SubDataSource { get; set; }
+
+		public List<GridRow> SelectedRows { get { return Rows.Where(r => SelectedKeys.Any(k => Same(k, r.Key))).ToList(); } }
+		public object SelectedKey { get { GridRow row = SelectedRows.FirstOrDefault(); return row == null ? null : row.Key; } }
+
+		public GridRow Row(object key) { return Rows.FirstOrDefault(r => Same(r.Key, key)); }
+
+		private static bool Same(object a, object b) { return Converter.CastToString(a) == Converter.CastToString(b); }
+
+		public GridRow AddRow(object key)
+		{
+			GridRow row = new GridRow { Key = key };
+			Rows.Add(row);
+			return row;
+		}
+
+		/// <summary>Adds a row for each row of the table, keyed by the primary column (else the first).</summary>
+		public Result AddData(DataTable table, bool clear = false)
+		{
+			if (clear)
+				ClearData();
+			foreach (DataRow dataRow in table.Rows)
+			{
+				GridRow row = AddRow(dataRow[PrimaryColumn != null && table.Columns.Contains(PrimaryColumn) ? PrimaryColumn : table.Columns[0].ColumnName]);
+				foreach (DataColumn column in table.Columns)
+					row.Cells[column.ColumnName].Value = dataRow[column];
+			}
+			return Result.Success;
+		}
+
+		public Result AddData(DataTablePager pager, bool clear = false) { return AddData(pager.DataTable, clear); }
+
+		/// <summary>What the user does in the browser: select rows, delete one, add or change one (cells "COL=V;COL=V").</summary>
+		public void Select(IEnumerable<string> keys)
+		{
+			SelectedKeys.Clear();
+			SelectedKeys.AddRange(keys);
+		}
+
+		public void DeleteRow(string key)
+		{
+			Rows.Remove(Row(key));
+			DeletedKeys.Add(key);
+		}
+
+		public void AddUserRow(string cells)
+		{
+			GridRow row = AddRow((Rows.Count + 2).ToString());
+			SetCells(row, cells);
+			AddedRows.Add(row);
+		}
+
+		public void UpdateRow(string key, string cells)
+		{
+			GridRow row = Row(key);
+			SetCells(row, cells);
+			UpdatedRows.Add(row);
+		}
+
+		private static void SetCells(GridRow row, string cells)
+		{
+			foreach (string cell in cells.Split(';'))
+				row.Cells[cell.Substring(0, cell.IndexOf('='))].Value = cell.Substring(cell.IndexOf('=') + 1);
+		}
+		public void ClearData() { Rows.Clear(); }
+		public void ClearSelections() { SelectedKeys.Clear(); }
+		public Result Refresh() { return Result.Success; }
+		public Result Refresh(bool rebind) { return Result.Success; }
+		public List<object> GetSelectedList() { return SelectedRows.Select(r => r.Key).ToList(); }
+		public void SetCellValue(object key, GridColumn column, object value) { Row(key).Cells[column.ID].Value = value; }
+		public void SetCellForeground(string key, string columnId, Color color) { }
+		public void SetRowForeground(string key, Color color) { }
 
 		public override string ToString()
 		{
-			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Contains(r.Key) ? "*" : "") + ": "
-				+ string.Join("; ", r.Value.Select(c => c.Key + "=" + c.Value))));
+			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": "
+				+ string.Join("; ", r.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => c.Column.ID + "=" + c.Value))));
 		}
+	}
+
+	/// <summary>A grid: its state holds the rows.</summary>
+	public class Grid : WebControl
+	{
+		private readonly GridState state = new GridState();
+		public GridState State { get { state.ID = ID; return state; } }
+		public List<GridColumn> Columns { get { return state.Columns; } }
+		public bool CanAdd { get { return state.CanAdd; } set { state.CanAdd = value; } }
+		public bool CanEdit { get { return state.CanEdit; } set { state.CanEdit = value; } }
+		public bool CanDelete { get { return state.CanDelete; } set { state.CanDelete = value; } }
+		public DataTable SubDataSource { get { return state.SubDataSource; } set { state.SubDataSource = value; } }
+		public bool UseBindForId { get; set; }
+		public bool FollowsBottomEdge { get; set; }
+		public bool FollowsRightEdge { get; set; }
+
+		public string AddRow(string key) { state.AddRow(key); return key; }
+		public void SetCellData(string row, string column, object value) { state.Row(row).Cells[column].Value = value; }
+		public Result AddData(DataTable table, bool clear = false) { return state.AddData(table, clear); }
+		public Result AddData(DataTablePager pager, bool clear = false) { return state.AddData(pager, clear); }
+		public void SetRowForeground(string key, Color color) { }
+		public override string ToString() { return state.ToString(); }
 	}
 }
 

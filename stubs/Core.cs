@@ -17,6 +17,29 @@ namespace Welririx.Core
 		public const long NoDataFound = 100;
 	}
 
+	/// <summary>The result codes the module names, by the classes it names them in.</summary>
+	public static class ResultCodes
+	{
+		public const long UpdateFailed = 1201;
+	}
+
+	public static class ResultValues
+	{
+		public const long INPUT_INVALID = 1301;
+	}
+
+	public static class ResultValue
+	{
+		public const long Failure = 1401;
+		public const long UI_INVALID_DATA_SET = 1402;
+		public const long CDR_COMMON_DUPLICATE_APPLICANT = 1403;
+	}
+
+	public static class ApplicationErrorCodes
+	{
+		public const long GENERIC_ERROR = 1501;
+	}
+
 	/// <summary>The outcome of an operation: a code, a severity and a description.</summary>
 	public class Result
 	{
@@ -82,7 +105,8 @@ namespace Welririx.Core
 		public static readonly DateTime DateTimeDefault = DateTime.MinValue;
 	}
 
-	/// <summary>The application server: creates business components by moniker, tells the date.</summary>
+	/// <summary>The application server: creates business components by moniker, tells the date, holds
+	/// the local strings, raises the agency's events (an agency adds its own code here; this one has none).</summary>
 	public static class ServerApplication
 	{
 		public static object NewComponent(string moniker, object parent, object user)
@@ -90,7 +114,63 @@ namespace Welririx.Core
 			return Welririx.Core.Business.Store.NewComponent(moniker);
 		}
 
+		public static object NewComponent(string moniker, object user) { return NewComponent(moniker, null, user); }
+
 		public static DateTime GetDateNow() { return DateTime.Now; }
 		public static DateTime GetDateToday() { return DateTime.Today; }
+
+		public static void LogEntry(ResultSeverity severity, string message)
+		{
+			Welririx.UI.Web.Host.Current.Print("log " + severity + ": " + message);
+		}
+
+		/// <summary>Raises an agency's custom event on every handler registered for the type: none are.</summary>
+		public static Result InvokeAllAgencyEvents(string type, string eventName, object user, ref object result, params object[] args)
+		{
+			return Result.Success;
+		}
+
+		/// <summary>Runs the agency handler of that key: none is registered, so the value stays as it is.</summary>
+		public static Result InvokeSpecificEvent(int handlerKey, object userInfo, ref object value, object[] args)
+		{
+			return handlerKey > 1 ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>The agency's page extensions for those class names: none are registered.</summary>
+		public static Result GetPageExtensionCollection(System.Collections.IList classNames, out Welririx.Core.Business.AgencyPageExtensionColl extensions)
+		{
+			extensions = new Welririx.Core.Business.AgencyPageExtensionColl();
+			return Result.Success;
+		}
+
+		public static class ConfigContext
+		{
+			public static object GetConfig(string name) { return new Welririx.Core.ConfigurationNew.Derived.Welririx8.Welririx8Config(); }
+		}
+
+		/// <summary>The local strings of the applets: the store's LocalString records.</summary>
+		public static class Strings
+		{
+			public static Result LoadLocalString(ref string text, object applet, string key)
+			{
+				System.Data.DataRow row = Welririx.Core.Business.Store.Find("LocalString", "Key", key);
+				if (row == null)
+					return Result.NoDataFound;
+				text = (string)row["Text"];
+				return Result.Success;
+			}
+
+			public static string LoadLocalString(string key, object applet)
+			{
+				string text = key;
+				LoadLocalString(ref text, applet, key);
+				return text;
+			}
+
+			public static Result LoadStringFromResourceFile(ref string text, string key, string resource)
+			{
+				return LoadLocalString(ref text, null, key);
+			}
+		}
 	}
 }

@@ -36,7 +36,17 @@ namespace Welririx.UI.Web
 		/// <summary>The applet the user is working in: the last one opened and not closed.</summary>
 		public VisualApplet Applet { get { return Applets.LastOrDefault(); } }
 
-		public void Print(string line) { Output.Add(line); }
+		public Result Print(string line)
+		{
+			Output.Add(line);
+			return Result.Success;
+		}
+
+		/// <summary>Calls a public method of an applet with the arguments that fit it.</summary>
+		public Result Call(VisualApplet applet, string method, object[] args)
+		{
+			return Invoke(applet, method, args) as Result ?? Result.Success;
+		}
 
 		/// <summary>Opens a page as a browser would: builds it and opens the applet that it names.</summary>
 		public VisualApplet OpenPage(string path)
@@ -105,14 +115,9 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = Find(Applet.Page, id);
 			if (control == null)
 				throw new ArgumentException("No control " + id + " on the current view");
-			ValueControl valueControl = control as ValueControl;
-			if (valueControl != null)
-			{
-				valueControl.Text = value;
-				valueControl.RaiseTextChanged();
-			}
-			else
-				((System.Web.UI.ITextControl)control).Text = value;
+			SetValue(control, value);
+			Applet.VContext.SourceID = id;
+			(control as ValueControl)?.RaiseTextChanged();
 		}
 
 		/// <summary>Shows the view that the applet asked for, if any, and loads it.</summary>
@@ -168,6 +173,61 @@ namespace Welririx.UI.Web
 					return found;
 			}
 			return null;
+		}
+
+		/// <summary>Shows a view inside a container (or tab page) of the applet's view and loads it.</summary>
+		internal Result ShowIn(VisualApplet applet, string containerId, string path)
+		{
+			System.Web.UI.Control container = Find(applet.Page, containerId);
+			if (container == null)
+				return Result.NoDataFound;
+			container.Controls.Clear();
+			container.Controls.Add(BuildView(path));
+			Print("view " + path + " in " + containerId);
+			return applet.RunInitialLoad(containerId);
+		}
+
+		/// <summary>Every control with an ID under a view.</summary>
+		public static IEnumerable<System.Web.UI.Control> Controls(System.Web.UI.Control root)
+		{
+			if (root == null)
+				yield break;
+			foreach (System.Web.UI.Control child in root.Controls)
+			{
+				if (child.ID != null)
+					yield return child;
+				foreach (System.Web.UI.Control grandChild in Controls(child))
+					yield return grandChild;
+			}
+		}
+
+		/// <summary>The value an applet reads from a control: a grid's state, a check box's bool, a value
+		/// set by the applet, else the text.</summary>
+		public static object ValueOf(System.Web.UI.Control control)
+		{
+			if (control is Grid)
+				return ((Grid)control).State;
+			if (control is TabPane)
+				return ((TabPane)control).Current == null ? null : ((TabPane)control).Current.ID;
+			if (control is CheckBox)
+				return ((CheckBox)control).Checked;
+			ValueControl valueControl = control as ValueControl;
+			if (valueControl != null)
+				return valueControl.Value != null && !(valueControl.Value is string) && valueControl.Text == Show(valueControl.Value) ? valueControl.Value : valueControl.Text ?? "";
+			return control is System.Web.UI.ITextControl ? ((System.Web.UI.ITextControl)control).Text : null;
+		}
+
+		/// <summary>Puts a value into a control; the text shows it.</summary>
+		public static void SetValue(System.Web.UI.Control control, object value)
+		{
+			ValueControl valueControl = control as ValueControl;
+			if (valueControl != null)
+			{
+				valueControl.Value = value;
+				valueControl.Text = value == null ? "" : value is string ? (string)value : Show(value);
+			}
+			else if (control is System.Web.UI.ITextControl)
+				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}
 
 		/// <summary>Calls the public method of that name whose parameters fit the arguments.</summary>

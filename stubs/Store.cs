@@ -1,6 +1,9 @@
 // Stands in for the Welririx platform, which these machines don't have: the business-component
-// factory and the database behind it, as one in-memory DataSet seeded from data/store.xml.
+// layer and the database behind it, as one in-memory DataSet seeded from data/store.xml. A component
+// is a record of the table named after its class; its simple properties are the columns, a code
+// (IComponentCode) is stored as its code, a component it refers to as that component's key.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -11,6 +14,38 @@ using System.Xml;
 
 namespace Welririx.Core.Business
 {
+	public interface IComponent
+	{
+		object PrimaryKey { get; set; }
+		bool IsLoaded { get; }
+		Result LoadByKey();
+		Result LoadByID();
+		Result CopyFrom(IComponent source);
+		Result CopyFrom(IComponent source, bool copyKeys);
+		Result CopyFrom(IComponent source, bool copyKeys, bool copyChildren);
+	}
+
+	public interface IReadOnlyComponent
+	{
+		Result Load();
+		Result Clear();
+	}
+
+	/// <summary>A coded value (status, priority, group, capacity, ...): its code and description.</summary>
+	public interface IComponentCode
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	public interface IComponentCollection : IEnumerable
+	{
+		int Count { get; }
+		Result Add(object component);
+		Result Remove(object component);
+		Result FindByKey<T>(object key, ref T found);
+	}
+
 	/// <summary>The in-memory store: one table per component, one row per record, keys above 1.</summary>
 	public static class Store
 	{
@@ -45,7 +80,7 @@ namespace Welririx.Core.Business
 
 		public static DataTable Table(string name)
 		{
-			return data.Tables.Contains(name) ? data.Tables[name] : data.Tables.Add(name);
+			return Data.Tables.Contains(name) ? data.Tables[name] : data.Tables.Add(name);
 		}
 
 		private static DataColumn Column(DataTable table, string name)
@@ -62,53 +97,108 @@ namespace Welririx.Core.Business
 			return Activator.CreateInstance(type);
 		}
 
-		public static DataRow Find(string table, string column, object value)
+		/// <summary>Creates the stand-in class that implements a business interface.</summary>
+		public static object NewComponent(Type type)
+		{
+			return Activator.CreateInstance(type.IsInterface ? typeof(Store).Assembly.GetTypes().First(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface) : type);
+		}
+
+		/// <summary>The live rows of a table whose column holds the value (all rows when column is null).</summary>
+		public static IEnumerable<DataRow> Rows(string table, string column, object value)
 		{
 			DataTable t = Data.Tables[table];
-			if (t == null || !t.Columns.Contains(column))
-				return null;
+			if (t == null || (column != null && !t.Columns.Contains(column)))
+				return new DataRow[0];
 			string text = Format(value);
-			return t.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted
-				&& string.Equals(r[column] as string, text, StringComparison.OrdinalIgnoreCase));
+			return t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted
+				&& (column == null || string.Equals(r[column] as string, text, StringComparison.OrdinalIgnoreCase))).ToList();
+		}
+
+		public static DataRow Find(string table, string column, object value)
+		{
+			return Rows(table, column, value).FirstOrDefault();
 		}
 
 		internal static string Format(object value)
 		{
 			if (value is DateTime)
 				return ((DateTime)value).ToString("s", CultureInfo.InvariantCulture);
+			if (value is Enum)
+				return Convert.ToInt32(value).ToString(CultureInfo.InvariantCulture);
+			if (value is IComponentCode)
+				return ((IComponentCode)value).Code;
+			if (value is Component)
+				return Format(((Component)value).PrimaryKey);
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>Copies a row's columns into the like-named simple properties of a component.</summary>
+		/// <summary>Reads one property of a component by name.</summary>
+		public static object GetPath(object target, string name)
+		{
+			PropertyInfo property;
+			return Properties(target).TryGetValue(name, out property) ? property.GetValue(target) : null;
+		}
+
+		/// <summary>Writes one property of a component by name: a simple value converted to its type, a
+		/// code into the code object, a key into the component it refers to.</summary>
+		public static void SetPath(object target, string name, object value)
+		{
+			PropertyInfo property = Properties(target)[name];
+			Type type = property.PropertyType;
+			object current = property.GetValue(target);
+			if (current is IComponentCode && !(value is IComponentCode))
+				((IComponentCode)current).Code = Converter.CastToString(value);
+			else if (current is Component && !type.IsInstanceOfType(value))
+			{
+				((Component)current).PrimaryKey = Converter.CastToInt(value);
+				((Component)current).LoadByKey();
+			}
+			else if (property.CanWrite)
+				property.SetValue(target, value == null || type.IsInstanceOfType(value) ? value
+					: type.IsEnum ? Enum.Parse(type, value.ToString(), true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>Copies a row's columns into the like-named properties of a component.</summary>
 		internal static void Fill(object target, DataRow row)
 		{
+			Dictionary<string, PropertyInfo> properties = Properties(target);
 			foreach (DataColumn column in row.Table.Columns)
 			{
 				PropertyInfo property;
-				Properties(target).TryGetValue(column.ColumnName, out property);
 				string text = row[column] as string;
-				if (property == null || !property.CanWrite || text == null || !IsSimple(property.PropertyType))
+				if (text == null || !properties.TryGetValue(column.ColumnName, out property))
 					continue;
-				Type type = property.PropertyType;
-				property.SetValue(target, type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture));
+				if (IsSimple(property.PropertyType))
+				{
+					if (property.CanWrite)
+						SetPath(target, column.ColumnName, text);
+				}
+				else if (typeof(IComponentCode).IsAssignableFrom(property.PropertyType) || typeof(IComponent).IsAssignableFrom(property.PropertyType))
+					SetPath(target, column.ColumnName, text);
 			}
 		}
 
-		/// <summary>Writes the simple properties of a component into its row, adding the row (with the next key) when it has none.</summary>
-		internal static DataRow Save(object source, DataRow row, string table, string keyColumn)
+		/// <summary>Writes the properties of a component into its row, adding the row (with the next key) when it has none.</summary>
+		internal static DataRow Save(Component source, DataRow row)
 		{
-			DataTable t = Table(table);
+			DataTable t = Table(source.TableName);
 			if (row == null)
 			{
 				row = t.NewRow();
-				Column(t, keyColumn);
-				int key = Math.Max(1, t.Rows.Cast<DataRow>().Select(r => Converter.CastToInt(r[keyColumn])).DefaultIfEmpty(1).Max()) + 1;
-				Properties(source)[keyColumn].SetValue(source, key);
+				Column(t, source.KeyColumn);
+				source.PrimaryKey = Math.Max(1, t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted)
+					.Select(r => Converter.CastToInt(r[source.KeyColumn])).DefaultIfEmpty(1).Max()) + 1;
 				t.Rows.Add(row);
 			}
-			foreach (KeyValuePair<string, PropertyInfo> property in Properties(source).Where(p => p.Value.CanRead && IsSimple(p.Value.PropertyType)))
+			foreach (KeyValuePair<string, PropertyInfo> property in Properties(source))
 			{
-				string text = Format(property.Value.GetValue(source));
+				Type type = property.Value.PropertyType;
+				if (!property.Value.CanRead || !(IsSimple(type) || typeof(IComponentCode).IsAssignableFrom(type) || typeof(IComponent).IsAssignableFrom(type)))
+					continue;
+				object value = property.Value.GetValue(source);
+				if (value == null || (value is IComponent && !(value is Component)))
+					continue;
+				string text = Format(value);
 				if (!(row[Column(t, property.Key)] as string == text))
 					row[property.Key] = text;
 			}
@@ -123,7 +213,8 @@ namespace Welririx.Core.Business
 			foreach (PropertyInfo p in component.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				string name = p.Name.Substring(p.Name.LastIndexOf('.') + 1);
-				if (p.GetIndexParameters().Length == 0 && (name != p.Name || (p.GetMethod ?? p.SetMethod).IsPublic) && !properties.ContainsKey(name))
+				if (p.GetIndexParameters().Length == 0 && (name != p.Name || (p.GetMethod ?? p.SetMethod).IsPublic) && !properties.ContainsKey(name)
+					&& p.DeclaringType != typeof(Component))
 					properties[name] = p;
 			}
 			return properties;
@@ -135,13 +226,32 @@ namespace Welririx.Core.Business
 		}
 	}
 
+	/// <summary>A coded value with its description.</summary>
+	public class CodeItem : IComponentCode
+	{
+		public string Code { get; set; } = "";
+		public string Description { get; set; } = "";
+		public override string ToString() { return Code; }
+	}
+
 	/// <summary>The base of the business stand-ins: a record of the store, loaded by key or by ID.</summary>
-	public abstract class Component
+	public abstract partial class Component : IComponent, IReadOnlyComponent
 	{
 		internal DataRow Row;
 
-		protected virtual string TableName { get { return GetType().Name; } }
-		protected virtual string KeyColumn { get { return TableName + "Key"; } }
+		protected internal virtual string TableName { get { return GetType().Name; } }
+		protected internal virtual string KeyColumn { get { return TableName + "Key"; } }
+		/// <summary>The column that LoadByID looks a record up by (its code or number).</summary>
+		protected virtual string IDColumn { get { return KeyColumn; } }
+
+		public object PrimaryKey
+		{
+			get { return Store.GetPath(this, KeyColumn); }
+			set { Store.SetPath(this, KeyColumn, value); }
+		}
+
+		public bool IsLoaded { get { return Row != null; } }
+		public bool AutoLoad { get; set; }
 
 		public static bool IsEmptyValue(object value)
 		{
@@ -152,23 +262,145 @@ namespace Welririx.Core.Business
 		/// <summary>Loads the record whose column holds the value of the like-named property.</summary>
 		protected Result LoadBy(string column)
 		{
-			DataRow row = Store.Find(TableName, column, Store.Properties(this)[column].GetValue(this));
+			DataRow row = Store.Find(TableName, column, Store.Format(Store.GetPath(this, column)));
 			if (row == null)
 				return Result.NoDataFound;
-			Row = row;
-			Store.Fill(this, row);
-			return OnLoaded();
-		}
-
-		/// <summary>Loads what hangs off the record (its type, its lists); nothing by default.</summary>
-		protected virtual Result OnLoaded() { return Result.Success; }
-
-		public virtual Result LoadByKey() { return LoadBy(KeyColumn); }
-
-		protected Result SaveRecord()
-		{
-			Row = Store.Save(this, Row, TableName, KeyColumn);
+			Load(row);
 			return Result.Success;
 		}
+
+		internal void Load(DataRow row)
+		{
+			Row = row;
+			Store.Fill(this, row);
+			OnLoaded();
+		}
+
+		/// <summary>Loads what hangs off the record (its lists); nothing by default.</summary>
+		protected virtual void OnLoaded() { }
+
+		public virtual Result LoadByKey() { return LoadBy(KeyColumn); }
+		public virtual Result LoadByID() { return LoadBy(IDColumn); }
+		public virtual Result Load() { return LoadByKey(); }
+
+		/// <summary>Empties the component: a new, unsaved record.</summary>
+		public virtual Result Clear()
+		{
+			Row = null;
+			Component fresh = (Component)Activator.CreateInstance(GetType());
+			foreach (PropertyInfo property in Store.Properties(this).Values.Where(p => p.CanWrite && p.CanRead))
+				property.SetValue(this, property.GetValue(fresh));
+			return Result.Success;
+		}
+
+		public Result CopyFrom(IComponent source) { return CopyFrom(source, false, false); }
+		public Result CopyFrom(IComponent source, bool copyKeys) { return CopyFrom(source, copyKeys, false); }
+
+		/// <summary>Copies the values of another component of the same kind (its key only when asked).</summary>
+		public virtual Result CopyFrom(IComponent source, bool copyKeys, bool copyChildren)
+		{
+			Dictionary<string, PropertyInfo> from = Store.Properties(source);
+			foreach (KeyValuePair<string, PropertyInfo> property in Store.Properties(this))
+			{
+				PropertyInfo other;
+				if ((property.Key == KeyColumn && !copyKeys) || !from.TryGetValue(property.Key, out other) || !other.CanRead)
+					continue;
+				object value = other.GetValue(source);
+				object mine = property.Value.GetValue(this);
+				if (mine is IComponentCode && value is IComponentCode)
+					((IComponentCode)mine).Code = ((IComponentCode)value).Code;
+				else if (property.Value.CanWrite && (value == null || property.Value.PropertyType.IsInstanceOfType(value)) && !(value is IComponentCollection))
+					property.Value.SetValue(this, value);
+			}
+			return Result.Success;
+		}
+
+		public Result BeginTransaction() { return Result.Success; }
+		public Result CommitTransaction() { return Result.Success; }
+		public Result RollBackTransaction() { return Result.Success; }
+		public Result ClearAgencyChildren() { return Result.Success; }
+
+		/// <summary>Adds the record to the store with the next key.</summary>
+		protected Result AddRecord()
+		{
+			Row = null;
+			Row = Store.Save(this, null);
+			return Result.Success;
+		}
+
+		/// <summary>Writes the record back to the store (adds it when it is new).</summary>
+		protected Result UpdateRecord()
+		{
+			Row = Store.Save(this, Row);
+			return Result.Success;
+		}
+
+		protected Result DeleteRecord()
+		{
+			if (Row == null)
+				return Result.NoDataFound;
+			Row.Delete();
+			Row = null;
+			return Result.Success;
+		}
+	}
+
+	/// <summary>A list of components of one kind, loaded from the store by the column that names their owner.</summary>
+	public class ComponentCollection<T> : Component, IComponentCollection, IEnumerable<T> where T : Component, new()
+	{
+		protected readonly List<T> Items = new List<T>();
+
+		protected internal override string TableName { get { return typeof(T).Name; } }
+		public bool AutoPage { get; set; }
+		public int MaxRecords { get; set; }
+		public int Count { get { return Items.Count; } }
+		public T this[int index] { get { return Items[index]; } }
+
+		public Result Add(object component) { Items.Add((T)component); return Result.Success; }
+		public Result Remove(object component) { Items.Remove((T)component); return Result.Success; }
+		public Result RemoveByKey(object key) { Items.RemoveAll(c => Store.Format(c.PrimaryKey) == Store.Format(key)); return Result.Success; }
+		public override Result Clear() { Items.Clear(); return Result.Success; }
+
+		/// <summary>Takes the items of another list of the same kind.</summary>
+		public override Result CopyFrom(IComponent source, bool copyKeys, bool copyChildren)
+		{
+			Items.Clear();
+			Items.AddRange((IEnumerable<T>)source);
+			return Result.Success;
+		}
+
+		public Result FindByKey<TItem>(object key, ref TItem found)
+		{
+			T item = Items.FirstOrDefault(c => Store.Format(c.PrimaryKey) == Store.Format(key));
+			if (item == null)
+				return Result.NoDataFound;
+			found = (TItem)(object)item;
+			return Result.Success;
+		}
+
+		/// <summary>Loads every record whose column holds the value (every record when column is null).</summary>
+		public Result LoadWhere(string column, object value)
+		{
+			Items.Clear();
+			foreach (DataRow row in Store.Rows(TableName, column, value))
+			{
+				T item = new T();
+				item.Load(row);
+				Items.Add(item);
+			}
+			return Items.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		/// <summary>Loads every record that meets the where-collection, in the order the sort names.</summary>
+		public Result Load(object parent, Welririx.Core.Data.DBOperativeCollection where, Welririx.Core.Data.DBOperativeCollection sort, bool recursive, bool readOnly)
+		{
+			LoadWhere(null, null);
+			if (where != null)
+				Items.RemoveAll(item => !where.Matches(item));
+			return Items.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return Items.GetEnumerator(); }
 	}
 }

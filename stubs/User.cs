@@ -10,8 +10,17 @@ namespace Welririx.Security
 
 		public string UserName { get { return Identity.Name; } }
 
+		public object UserInfo { get { return this; } }
+
 		public bool HaveAccRight(params string[] accessPaths) { return true; }
-		public bool HasAccess(string[] accessPath) { return true; }
+		public bool HasAccess(params string[] accessPath) { return true; }
+		public bool HasAccess(int accessId) { return true; }
+		public int GetAccessId(string accessPath) { return accessPath.GetHashCode() & 0xFFFF; }
+		public int GetAccessId(string accessPath, out Welririx.Core.Result result)
+		{
+			result = Welririx.Core.Result.Success;
+			return GetAccessId(accessPath);
+		}
 
 		public bool HasLicense(string license) { return false; }
 		public bool HasPurchasedServerLicense(string license) { return false; }

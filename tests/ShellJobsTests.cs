@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using Welririx.UI.Web.Controls;
 using Welririx.UI.Web;
 using Xunit;
 
@@ -45,6 +47,30 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			VisualApplet status = OpenStatus(2, 1);
 
 			Assert.Null(((TextButton)status.FindControl("tbZoomMsg")).Text);
+		}
+
+		[Fact]
+		public void StartCaseErrorsListOneRowPerError()
+		{
+			Hashtable[] errors = { new Hashtable(), new Hashtable(), new Hashtable() };
+			AddError(errors, CreateCodeEnforcementApplet.eValidationErrors.CaseTypeError, "Case type is required", "");
+			AddError(errors, CreateCodeEnforcementApplet.eValidationErrors.PrimarySiteError, "Parcel is required", "12-345");
+
+			VisualApplet startErrors = host.OpenApplet("StartCaseErrorsApplet", null, null, new object[] { "parcel", errors });
+
+			GridState rows = ((Grid)startErrors.FindControl("gdErrors")).State;
+			Assert.Equal(2, rows.Rows.Count);
+			Assert.Equal("Case Type", rows.Rows[0].Cells["colError"].Value);
+			Assert.Equal("Primary parcel", rows.Rows[1].Cells["colError"].Value);
+			Assert.Equal("Parcel is required: 12-345", rows.Rows[1].Cells["colDescription"].Value);
+		}
+
+		private static void AddError(Hashtable[] errors, CreateCodeEnforcementApplet.eValidationErrors error, string message, string extra)
+		{
+			int row = errors[0].Count;
+			errors[0][row] = error;
+			errors[1][row] = message;
+			errors[2][row] = extra;
 		}
 
 		private VisualApplet OpenStatus(int caseKey, int zoomKey)

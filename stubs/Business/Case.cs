@@ -1,30 +1,265 @@
 // Stands in for the Welririx platform, which these machines don't have: the Code Enforcement case
-// business component (Welririx.CDR.CodeEnforcement.Case), a record of the in-memory store.
+// business component (Welririx.CDR.CodeEnforcement.Case), a record of the in-memory store with its
+// contacts, sites and details.
+using System;
+using System.Linq;
+using Welririx.AssetManagement;
+using Welririx.AssetManagement.Building;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.CRM;
+using Welririx.Property;
 
 namespace Welririx.CDR.CodeEnforcement
 {
-	public interface ICase
+	public interface ICaseBase
+	{
+		ICaseType CaseType { get; set; }
+	}
+
+	public interface ICase : ICaseBase, ICommonApplication, IComponent, IReadOnlyComponent
 	{
 		int CaseKey { get; set; }
 		string CaseNumber { get; set; }
-		ICaseType CaseType { get; }
-		Result LoadByKey();
+		bool AutoLoad { get; set; }
+		bool ProcessCollectionsRecursively { get; set; }
+		IApplication Application { get; }
+		IComponentCode CaseInfoStatus { get; set; }
+		IComponentCode CaseGroup { get; set; }
+		IComponentCode Priority { get; set; }
+		IComponentCode Source { get; set; }
+		IComponentCode ResolutionCode { get; set; }
+		string CaseName { get; set; }
+		string Comments { get; set; }
+		string Location { get; set; }
+		DateTime ExpireDateTime { get; set; }
+		int GroupKey { get; set; }
+		IAddress Address { get; set; }
+		IParcel Parcel { get; set; }
+		IPropertyInformation Property { get; set; }
+		IAsset Asset { get; set; }
+		IFloorDetail BuildingFloor { get; }
+		IRoomDetail BuildingRoom { get; }
+		double LinearFromFeet { get; set; }
+		double LinearToFeet { get; set; }
+		double LinearFromMeters { get; set; }
+		double LinearToMeters { get; set; }
+		double XCoordinate { get; set; }
+		double YCoordinate { get; set; }
+		string PropertyConveyance { get; set; }
+		string PropertyCraneDerrick { get; set; }
+		string PropertyEquipment { get; set; }
+		string PropertyFacade { get; set; }
+		string PropertyMaterial { get; set; }
+		string PropertyOccupancy { get; set; }
+		string PropertyVessel { get; set; }
+		bool IsCaseAffected { get; set; }
+		bool IsBuildingApplicationAffected { get; set; }
+		bool IsLicenseAffected { get; set; }
+		bool IsPlanningApplicationAffected { get; set; }
+		bool IsProjectApplicationAffected { get; set; }
+		bool IsUseApplicationAffected { get; set; }
+		ICaseContactCollection CaseContacts { get; }
+		ICaseContactCollection OtherContacts { get; }
+		IAssociatedPropertyCollection AssociatedProperties { get; }
+		IAssociatedPropertyCollection AssociatedSites { get; }
+		IAssociatedPropertyCollection LinkedSites { get; }
+		ICaseDetailCollection Details { get; }
+		Result CopyFrom(IServiceRequest serviceRequest);
+		Result AddCase();
+		Result AddCase(int serviceRequestNumber);
+		Result AddStartCaseDetails();
+		Result ProcessesDataMiners(string moniker, string flag);
+		Result FillLinkedProperties();
+		Result FillAssociatedProperties();
+		Result FillPrimarySiteCurrentOwners();
+		Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key);
+		Result isAssocPropADuplicate(IAssociatedProperty property);
+		Result CheckInDatabase();
+		Result ClearAgencyChildren();
 	}
 
 	public class Case : Component, ICase
 	{
-		private readonly CaseType caseType = new CaseType();
+		private CaseType caseType = new CaseType();
+		private readonly CaseContactCollection caseContacts = new CaseContactCollection();
+		private readonly CaseContactCollection otherContacts = new CaseContactCollection();
+		private readonly AssociatedPropertyCollection associatedProperties = new AssociatedPropertyCollection();
+		private readonly AssociatedPropertyCollection linkedSites = new AssociatedPropertyCollection();
+		private readonly CaseDetailCollection details = new CaseDetailCollection();
+		private readonly CDRApplication application = new CDRApplication();
 
-		public int CaseKey { get; set; }
-		public string CaseNumber { get; set; }
-		public int CaseTypeKey { get { return caseType.CaseTypeKey; } set { caseType.CaseTypeKey = value; } }
-		public ICaseType CaseType { get { return caseType; } }
+		public int CaseKey { get; set; } = 1;
+		public string CaseNumber { get; set; } = "";
+		public bool ProcessCollectionsRecursively { get; set; }
+		public IApplication Application { get { application.ApplicationKey = CaseKey; return application; } }
+		public ICaseType CaseType { get { return caseType; } set { caseType = (CaseType)value; } }
+		public IComponentCode CaseInfoStatus { get; set; } = new CodeItem();
+		public IComponentCode CaseGroup { get; set; } = new CodeItem();
+		public IComponentCode Priority { get; set; } = new CodeItem();
+		public IComponentCode Source { get; set; } = new CodeItem();
+		public IComponentCode ResolutionCode { get; set; } = new CodeItem();
+		public string CaseName { get; set; } = "";
+		public string Comments { get; set; } = "";
+		public string Location { get; set; } = "";
+		public DateTime ExpireDateTime { get; set; }
+		public int GroupKey { get; set; }
+		public IAddress Address { get; set; } = new Welririx.Property.Address();
+		public IParcel Parcel { get; set; } = new Parcel();
+		public IPropertyInformation Property { get; set; } = new PropertyInformation();
+		public IAsset Asset { get; set; } = new Asset();
+		public IFloorDetail BuildingFloor { get; } = new FloorDetail();
+		public IRoomDetail BuildingRoom { get; } = new RoomDetail();
+		public double LinearFromFeet { get; set; }
+		public double LinearToFeet { get; set; }
+		public double LinearFromMeters { get; set; }
+		public double LinearToMeters { get; set; }
+		public double XCoordinate { get; set; }
+		public double YCoordinate { get; set; }
+		public string PropertyConveyance { get; set; } = "";
+		public string PropertyCraneDerrick { get; set; } = "";
+		public string PropertyEquipment { get; set; } = "";
+		public string PropertyFacade { get; set; } = "";
+		public string PropertyMaterial { get; set; } = "";
+		public string PropertyOccupancy { get; set; } = "";
+		public string PropertyVessel { get; set; } = "";
+		public bool IsCaseAffected { get; set; }
+		public bool IsBuildingApplicationAffected { get; set; }
+		public bool IsLicenseAffected { get; set; }
+		public bool IsPlanningApplicationAffected { get; set; }
+		public bool IsProjectApplicationAffected { get; set; }
+		public bool IsUseApplicationAffected { get; set; }
+		public int ServiceRequestNumber { get; set; }
+		public ICaseContactCollection CaseContacts { get { return caseContacts; } }
+		public ICaseContactCollection OtherContacts { get { return otherContacts; } }
+		public IAssociatedPropertyCollection AssociatedProperties { get { return associatedProperties; } }
+		public IAssociatedPropertyCollection AssociatedSites { get { return associatedProperties; } }
+		public IAssociatedPropertyCollection LinkedSites { get { return linkedSites; } }
+		public ICaseDetailCollection Details { get { return details; } }
+		public ICommonApplicationType CommonApplicationType { get { return caseType; } }
+		public IComponentCollection Applicants { get { return caseContacts; } }
 
-		protected override Result OnLoaded()
+		/// <summary>Loads the case's lists: contacts, associated sites, details.</summary>
+		protected override void OnLoaded()
 		{
-			return caseType.LoadByKey();
+			caseContacts.LoadWhere("Case", CaseKey);
+			associatedProperties.LoadWhere("Case", CaseKey);
+			details.LoadWhere("Case", CaseKey);
+		}
+
+		/// <summary>Takes over what a service request says of the place and the complaint.</summary>
+		public Result CopyFrom(IServiceRequest serviceRequest)
+		{
+			Welririx.CRM.ServiceRequest request = (Welririx.CRM.ServiceRequest)serviceRequest;
+			Address.AddressKey = request.Address.AddressKey;
+			Location = request.Location;
+			Comments = request.Comments;
+			ServiceRequestNumber = request.ServiceRequestNumber;
+			return Result.Success;
+		}
+
+		/// <summary>Adds the case to the store: the next key, a case number, the open status, and its contacts, sites and details.</summary>
+		public Result AddCase()
+		{
+			if (CaseType.CaseTypeKey <= 1)
+				return new Result(1, ResultSeverity.Error, "The case has no case type");
+			AddRecord();
+			CaseNumber = "CE" + DateTime.Today.Year + "-" + CaseKey.ToString("0000");
+			if (CaseInfoStatus.Code.Length == 0)
+				CaseInfoStatus.Code = "OPEN";
+			UpdateRecord();
+			foreach (CaseContact contact in caseContacts)
+			{
+				contact.Case = this;
+				contact.Add();
+			}
+			foreach (AssociatedProperty site in associatedProperties)
+			{
+				site.Case = this;
+				site.AddAssociatedProperty();
+			}
+			foreach (CaseDetail detail in details)
+			{
+				detail.Case = this;
+				detail.AddCaseDetail();
+			}
+			return Result.Success;
+		}
+
+		public Result AddCase(int serviceRequestNumber)
+		{
+			ServiceRequestNumber = serviceRequestNumber;
+			return AddCase();
+		}
+
+		/// <summary>Adds a detail for each of the case type's details that start case shows and the case lacks.</summary>
+		public Result AddStartCaseDetails()
+		{
+			foreach (CaseDetailType type in CaseType.CaseDetailTypes)
+				if (type.IsShownInStartCase && !details.Any(d => d.CaseDetailType.CaseDetailTypeKey == type.CaseDetailTypeKey))
+				{
+					CaseDetail detail = new CaseDetail();
+					detail.CaseDetailType.CaseDetailTypeKey = type.CaseDetailTypeKey;
+					detail.CaseDetailType.LoadByKey();
+					details.Add(detail);
+				}
+			return Result.Success;
+		}
+
+		/// <summary>Data miners fill details from outside sources; none are set up here.</summary>
+		public Result ProcessesDataMiners(string moniker, string flag) { return Result.Success; }
+
+		/// <summary>The sites linked to the primary site: the records of the store that link to it.</summary>
+		public Result FillLinkedProperties()
+		{
+			return linkedSites.LoadWhere("LinkedAddress", Address.AddressKey);
+		}
+
+		public Result FillAssociatedProperties() { return associatedProperties.LoadWhere("Case", CaseKey); }
+
+		public Result FillPrimarySiteCurrentOwners()
+		{
+			return Address.AddressKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Address, Address.AddressKey)
+				: Parcel.ParcelKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Parcel, Parcel.ParcelKey)
+				: FillPrimarySiteCurrentOwners(ApplicationSiteOption.Property, Property.PropertyKey);
+		}
+
+		/// <summary>Adds the owners of the site (its contact links in the store) as property-owner contacts.</summary>
+		public Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key)
+		{
+			foreach (System.Data.DataRow link in Store.Rows("SiteOwner", siteOption.ToString(), key))
+			{
+				CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true };
+				owner.Contact.ContactKey = Converter.CastToInt(link["Contact"]);
+				owner.Contact.LoadByKey();
+				caseContacts.Add(owner);
+			}
+			return Result.Success;
+		}
+
+		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success).</summary>
+		public Result isAssocPropADuplicate(IAssociatedProperty property)
+		{
+			bool duplicate = associatedProperties.Any(p => p != property && p.Type == property.Type && Store.Format(p.SiteKey) == Store.Format(((AssociatedProperty)property).SiteKey));
+			return duplicate ? Result.Success : Result.NoDataFound;
+		}
+
+		public Result CheckInDatabase() { return LoadByKey(); }
+
+		public Result GetPrimaryApplicant(ref ICommonApplicant applicant)
+		{
+			applicant = caseContacts.FirstOrDefault(c => c.IsPrimaryContact);
+			return Result.Success;
 		}
 	}
+
+	/// <summary>The cases of the store, loaded by a where-collection.</summary>
+	public interface ICaseCollection : IComponentCollection
+	{
+		bool AutoPage { get; set; }
+		int MaxRecords { get; set; }
+		Result Load(object parent, Welririx.Core.Data.DBOperativeCollection where, Welririx.Core.Data.DBOperativeCollection sort, bool recursive, bool readOnly);
+	}
+
+	public class CaseCollection : ComponentCollection<Case>, ICaseCollection { }
 }

@@ -2,7 +2,7 @@ using System;
 using Welririx.CDR;
 
 using Welririx.Core;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.VisualApplets;

@@ -1,3 +1,5 @@
+using Label = Welririx.UI.Web.Controls.Label;
+using Button = Welririx.UI.Web.Controls.Button;
 using System;
 using System.Xml;
 using System.Xml.XPath;

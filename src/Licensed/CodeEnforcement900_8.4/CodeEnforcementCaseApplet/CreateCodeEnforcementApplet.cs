@@ -1,3 +1,4 @@
+using IComponent = Welririx.Core.Business.IComponent;
 using System;
 using System.Collections;
 using System.Collections.Generic;

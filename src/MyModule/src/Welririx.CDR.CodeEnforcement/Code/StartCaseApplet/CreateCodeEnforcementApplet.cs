@@ -264,14 +264,6 @@ namespace Welririx.CDR.CodeEnforcement
             ValidationErrorList[2].Add(ndx, desc);
         }
 
-        enum eValidationErrors
-        {
-            PrimarySiteError,
-            AssociatedSiteError,
-            ConstraintError,
-            PrimaryContactError
-        }
-
         private bool CheckConstraintOnCaseInformationTab(Hashtable[] ValidationErrorList, ICase oCase, ref Result res)
         {
             bool retVal = true;

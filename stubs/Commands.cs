@@ -1,0 +1,54 @@
+// Stands in for the Welririx platform, which these machines don't have: the commands an applet
+// gives its page for the browser. The host keeps them on the page and prints them.
+using System.Linq;
+using Welririx.Core;
+
+namespace Welririx.UI.Web
+{
+	public class Command
+	{
+		private readonly object[] args;
+
+		public Command(params object[] args) { this.args = args; }
+
+		public override string ToString()
+		{
+			return GetType().Name + "(" + string.Join(", ", args.Select(Host.Show)) + ")";
+		}
+	}
+
+	public class CmdShowTab : Command { public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { } }
+	public class CmdSetCurrentTab : Command { public CmdSetCurrentTab(string tabPane, string tabPage) : base(tabPane, tabPage) { } }
+	public class CmdFillTab : Command { public CmdFillTab(params object[] args) : base(args) { } }
+	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
+	public class CmdSetActionButtonAttribute : Command { public CmdSetActionButtonAttribute(params object[] args) : base(args) { } }
+	public class CmdSetActionButtonCommandsVisibility : Command { public CmdSetActionButtonCommandsVisibility(params object[] args) : base(args) { } }
+	public class CmdSetInternalButtonDisabled : Command { public CmdSetInternalButtonDisabled(params object[] args) : base(args) { } }
+	public class CmdModifyGrid : Command { public CmdModifyGrid(string grid) : base(grid) { } }
+	public class CmdSetFocus : Command { public CmdSetFocus(string id) : base(id) { } }
+	public class CmdSetMapDrawerID : Command { public CmdSetMapDrawerID(string id, string key, object user) : base(id, key) { } }
+	public class CmdSetGroupTitle : Command { public CmdSetGroupTitle(string id, string title) : base(id, title) { } }
+	public class CmdRenderScript : Command { public CmdRenderScript(string script) : base(script) { } }
+	public class CmdSwapView : Command { public CmdSwapView(params object[] args) : base(args) { } }
+	public class CmdSwapAgencyView : Command { public CmdSwapAgencyView(params object[] args) : base(args) { } }
+
+	public class CmdSetValidationMsg : Command
+	{
+		public CmdSetValidationMsg(string controlId, object message) : base(controlId, message) { ControlId = controlId; }
+		public string ControlId { get; private set; }
+		public bool FieldLevel { get; set; }
+	}
+
+	public class CmdShowMessageBox : Command
+	{
+		public enum MessageBoxType { Info, Warning, WARNING = Warning, Critical, Question, YesNo }
+		public enum MessageBoxButton { Ok, OkCancel, Yes, No }
+		public CmdShowMessageBox(params object[] args) : base(args) { }
+	}
+}
+
+namespace Welririx.UI.Web.Controls
+{
+	public class CmdSetControlAttribute : Command { public CmdSetControlAttribute(string id, string attribute, object value) : base(id, attribute, value) { } }
+	public class CmdRemoveDropDownSelection : Command { public CmdRemoveDropDownSelection(string id, string item) : base(id, item) { } }
+}

@@ -1,0 +1,195 @@
+// Stands in for the Welririx platform, which these machines don't have: the where-collections of the
+// data layer (an operand compares the value at a property path with a value) and the pagers that
+// hand a result table to a grid.
+using System.Collections;
+using System.Linq;
+using System.Collections.Generic;
+using System.Data;
+using System.Text;
+
+namespace Welririx.Core.Data
+{
+	/// <summary>Every spelling of a comparison that the module uses; spellings of one meaning share a value.</summary>
+	public enum ComparisonOperator
+	{
+		Equals = 0, Equal = 0, EqualsTo = 0, EQUAL_TO = 0, Eq = 0, OP_EQ = 0,
+		Contains = 1, Like = 2, In = 3, NotIn = 4,
+		Greater = 5, GreaterThan = 5, OP_GREATER_THAN = 5, GTEqual = 6,
+		LessEqual = 7, LesserEqual = 7, OP_LESS_THAN_OR_EQUAL = 7,
+		Is = 8, IS = 8, IsNull = 8, OP_IS_NULL = 8, LeftOuterJoin = 9
+	}
+
+	public enum Concatinator { None = 0, And = 1, Or = 2, OR = 2, OP = 2 }
+
+	public enum OrderByDirection { Ascending, Descending }
+
+	public enum UnionType { Union }
+
+	/// <summary>One part of a where-collection.</summary>
+	public abstract class DBOperative
+	{
+		public Concatinator Concatinator { get; set; }
+	}
+
+	/// <summary>Names a column of a package's table ("CDR.CodeEnforcement", "CASEINFO.APCASEKEY").</summary>
+	public class IDOperative : DBOperative
+	{
+		public IDOperative(string package, string column)
+		{
+			Package = package;
+			Path = column;
+		}
+		public string Package { get; private set; }
+		public string Path { get; private set; }
+	}
+
+	/// <summary>Compares the value at a property path ("Case.CaseContacts.ContactType") with a value, or orders by it.</summary>
+	public class IDOperativeByCommonID : IDOperative
+	{
+		public IDOperativeByCommonID(string package, string path, ComparisonOperator comparison, object value) : base(package, path)
+		{
+			Comparison = comparison;
+			Value = value;
+		}
+
+		public IDOperativeByCommonID(string package, string path, OrderByDirection direction) : base(package, path)
+		{
+			OrderBy = direction;
+		}
+
+		public ComparisonOperator Comparison { get; private set; }
+		public object Value { get; private set; }
+		public OrderByDirection? OrderBy { get; private set; }
+
+		public bool Matches(object component)
+		{
+			string[] steps = Path.Split('.');
+			return Matches(component, steps, component.GetType().Name == steps[0] || steps.Length > 1 ? 1 : 0);
+		}
+
+		private bool Matches(object current, string[] steps, int step)
+		{
+			if (current is IEnumerable && !(current is string))
+			{
+				foreach (object element in (IEnumerable)current)
+					if (Matches(element, steps, step))
+						return true;
+				return false;
+			}
+			if (step < steps.Length)
+				return current != null && Matches(Welririx.Core.Business.Store.GetPath(current, steps[step]), steps, step + 1);
+			return Compare(current);
+		}
+
+		/// <summary>Compares a value read from a component with the operand's value, as text without case
+		/// (numbers and dates by their order), each comparison doing what its name says.</summary>
+		private bool Compare(object actual)
+		{
+			string text = Welririx.Core.Business.Store.Format(actual) ?? "";
+			object value = actual is System.Enum && Value is string ? System.Enum.Parse(actual.GetType(), (string)Value, true) : Value;
+			string wanted = Welririx.Core.Business.Store.Format(value) ?? "";
+			switch (Comparison)
+			{
+				case ComparisonOperator.Equals:
+					return string.Equals(text.Trim(), wanted.Trim(), System.StringComparison.OrdinalIgnoreCase);
+				case ComparisonOperator.Contains:
+					return text.IndexOf(wanted, System.StringComparison.OrdinalIgnoreCase) >= 0;
+				case ComparisonOperator.Like:
+					return System.Text.RegularExpressions.Regex.IsMatch(text, "^" + System.Text.RegularExpressions.Regex.Escape(wanted).Replace("%", ".*").Replace("\\*", ".*") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				case ComparisonOperator.In:
+				case ComparisonOperator.NotIn:
+					bool found = ((IEnumerable)(Value as IEnumerable ?? wanted.Split(','))).Cast<object>().Any(v => string.Equals(Welririx.Core.Business.Store.Format(v).Trim(), text.Trim(), System.StringComparison.OrdinalIgnoreCase));
+					return Comparison == ComparisonOperator.In ? found : !found;
+				case ComparisonOperator.Is:
+					return text.Length == 0 || (actual is System.DateTime && (System.DateTime)actual == System.DateTime.MinValue);
+				case ComparisonOperator.LeftOuterJoin:
+					return true;
+				default:
+					int order = Order(actual, text, wanted);
+					return Comparison == ComparisonOperator.Greater ? order > 0 : Comparison == ComparisonOperator.GTEqual ? order >= 0 : order <= 0;
+			}
+		}
+
+		private int Order(object actual, string text, string wanted)
+		{
+			if (actual is System.DateTime)
+				return ((System.DateTime)actual).CompareTo(Value is System.DateTime ? (System.DateTime)Value : System.DateTime.Parse(wanted));
+			double a, b;
+			if (double.TryParse(text, out a) && double.TryParse(wanted, out b))
+				return a.CompareTo(b);
+			return string.Compare(text, wanted, System.StringComparison.OrdinalIgnoreCase);
+		}
+	}
+
+	/// <summary>A where-collection nested in another, joined to its neighbours by the concatinator.</summary>
+	public class IDOpNestCollection : DBOperative
+	{
+		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator outer, Concatinator inner)
+		{
+			Operatives = operatives;
+			Concatinator = outer;
+			Inner = inner;
+		}
+		public DBOperativeCollection Operatives { get; private set; }
+		public Concatinator Inner { get; private set; }
+	}
+
+	public class DBOperativeCollection : IEnumerable
+	{
+		/// <summary>Tells whether a component meets the where-collection: each operand is read at its property
+		/// path from the component (the path's first step names the component); a list on the path meets
+		/// the operand when any of its elements does; operands join by their concatinators, left to right.</summary>
+		public bool Matches(object component)
+		{
+			bool? result = null;
+			foreach (DBOperative operative in operatives)
+			{
+				IDOperativeByCommonID compare = operative as IDOperativeByCommonID;
+				IDOpNestCollection nest = operative as IDOpNestCollection;
+				if ((compare == null || compare.OrderBy != null) && nest == null)
+					continue;
+				bool match = nest != null ? nest.Operatives.Matches(component) : compare.Matches(component);
+				result = result == null ? match : operative.Concatinator == Concatinator.Or ? result.Value || match : result.Value && match;
+			}
+			return result ?? true;
+		}
+
+		private readonly List<DBOperative> operatives = new List<DBOperative>();
+
+		public void Add(DBOperative operative) { operatives.Add(operative); }
+		public void RemoveAt(int index) { operatives.RemoveAt(index); }
+		public int Count { get { return operatives.Count; } }
+		public DBOperative this[int index] { get { return operatives[index]; } }
+		public IEnumerator GetEnumerator() { return operatives.GetEnumerator(); }
+	}
+
+	/// <summary>Gathers the tables a search joins.</summary>
+	public class SqlBuilder
+	{
+		private readonly StringBuilder text = new StringBuilder();
+		public readonly List<string> Tables = new List<string>();
+
+		public SqlBuilder(object provider) { }
+		public void AddTableToQuery(string package, string path) { Tables.Add(path); }
+		public SqlBuilder Append(string part) { text.Append(part); return this; }
+		public override string ToString() { return text.ToString(); }
+	}
+}
+
+namespace Welririx.Core.Data.Paging
+{
+	/// <summary>Hands a result table to a grid, page by page.</summary>
+	public class DataTablePager
+	{
+		public DataTablePager(DataTable table) { DataTable = table; }
+		public DataTable DataTable { get; private set; }
+		public DataRowCollection Rows { get { return DataTable.Rows; } }
+	}
+
+	public class DataSetPager
+	{
+		public DataSetPager(DataSet set) { DataSet = set; }
+		public DataSet DataSet { get; private set; }
+		public DataTableCollection Tables { get { return DataSet.Tables; } }
+	}
+}
