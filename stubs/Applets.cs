@@ -29,7 +29,7 @@ namespace Welririx.UI.Web
 	}
 
 	/// <summary>The business components an applet holds, by ID.</summary>
-	public class ComponentList : IEnumerable
+	public class ComponentList : IEnumerable<object>
 	{
 		private readonly Dictionary<string, object> components = new Dictionary<string, object>();
 
@@ -42,7 +42,8 @@ namespace Welririx.UI.Web
 		public void Remove(string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
-		public IEnumerator GetEnumerator() { return components.Values.GetEnumerator(); }
+		public IEnumerator<object> GetEnumerator() { return components.Values.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	/// <summary>Binds a page of the applet to a component of its CompList.</summary>
@@ -61,17 +62,16 @@ namespace Welririx.UI.Web
 
 	public class BusObjPageCollection : List<BusObjPageItem> { }
 
-	/// <summary>What an applet sees of the framework around it: the user and the session.</summary>
-	public class AppletContext
+	/// <summary>What an applet sees of the framework around it: the user, the session, its instance.</summary>
+	public class Context
 	{
-		internal Host Host;
-		public WelririxUser CurrentUser { get { return Host.User; } }
-		public Hashtable Session { get { return Host.Session; } }
+		public WelririxUser CurrentUser { get { return Host.Current.User; } }
+		public Hashtable Session { get { return Host.Current.Session; } }
+		public string InstanceId { get; protected set; }
 	}
 
-	/// <summary>The request an applet answers: the control that raised it, the session, the values of
-	/// the controls of the view.</summary>
-	public class VisualContext
+	/// <summary>The request an applet answers: the control that raised it, the values of the controls of the view.</summary>
+	public class VisualContext : Context
 	{
 		internal VisualApplet Applet;
 
@@ -91,11 +91,9 @@ namespace Welririx.UI.Web
 		}
 
 		public string SourceID { get; set; }
-		public string InstanceId { get; private set; }
 		public string Moniker { get; private set; }
 		public object Data { get; set; }
 		public Page Page { get; private set; }
-		public Hashtable Session { get { return Host.Current.Session; } }
 
 		/// <summary>The value of every control of the applet's view, by control ID.</summary>
 		public IDictionary ControlValues
@@ -121,27 +119,41 @@ namespace Welririx.UI.Web
 		internal readonly Dictionary<string, object> Properties = new Dictionary<string, object>();
 	}
 
-	/// <summary>The base of every applet: lifecycle, state, components, views and child applets.</summary>
-	public abstract class VisualApplet
+	/// <summary>The base of every applet: its state.</summary>
+	public abstract class Applet
+	{
+		public readonly Dictionary<string, object> State = new Dictionary<string, object>();
+
+		public void SaveStateValue(string key, object value) { State[key] = value; }
+		public object GetStateValue(string key) { object v; return State.TryGetValue(key, out v) ? v : null; }
+		public T GetStateValue<T>(string key) { object v = GetStateValue(key); return v is T ? (T)v : default(T); }
+		public void ClearStateValue(string key) { State.Remove(key); }
+	}
+
+	/// <summary>The base of every visual applet: lifecycle, components, views and child applets.</summary>
+	public abstract class VisualApplet : Applet
 	{
 		internal Host Host;
 		internal VisualApplet Parent;
 		internal EventDelegate Callback;
 		internal string PendingView;
-		public readonly Dictionary<string, object> State = new Dictionary<string, object>();
 		private readonly ComponentList compList = new ComponentList();
 		private VisualContext context;
 		private readonly List<VisualDelegate> childDelegates = new List<VisualDelegate>();
 
 		public Page Page { get; internal set; }
 		public ComponentList CompList { get { return compList; } }
-		public AppletContext Context { get { return new AppletContext { Host = Host }; } }
+		public Context Context { get { return VContext; } }
 		public VisualContext VContext { get { return context ?? (context = new VisualContext(this)); } }
 		public WelririxUser CurrentUser { get { return Host.User; } }
 		public string PagePath { get { return "/CodeEnforcement"; } }
 		protected virtual string PageUrl { get { return null; } }
 		public List<VisualDelegate> ChildDelegates { get { return childDelegates; } }
-		public VisualDelegate ParentDelegate { get { return Parent == null ? null : Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this); } }
+		/// <summary>The applet that opened this one as its child (null for one the user opened).</summary>
+		public VisualDelegate ParentDelegate
+		{
+			get { return Parent == null ? null : new VisualDelegate { Applet = Parent, Moniker = Parent.GetType().FullName, AppletID = Parent.VContext.InstanceId }; }
+		}
 		public bool IsClean { get; set; }
 		public bool PerformToWindow { get; set; }
 		public bool InViewPage { get { return Page != null; } }
@@ -181,10 +193,6 @@ namespace Welririx.UI.Web
 		public object NewComponent(string moniker, object user) { return ServerApplication.NewComponent(moniker, null, user); }
 		public T NewComponent<T>() { return (T)Welririx.Core.Business.Store.NewComponent(typeof(T)); }
 
-		public void SaveStateValue(string key, object value) { State[key] = value; }
-		public object GetStateValue(string key) { object v; return State.TryGetValue(key, out v) ? v : null; }
-		public T GetStateValue<T>(string key) { object v = GetStateValue(key); return v is T ? (T)v : default(T); }
-		public void ClearStateValue(string key) { State.Remove(key); }
 
 		/// <summary>Sets a value by its bind path ("Case.Address.AddressKey") on the components of the CompList.</summary>
 		public Result SetComponentProperty(string bind, object value)
@@ -261,13 +269,40 @@ namespace Welririx.UI.Web
 			return Host.OpenApplet(moniker, null, null, args ?? new object[] { null }) != null ? Result.Success : Result.NoDataFound;
 		}
 
-		/// <summary>Adds a child applet inside a container of this applet's view.</summary>
+		/// <summary>Adds a child applet inside a container of this applet's view: an applet of this assembly
+		/// shows its view there; one of another part of the product is a plain stand-in.</summary>
 		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool visible, bool readOnly)
 		{
 			VisualDelegate child = new VisualDelegate { Moniker = moniker, Bind = bind, ContainerID = containerId, AppletID = moniker + "_" + containerId };
+			RemoveChild(child.AppletID);
 			ChildDelegates.Add(child);
 			Host.Print("child applet " + moniker + " in " + containerId + (bind == null ? "" : " bound to " + bind));
+			child.Applet = Host.Contain(this, moniker, containerId, key);
 			return Result.Success;
+		}
+
+		/// <summary>The instance of a child applet named by the context's applet ID.</summary>
+		public static Result GetAppletInstance(out VisualApplet applet, VisualContext context)
+		{
+			applet = Host.Current.Applets.SelectMany(a => a.ChildDelegates).Where(d => d.AppletID == context.InstanceId).Select(d => d.Applet).FirstOrDefault();
+			return applet == null ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>Adds the where-operations for what the user typed into this applet's view, under the prefix; none by default.</summary>
+		public virtual Result GetSearchParams(IDictionaryEnumerator controlValues, string package, string prefix, object tables, Welririx.Core.Data.DBOperativeCollection operatives, object joins, bool substitute)
+		{
+			return Result.Success;
+		}
+
+		public Result GetSearchParams(string package, string prefix, object tables, Welririx.Core.Data.DBOperativeCollection operatives, object joins, bool substitute)
+		{
+			return GetSearchParams(VContext.ControlValues.GetEnumerator(), package, prefix, tables, operatives, joins, substitute);
+		}
+
+		/// <summary>Calls a public method of the parent applet.</summary>
+		public Result CallParentDelegate(string method, params object[] args)
+		{
+			return Parent == null ? Result.NoDataFound : Host.Call(Parent, method, args ?? new object[0]);
 		}
 
 		public VisualDelegate FindChild(string moniker) { return ChildDelegates.FirstOrDefault(d => d.Moniker == moniker); }
@@ -275,9 +310,12 @@ namespace Welririx.UI.Web
 		public void RemoveChild(string appletId) { ChildDelegates.RemoveAll(d => d.AppletID == appletId); }
 		public Result ValidateChildApplets() { return Result.Success; }
 
+		/// <summary>A property of a child (or parent) applet; of a stand-in child, what was last given to it under that name.</summary>
 		public object GetDelegateProperty(VisualDelegate child, string name)
 		{
 			object value;
+			if (child != null && child.Applet != null && child.Applet.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+				return child.Applet.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(child.Applet);
 			return child != null && child.Properties.TryGetValue(name, out value) ? value : null;
 		}
 
@@ -312,10 +350,18 @@ namespace Welririx.UI.Web
 		public T FindControl<T>(string id) where T : System.Web.UI.Control { return FindControl(id) as T; }
 		public string GetDecoratedName(string name) { return name; }
 
+		/// <summary>The ID of the control of the view whose ID ends with the name.</summary>
+		public string GetControlName(string name)
+		{
+			System.Web.UI.Control control = Host.Controls(Page).FirstOrDefault(c => c.ID.EndsWith(name));
+			return control == null ? name : control.ID;
+		}
+
 		public object GetControlValue(string id) { return Host.ValueOf(FindControl(id)); }
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
 		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part))); }
 		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
+		public T GetControlValContaining<T>(string part) { object v = GetControlValueContaining(part); return v is T ? (T)v : default(T); }
 
 		public Result SetControlValue(string id, object value)
 		{
@@ -375,8 +421,16 @@ namespace Welririx.UI.Web
 		protected virtual Result LoadPrimaryComponent() { return Result.Success; }
 	}
 
-	/// <summary>An applet whose view is a browser's detail pane.</summary>
-	public abstract class BrowserDetailApplet : ChildVisualApplet { }
+	/// <summary>An applet whose view is a browser's detail pane, showing the record of PrimaryKey.</summary>
+	public abstract class BrowserDetailApplet : ChildVisualApplet
+	{
+		public int PrimaryKey { get; set; }
+
+		public virtual Result InitViewEx(object key, string id)
+		{
+			return SetViewPage(PageUrl);
+		}
+	}
 
 	/// <summary>An applet that runs as one task of a batch (the next-state task).</summary>
 	public interface ITaskApplet { }

@@ -39,9 +39,14 @@ namespace Welririx.UI.Web.Controls
 
 	public class InfoViewerPage : Page { }
 
+	/// <summary>The page that holds a search's view.</summary>
+	public class CustomSearch : Page { }
+
 	/// <summary>A control that shows one value: the shell types into it and the applet reads it back.</summary>
 	public class ValueControl : WebControl
 	{
+		/// <summary>The property path the markup binds the control to.</summary>
+		public string Bind { get; set; }
 		public virtual string Text { get; set; }
 		public object Value { get; set; }
 		public bool ReadOnly { get; set; }
@@ -183,7 +188,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				get
 				{
-					GridCell cell = Find(c => c.Column.ID == columnId);
+					GridCell cell = Find(c => c.Column.ID == columnId || c.Column.Bind == columnId);
 					if (cell == null)
 						Add(cell = new GridCell { Column = new GridColumn { ID = columnId } });
 					return cell;
@@ -199,6 +204,9 @@ namespace Welririx.UI.Web.Controls
 
 		public string ID { get; set; }
 		public readonly List<GridRow> Rows = new List<GridRow>();
+
+		/// <summary>The database's name of the column a bind path reads ("Case.CaseType.CaseType" is CASETYPE).</summary>
+		public static string DbName(string bind) { return bind.Substring(bind.LastIndexOf('.') + 1).ToUpperInvariant(); }
 		public readonly List<GridColumn> Columns = new List<GridColumn>();
 		public readonly List<object> SelectedKeys = new List<object>();
 		public readonly List<GridRow> AddedRows = new List<GridRow>();
@@ -224,16 +232,23 @@ namespace Welririx.UI.Web.Controls
 			return row;
 		}
 
-		/// <summary>Adds a row for each row of the table, keyed by the primary column (else the first).</summary>
+		/// <summary>Adds a row for each row of the table, keyed by the primary column (else the first); each
+		/// cell goes under the grid column bound to it (else a column named as the table's).</summary>
 		public Result AddData(DataTable table, bool clear = false)
 		{
 			if (clear)
 				ClearData();
 			foreach (DataRow dataRow in table.Rows)
 			{
-				GridRow row = AddRow(dataRow[PrimaryColumn != null && table.Columns.Contains(PrimaryColumn) ? PrimaryColumn : table.Columns[0].ColumnName]);
+				object key = dataRow[PrimaryColumn != null && table.Columns.Contains(PrimaryColumn) ? PrimaryColumn : table.Columns[0].ColumnName];
+				int number;
+				GridRow row = AddRow(key is string && int.TryParse((string)key, out number) ? number : key);
 				foreach (DataColumn column in table.Columns)
-					row.Cells[column.ColumnName].Value = dataRow[column];
+				{
+					GridColumn gridColumn = Columns.FirstOrDefault(c => c.ID == column.ColumnName || (c.Bind != null && DbName(c.Bind) == column.ColumnName))
+						?? new GridColumn { ID = column.ColumnName };
+					row.Cells.Add(new GridCell { Column = gridColumn, Value = dataRow[column] });
+				}
 			}
 			return Result.Success;
 		}
@@ -276,7 +291,14 @@ namespace Welririx.UI.Web.Controls
 		public void ClearSelections() { SelectedKeys.Clear(); }
 		public Result Refresh() { return Result.Success; }
 		public Result Refresh(bool rebind) { return Result.Success; }
-		public List<object> GetSelectedList() { return SelectedRows.Select(r => r.Key).ToList(); }
+		/// <summary>The selected rows by key.</summary>
+		public System.Collections.Hashtable GetSelectedList()
+		{
+			System.Collections.Hashtable selected = new System.Collections.Hashtable();
+			foreach (GridRow row in SelectedRows)
+				selected[row.Key] = row;
+			return selected;
+		}
 		public void SetCellValue(object key, GridColumn column, object value) { Row(key).Cells[column.ID].Value = value; }
 		public void SetCellForeground(string key, string columnId, Color color) { }
 		public void SetRowForeground(string key, Color color) { }

@@ -128,20 +128,30 @@ namespace Welririx.UI.Web
 			string path = applet.PendingView;
 			applet.PendingView = null;
 			System.Web.UI.Control view = BuildView(path);
-			applet.Page = view as Page ?? new Page();
-			if (view != applet.Page)
-				applet.Page.Controls.Add(view);
-			Print("view " + path + " (" + view.GetType().Name + ")");
+			applet.Page = view as Page ?? HostPage(applet, view);
+			applet.Page.ViewPage = Path.GetFileName(path);
+			Print("view " + path + " (" + view.ID + ")");
 			Report(applet.RunInitialLoad(), "InitialLoad");
 		}
 
-		/// <summary>Creates a page or view by its file name as its code-behind class, with one stand-in
-		/// control for each control field it declares, and runs its OnInit and Load.</summary>
+		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>
+		private static Page HostPage(VisualApplet applet, System.Web.UI.Control view)
+		{
+			Page page = applet is Welririx.Search.SearchApplet ? new CustomSearch() : new Page();
+			System.Web.UI.HtmlControls.HtmlForm form = new System.Web.UI.HtmlControls.HtmlForm { ID = "Form1" };
+			page.Controls.Add(form);
+			form.Controls.Add(view);
+			return page;
+		}
+
+		/// <summary>Creates a page or view by its file name as its code-behind class (a subclass of it, as
+		/// ASP.NET compiles from the markup, where the class is abstract), with one stand-in control for each
+		/// control field it declares and each control its markup declares, and runs its OnInit and Load.</summary>
 		public System.Web.UI.Control BuildView(string path)
 		{
 			string name = Path.GetFileNameWithoutExtension(path);
 			Type type = Module.GetTypes().FirstOrDefault(t => t.Name == name && typeof(System.Web.UI.Control).IsAssignableFrom(t)) ?? typeof(Page);
-			System.Web.UI.Control view = (System.Web.UI.Control)Activator.CreateInstance(type);
+			System.Web.UI.Control view = (System.Web.UI.Control)Activator.CreateInstance(type.IsAbstract ? Concrete(type) : type);
 			view.ID = name;
 			for (Type t = type; t != typeof(Page) && t != typeof(System.Web.UI.UserControl); t = t.BaseType)
 			{
@@ -156,13 +166,79 @@ namespace Welririx.UI.Web
 					field.SetValue(view, control);
 				}
 			}
+			ReadMarkup(view, name);
 			typeof(System.Web.UI.Control).GetMethod("OnInit", Members).Invoke(view, new object[] { EventArgs.Empty });
 			typeof(System.Web.UI.Control).GetMethod("OnLoad", Members).Invoke(view, new object[] { EventArgs.Empty });
 			return view;
 		}
 
+		private static Type Concrete(Type type)
+		{
+			System.Reflection.Emit.AssemblyBuilder views = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Views"), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+			return views.DefineDynamicModule("Views").DefineType(type.Name + "_ascx", TypeAttributes.Public, type).CreateType();
+		}
+
+		/// <summary>Reads the view's markup (views/NAME.ascx or .aspx beside the assembly), where there is one:
+		/// each control tag gives the control of that ID its bind path, or adds it; grid columns join their grid.</summary>
+		private static void ReadMarkup(System.Web.UI.Control view, string name)
+		{
+			string folder = Path.Combine(Path.GetDirectoryName(new Uri(Module.CodeBase).LocalPath), "views");
+			string file = new[] { ".ascx", ".aspx" }.Select(e => Path.Combine(folder, name + e)).FirstOrDefault(File.Exists);
+			if (file == null)
+				return;
+			Grid grid = null;
+			foreach (System.Text.RegularExpressions.Match tag in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"<(/?)wx:(\w+)([^>]*)>"))
+			{
+				if (tag.Groups[1].Value == "/")
+				{
+					grid = tag.Groups[2].Value == "Grid" ? null : grid;
+					continue;
+				}
+				Dictionary<string, string> attributes = System.Text.RegularExpressions.Regex.Matches(tag.Groups[3].Value, "(\\w+)=\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>()
+					.ToDictionary(a => a.Groups[1].Value, a => a.Groups[2].Value, StringComparer.OrdinalIgnoreCase);
+				string id = attributes["id"];
+				System.Web.UI.Control control = Find(view, id);
+				if (control == null)
+				{
+					control = (System.Web.UI.Control)Activator.CreateInstance(Module.GetType("Welririx.UI.Web.Controls." + tag.Groups[2].Value) ?? typeof(ValueControl));
+					control.ID = id;
+					view.Controls.Add(control);
+				}
+				string bind;
+				if (attributes.TryGetValue("Bind", out bind))
+					control.GetType().GetProperty("Bind").SetValue(control, bind);
+				if (control is GridColumn && grid != null)
+					grid.Columns.Add((GridColumn)control);
+				if (control is Grid && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
+					grid = (Grid)control;
+			}
+		}
+
+		/// <summary>Creates a child applet of this assembly inside a container of its parent's view: its
+		/// start runs as a top applet's does, and its view shows in the container.</summary>
+		internal VisualApplet Contain(VisualApplet parent, string moniker, string containerId, object key)
+		{
+			Type type = Module.GetType(moniker);
+			if (type == null || Find(parent.Page, containerId) == null)
+				return null;
+			VisualApplet child = (VisualApplet)Activator.CreateInstance(type);
+			child.Host = this;
+			child.Parent = parent;
+			Report(child.RunSetDefaultValues(), "SetDefaultValues");
+			Report((Result)Invoke(child, "InitView", key == null ? new object[0] : new[] { key }), "InitView");
+			if (child.PendingView != null)
+			{
+				System.Web.UI.Control view = BuildView(child.PendingView);
+				child.PendingView = null;
+				Find(parent.Page, containerId).Controls.Add(view);
+				child.Page = parent.Page;
+				Report(child.RunInitialLoad(), "InitialLoad");
+			}
+			return child;
+		}
+
 		/// <summary>Finds a control by ID anywhere under a view.</summary>
-		public System.Web.UI.Control Find(System.Web.UI.Control root, string id)
+		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
 			if (root == null)
 				return null;
@@ -233,7 +309,7 @@ namespace Welririx.UI.Web
 		/// <summary>Calls the public method of that name whose parameters fit the arguments.</summary>
 		private static object Invoke(object target, string method, object[] args)
 		{
-			foreach (MethodInfo m in target.GetType().GetMethods().Where(m => m.Name == method))
+			foreach (MethodInfo m in target.GetType().GetMethods().Where(m => m.Name == method).OrderBy(m => Depth(target.GetType(), m.DeclaringType)))
 			{
 				object[] fitted = Fit(m.GetParameters(), args);
 				if (fitted == null)
@@ -248,6 +324,15 @@ namespace Welririx.UI.Web
 				}
 			}
 			throw new MissingMethodException(target.GetType().Name + " has no " + method + " for (" + string.Join(", ", args.Select(Show)) + ")");
+		}
+
+		/// <summary>How far up from the type the declaring type is: the most derived method goes first.</summary>
+		private static int Depth(Type type, Type declaring)
+		{
+			int depth = 0;
+			for (; type != null && type != declaring; type = type.BaseType)
+				depth++;
+			return depth;
 		}
 
 		private static object[] Fit(ParameterInfo[] parameters, object[] args)

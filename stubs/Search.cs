@@ -2,6 +2,7 @@
 // data layer (an operand compares the value at a property path with a value) and the pagers that
 // hand a result table to a grid.
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data;
@@ -19,7 +20,7 @@ namespace Welririx.Core.Data
 		Is = 8, IS = 8, IsNull = 8, OP_IS_NULL = 8, LeftOuterJoin = 9
 	}
 
-	public enum Concatinator { None = 0, And = 1, Or = 2, OR = 2, OP = 2 }
+	public enum Concatinator { None = 0, And = 1, OP_AND = 1, Or = 2, OR = 2, OP = 2, OP_OR = 2 }
 
 	public enum OrderByDirection { Ascending, Descending }
 
@@ -29,6 +30,8 @@ namespace Welririx.Core.Data
 	public abstract class DBOperative
 	{
 		public Concatinator Concatinator { get; set; }
+		/// <summary>The value the operand compares with (none for a nest or a column name).</summary>
+		public object Value { get; protected set; }
 	}
 
 	/// <summary>Names a column of a package's table ("CDR.CodeEnforcement", "CASEINFO.APCASEKEY").</summary>
@@ -58,7 +61,6 @@ namespace Welririx.Core.Data
 		}
 
 		public ComparisonOperator Comparison { get; private set; }
-		public object Value { get; private set; }
 		public OrderByDirection? OrderBy { get; private set; }
 
 		public bool Matches(object component)
@@ -157,8 +159,23 @@ namespace Welririx.Core.Data
 		private readonly List<DBOperative> operatives = new List<DBOperative>();
 
 		public void Add(DBOperative operative) { operatives.Add(operative); }
+		/// <summary>Adds the operands of another collection to this one.</summary>
+		public void Add(DBOperativeCollection other) { operatives.AddRange(other.operatives); }
 		public void RemoveAt(int index) { operatives.RemoveAt(index); }
 		public int Count { get { return operatives.Count; } }
+
+		/// <summary>The property paths the operands read, nests included.</summary>
+		public IEnumerable<string> Paths()
+		{
+			foreach (DBOperative operative in operatives)
+			{
+				if (operative is IDOperative)
+					yield return ((IDOperative)operative).Path;
+				else if (operative is IDOpNestCollection)
+					foreach (string path in ((IDOpNestCollection)operative).Operatives.Paths())
+						yield return path;
+			}
+		}
 		public DBOperative this[int index] { get { return operatives[index]; } }
 		public IEnumerator GetEnumerator() { return operatives.GetEnumerator(); }
 	}
@@ -170,7 +187,10 @@ namespace Welririx.Core.Data
 		public readonly List<string> Tables = new List<string>();
 
 		public SqlBuilder(object provider) { }
+		public readonly List<DBOperative> OrderBy = new List<DBOperative>();
+
 		public void AddTableToQuery(string package, string path) { Tables.Add(path); }
+		public void AddOrderBy(DBOperative column) { OrderBy.Add(column); }
 		public SqlBuilder Append(string part) { text.Append(part); return this; }
 		public override string ToString() { return text.ToString(); }
 	}

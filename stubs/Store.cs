@@ -315,9 +315,10 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
-		public Result BeginTransaction() { return Result.Success; }
-		public Result CommitTransaction() { return Result.Success; }
-		public Result RollBackTransaction() { return Result.Success; }
+		/// <summary>Records are written as they change: a transaction has nothing to hold back.</summary>
+		public Result BeginTransaction(string name = null) { return Result.Success; }
+		public Result CommitTransaction(string name = null) { return Result.Success; }
+		public Result RollBackTransaction(string name = null) { return Result.Success; }
 		public Result ClearAgencyChildren() { return Result.Success; }
 
 		/// <summary>Adds the record to the store with the next key.</summary>
@@ -334,6 +335,8 @@ namespace Welririx.Core.Business
 			Row = Store.Save(this, Row);
 			return Result.Success;
 		}
+
+		internal Result DeleteOwnRecord() { return DeleteRecord(); }
 
 		protected Result DeleteRecord()
 		{

@@ -11,6 +11,8 @@ namespace Welririx.Security
 		public string UserName { get { return Identity.Name; } }
 
 		public object UserInfo { get { return this; } }
+		/// <summary>The data provider of the user's database: the in-memory store.</summary>
+		public object UsersDefaultProvider { get { return Welririx.Core.Business.Store.Data; } }
 
 		public bool HaveAccRight(params string[] accessPaths) { return true; }
 		public bool HasAccess(params string[] accessPath) { return true; }

@@ -107,6 +107,10 @@ namespace Welririx.CDR
 		IApplication Application { get; }
 		Welririx.Incident.IIncident Incident { get; }
 		Result Add();
+		bool LinkExists(int incidentKey, int applicationKey);
+		Result BeginTransaction(string name);
+		Result CommitTransaction(string name);
+		Result RollBackTransaction(string name);
 	}
 
 	public class ApplicationIncidentLink : Component, IApplicationIncidentLink
@@ -115,6 +119,124 @@ namespace Welririx.CDR
 		public IApplication Application { get; } = new CDRApplication();
 		public Welririx.Incident.IIncident Incident { get; } = new Welririx.Incident.Incident();
 		public Result Add() { return AddRecord(); }
+
+		public bool LinkExists(int incidentKey, int applicationKey)
+		{
+			return Store.Rows(TableName, "Incident", incidentKey).Any(r => Converter.CastToInt(r["Application"]) == applicationKey);
+		}
+	}
+
+	public interface IApplicationIncidentLinkCollection : IComponentCollection
+	{
+		int Incident { get; set; }
+		Result Load();
+	}
+
+	public class ApplicationIncidentLinkCollection : ComponentCollection<ApplicationIncidentLink>, IApplicationIncidentLinkCollection
+	{
+		/// <summary>The key of the incident whose links Load loads.</summary>
+		public int Incident { get; set; }
+		public override Result Load() { return LoadWhere("Incident", Incident); }
+	}
+
+	/// <summary>Links an application to a CRM service request.</summary>
+	public interface IApplicationServiceRequest : IComponent
+	{
+		IApplication Application { get; }
+		bool IsExisting(int serviceRequestNumber, int applicationKey);
+		Result AddNew(int serviceRequestNumber, int applicationKey);
+	}
+
+	public class ApplicationServiceRequest : Component, IApplicationServiceRequest
+	{
+		public int ApplicationServiceRequestKey { get; set; } = 1;
+		public int ServiceRequest { get; set; }
+		public IApplication Application { get; } = new CDRApplication();
+
+		public bool IsExisting(int serviceRequestNumber, int applicationKey)
+		{
+			return Store.Rows(TableName, "ServiceRequest", serviceRequestNumber).Any(r => Converter.CastToInt(r["Application"]) == applicationKey);
+		}
+
+		public Result AddNew(int serviceRequestNumber, int applicationKey)
+		{
+			ServiceRequest = serviceRequestNumber;
+			Application.ApplicationKey = applicationKey;
+			return AddRecord();
+		}
+	}
+
+	public interface IApplicationServiceRequestCollection : IComponentCollection
+	{
+		int ServiceRequest { get; set; }
+		Result Load();
+	}
+
+	public class ApplicationServiceRequestCollection : ComponentCollection<ApplicationServiceRequest>, IApplicationServiceRequestCollection
+	{
+		/// <summary>The number of the service request whose links Load loads.</summary>
+		public int ServiceRequest { get; set; }
+		public override Result Load() { return LoadWhere("ServiceRequest", ServiceRequest); }
+	}
+
+	/// <summary>A named group of applications (cases worked together).</summary>
+	public interface IApplicationGroup : IComponent
+	{
+		int ApplicationGroupKey { get; set; }
+		string ApplicationGroupName { get; set; }
+	}
+
+	public class ApplicationGroup : Component, IApplicationGroup
+	{
+		public int ApplicationGroupKey { get; set; } = 1;
+		public string ApplicationGroupName { get; set; } = "";
+		public CDRProductFamily Family { get; set; }
+	}
+
+	/// <summary>An application's membership of a group.</summary>
+	public interface IApplicationGroupLink : IComponent
+	{
+		IApplication Application { get; }
+		IApplicationGroup ApplicationGroup { get; }
+		bool CheckForDuplicate();
+		Result AddApplicationGroupLink();
+	}
+
+	public class ApplicationGroupLink : Component, IApplicationGroupLink
+	{
+		public int ApplicationGroupLinkKey { get; set; } = 1;
+		public IApplication Application { get; } = new CDRApplication();
+		public IApplicationGroup ApplicationGroup { get; } = new ApplicationGroup();
+
+		/// <summary>Whether the application is in the group already.</summary>
+		public bool CheckForDuplicate()
+		{
+			return Store.Rows(TableName, "Application", Application.ApplicationKey).Any(r => Converter.CastToInt(r["ApplicationGroup"]) == ApplicationGroup.ApplicationGroupKey);
+		}
+
+		public Result AddApplicationGroupLink() { return AddRecord(); }
+	}
+
+	/// <summary>The fees of an application.</summary>
+	public interface IFeeCollection : IComponentCollection
+	{
+		int Application { get; set; }
+		Result Load();
+	}
+
+	public class Fee : Component
+	{
+		public int FeeKey { get; set; } = 1;
+		public int Application { get; set; }
+		public string Description { get; set; } = "";
+		public decimal Amount { get; set; }
+	}
+
+	public class FeeCollection : ComponentCollection<Fee>, IFeeCollection
+	{
+		/// <summary>The key of the application whose fees Load loads.</summary>
+		public int Application { get; set; }
+		public override Result Load() { return LoadWhere("Application", Application); }
 	}
 
 	/// <summary>The applications of other products a new application is linked to.</summary>

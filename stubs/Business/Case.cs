@@ -25,6 +25,7 @@ namespace Welririx.CDR.CodeEnforcement
 		bool ProcessCollectionsRecursively { get; set; }
 		IApplication Application { get; }
 		IComponentCode CaseInfoStatus { get; set; }
+		ICaseProcessState ProcessState { get; }
 		IComponentCode CaseGroup { get; set; }
 		IComponentCode Priority { get; set; }
 		IComponentCode Source { get; set; }
@@ -76,6 +77,7 @@ namespace Welririx.CDR.CodeEnforcement
 		Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key);
 		Result isAssocPropADuplicate(IAssociatedProperty property);
 		Result CheckInDatabase();
+		Result DeleteCase();
 		Result ClearAgencyChildren();
 	}
 
@@ -95,6 +97,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public IApplication Application { get { application.ApplicationKey = CaseKey; return application; } }
 		public ICaseType CaseType { get { return caseType; } set { caseType = (CaseType)value; } }
 		public IComponentCode CaseInfoStatus { get; set; } = new CodeItem();
+		public ICaseProcessState ProcessState { get; } = new CaseProcessState();
 		public IComponentCode CaseGroup { get; set; } = new CodeItem();
 		public IComponentCode Priority { get; set; } = new CodeItem();
 		public IComponentCode Source { get; set; } = new CodeItem();
@@ -245,6 +248,16 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		public Result CheckInDatabase() { return LoadByKey(); }
+
+		/// <summary>Removes the case from the store with its contacts, sites and details.</summary>
+		public Result DeleteCase()
+		{
+			if (!IsLoaded && LoadByKey().IsNoDataFound)
+				return new Result(6012, ResultSeverity.Error, "The case is not in the database");
+			foreach (Component part in caseContacts.Cast<Component>().Concat(associatedProperties).Concat(details).ToList())
+				part.DeleteOwnRecord();
+			return DeleteRecord();
+		}
 
 		public Result GetPrimaryApplicant(ref ICommonApplicant applicant)
 		{

@@ -240,12 +240,15 @@ namespace Welririx.CDR.CodeEnforcement
 		bool IsInitialProcessState { get; set; }
 	}
 
+	/// <summary>A milestone of a case type.</summary>
 	public class CaseProcessState : Component, ICaseProcessState
 	{
-		public int CaseProcessStateKey { get; set; } = 1;
-		public int ProcessStateKey { get { return CaseProcessStateKey; } set { CaseProcessStateKey = value; } }
+		public int ProcessStateKey { get; set; } = 1;
 		public string Code { get; set; } = "";
+		public string Description { get; set; } = "";
 		public bool IsInitialProcessState { get; set; }
+		public ICaseType CaseType { get; } = new CaseType();
+		protected internal override string KeyColumn { get { return "ProcessStateKey"; } }
 	}
 
 	public interface ICaseDetail : IComponent
