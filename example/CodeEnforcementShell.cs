@@ -60,7 +60,7 @@ public static class CodeEnforcementShell
 				break;
 			case "applet":
 				string[] parts = rest.Split(',');
-				host.OpenApplet(parts[0], null, null, Arguments(parts.Skip(1)));
+				host.OpenApplet(parts[0], null, null, parts.Skip(1).Select(Host.StandInValue).ToArray());
 				break;
 			case "set":
 				int eq = rest.IndexOf('=');
@@ -68,7 +68,8 @@ public static class CodeEnforcementShell
 				break;
 			case "do":
 				string[] call = rest.Split(',');
-				object result = host.Do(call[0], Arguments(call.Skip(1)));
+				string[] method = call[0].Split('@');
+				object result = host.Do(method[0], call.Skip(1).Select(Host.StandInValue).ToArray(), method.Length > 1 ? method[1] : null);
 				if (result != null)
 					Console.WriteLine("  " + call[0] + " returned " + Host.Show(result));
 				break;
@@ -76,7 +77,7 @@ public static class CodeEnforcementShell
 				RunGrid(host, rest);
 				break;
 			case "close":
-				host.Close(host.Applet, Arguments(rest.Length == 0 ? new string[0] : rest.Split(',')));
+				host.Close(host.Applet, (rest.Length == 0 ? new string[0] : rest.Split(',')).Select(Host.StandInValue).ToArray());
 				break;
 			case "show":
 				foreach (KeyValuePair<string, string> value in Values(host.Applet).Where(v => v.Key != ""))
@@ -93,7 +94,7 @@ public static class CodeEnforcementShell
 	private static void RunGrid(Host host, string rest)
 	{
 		int dot = rest.IndexOf('.'), eq = rest.IndexOf('=');
-		GridState grid = ((Grid)host.Find(host.Applet.Page, rest.Substring(0, dot))).State;
+		GridState grid = ((Grid)Host.Find(host.Applet.Page, rest.Substring(0, dot))).State;
 		string action = rest.Substring(dot + 1, eq - dot - 1), value = rest.Substring(eq + 1);
 		switch (action)
 		{
@@ -115,17 +116,6 @@ public static class CodeEnforcementShell
 		}
 	}
 
-	/// <summary>Arguments are ints, bools or strings.</summary>
-	private static object[] Arguments(IEnumerable<string> texts)
-	{
-		return texts.Select(t =>
-		{
-			int n;
-			bool b;
-			return int.TryParse(t, out n) ? n : bool.TryParse(t, out b) ? (object)b : t == "null" ? null : t;
-		}).ToArray();
-	}
-
 	/// <summary>The values of the controls of the applet's view, by control ID; "" names the view.</summary>
 	private static Dictionary<string, string> Values(VisualApplet applet)
 	{
@@ -141,7 +131,9 @@ public static class CodeEnforcementShell
 	{
 		foreach (System.Web.UI.Control control in parent.Controls)
 		{
-			string text = control is ValueControl ? ((ValueControl)control).Text : control is System.Web.UI.ITextControl ? ((System.Web.UI.ITextControl)control).Text : control is Grid ? control.ToString() : null;
+			string text = control is ValueControl ? ((ValueControl)control).Text ?? "" : control is System.Web.UI.ITextControl ? ((System.Web.UI.ITextControl)control).Text : control is Grid ? control.ToString() : null;
+			if (control is DropDownBox && ((DropDownBox)control).Items.Count > 0)
+				text += " (choices: " + string.Join(", ", ((DropDownBox)control).Items.Select(i => i.Text)) + ")";
 			if (control.ID != null && text != null)
 				values[control.ID] = text;
 			Collect(control, values);

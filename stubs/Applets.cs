@@ -101,7 +101,7 @@ namespace Welririx.UI.Web
 			get
 			{
 				Hashtable values = new Hashtable();
-				foreach (System.Web.UI.Control control in Host.Controls(Applet == null ? null : Applet.Page))
+				foreach (System.Web.UI.Control control in Host.Controls(Applet == null ? null : Applet.Page ?? (Applet.Parent == null ? null : Applet.Parent.Page)))
 					values[control.ID] = Host.ValueOf(control);
 				return values;
 			}
@@ -137,6 +137,8 @@ namespace Welririx.UI.Web
 		internal VisualApplet Parent;
 		internal EventDelegate Callback;
 		internal string PendingView;
+		/// <summary>The views under the modal windows the applet opened over them.</summary>
+		internal readonly Stack<Page> Windows = new Stack<Page>();
 		private readonly ComponentList compList = new ComponentList();
 		private VisualContext context;
 		private readonly List<VisualDelegate> childDelegates = new List<VisualDelegate>();
@@ -215,6 +217,8 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string path, int width, int height, string title)
 		{
 			Host.Print("modal window \"" + title + "\" " + width + "x" + height);
+			if (Page != null)
+				Windows.Push(Page);
 			PendingView = path;
 			return Result.Success;
 		}

@@ -49,8 +49,9 @@ namespace Welririx.CDR
 		/// <summary>Whether the code is one of the filter codes of that group for the application type.</summary>
 		public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType group, string applicationType, string code, object user)
 		{
-			return Store.Rows("FilterCode", "Code", code).Any(r => Converter.CastToInt(r["GroupType"]) == (int)group
-				&& (r.IsNull("CaseType") || string.Equals((string)r["CaseType"], applicationType, System.StringComparison.OrdinalIgnoreCase)));
+			ComponentCollection<FilterCode> codes = new ComponentCollection<FilterCode>();
+			codes.LoadWhere("Code", code);
+			return codes.Any(c => c.GroupType == group && (c.CaseType.Length == 0 || string.Equals(c.CaseType, applicationType, System.StringComparison.OrdinalIgnoreCase)));
 		}
 	}
 

@@ -207,6 +207,9 @@ namespace Welririx.UI.Web.Controls
 
 		/// <summary>The database's name of the column a bind path reads ("Case.CaseType.CaseType" is CASETYPE).</summary>
 		public static string DbName(string bind) { return bind.Substring(bind.LastIndexOf('.') + 1).ToUpperInvariant(); }
+
+		/// <summary>The name of a column whose database name another column of the table has already.</summary>
+		public static string Alias(string bind) { return bind.Replace('.', '_').ToUpperInvariant(); }
 		public readonly List<GridColumn> Columns = new List<GridColumn>();
 		public readonly List<object> SelectedKeys = new List<object>();
 		public readonly List<GridRow> AddedRows = new List<GridRow>();
@@ -245,7 +248,7 @@ namespace Welririx.UI.Web.Controls
 				GridRow row = AddRow(key is string && int.TryParse((string)key, out number) ? number : key);
 				foreach (DataColumn column in table.Columns)
 				{
-					GridColumn gridColumn = Columns.FirstOrDefault(c => c.ID == column.ColumnName || (c.Bind != null && DbName(c.Bind) == column.ColumnName))
+					GridColumn gridColumn = Columns.FirstOrDefault(c => c.ID == column.ColumnName || (c.Bind != null && (DbName(c.Bind) == column.ColumnName || Alias(c.Bind) == column.ColumnName)))
 						?? new GridColumn { ID = column.ColumnName };
 					row.Cells.Add(new GridCell { Column = gridColumn, Value = dataRow[column] });
 				}
@@ -306,7 +309,7 @@ namespace Welririx.UI.Web.Controls
 		public override string ToString()
 		{
 			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": "
-				+ string.Join("; ", r.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => c.Column.ID + "=" + c.Value))));
+				+ string.Join("; ", r.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => (c.Column.Bind ?? c.Column.ID) + "=" + c.Value))));
 		}
 	}
 

@@ -41,7 +41,7 @@ namespace Welririx.CDR
 
 	public enum CDRFilterCodeGroupType
 	{
-		Group = 1, CaseGroup = 1, CaseFilterCodeGroup = 1, FilterForCaseGroup = 1, BulkAdd = 2, Filter_Code = 3
+		Group = 1, CaseGroup = 1, CaseFilterCodeGroup = 1, FilterForCaseGroup = 1, Filter_Code = 1, BulkAdd = 2
 	}
 }
 

@@ -66,6 +66,7 @@ namespace Welririx.UI.Web
 			applet.Host = this;
 			applet.Parent = parent;
 			applet.Callback = callback;
+			applet.VContext.SourceID = parent == null ? null : parent.VContext.SourceID;
 			Applets.Add(applet);
 			Print("opened " + (type == null ? "plain stand-in child " + moniker + " (not in this build)" : type.FullName)
 				+ "(" + string.Join(", ", args.Select(Show)) + ")");
@@ -78,10 +79,13 @@ namespace Welririx.UI.Web
 			return applet;
 		}
 
-		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name.</summary>
-		public object Do(string method, object[] args)
+		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name;
+		/// the source is the control the action comes from (a picker's box), where the user names one.</summary>
+		public object Do(string method, object[] args, string source = null)
 		{
 			VisualApplet applet = Applet;
+			if (source != null)
+				applet.VContext.SourceID = source;
 			object result = Invoke(applet, method, args);
 			if (result is Result)
 				Report((Result)result, method);
@@ -95,6 +99,14 @@ namespace Welririx.UI.Web
 		{
 			if (!Applets.Contains(applet))
 				return Result.Success;
+			if (applet.Windows.Count > 0)
+			{
+				applet.Page = applet.Windows.Pop();
+				Print("closed window, back to " + applet.Page.ID);
+				if (values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null)
+					Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
+				return Result.Success;
+			}
 			applet.RunCleanUp();
 			Applets.Remove(applet);
 			Print("closed " + Name(applet) + "(" + string.Join(", ", values.Select(Show)) + ")");
@@ -131,6 +143,8 @@ namespace Welririx.UI.Web
 			applet.Page = view as Page ?? HostPage(applet, view);
 			applet.Page.ViewPage = Path.GetFileName(path);
 			Print("view " + path + " (" + view.ID + ")");
+			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
+				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, null, true, false);
 			Report(applet.RunInitialLoad(), "InitialLoad");
 		}
 
@@ -138,6 +152,7 @@ namespace Welririx.UI.Web
 		private static Page HostPage(VisualApplet applet, System.Web.UI.Control view)
 		{
 			Page page = applet is Welririx.Search.SearchApplet ? new CustomSearch() : new Page();
+			page.ID = view.ID;
 			System.Web.UI.HtmlControls.HtmlForm form = new System.Web.UI.HtmlControls.HtmlForm { ID = "Form1" };
 			page.Controls.Add(form);
 			form.Controls.Add(view);
@@ -204,9 +219,12 @@ namespace Welririx.UI.Web
 					control.ID = id;
 					view.Controls.Add(control);
 				}
-				string bind;
-				if (attributes.TryGetValue("Bind", out bind))
-					control.GetType().GetProperty("Bind").SetValue(control, bind);
+				foreach (KeyValuePair<string, string> attribute in attributes)
+				{
+					PropertyInfo property = control.GetType().GetProperty(attribute.Key);
+					if (property != null && property.CanWrite && attribute.Key != "ID")
+						property.SetValue(control, Convert.ChangeType(attribute.Value, property.PropertyType));
+				}
 				if (control is GridColumn && grid != null)
 					grid.Columns.Add((GridColumn)control);
 				if (control is Grid && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
@@ -362,6 +380,26 @@ namespace Welririx.UI.Web
 		{
 			StandInChildApplet standIn = applet as StandInChildApplet;
 			return standIn != null ? standIn.Moniker : applet.GetType().Name;
+		}
+
+		/// <summary>A value a user closes a stand-in child with: "BIND=V;BIND=V" is a picked grid row (a GridState
+		/// with that row selected), a whole number an int, true or false a bool, else the text.</summary>
+		public static object StandInValue(string text)
+		{
+			int number;
+			bool flag;
+			if (text.Contains("="))
+			{
+				GridState picked = new GridState();
+				string[] cells = text.Split(';');
+				picked.AddUserRow(text);
+				picked.Rows[0].Key = StandInValue(cells[0].Substring(cells[0].IndexOf('=') + 1));
+				foreach (GridState.GridCell cell in picked.Rows[0].Cells)
+					cell.Column.Bind = cell.Column.ID;
+				picked.Select(new[] { Convert.ToString(picked.Rows[0].Key) });
+				return picked;
+			}
+			return int.TryParse(text, out number) ? number : bool.TryParse(text, out flag) ? (object)flag : text == "null" ? null : text;
 		}
 
 		public static string Show(object value)

@@ -87,9 +87,9 @@ namespace Welririx.Core.Data
 		/// (numbers and dates by their order), each comparison doing what its name says.</summary>
 		private bool Compare(object actual)
 		{
-			string text = Welririx.Core.Business.Store.Format(actual) ?? "";
+			string text = Flag(Welririx.Core.Business.Store.Format(actual) ?? "");
 			object value = actual is System.Enum && Value is string ? System.Enum.Parse(actual.GetType(), (string)Value, true) : Value;
-			string wanted = Welririx.Core.Business.Store.Format(value) ?? "";
+			string wanted = Flag(Welririx.Core.Business.Store.Format(value) ?? "");
 			switch (Comparison)
 			{
 				case ComparisonOperator.Equals:
@@ -107,15 +107,26 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.LeftOuterJoin:
 					return true;
 				default:
-					int order = Order(actual, text, wanted);
-					return Comparison == ComparisonOperator.Greater ? order > 0 : Comparison == ComparisonOperator.GTEqual ? order >= 0 : order <= 0;
+					int? order = Order(actual, text, wanted);
+					return order != null && (Comparison == ComparisonOperator.Greater ? order > 0 : Comparison == ComparisonOperator.GTEqual ? order >= 0 : order <= 0);
 			}
 		}
 
-		private int Order(object actual, string text, string wanted)
+		/// <summary>A yes/no is Y or N, whether written True/False or Y/N.</summary>
+		private static string Flag(string text)
 		{
+			return text == bool.TrueString ? "Y" : text == bool.FalseString ? "N" : text;
+		}
+
+		/// <summary>The order of the value read against the operand's: dates and numbers by value, else text;
+		/// none for a date that is not set (it meets no order, as a NULL does not).</summary>
+		private int? Order(object actual, string text, string wanted)
+		{
+			System.DateTime date;
 			if (actual is System.DateTime)
-				return ((System.DateTime)actual).CompareTo(Value is System.DateTime ? (System.DateTime)Value : System.DateTime.Parse(wanted));
+				return (System.DateTime)actual == System.DateTime.MinValue ? (int?)null
+					: Value is System.DateTime ? ((System.DateTime)actual).CompareTo((System.DateTime)Value)
+					: System.DateTime.TryParse(wanted, out date) ? ((System.DateTime)actual).CompareTo(date) : (int?)null;
 			double a, b;
 			if (double.TryParse(text, out a) && double.TryParse(wanted, out b))
 				return a.CompareTo(b);

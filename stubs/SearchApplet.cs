@@ -127,7 +127,7 @@ namespace Welririx.Search
 			if (grid != null)
 				binds.AddRange(grid.Columns.Select(c => c.Bind).Where(b => b != null && b.StartsWith(root + ".") && !binds.Contains(b)));
 			foreach (string bind in binds)
-				table.Columns.Add(GridState.DbName(bind), typeof(object));
+				table.Columns.Add(table.Columns.Contains(GridState.DbName(bind)) ? GridState.Alias(bind) : GridState.DbName(bind), typeof(object));
 			foreach (Component component in found.GroupBy(c => Store.Format(c.PrimaryKey)).Select(g => g.First()))
 				table.Rows.Add(binds.Select(b => ValueAt(component, b.Split('.').Skip(1)) ?? DBNull.Value).ToArray());
 			return table;
@@ -158,16 +158,17 @@ namespace Welririx.Search
 
 		public virtual Result ClearForm() { return ForcedClearForm(); }
 
-		/// <summary>Empties the search boxes of the view that OnClearingControlValue lets go.</summary>
+		/// <summary>Empties the search boxes of the view, but those that OnClearingControlValue handles itself.</summary>
 		public Result ForcedClearForm()
 		{
 			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().ToList())
-				if (OnClearingControlValue(box.ID, box.Text))
+				if (!OnClearingControlValue(box.ID, box.Text))
 					Host.SetValue(box, "");
 			return Result.Success;
 		}
 
-		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { return true; }
+		/// <summary>True when the applet has set the control's value itself (the form leaves it then).</summary>
+		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { return false; }
 
 		/// <summary>Closes with the state of the result grid; nothing selected gives the message.</summary>
 		public Result OnSelect()

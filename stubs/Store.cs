@@ -269,11 +269,27 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
+		/// <summary>The records being loaded now: a record that refers back to one of them (a contact's case)
+		/// takes its key only, so that loading ends.</summary>
+		private static readonly HashSet<DataRow> Loading = new HashSet<DataRow>();
+
 		internal void Load(DataRow row)
 		{
 			Row = row;
-			Store.Fill(this, row);
-			OnLoaded();
+			if (!Loading.Add(row))
+			{
+				PrimaryKey = row[KeyColumn];
+				return;
+			}
+			try
+			{
+				Store.Fill(this, row);
+				OnLoaded();
+			}
+			finally
+			{
+				Loading.Remove(row);
+			}
 		}
 
 		/// <summary>Loads what hangs off the record (its lists); nothing by default.</summary>

@@ -239,6 +239,16 @@ namespace Welririx.CDR
 		public override Result Load() { return LoadWhere("Application", Application); }
 	}
 
+	/// <summary>A filter code of a product: a code of a group (a case group), for one application type or all.</summary>
+	public class FilterCode : Component
+	{
+		public int FilterCodeKey { get; set; } = 1;
+		public string Code { get; set; } = "";
+		public string Description { get; set; } = "";
+		public CDRFilterCodeGroupType GroupType { get; set; }
+		public string CaseType { get; set; } = "";
+	}
+
 	/// <summary>The applications of other products a new application is linked to.</summary>
 	public interface IApplicationRelatedLinkCollection : IComponentCollection
 	{

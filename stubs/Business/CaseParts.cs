@@ -300,6 +300,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public int ConstraintKey { get; set; } = 1;
 		public CDRConstraintControlEnum ConstraintControlType { get; set; }
 		public CaseType CaseTypeKey { get; } = new CaseType();
+		public CaseProcessState Milestone { get; } = new CaseProcessState();
 		public CDRConstraintsEnum Setting { get; set; }
 
 		/// <summary>Loads the first constraint that meets the where-collection; none leaves the setting None.</summary>

@@ -15,7 +15,9 @@ namespace Welririx.Property
 	public class Address : Component, IAddress
 	{
 		public int AddressKey { get; set; } = 1;
-		public string StreetAddress { get; set; } = "";
+		public string StreetNumber { get; set; } = "";
+		public string StreetName { get; set; } = "";
+		public string City { get; set; } = "";
 	}
 
 	public interface IParcel : IComponent
@@ -102,6 +104,7 @@ namespace Welririx.Resources
 	public class Contact : Component, IContact
 	{
 		public int ContactKey { get; set; } = 1;
-		public string Name { get; set; } = "";
+		public string FirstName { get; set; } = "";
+		public string LastName { get; set; } = "";
 	}
 }

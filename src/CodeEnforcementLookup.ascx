@@ -1,0 +1,35 @@
+<%@ Control Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CodeEnforcementLookup" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:GroupBox id="GBSearchCriteria" runat="server">
+  <wx:EditBox id="EBCaseNumber" runat="server" Bind="Case.CaseNumber" />
+  <wx:EditBox id="EBCaseType" runat="server" Bind="Case.CaseType.CaseType" />
+  <wx:EditBox id="EBCaseGroup" runat="server" Bind="Case.CaseGroup.Code" />
+  <wx:EditBox id="EBAPName" runat="server" Bind="Case.CaseName" />
+  <wx:EditBox id="EBPriority" runat="server" Bind="Case.Priority.Code" />
+  <wx:EditBox id="EBResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
+  <wx:EditBox id="EBSource" runat="server" Bind="Case.Source.Code" />
+  <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+  <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" />
+  <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
+  <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
+  <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
+  <wx:DropDownBox id="ddbContactType" runat="server" />
+  <wx:CheckBox id="cbPrimaryOnly" runat="server" />
+  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
+  <wx:EditBox id="ebParcelId" runat="server" />
+  <wx:EditBox id="ebProperty" runat="server" />
+  <wx:UserControlContainer id="UserControlContainer2" runat="server" AppletMoniker="Welririx.Property.AddressSearchApplet" />
+  <wx:AssetControl id="assetControl" runat="server" />
+</wx:GroupBox>
+<wx:NavigationBar id="nbSearchCaseAppl" runat="server">
+  <wx:Button id="btnSelect" runat="server" />
+</wx:NavigationBar>
+<wx:Grid id="GDSearch" runat="server">
+  <wx:GridColumn id="gridColumn1" runat="server" Bind="Case.CaseKey" HideAlways="true" />
+  <wx:GridColumn id="gridColumn2" runat="server" Bind="Case.CaseNumber" Zoom="Welririx.CDR.CodeEnforcement.CaseViewerApplet" />
+  <wx:GridColumn id="gridColumn3" runat="server" Bind="Case.CaseType.CaseType" />
+  <wx:GridColumn id="gridColumn4" runat="server" Bind="Case.CaseType.CaseTypeKey" HideAlways="true" />
+  <wx:GridColumn id="gridColumn5" runat="server" Bind="Case.CaseInfoStatus.Code" />
+  <wx:GridColumn id="gridColumn6" runat="server" Bind="Case.ProcessState.Code" />
+  <wx:GridColumn id="gridColumn7" runat="server" Bind="Case.CaseName" />
+</wx:Grid>
