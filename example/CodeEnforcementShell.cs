@@ -62,6 +62,10 @@ public static class CodeEnforcementShell
 				string[] parts = rest.Split(',');
 				host.OpenApplet(parts[0], null, null, parts.Skip(1).Select(Host.StandInValue).ToArray());
 				break;
+			case "child":
+				string[] child = rest.Split(',');
+				host.OpenChild(child[0], child.Skip(1).Select(Host.StandInValue).ToArray());
+				break;
 			case "set":
 				int eq = rest.IndexOf('=');
 				host.SetControl(rest.Substring(0, eq), rest.Substring(eq + 1));
@@ -71,7 +75,7 @@ public static class CodeEnforcementShell
 				string[] method = call[0].Split('@');
 				object result = host.Do(method[0], call.Skip(1).Select(Host.StandInValue).ToArray(), method.Length > 1 ? method[1] : null);
 				if (result != null)
-					Console.WriteLine("  " + call[0] + " returned " + Host.Show(result));
+					Console.WriteLine("  " + method[0] + " returned " + Host.Show(result));
 				break;
 			case "grid":
 				RunGrid(host, rest);
@@ -135,7 +139,7 @@ public static class CodeEnforcementShell
 			if (control is DropDownBox && ((DropDownBox)control).Items.Count > 0)
 				text += " (choices: " + string.Join(", ", ((DropDownBox)control).Items.Select(i => i.Text)) + ")";
 			if (control.ID != null && text != null)
-				values[control.ID] = text;
+				values[control.ID] = control.Visible ? text : text + " (hidden)";
 			Collect(control, values);
 		}
 	}

@@ -18,6 +18,10 @@
   <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
   <wx:EditBox id="ebParcelId" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
+  <wx:EditBox id="ebGroupName" runat="server" />
+  <wx:GroupBox id="gbRelatedRecords" runat="server">
+    <wx:EditBox id="ebSerivceRequest" runat="server" />
+  </wx:GroupBox>
   <wx:UserControlContainer id="UserControlContainer2" runat="server" AppletMoniker="Welririx.Property.AddressSearchApplet" />
   <wx:AssetControl id="assetControl" runat="server" />
 </wx:GroupBox>

@@ -17,7 +17,7 @@
   <wx:UserControlContainer id="uccAddress" runat="server" AppletMoniker="Welririx.Property.AddressSearchApplet" />
   <wx:AssetControl id="assetControl" runat="server" />
 </wx:GroupBox>
-<wx:Grid id="gdSearch" runat="server">
+<wx:Grid id="gdSearch" runat="server" PrimaryColumn="Case.CaseNumber">
   <wx:GridColumn id="gcCaseKey" runat="server" Bind="Case.CaseKey" HideAlways="true" />
   <wx:GridColumn id="gcCaseNumber" runat="server" Bind="Case.CaseNumber" />
   <wx:GridColumn id="gcCaseType" runat="server" Bind="Case.CaseType.CaseType" />

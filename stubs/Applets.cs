@@ -312,7 +312,14 @@ namespace Welririx.UI.Web
 		public VisualDelegate FindChild(string moniker) { return ChildDelegates.FirstOrDefault(d => d.Moniker == moniker); }
 		public VisualDelegate FindChildContaining(string part) { return ChildDelegates.FirstOrDefault(d => d.Moniker.Contains(part)); }
 		public void RemoveChild(string appletId) { ChildDelegates.RemoveAll(d => d.AppletID == appletId); }
-		public Result ValidateChildApplets() { return Result.Success; }
+		/// <summary>Validates the child applets inside the view: each one's OnValidate.</summary>
+		public Result ValidateChildApplets()
+		{
+			Result result = Result.Success;
+			foreach (VisualDelegate child in ChildDelegates.Where(d => d.Applet != null).ToList())
+				result += child.Applet.OnValidate();
+			return result;
+		}
 
 		/// <summary>A property of a child (or parent) applet; of a stand-in child, what was last given to it under that name.</summary>
 		public object GetDelegateProperty(VisualDelegate child, string name)

@@ -113,6 +113,8 @@ namespace Welririx.UI.Web.Controls
 
 	public class UserControlContainer : WebControl
 	{
+		/// <summary>The component path the child applet inside is bound to.</summary>
+		public string Bind { get; set; }
 		public string AppletId { get; set; }
 		public string AppletMoniker { get; set; }
 	}
@@ -313,9 +315,23 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>A grid: its state holds the rows.</summary>
+	/// <summary>A grid: its state holds the rows. A grid bound to a list of a component shows its items.</summary>
 	public class Grid : WebControl
 	{
+		public string Bind { get; set; }
+
+		/// <summary>The items of the bound list as a table: the key, then a column for each column bound below the list.</summary>
+		internal DataTable ListTable(System.Collections.IEnumerable items)
+		{
+			DataTable table = new DataTable();
+			List<GridColumn> bound = Columns.Where(c => c.Bind != null && c.Bind.StartsWith(Bind + ".")).ToList();
+			table.Columns.Add("KEY", typeof(object));
+			foreach (GridColumn column in bound)
+				table.Columns.Add(column.ID, typeof(object));
+			foreach (Welririx.Core.Business.Component item in (items ?? new object[0]).OfType<Welririx.Core.Business.Component>())
+				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => Welririx.Search.SearchApplet.ValueAt(item, c.Bind.Substring(Bind.Length + 1).Split('.')) ?? DBNull.Value)).ToArray());
+			return table;
+		}
 		private readonly GridState state = new GridState();
 		public GridState State { get { state.ID = ID; return state; } }
 		public List<GridColumn> Columns { get { return state.Columns; } }
@@ -323,6 +339,8 @@ namespace Welririx.UI.Web.Controls
 		public bool CanEdit { get { return state.CanEdit; } set { state.CanEdit = value; } }
 		public bool CanDelete { get { return state.CanDelete; } set { state.CanDelete = value; } }
 		public DataTable SubDataSource { get { return state.SubDataSource; } set { state.SubDataSource = value; } }
+		/// <summary>The bind path (or column) whose value keys the rows.</summary>
+		public string PrimaryColumn { get { return state.PrimaryColumn; } set { state.PrimaryColumn = value; } }
 		public bool UseBindForId { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public bool FollowsRightEdge { get; set; }

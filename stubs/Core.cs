@@ -1,6 +1,7 @@
 // Stands in for the Welririx platform, which these machines don't have: the core types of
 // Welririx.Core (Result, its severities and codes, Converter, NullDefault, ServerApplication).
 using System;
+using System.Linq;
 
 namespace Welririx.Core
 {
@@ -79,9 +80,16 @@ namespace Welririx.Core
 			return b.Severity > a.Severity || (b.Severity == a.Severity && a.Code == 0) ? b : a;
 		}
 
+		/// <summary>The first name an enumeration declares for a value (the module spells some values several ways).</summary>
+		public static string Name(Enum value)
+		{
+			System.Reflection.FieldInfo field = value.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => f.GetValue(null).Equals(value));
+			return field == null ? value.ToString() : field.Name;
+		}
+
 		public override string ToString()
 		{
-			return Severity + (Code != 0 ? " " + Code : "") + (Description.Length > 0 ? ": " + Description : "");
+			return Name(Severity) + (Code != 0 ? " " + Code : "") + (Description.Length > 0 ? ": " + Description : "");
 		}
 	}
 

@@ -57,6 +57,15 @@ namespace Welririx.UI.Web
 			return moniker == null ? null : OpenApplet(moniker, null, null, new object[0]);
 		}
 
+		/// <summary>Opens an applet as another part of the product would (the CRM part opening the lookup in
+		/// its link mode): as the child of a plain stand-in opener, which prints what the child closes with.</summary>
+		public VisualApplet OpenChild(string moniker, object[] args)
+		{
+			StandInChildApplet opener = new StandInChildApplet { Moniker = "opener", Host = this };
+			Applets.Add(opener);
+			return OpenApplet(moniker, opener, values => Print("the opener received (" + string.Join(", ", values.Select(Show)) + ")"), args);
+		}
+
 		/// <summary>Creates an applet by moniker (the short class name is enough) and runs its start:
 		/// SetDefaultValues, the InitView that fits the arguments, RetrieveStateSettings, its view and InitialLoad.</summary>
 		public VisualApplet OpenApplet(string moniker, VisualApplet parent, EventDelegate callback, object[] args)
@@ -73,7 +82,8 @@ namespace Welririx.UI.Web
 			if (type == null)
 				return applet;
 			Report(applet.RunSetDefaultValues(), "SetDefaultValues");
-			Report((Result)Invoke(applet, "InitView", args), "InitView");
+			bool hasInitView = type.GetMethods().Any(m => m.Name == "InitView" && Fit(m.GetParameters(), args, true) != null);
+			Report((Result)Invoke(applet, hasInitView ? "InitView" : "InitViewEx", args), "InitView");
 			Report(applet.RunRetrieveStateSettings(), "RetrieveStateSettings");
 			Refresh(applet);
 			return applet;
@@ -84,6 +94,8 @@ namespace Welririx.UI.Web
 		public object Do(string method, object[] args, string source = null)
 		{
 			VisualApplet applet = Applet;
+			if (applet == null)
+				throw new InvalidOperationException("no applet is open");
 			if (source != null)
 				applet.VContext.SourceID = source;
 			object result = Invoke(applet, method, args);
@@ -129,6 +141,9 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No control " + id + " on the current view");
 			SetValue(control, value);
 			Applet.VContext.SourceID = id;
+			ValueControl bound = control as ValueControl;
+			if (bound != null && bound.Bind != null && Applet.CompList.GetByID(bound.Bind.Split('.')[0]) != null)
+				Applet.SetComponentProperty(bound.Bind, value);
 			(control as ValueControl)?.RaiseTextChanged();
 		}
 
@@ -143,8 +158,7 @@ namespace Welririx.UI.Web
 			applet.Page = view as Page ?? HostPage(applet, view);
 			applet.Page.ViewPage = Path.GetFileName(path);
 			Print("view " + path + " (" + view.ID + ")");
-			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
-				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, null, true, false);
+			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
 		}
 
@@ -255,14 +269,20 @@ namespace Welririx.UI.Web
 			return child;
 		}
 
-		/// <summary>Finds a control by ID anywhere under a view.</summary>
+		/// <summary>Finds a control by ID anywhere under a view; a decorated ID ("_ctl0_SearchEdit_EBCaseType")
+		/// finds the control of its last part, as the host does not decorate.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
+		{
+			return FindExact(root, id) ?? (id != null && id.StartsWith("_ctl") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null);
+		}
+
+		private static System.Web.UI.Control FindExact(System.Web.UI.Control root, string id)
 		{
 			if (root == null)
 				return null;
 			foreach (System.Web.UI.Control child in root.Controls)
 			{
-				System.Web.UI.Control found = child.ID == id ? child : Find(child, id);
+				System.Web.UI.Control found = child.ID == id ? child : FindExact(child, id);
 				if (found != null)
 					return found;
 			}
@@ -276,9 +296,27 @@ namespace Welririx.UI.Web
 			if (container == null)
 				return Result.NoDataFound;
 			container.Controls.Clear();
-			container.Controls.Add(BuildView(path));
+			System.Web.UI.Control view = BuildView(path);
+			container.Controls.Add(view);
 			Print("view " + path + " in " + containerId);
+			Load(applet, view);
 			return applet.RunInitialLoad(containerId);
+		}
+
+		/// <summary>Loads a view the applet shows: its bound controls show the values of the applet's
+		/// components, and its containers that name an applet hold that child applet.</summary>
+		private static void Load(VisualApplet applet, System.Web.UI.Control view)
+		{
+			foreach (ValueControl box in Controls(view).OfType<ValueControl>().Where(c => c.Bind != null && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null))
+			{
+				object value = Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(box.Bind.Split('.')[0]), box.Bind.Split('.').Skip(1));
+				if (value != null && !(value is int && (int)value <= 1) && !(value is DateTime && (DateTime)value == DateTime.MinValue))
+					SetValue(box, value);
+			}
+			foreach (Grid grid in Controls(view).OfType<Grid>().Where(g => g.Bind != null && applet.CompList.GetByID(g.Bind.Split('.')[0]) != null))
+				grid.State.AddData(grid.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(grid.Bind.Split('.')[0]), grid.Bind.Split('.').Skip(1), true) as IEnumerable), true);
+			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
+				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, container.Bind, true, false);
 		}
 
 		/// <summary>Every control with an ID under a view.</summary>
@@ -327,9 +365,10 @@ namespace Welririx.UI.Web
 		/// <summary>Calls the public method of that name whose parameters fit the arguments.</summary>
 		private static object Invoke(object target, string method, object[] args)
 		{
-			foreach (MethodInfo m in target.GetType().GetMethods().Where(m => m.Name == method).OrderBy(m => Depth(target.GetType(), m.DeclaringType)))
+			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method)
+				.OrderBy(m => Depth(target.GetType(), m.DeclaringType)).Select(m => new { m, convert })).Where(c => Fit(c.m.GetParameters(), args, c.convert) != null).Select(c => c.m).Take(1))
 			{
-				object[] fitted = Fit(m.GetParameters(), args);
+				object[] fitted = Fit(m.GetParameters(), args, true);
 				if (fitted == null)
 					continue;
 				try
@@ -353,7 +392,9 @@ namespace Welririx.UI.Web
 			return depth;
 		}
 
-		private static object[] Fit(ParameterInfo[] parameters, object[] args)
+		/// <summary>The arguments as the parameters take them (a number or flag typed for a text parameter
+		/// converts when asked), or null when they don't fit.</summary>
+		private static object[] Fit(ParameterInfo[] parameters, object[] args, bool convert = false)
 		{
 			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]) && parameters[0].IsDefined(typeof(ParamArrayAttribute), false))
 				return new object[] { args };
@@ -363,6 +404,11 @@ namespace Welririx.UI.Web
 			for (int i = 0; i < args.Length; i++)
 			{
 				Type type = parameters[i].ParameterType;
+				if (convert && args[i] != null && !type.IsInstanceOfType(args[i]) && (type == typeof(string) || type.IsPrimitive) && args[i] is IConvertible)
+				{
+					try { fitted[i] = Convert.ChangeType(args[i], type); continue; }
+					catch (FormatException) { return null; }
+				}
 				if (args[i] == null ? type.IsValueType : !type.IsInstanceOfType(args[i]))
 					return null;
 				fitted[i] = args[i];
@@ -404,7 +450,11 @@ namespace Welririx.UI.Web
 
 		public static string Show(object value)
 		{
-			return value == null ? "null" : value is string ? "\"" + value + "\"" : value is Array ? "[" + string.Join(", ", ((Array)value).Cast<object>().Select(Show)) + "]" : value.ToString();
+			if (value is GridState)
+				return "grid(selected: " + string.Join(", ", ((GridState)value).SelectedRows.Select(r => r.Key)) + ")";
+			if (value is Enum)
+				return Result.Name((Enum)value);
+			return value == null ? "null" : value is string ? "\"" + value + "\"" : value is ICollection ? "[" + string.Join(", ", ((ICollection)value).Cast<object>().Select(Show)) + "]" : value.ToString();
 		}
 	}
 }

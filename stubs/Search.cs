@@ -123,6 +123,8 @@ namespace Welririx.Core.Data
 		private int? Order(object actual, string text, string wanted)
 		{
 			System.DateTime date;
+			if (actual == null)
+				return null;
 			if (actual is System.DateTime)
 				return (System.DateTime)actual == System.DateTime.MinValue ? (int?)null
 					: Value is System.DateTime ? ((System.DateTime)actual).CompareTo((System.DateTime)Value)
@@ -151,8 +153,9 @@ namespace Welririx.Core.Data
 	{
 		/// <summary>Tells whether a component meets the where-collection: each operand is read at its property
 		/// path from the component (the path's first step names the component); a list on the path meets
-		/// the operand when any of its elements does; operands join by their concatinators, left to right.</summary>
-		public bool Matches(object component)
+		/// the operand when any of its elements does; operands join by their concatinators (And where none
+		/// is given), left to right; the operands of a nest join by the nest's inner concatinator.</summary>
+		public bool Matches(object component, Concatinator join = Concatinator.None)
 		{
 			bool? result = null;
 			foreach (DBOperative operative in operatives)
@@ -161,8 +164,9 @@ namespace Welririx.Core.Data
 				IDOpNestCollection nest = operative as IDOpNestCollection;
 				if ((compare == null || compare.OrderBy != null) && nest == null)
 					continue;
-				bool match = nest != null ? nest.Operatives.Matches(component) : compare.Matches(component);
-				result = result == null ? match : operative.Concatinator == Concatinator.Or ? result.Value || match : result.Value && match;
+				bool match = nest != null ? nest.Operatives.Matches(component, nest.Inner) : compare.Matches(component);
+				Concatinator joins = join != Concatinator.None ? join : operative.Concatinator;
+				result = result == null ? match : joins == Concatinator.Or ? result.Value || match : result.Value && match;
 			}
 			return result ?? true;
 		}

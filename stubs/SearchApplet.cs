@@ -133,8 +133,9 @@ namespace Welririx.Search
 			return table;
 		}
 
-		/// <summary>The value at a property path (the first element of a list on the way).</summary>
-		internal static object ValueAt(object current, IEnumerable<string> steps)
+		/// <summary>The value at a property path (the first element of a list on the way): a code as its code,
+		/// a component as its key, unless the whole object is asked for.</summary>
+		internal static object ValueAt(object current, IEnumerable<string> steps, bool whole = false)
 		{
 			foreach (string step in steps)
 			{
@@ -144,15 +145,21 @@ namespace Welririx.Search
 					return null;
 				current = Store.GetPath(current, step);
 			}
-			return current is IComponentCode ? ((IComponentCode)current).Code : current is Component ? ((Component)current).PrimaryKey : current;
+			return whole ? current : current is IComponentCode ? ((IComponentCode)current).Code : current is Component ? ((Component)current).PrimaryKey
+				: current is Enum ? Result.Name((Enum)current) : current;
 		}
 
-		/// <summary>Shows the rows in the grid, keyed by their first column.</summary>
+		/// <summary>Shows the rows in the grid, keyed by the grid's key column (its bind), else by their first column.</summary>
 		protected virtual Result LoadGridData(DataTablePager table, GridState gridState)
 		{
 			gridState.ClearData();
 			gridState.ClearSelections();
-			gridState.PrimaryColumn = table.DataTable.Columns.Count > 0 ? table.DataTable.Columns[0].ColumnName : null;
+			DataColumnCollection columns = table.DataTable.Columns;
+			string key = gridState.PrimaryColumn;
+			if (key == null || !(columns.Contains(key) || columns.Contains(GridState.DbName(key))))
+				gridState.PrimaryColumn = columns.Count > 0 ? columns[0].ColumnName : null;
+			else if (!columns.Contains(key))
+				gridState.PrimaryColumn = GridState.DbName(key);
 			return gridState.AddData(table);
 		}
 

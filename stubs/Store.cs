@@ -168,12 +168,7 @@ namespace Welririx.Core.Business
 				string text = row[column] as string;
 				if (text == null || !properties.TryGetValue(column.ColumnName, out property))
 					continue;
-				if (IsSimple(property.PropertyType))
-				{
-					if (property.CanWrite)
-						SetPath(target, column.ColumnName, text);
-				}
-				else if (typeof(IComponentCode).IsAssignableFrom(property.PropertyType) || typeof(IComponent).IsAssignableFrom(property.PropertyType))
+				if (IsSimple(property.PropertyType) ? property.CanWrite : property.GetValue(target) is IComponentCode || property.GetValue(target) is Component)
 					SetPath(target, column.ColumnName, text);
 			}
 		}
@@ -192,11 +187,10 @@ namespace Welririx.Core.Business
 			}
 			foreach (KeyValuePair<string, PropertyInfo> property in Properties(source))
 			{
-				Type type = property.Value.PropertyType;
-				if (!property.Value.CanRead || !(IsSimple(type) || typeof(IComponentCode).IsAssignableFrom(type) || typeof(IComponent).IsAssignableFrom(type)))
+				if (!property.Value.CanRead)
 					continue;
 				object value = property.Value.GetValue(source);
-				if (value == null || (value is IComponent && !(value is Component)))
+				if (value == null || !(IsSimple(property.Value.PropertyType) || value is IComponentCode || value is Component) || value is IComponentCollection)
 					continue;
 				string text = Format(value);
 				if (!(row[Column(t, property.Key)] as string == text))
@@ -297,7 +291,8 @@ namespace Welririx.Core.Business
 
 		public virtual Result LoadByKey() { return LoadBy(KeyColumn); }
 		public virtual Result LoadByID() { return LoadBy(IDColumn); }
-		public virtual Result Load() { return LoadByKey(); }
+		/// <summary>Loads by key when the key is set, else by ID (a case type by its code).</summary>
+		public virtual Result Load() { return Converter.CastToInt(PrimaryKey) > 1 || IDColumn == KeyColumn ? LoadByKey() : LoadByID(); }
 
 		/// <summary>Empties the component: a new, unsaved record.</summary>
 		public virtual Result Clear()

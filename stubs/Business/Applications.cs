@@ -57,6 +57,7 @@ namespace Welririx.CDR
 
 		public int ApplicationKey { get; set; } = 1;
 		public bool ProcessCollectionsRecursively { get; set; }
+		protected internal override string TableName { get { return "Application"; } }
 		public IApplicationParcelCollection ApplicationParcels { get { return parcels; } }
 		public IApplicationAttachmentCollection ApplicationAttachments { get { return attachments; } }
 	}

@@ -32,6 +32,7 @@ namespace Welririx.CDR.CodeEnforcement
 		string ICaseType.CaseType { get; set; } = "";
 		public string Description { get; set; } = "";
 		public string StandardOperatingProcedure { get; set; } = "";
+		public DateTime EffectiveDate { get; set; }
 		public DateTime ExpireDate { get; set; }
 		public CDRRespAccountHolder RespAccountHolder { get; set; }
 		public short AccountType { get; set; }

@@ -33,6 +33,25 @@ namespace Welririx.CDR.CodeEnforcement
 		public override Result Load() { return LoadWhere(null, null); }
 	}
 
+	/// <summary>A kind of condition a case of a type may be put under.</summary>
+	public interface IConditionType : IComponent
+	{
+		int ConditionTypeKey { get; set; }
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	public class ConditionType : Component, IConditionType
+	{
+		public int ConditionTypeKey { get; set; } = 1;
+		public string Code { get; set; } = "";
+		public string Description { get; set; } = "";
+		public ICaseType CaseType { get; } = new CaseType();
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		protected override string IDColumn { get { return "Code"; } }
+	}
+
 	/// <summary>A status code that a case type may take.</summary>
 	public interface IStatusCodeLink : IComponent
 	{

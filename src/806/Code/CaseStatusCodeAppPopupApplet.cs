@@ -294,12 +294,12 @@ namespace Welririx.CDR.CodeEnforcement
                     DBOperativeCollection dboperativeCollection = new DBOperativeCollection();
                     dboperativeCollection.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "StatusCodeLink.StatusCode.EffectiveDate", ComparisonOperator.IS, "null"));
                     dboperativeCollection.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "StatusCodeLink.StatusCode.EffectiveDate", ComparisonOperator.LesserEqual, Welririx.Core.ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dboperativeCollection, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(dboperativeCollection, Concatinator.And, Concatinator.Or));
 
                     DBOperativeCollection dboperativeCollection2 = new DBOperativeCollection();    
                     dboperativeCollection2.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "StatusCodeLink.StatusCode.ExpireDate", ComparisonOperator.IS, "null"));
                     dboperativeCollection2.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "StatusCodeLink.StatusCode.ExpireDate", ComparisonOperator.Greater, Welririx.Core.ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(dboperativeCollection2, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(dboperativeCollection2, Concatinator.And, Concatinator.Or));
                     wheres.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "StatusCodeLink.StatusCode.Code", ComparisonOperator.LeftOuterJoin, " "));
 
                 }

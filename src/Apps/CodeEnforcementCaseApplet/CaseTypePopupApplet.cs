@@ -126,12 +126,12 @@ namespace Welririx.CDR.CodeEnforcement
 					DBOperativeCollection coll = new DBOperativeCollection();
 					coll.Add(new IDOperativeByCommonID(packageName, caseTypeName + ".EffectiveDate", ComparisonOperator.Is, "null"));
 					coll.Add(new IDOperativeByCommonID(packageName, caseTypeName + ".EffectiveDate", ComparisonOperator.LessEqual, ServerApplication.GetDateNow()));
-					wheres.Add(new IDOpNestCollection(coll, Concatinator.Or, Concatinator.And));
+					wheres.Add(new IDOpNestCollection(coll, Concatinator.And, Concatinator.Or));
 				   
 					DBOperativeCollection coll2 = new DBOperativeCollection();
 					coll2.Add(new IDOperativeByCommonID(packageName, caseTypeName + ".ExpireDate", ComparisonOperator.Is, "null"));
 					coll2.Add(new IDOperativeByCommonID(packageName, caseTypeName + ".ExpireDate", ComparisonOperator.GTEqual, ServerApplication.GetDateToday()));
-					wheres.Add(new IDOpNestCollection(coll2, Concatinator.Or, Concatinator.And));
+					wheres.Add(new IDOpNestCollection(coll2, Concatinator.And, Concatinator.Or));
 				}
 				result = base.PerformSearch(wheres, substitute);
 			}

@@ -567,7 +567,7 @@ namespace Welririx.CDR.CodeEnforcement
                             controlSetOpsCollection.Add(new IDOperativeByCommonID(
                                 "CDR.CodeEnforcement",
                                 "Case.Application.ApplicationKey",
-                                ComparisonOperator.In,
+                                ComparisonOperator.NotIn,
                                 applicationKeyArray));
                         }
                     }
@@ -593,7 +593,7 @@ namespace Welririx.CDR.CodeEnforcement
                             controlSetOpsCollection.Add(new IDOperativeByCommonID(
                                 "CDR.CodeEnforcement",
                                 "Case.Application.ApplicationKey",
-                                ComparisonOperator.In,
+                                ComparisonOperator.NotIn,
                                 applicationKeyArray));
                         }
                     }

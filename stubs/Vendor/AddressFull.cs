@@ -1,0 +1,57 @@
+// Stands in for the Welririx platform's Property part, which these machines don't have: its full
+// address control, shown inside a view. The user types a street number and name; on validation it
+// finds that address in the store and gives its key to the component path it is bound to.
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Property
+{
+	public class AddressFullApplet : ContainedVisualApplet
+	{
+		/// <summary>The key of the address found, 1 when none.</summary>
+		public int PrimaryKey { get; private set; } = 1;
+
+		public override Result InitView() { return SetViewPage("AddressFull.ascx"); }
+
+		/// <summary>Finds the typed address; a typed address that is not in the store is a validation error.</summary>
+		public override Result OnValidate()
+		{
+			string number = (GetControlValue("ebStreetNumber") as string ?? "").Trim(), street = (GetControlValue("ebStreetName") as string ?? "").Trim();
+			if (number.Length + street.Length == 0)
+				return Result.Success;
+			ComponentCollection<Address> addresses = new ComponentCollection<Address>();
+			addresses.LoadWhere("StreetName", street);
+			Address found = addresses.FirstOrDefault(a => a.StreetNumber == number);
+			if (found == null)
+			{
+				SetValidationMessage("ebStreetName", number + " " + street + " is not a known address");
+				return new Result(1, ResultSeverity.Warning, "Unknown address");
+			}
+			PrimaryKey = found.AddressKey;
+			VisualDelegate bound = Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this);
+			return bound == null || bound.Bind == null ? Result.Success : Parent.SetComponentProperty(bound.Bind, PrimaryKey);
+		}
+
+		public Result ClearAddress(bool keepRequired)
+		{
+			PrimaryKey = 1;
+			SetControlValue("ebStreetNumber", "");
+			return SetControlValue("ebStreetName", "");
+		}
+
+		public Result SetRequired(bool required)
+		{
+			return SetControlAttribute("ebStreetName", "Required", required);
+		}
+	}
+
+	/// <summary>The full address control's view.</summary>
+	public class AddressFull : System.Web.UI.UserControl
+	{
+		protected EditBox ebStreetNumber;
+		protected EditBox ebStreetName;
+	}
+}
