@@ -34,7 +34,7 @@ namespace Welririx.CDR.CodeEnforcement {
 		protected override Result PerformSearch(Welririx.Core.Data.DBOperativeCollection wheres, bool substitute) {
 			Result result = Result.Success;
 
-			int nCaseApplTypeKey = (int)VContext.Session[SessionApplTypeKey];
+			int nCaseApplTypeKey = (int)(VContext.Session[SessionApplTypeKey] ?? 1);
 
 			if (wheres == null) {
 				wheres = new DBOperativeCollection();

@@ -43,7 +43,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			Result rc = Result.Success;
 	   
-			int nCaseTypeKey = (int)VContext.Session[SessionApplTypeKey];
+			int nCaseTypeKey = (int)(VContext.Session[SessionApplTypeKey] ?? 1);
 			if(wheres == null)
 			{
 				wheres = new DBOperativeCollection();
