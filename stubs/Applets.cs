@@ -274,14 +274,16 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Adds a child applet inside a container of this applet's view: an applet of this assembly
-		/// shows its view there; one of another part of the product is a plain stand-in.</summary>
-		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool visible, bool readOnly)
+		/// shows its view there (its input required when asked); one of another part of the product is a plain stand-in.</summary>
+		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool required, bool readOnly)
 		{
 			VisualDelegate child = new VisualDelegate { Moniker = moniker, Bind = bind, ContainerID = containerId, AppletID = moniker + "_" + containerId };
 			RemoveChild(child.AppletID);
 			ChildDelegates.Add(child);
 			Host.Print("child applet " + moniker + " in " + containerId + (bind == null ? "" : " bound to " + bind));
 			child.Applet = Host.Contain(this, moniker, containerId, key);
+			if (required && child.Applet != null && child.Applet.GetType().GetMethod("SetRequired") != null)
+				return CallChildApplet(child, "SetRequired", true);
 			return Result.Success;
 		}
 
@@ -339,7 +341,7 @@ namespace Welririx.UI.Web
 		/// <summary>Raises an event of the applet that owns the context: calls its public method of that name.</summary>
 		public static Result CallEventProc(VisualContext context, string method, object sender, params object[] args)
 		{
-			return (Result)context.Applet.GetType().GetMethod(method).Invoke(context.Applet, new object[] { args });
+			return context.Applet.Host.Call(context.Applet, method, args);
 		}
 		#endregion
 
@@ -368,7 +370,15 @@ namespace Welririx.UI.Web
 			return control == null ? name : control.ID;
 		}
 
-		public object GetControlValue(string id) { return Host.ValueOf(FindControl(id)); }
+		/// <summary>The value of a control: of one bound to a component of the applet, the component's value (a
+		/// date as a date); else what the control holds.</summary>
+		public object GetControlValue(string id)
+		{
+			System.Web.UI.Control control = FindControl(id);
+			ValueControl bound = control as ValueControl;
+			object component = bound == null || bound.Bind == null ? null : CompList.GetByID(bound.Bind.Split('.')[0]);
+			return component == null ? Host.ValueOf(control) : Welririx.Search.SearchApplet.ValueAt(component, bound.Bind.Split('.').Skip(1)) ?? "";
+		}
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
 		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part))); }
 		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }

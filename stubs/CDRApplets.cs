@@ -196,9 +196,3 @@ namespace Welririx.CDR
 		protected virtual void ChangeAccount() { }
 	}
 }
-
-namespace Welririx.Resources
-{
-	/// <summary>The contact control of the Resources part of the product: the host opens it as a plain stand-in child.</summary>
-	public abstract class ContactControlApplet { }
-}

@@ -149,10 +149,12 @@ namespace Welririx.UI.Web.Controls
 		public bool AssetControlEnabled { get; set; }
 	}
 
-	public class AddressControl : ValueControl
+	/// <summary>The container of the address control applet.</summary>
+	public class AddressControl : UserControlContainer
 	{
 		public enum ControlType { View, Edit }
 		public ControlType Type { get; set; }
+		public bool Required { get; set; }
 	}
 
 	public class GroupArea : WebControl { }
@@ -294,8 +296,11 @@ namespace Welririx.UI.Web.Controls
 		}
 		public void ClearData() { Rows.Clear(); }
 		public void ClearSelections() { SelectedKeys.Clear(); }
-		public Result Refresh() { return Result.Success; }
-		public Result Refresh(bool rebind) { return Result.Success; }
+		/// <summary>Reads the list a bound grid shows anew.</summary>
+		internal Func<DataTable> Rebind;
+
+		public Result Refresh() { return Refresh(true); }
+		public Result Refresh(bool rebind) { return Rebind == null ? Result.Success : AddData(Rebind(), true); }
 		/// <summary>The selected rows by key.</summary>
 		public System.Collections.Hashtable GetSelectedList()
 		{

@@ -98,7 +98,9 @@ namespace Welririx.UI.Web
 				throw new InvalidOperationException("no applet is open");
 			if (source != null)
 				applet.VContext.SourceID = source;
-			object result = Invoke(applet, method, args);
+			VisualApplet target = applet.GetType().GetMethod(method) != null ? applet
+				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && c.GetType().GetMethod(method) != null) ?? applet;
+			object result = Invoke(target, method, args);
 			if (result is Result)
 				Report((Result)result, method);
 			Refresh(applet);
@@ -160,6 +162,8 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
+			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.LoadContent && p.Current.Controls.Count == 0).ToList())
+				Report((Result)Invoke(applet, pane.Current.Method, new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
 		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>
@@ -216,17 +220,19 @@ namespace Welririx.UI.Web
 			if (file == null)
 				return;
 			Grid grid = null;
+			TabPane pane = null;
 			foreach (System.Text.RegularExpressions.Match tag in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"<(/?)wx:(\w+)([^>]*)>"))
 			{
 				if (tag.Groups[1].Value == "/")
 				{
 					grid = tag.Groups[2].Value == "Grid" ? null : grid;
+					pane = tag.Groups[2].Value == "TabPane" ? null : pane;
 					continue;
 				}
 				Dictionary<string, string> attributes = System.Text.RegularExpressions.Regex.Matches(tag.Groups[3].Value, "(\\w+)=\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>()
 					.ToDictionary(a => a.Groups[1].Value, a => a.Groups[2].Value, StringComparer.OrdinalIgnoreCase);
 				string id = attributes["id"];
-				System.Web.UI.Control control = Find(view, id);
+				System.Web.UI.Control control = FindExact(view, id);
 				if (control == null)
 				{
 					control = (System.Web.UI.Control)Activator.CreateInstance(Module.GetType("Welririx.UI.Web.Controls." + tag.Groups[2].Value) ?? typeof(ValueControl));
@@ -241,9 +247,23 @@ namespace Welririx.UI.Web
 				}
 				if (control is GridColumn && grid != null)
 					grid.Columns.Add((GridColumn)control);
+				if (control is TabPage && pane != null)
+					pane.Pages.Add((TabPage)control);
+				if (control is TabPane && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
+					pane = (TabPane)control;
 				if (control is Grid && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
 					grid = (Grid)control;
 			}
+		}
+
+		/// <summary>A contained child is done: the applet of the view goes on ("Continue"), the child its source.</summary>
+		internal Result ContinueParent(VisualApplet child)
+		{
+			VisualApplet parent = child.Parent;
+			if (parent == null || parent.GetType().GetMethod("Continue") == null)
+				return Result.Success;
+			parent.VContext.SourceID = parent.ChildDelegates.First(d => d.Applet == child).AppletID;
+			return Call(parent, "Continue", new object[0]);
 		}
 
 		/// <summary>Creates a child applet of this assembly inside a container of its parent's view: its
@@ -251,7 +271,7 @@ namespace Welririx.UI.Web
 		internal VisualApplet Contain(VisualApplet parent, string moniker, string containerId, object key)
 		{
 			Type type = Module.GetType(moniker);
-			if (type == null || Find(parent.Page, containerId) == null)
+			if (type == null || type.IsAbstract || Find(parent.Page, containerId) == null)
 				return null;
 			VisualApplet child = (VisualApplet)Activator.CreateInstance(type);
 			child.Host = this;
@@ -273,7 +293,7 @@ namespace Welririx.UI.Web
 		/// finds the control of its last part, as the host does not decorate.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
-			return FindExact(root, id) ?? (id != null && id.StartsWith("_ctl") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null);
+			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null);
 		}
 
 		private static System.Web.UI.Control FindExact(System.Web.UI.Control root, string id)
@@ -314,9 +334,13 @@ namespace Welririx.UI.Web
 					SetValue(box, value);
 			}
 			foreach (Grid grid in Controls(view).OfType<Grid>().Where(g => g.Bind != null && applet.CompList.GetByID(g.Bind.Split('.')[0]) != null))
-				grid.State.AddData(grid.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(grid.Bind.Split('.')[0]), grid.Bind.Split('.').Skip(1), true) as IEnumerable), true);
+			{
+				Grid bound = grid;
+				bound.State.Rebind = () => bound.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1), true) as IEnumerable);
+				bound.State.Refresh(true);
+			}
 			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
-				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, container.Bind, true, false);
+				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, container.Bind, false, false);
 		}
 
 		/// <summary>Every control with an ID under a view.</summary>
@@ -396,7 +420,7 @@ namespace Welririx.UI.Web
 		/// converts when asked), or null when they don't fit.</summary>
 		private static object[] Fit(ParameterInfo[] parameters, object[] args, bool convert = false)
 		{
-			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]) && parameters[0].IsDefined(typeof(ParamArrayAttribute), false))
+			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]))
 				return new object[] { args };
 			if (parameters.Length != args.Length)
 				return null;
@@ -419,7 +443,14 @@ namespace Welririx.UI.Web
 		private void Report(Result result, string step)
 		{
 			if (result != null && !result.IsSuccess)
-				Print(step + " failed: " + result + (result.Exception != null ? " (" + result.Exception.GetType().Name + ")" : ""));
+				Print(step + " failed: " + result + (result.Exception != null ? " (" + result.Exception.GetType().Name + Where(result.Exception) + ")" : ""));
+		}
+
+		/// <summary>Where in the module's own code an exception arose.</summary>
+		private static string Where(Exception e)
+		{
+			string frame = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains("Welririx.CDR.CodeEnforcement."));
+			return frame == null ? "" : " " + frame.Trim();
 		}
 
 		public static string Name(VisualApplet applet)

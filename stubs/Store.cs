@@ -124,7 +124,7 @@ namespace Welririx.Core.Business
 			if (value is DateTime)
 				return ((DateTime)value).ToString("s", CultureInfo.InvariantCulture);
 			if (value is Enum)
-				return Convert.ToInt32(value).ToString(CultureInfo.InvariantCulture);
+				return Result.Name((Enum)value);
 			if (value is IComponentCode)
 				return ((IComponentCode)value).Code;
 			if (value is Component)
@@ -173,10 +173,13 @@ namespace Welririx.Core.Business
 			}
 		}
 
-		/// <summary>Writes the properties of a component into its row, adding the row (with the next key) when it has none.</summary>
+		/// <summary>Writes the properties of a component into its row, adding the row (with the next key) when it
+		/// has none; a new row leaves out what is not set, and a property that shows another one's object (a
+		/// case's type as its application type) is written once.</summary>
 		internal static DataRow Save(Component source, DataRow row)
 		{
 			DataTable t = Table(source.TableName);
+			HashSet<object> written = new HashSet<object>();
 			if (row == null)
 			{
 				row = t.NewRow();
@@ -190,9 +193,12 @@ namespace Welririx.Core.Business
 				if (!property.Value.CanRead)
 					continue;
 				object value = property.Value.GetValue(source);
-				if (value == null || !(IsSimple(property.Value.PropertyType) || value is IComponentCode || value is Component) || value is IComponentCollection)
+				if (value == null || !(IsSimple(property.Value.PropertyType) || value is IComponentCode || value is Component) || value is IComponentCollection
+					|| (!IsSimple(property.Value.PropertyType) && !written.Add(value)))
 					continue;
 				string text = Format(value);
+				if (property.Key != source.KeyColumn && (!t.Columns.Contains(property.Key) || row[property.Key] is DBNull) && IsUnset(value, text))
+					continue;
 				if (!(row[Column(t, property.Key)] as string == text))
 					row[property.Key] = text;
 			}
@@ -212,6 +218,13 @@ namespace Welririx.Core.Business
 					properties[name] = p;
 			}
 			return properties;
+		}
+
+		/// <summary>A value a new record leaves out: empty, zero, false, no date, or a reference to no record (key 1).</summary>
+		private static bool IsUnset(object value, string text)
+		{
+			return text.Length == 0 || text == "0" || text == "1" && value is Component || value is bool && !(bool)value
+				|| value is DateTime && (DateTime)value == DateTime.MinValue;
 		}
 
 		private static bool IsSimple(Type type)

@@ -166,6 +166,13 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			if (CaseType.CaseTypeKey <= 1)
 				return new Result(1, ResultSeverity.Error, "The case has no case type");
+			ComponentCollection<CaseProcessState> milestones = new ComponentCollection<CaseProcessState>();
+			milestones.LoadWhere("CaseType", CaseType.CaseTypeKey);
+			CaseProcessState initial = milestones.FirstOrDefault(m => m.IsInitialProcessState);
+			if (initial == null)
+				return new Result(3463996, ResultSeverity.Error, "Case type " + CaseType.CaseType + " has no initial milestone");
+			ProcessState.ProcessStateKey = initial.ProcessStateKey;
+			ProcessState.LoadByKey();
 			AddRecord();
 			CaseNumber = "CE" + DateTime.Today.Year + "-" + CaseKey.ToString("0000");
 			if (CaseInfoStatus.Code.Length == 0)

@@ -35,6 +35,13 @@ namespace Welririx.Property
 			return bound == null || bound.Bind == null ? Result.Success : Parent.SetComponentProperty(bound.Bind, PrimaryKey);
 		}
 
+		/// <summary>The control's select button: finds the address and returns to the view's applet ("Continue").</summary>
+		public Result OnAddressSelect()
+		{
+			Result found = OnValidate();
+			return found.IsSuccess && found.Severity < ResultSeverity.Warning ? Host.ContinueParent(this) : found;
+		}
+
 		public Result ClearAddress(bool keepRequired)
 		{
 			PrimaryKey = 1;

@@ -5,7 +5,7 @@ namespace Welririx.CDR.CodeEnforcement
 	using Welririx.Core.Business;
 	using Welririx.UI.Web.Controls;
 
-	public class CreateCodeEnforcementExtra : Page
+	public class CreateCodeEnforcementCaseExtra : Page
 	{
 		protected NavigationBar NavigationBar1;
 		protected Grid gdCodeEnfocementCaseTypeSearchGrid;

@@ -1,0 +1,13 @@
+<%@ Page Language="c#" AutoEventWireup="false" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:GroupBox id="gbCaseType" runat="server">
+  <wx:EditBox id="EBCaseType" runat="server" Bind="Case.CaseType.CaseType" Required="true" />
+  <wx:Button id="btnStartInfo" runat="server" />
+</wx:GroupBox>
+<wx:TabPane id="tpApplInfo" runat="server">
+  <wx:TabPage id="tpgSites" runat="server" Title="Sites" Method="Rule_swpSites" LoadContent="true" />
+  <wx:TabPage id="tpgContacts" runat="server" Title="Contacts" Method="Rule_swpContacts" LoadContent="true" />
+  <wx:TabPage id="tpgCaseInformation" runat="server" Title="Case Information" Method="Rule_swpCaseInformation" LoadContent="true" />
+  <wx:TabPage id="tpgDetails" runat="server" Title="Details" Method="Rule_swpDetails" LoadContent="true" />
+</wx:TabPane>
+<wx:Button id="btnSave" runat="server" />
