@@ -206,6 +206,9 @@ namespace Welririx.UI.Web
 			if (target == null)
 				return Result.NoDataFound;
 			Welririx.Core.Business.Store.SetPath(target, path[path.Length - 1], value);
+			Welririx.Core.Business.Component record = target as Welririx.Core.Business.Component;
+			if (record != null && record.IDColumn != record.KeyColumn && record.IDColumn == path[path.Length - 1])
+				return record.LoadByID();
 			return Result.Success;
 		}
 		#endregion
@@ -249,13 +252,15 @@ namespace Welririx.UI.Web
 		#region Closing and children
 		public Result CloseView(params object[] values) { return Host.Close(this, values); }
 		public Result CloseModalView(params object[] values) { return Host.Close(this, values); }
+		/// <summary>Closes the modal view; the opener's callback gets the values after the refresh flag.</summary>
+		public Result CloseModalView(bool refresh, params object[] values) { return Host.Close(this, values ?? new object[0]); }
 		public Result CloseAndCancel() { return Host.Close(this, new object[0]); }
 		public void CleanUpApplet() { RunCleanUp(); }
 		public void ReturnToHomePage() { Host.Close(this, new object[0]); }
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
-			return Host.OpenApplet(moniker, this, callback, args ?? new object[] { null }) != null ? Result.Success : Result.NoDataFound;
+			return Host.OpenApplet(moniker, this, callback, args ?? new object[0]) != null ? Result.Success : Result.NoDataFound;
 		}
 
 		/// <summary>Calls a method of a child applet inside this applet's view; a stand-in child records the call.</summary>

@@ -485,6 +485,8 @@ namespace Welririx.UI.Web
 				return "grid(selected: " + string.Join(", ", ((GridState)value).SelectedRows.Select(r => r.Key)) + ")";
 			if (value is Enum)
 				return Result.Name((Enum)value);
+			if (value is IDictionary)
+				return "{" + string.Join(", ", ((IDictionary)value).Cast<DictionaryEntry>().Select(e => Show(e.Key) + ": " + Show(e.Value))) + "}";
 			return value == null ? "null" : value is string ? "\"" + value + "\"" : value is ICollection ? "[" + string.Join(", ", ((ICollection)value).Cast<object>().Select(Show)) + "]" : value.ToString();
 		}
 	}

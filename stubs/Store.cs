@@ -221,7 +221,7 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>A value a new record leaves out: empty, zero, false, no date, or a reference to no record (key 1).</summary>
-		private static bool IsUnset(object value, string text)
+		internal static bool IsUnset(object value, string text)
 		{
 			return text.Length == 0 || text == "0" || text == "1" && value is Component || value is bool && !(bool)value
 				|| value is DateTime && (DateTime)value == DateTime.MinValue;
@@ -249,7 +249,7 @@ namespace Welririx.Core.Business
 		protected internal virtual string TableName { get { return GetType().Name; } }
 		protected internal virtual string KeyColumn { get { return TableName + "Key"; } }
 		/// <summary>The column that LoadByID looks a record up by (its code or number).</summary>
-		protected virtual string IDColumn { get { return KeyColumn; } }
+		protected internal virtual string IDColumn { get { return KeyColumn; } }
 
 		public object PrimaryKey
 		{
@@ -361,6 +361,14 @@ namespace Welririx.Core.Business
 		}
 
 		internal Result DeleteOwnRecord() { return DeleteRecord(); }
+
+		/// <summary>The kind of record and the values set on it.</summary>
+		public override string ToString()
+		{
+			return TableName + "(" + string.Join(", ", Store.Properties(this).Where(p => p.Value.CanRead && !(p.Value.GetValue(this) is IComponentCollection))
+				.Select(p => new { p.Key, Value = p.Value.GetValue(this) }).Where(p => p.Value != null && (p.Value is IComponentCode || p.Value is Component || p.Value.GetType().IsPrimitive || p.Value is string || p.Value is Enum || p.Value is DateTime))
+				.Select(p => new { p.Key, p.Value, Text = Store.Format(p.Value) }).Where(p => !Store.IsUnset(p.Value, p.Text)).Select(p => p.Key + "=" + p.Text)) + ")";
+		}
 
 		protected Result DeleteRecord()
 		{

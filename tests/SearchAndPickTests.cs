@@ -175,7 +175,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.SetControl("ebStreetName", "Elm Ave");
 			host.Do("OnSiteSelect", new object[0]);
 
-			Assert.Equal(4, ((IAssociatedProperty)((object[])received[1])[0]).Address.AddressKey);
+			Assert.Equal(4, ((IAssociatedProperty)received[0]).Address.AddressKey);
 		}
 
 		[Fact]

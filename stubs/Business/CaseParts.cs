@@ -37,7 +37,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public CDRRespAccountHolder RespAccountHolder { get; set; }
 		public short AccountType { get; set; }
 		public ICaseDetailTypeCollection CaseDetailTypes { get { return caseDetailTypes; } }
-		protected override string IDColumn { get { return "CaseType"; } }
+		protected internal override string IDColumn { get { return "CaseType"; } }
 
 		protected override void OnLoaded() { caseDetailTypes.LoadWhere("CaseType", CaseTypeKey); }
 	}

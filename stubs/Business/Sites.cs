@@ -31,7 +31,7 @@ namespace Welririx.Property
 	{
 		public int ParcelKey { get; set; } = 1;
 		public string ParcelID { get; set; } = "";
-		protected override string IDColumn { get { return "ParcelID"; } }
+		protected internal override string IDColumn { get { return "ParcelID"; } }
 	}
 
 	public interface IPropertyInformation : IComponent
@@ -46,7 +46,7 @@ namespace Welririx.Property
 		public int PropertyKey { get; set; } = 1;
 		public string PropertyID { get; set; } = "";
 		protected internal override string KeyColumn { get { return "PropertyKey"; } }
-		protected override string IDColumn { get { return "PropertyID"; } }
+		protected internal override string IDColumn { get { return "PropertyID"; } }
 	}
 }
 

@@ -20,7 +20,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public string Description { get; set; } = "";
 		public DateTime EffectiveDate { get; set; }
 		public DateTime ExpireDate { get; set; }
-		protected override string IDColumn { get { return "Code"; } }
+		protected internal override string IDColumn { get { return "Code"; } }
 	}
 
 	public interface IStatusCodeCollection : IComponentCollection
@@ -49,7 +49,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseType CaseType { get; } = new CaseType();
 		public DateTime EffectiveDate { get; set; }
 		public DateTime ExpireDate { get; set; }
-		protected override string IDColumn { get { return "Code"; } }
+		protected internal override string IDColumn { get { return "Code"; } }
 	}
 
 	/// <summary>A status code that a case type may take.</summary>
