@@ -42,8 +42,10 @@ namespace Welririx.UI.Web
 		public void Remove(string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
-		public IEnumerator<object> GetEnumerator() { return components.Values.GetEnumerator(); }
-		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+		/// <summary>The entries by ID (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
+		public IDictionaryEnumerator GetEnumerator() { return new Hashtable(components).GetEnumerator(); }
+		IEnumerator<object> IEnumerable<object>.GetEnumerator() { return components.Values.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return components.Values.GetEnumerator(); }
 	}
 
 	/// <summary>Binds a page of the applet to a component of its CompList.</summary>
@@ -209,6 +211,8 @@ namespace Welririx.UI.Web
 			Welririx.Core.Business.Component record = target as Welririx.Core.Business.Component;
 			if (record != null && record.IDColumn != record.KeyColumn && record.IDColumn == path[path.Length - 1])
 				return record.LoadByID();
+			if (record != null && record.KeyColumn == path[path.Length - 1] && Converter.CastToInt(value) > 1)
+				return record.LoadByKey();
 			return Result.Success;
 		}
 		#endregion
@@ -428,7 +432,7 @@ namespace Welririx.UI.Web
 		public virtual bool ValidatePageControls()
 		{
 			bool valid = true;
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Required && string.IsNullOrEmpty(c.Text)))
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Required && Welririx.Core.Business.Store.IsUnset(GetControlValue(c.ID) ?? "", Converter.CastToString(GetControlValue(c.ID)))))
 			{
 				SetValidationMessage(control.ID, control.ID + " is required");
 				valid = false;

@@ -152,6 +152,8 @@ namespace Welririx.UI.Web
 		/// <summary>Shows the view that the applet asked for, if any, and loads it.</summary>
 		private void Refresh(VisualApplet applet)
 		{
+			if (applet.PendingView == null && Applets.Contains(applet) && applet.Page != null)
+				Bind(applet, applet.Page);
 			if (applet.PendingView == null || !Applets.Contains(applet))
 				return;
 			string path = applet.PendingView;
@@ -182,7 +184,7 @@ namespace Welririx.UI.Web
 		/// control field it declares and each control its markup declares, and runs its OnInit and Load.</summary>
 		public System.Web.UI.Control BuildView(string path)
 		{
-			string name = Path.GetFileNameWithoutExtension(path);
+			string name = Path.GetFileNameWithoutExtension(path.Split('?')[0]);
 			Type type = Module.GetTypes().FirstOrDefault(t => t.Name == name && typeof(System.Web.UI.Control).IsAssignableFrom(t)) ?? typeof(Page);
 			System.Web.UI.Control view = (System.Web.UI.Control)Activator.CreateInstance(type.IsAbstract ? Concrete(type) : type);
 			view.ID = name;
@@ -327,6 +329,15 @@ namespace Welririx.UI.Web
 		/// components, and its containers that name an applet hold that child applet.</summary>
 		private static void Load(VisualApplet applet, System.Web.UI.Control view)
 		{
+			Bind(applet, view);
+			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
+				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, container.Bind, false, false);
+		}
+
+		/// <summary>Shows the values of the applet's components in the bound controls and grids, as each
+		/// response to the browser does.</summary>
+		private static void Bind(VisualApplet applet, System.Web.UI.Control view)
+		{
 			foreach (ValueControl box in Controls(view).OfType<ValueControl>().Where(c => c.Bind != null && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null))
 			{
 				object value = Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(box.Bind.Split('.')[0]), box.Bind.Split('.').Skip(1));
@@ -339,8 +350,6 @@ namespace Welririx.UI.Web
 				bound.State.Rebind = () => bound.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1), true) as IEnumerable);
 				bound.State.Refresh(true);
 			}
-			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.AppletMoniker != null).ToList())
-				applet.AddChildAppletEx(null, container.AppletMoniker, container.ID, container.Bind, false, false);
 		}
 
 		/// <summary>Every control with an ID under a view.</summary>
@@ -459,12 +468,31 @@ namespace Welririx.UI.Web
 			return standIn != null ? standIn.Moniker : applet.GetType().Name;
 		}
 
-		/// <summary>A value a user closes a stand-in child with: "BIND=V;BIND=V" is a picked grid row (a GridState
-		/// with that row selected), a whole number an int, true or false a bool, else the text.</summary>
+		/// <summary>A value a user gives: "Name#key" is that record (Incident#2), "A#1+B#2" a list of records,
+		/// "BIND=V;BIND=V" a picked grid row (a GridState with that row selected), a whole number an int, true
+		/// or false a bool, else the text.</summary>
 		public static object StandInValue(string text)
 		{
 			int number;
 			bool flag;
+			if (text.Contains("+") && text.Contains("#"))
+			{
+				ComponentList list = new ComponentList();
+				foreach (string record in text.Split('+'))
+					list.Add(StandInValue(record), list.Count.ToString());
+				return list;
+			}
+			if (System.Text.RegularExpressions.Regex.IsMatch(text, @"^\w+#\d+$"))
+			{
+				Type type = Module.GetTypes().FirstOrDefault(t => t.Name == text.Split('#')[0] && typeof(Welririx.Core.Business.Component).IsAssignableFrom(t) && !t.IsAbstract);
+				if (type != null)
+				{
+					Welririx.Core.Business.Component record = (Welririx.Core.Business.Component)Activator.CreateInstance(type);
+					record.PrimaryKey = int.Parse(text.Split('#')[1]);
+					record.LoadByKey();
+					return record;
+				}
+			}
 			if (text.Contains("="))
 			{
 				GridState picked = new GridState();
@@ -485,6 +513,8 @@ namespace Welririx.UI.Web
 				return "grid(selected: " + string.Join(", ", ((GridState)value).SelectedRows.Select(r => r.Key)) + ")";
 			if (value is Enum)
 				return Result.Name((Enum)value);
+			if (value is Welririx.Core.Business.IComponentCollection)
+				return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Show)) + "]";
 			if (value is IDictionary)
 				return "{" + string.Join(", ", ((IDictionary)value).Cast<DictionaryEntry>().Select(e => Show(e.Key) + ": " + Show(e.Value))) + "}";
 			return value == null ? "null" : value is string ? "\"" + value + "\"" : value is ICollection ? "[" + string.Join(", ", ((ICollection)value).Cast<object>().Select(Show)) + "]" : value.ToString();

@@ -221,7 +221,7 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>A value a new record leaves out: empty, zero, false, no date, or a reference to no record (key 1).</summary>
-		internal static bool IsUnset(object value, string text)
+		public static bool IsUnset(object value, string text)
 		{
 			return text.Length == 0 || text == "0" || text == "1" && value is Component || value is bool && !(bool)value
 				|| value is DateTime && (DateTime)value == DateTime.MinValue;

@@ -59,6 +59,17 @@ namespace Welririx.CDR
 		public bool ProcessCollectionsRecursively { get; set; }
 		protected internal override string TableName { get { return "Application"; } }
 		public IApplicationParcelCollection ApplicationParcels { get { return parcels; } }
+
+		/// <summary>The service requests the application is linked to.</summary>
+		public ApplicationServiceRequestCollection AppServiceRequests
+		{
+			get
+			{
+				ApplicationServiceRequestCollection links = new ApplicationServiceRequestCollection();
+				links.LoadWhere("Application", ApplicationKey);
+				return links;
+			}
+		}
 		public IApplicationAttachmentCollection ApplicationAttachments { get { return attachments; } }
 	}
 
@@ -151,7 +162,7 @@ namespace Welririx.CDR
 	public class ApplicationServiceRequest : Component, IApplicationServiceRequest
 	{
 		public int ApplicationServiceRequestKey { get; set; } = 1;
-		public int ServiceRequest { get; set; }
+		public Welririx.CRM.IServiceRequest ServiceRequest { get; } = new Welririx.CRM.ServiceRequest();
 		public IApplication Application { get; } = new CDRApplication();
 
 		public bool IsExisting(int serviceRequestNumber, int applicationKey)
@@ -161,7 +172,7 @@ namespace Welririx.CDR
 
 		public Result AddNew(int serviceRequestNumber, int applicationKey)
 		{
-			ServiceRequest = serviceRequestNumber;
+			ServiceRequest.ServiceRequestNumber = serviceRequestNumber;
 			Application.ApplicationKey = applicationKey;
 			return AddRecord();
 		}

@@ -132,7 +132,6 @@ namespace Welririx.CDR.CodeEnforcement
 		public bool IsPlanningApplicationAffected { get; set; }
 		public bool IsProjectApplicationAffected { get; set; }
 		public bool IsUseApplicationAffected { get; set; }
-		public int ServiceRequestNumber { get; set; }
 		public ICaseContactCollection CaseContacts { get { return caseContacts; } }
 		public ICaseContactCollection OtherContacts { get { return otherContacts; } }
 		public IAssociatedPropertyCollection AssociatedProperties { get { return associatedProperties; } }
@@ -154,10 +153,11 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result CopyFrom(IServiceRequest serviceRequest)
 		{
 			Welririx.CRM.ServiceRequest request = (Welririx.CRM.ServiceRequest)serviceRequest;
+			if (!request.IsLoaded)
+				request.LoadByKey();
 			Address.AddressKey = request.Address.AddressKey;
 			Location = request.Location;
 			Comments = request.Comments;
-			ServiceRequestNumber = request.ServiceRequestNumber;
 			return Result.Success;
 		}
 
@@ -196,10 +196,11 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
+		/// <summary>Adds the case and links it to the service request it comes from.</summary>
 		public Result AddCase(int serviceRequestNumber)
 		{
-			ServiceRequestNumber = serviceRequestNumber;
-			return AddCase();
+			Result result = AddCase();
+			return result.IsSuccess ? new ApplicationServiceRequest().AddNew(serviceRequestNumber, CaseKey) : result;
 		}
 
 		/// <summary>Adds a detail for each of the case type's details that start case shows and the case lacks.</summary>

@@ -13,7 +13,7 @@ namespace Welririx.CDR.CodeEnforcement
 	/// <summary>
 	/// ContactEdit - class file for Contact View
 	/// </summary>
-	public class ContactEdit : Welririx.UI.Web.Controls.Page
+	public class CodeEnforcementContactEdit : Welririx.UI.Web.Controls.Page
 	{
 		protected internal Welririx.UI.Web.Controls.GridColumn ColPrimary;
 		protected internal Welririx.UI.Web.Controls.GridColumn ColCapacity;
