@@ -399,7 +399,23 @@ namespace Welririx.UI.Web
 			if (control == null)
 				return Result.NoDataFound;
 			Host.SetValue(control, value);
-			return Result.Success;
+			return Post(control, value);
+		}
+
+		/// <summary>A value put into a control bound to a component of the applet reaches the component.</summary>
+		internal Result Post(System.Web.UI.Control control, object value)
+		{
+			ValueControl bound = control as ValueControl;
+			if (bound == null || bound.Bind == null || CompList.GetByID(bound.Bind.Split('.')[0]) == null)
+				return Result.Success;
+			try
+			{
+				return SetComponentProperty(bound.Bind, value);
+			}
+			catch (FormatException)
+			{
+				return new Result(ResultValues.INPUT_INVALID, ResultSeverity.Warning, value + " is not a value for " + bound.ID);
+			}
 		}
 
 		public Result SetControlValueContaining(string part, object value)

@@ -143,9 +143,7 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No control " + id + " on the current view");
 			SetValue(control, value);
 			Applet.VContext.SourceID = id;
-			ValueControl bound = control as ValueControl;
-			if (bound != null && bound.Bind != null && Applet.CompList.GetByID(bound.Bind.Split('.')[0]) != null)
-				Applet.SetComponentProperty(bound.Bind, value);
+			Report(Applet.Post(control, value), "set");
 			(control as ValueControl)?.RaiseTextChanged();
 		}
 

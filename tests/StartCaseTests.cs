@@ -1,0 +1,173 @@
+using System.Linq;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.CodeEnforcement.Tests
+{
+	/// <summary>The start-case jobs of CreateCodeEnforcementApplet, through the shell's host.</summary>
+	public class StartCaseTests
+	{
+		private readonly Host host = new Host();
+
+		private void Set(string control, string value) { host.SetControl(control, value); }
+		private void Do(string method, params object[] args) { host.Do(method, args); }
+		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
+
+		private void StartNuisanceCase()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Set("ebStreetNumber", "100");
+			Set("ebStreetName", "Main St");
+			Do("OnAddressSelect");
+			Set("ebContactFirstName", "Ann");
+			Set("ebContactLastName", "Owens");
+			Do("OnContactSelect");
+			Set("EBPriority", "HIGH");
+		}
+
+		private void AddAssociatedParcel(string parcelId)
+		{
+			Do("OnAssocPropAdd");
+			Set("ddbSiteType", "parcel");
+			Do("OnSelectSiteTypeRule");
+			Set("ebParcelID", parcelId);
+			Do("OnSiteSelect");
+		}
+
+		[Fact]
+		public void AnExpiredCaseTypeCannotStartACase()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "WEEDS");
+			Do("OnCaseTypeChange");
+
+			Assert.Contains("validation message on EBCaseType: Expired Case Type", host.Output);
+			Assert.Contains("page command: CmdSetActionButtonAttribute(\"btnSave\", True, \"enabled\", \"false\")", host.Output);
+		}
+
+		[Fact]
+		public void AnUnknownParcelIsAnInvalidValue()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "ZONING");
+			Do("OnCaseTypeChange");
+			Set("ddbSiteType", "parcel");
+			Do("OnSelectSiteRule");
+			Set("ebParcelID", "99-999");
+			Do("OnParcelIDChanged");
+
+			Assert.Contains("validation message on ebParcelID: 99-999 is an invalid value for Parcel", host.Output);
+		}
+
+		[Fact]
+		public void AssociatedSitesRefuseTheirDuplicateAndThePrimarySite()
+		{
+			StartNuisanceCase();
+			AddAssociatedParcel("12-345-02");
+			AddAssociatedParcel("12-345-02");
+			Do("OnAssocPropAdd");
+			Set("ebStreetNumber", "100");
+			Set("ebStreetName", "Main St");
+			Do("OnSiteSelect");
+
+			Assert.Single(Grid("grAssocProp").Rows);
+			Assert.Contains("message box: The site is associated with the case already.", host.Output);
+			Assert.Contains("message box: The associated site is the primary site.", host.Output);
+		}
+
+		[Fact]
+		public void ContactsAddedInTheContactEditorJoinTheCase()
+		{
+			StartNuisanceCase();
+			Do("OnContactRowAdd");
+			Set("ddbContactType", "Complainant");
+			Set("ebContactFirstName", "Cathy");
+			Set("ebContactLastName", "Caller");
+			Do("OnCaseContactEditSave");
+
+			Assert.Contains(Grid("gContactGrid").Rows, r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Caller");
+		}
+
+		[Fact]
+		public void TheCaseGroupComesFromTheFilterCodesOfTheCaseType()
+		{
+			StartNuisanceCase();
+			host.Do("OnCaseGroupPopup", new object[0], "EBCaseGroup");
+			Grid("gdSearch").Select(new[] { "3" });
+			Do("OnSelect");
+
+			Assert.Equal("RIVERSIDE", ((ValueControl)Host.Find(host.Applet.Page, "EBCaseGroup")).Text);
+		}
+
+		[Fact]
+		public void SaveListsWhatIsMissingThenAddsTheCase()
+		{
+			StartNuisanceCase();
+			Do("OnSaveClick");
+			Assert.Equal(new object[] { "Associated Site" }, Grid("gdErrors").Rows.Select(r => r.Cells["colError"].Value));
+			host.Close(host.Applet, new object[0]);
+
+			AddAssociatedParcel("12-345-02");
+			Do("OnSaveClick");
+
+			Assert.Equal("CE2026-0005", ((TextTemplate)Host.Find(host.Applet.Page, "ttTitle")).Labels[1].Text);
+			Assert.Equal("2", Store.Find("Case", "CaseKey", 5)["Address"]);
+			Assert.Equal("2", Store.Find("CaseContact", "Case", 5)["Contact"]);
+			Assert.Equal("3", Store.Find("AssociatedProperty", "Case", 5)["Parcel"]);
+		}
+
+		[Fact]
+		public void ACaseStartedFromAServiceRequestIsLinkedToIt()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", new StandInChildApplet(), null, new object[] { 101, true });
+			Do("OnNextProcessToStartCase");
+			Assert.Contains("message box: Select Before Processing", host.Output);
+			Grid("gdCodeEnfocementCaseTypeSearchGrid").Select(new[] { "NUISANCE" });
+			Do("OnNextProcessToStartCase");
+			Set("ebContactFirstName", "Ann");
+			Set("ebContactLastName", "Owens");
+			Do("OnContactSelect");
+			Set("EBPriority", "LOW");
+			AddAssociatedParcel("12-345-01");
+			Do("OnSaveClick");
+
+			Assert.Equal("3", Store.Find("Case", "CaseKey", 5)["Address"]);
+			Assert.Contains(Store.Rows("ApplicationServiceRequest", "ServiceRequest", 101), r => (string)r["Application"] == "5");
+		}
+
+		[Fact]
+		public void ACaseStartedFromAnIncidentIsLinkedToIt()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", new StandInChildApplet(), null, new[] { Host.StandInValue("Incident#2"), true });
+			Set("EBCaseType", "ZONING");
+			Do("OnCaseTypeChange");
+			Set("EBExpireDateTime", "2027-03-01");
+			Do("OnSaveClick");
+
+			Assert.Equal("4", Store.Find("Case", "CaseKey", 5)["Address"]);
+			Assert.Contains(Store.Rows("ApplicationIncidentLink", "Incident", 2), r => (string)r["Application"] == "5");
+		}
+
+		[Fact]
+		public void SeveralLocationsBecomeTheAssociatedSites()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", new StandInChildApplet(), null, new[] { Host.StandInValue("Address#2+Parcel#3"), false });
+
+			Assert.Equal(2, Grid("grAssocProp").Rows.Count);
+		}
+
+		[Fact]
+		public void ClearEmptiesTheFormAndHomeLeaves()
+		{
+			StartNuisanceCase();
+			Do("OnClearClick");
+			Assert.Equal("", ((ICase)host.Applet.CompList.GetByID("Case")).CaseType.CaseType);
+			Do("OnHomeClick");
+			Assert.Empty(host.Applets);
+		}
+	}
+}
