@@ -259,7 +259,7 @@ namespace Welririx.CDR.CodeEnforcement
             this.AddCurrentPage("StartCase.aspx");
             res += this.SetViewPage(this.PagePath + "/" + "StartCase.aspx");
 
-            this.SaveStateValue("FromServiceRequest", false);
+            this.SaveStateValue("FromServiceRequest", GetStateValue("FromServiceRequest") ?? false);
             this.SaveStateValue("CurrentCaseType", cCase.CaseType.CaseType);
 
             return res;
