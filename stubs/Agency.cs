@@ -40,6 +40,14 @@ namespace Welririx.UI.Web
 			command = new CmdSwapAgencyView(containerId);
 			return Result.Success;
 		}
+
+		/// <summary>Adds the agency's extension views to the container: one container per extension (none are registered here).</summary>
+		public static Result AddPageExtensionCollection(AgencyPageExtensionColl extensions, string page, System.Web.UI.Control container)
+		{
+			for (int i = 0; i < extensions.Count; i++)
+				container.Controls.Add(new Welririx.UI.Web.Controls.UserControlContainer { ID = page + "_Extension" + i, AppletMoniker = extensions[i].ChildComponent == null ? null : extensions[i].ChildComponent.GetType().FullName });
+			return Result.Success;
+		}
 	}
 
 	/// <summary>Copies the details a new application starts with from another application.</summary>

@@ -35,11 +35,16 @@ namespace Welririx.UI.Web
 
 		public void Add(object component, string id) { components[id] = component; }
 		public void Add(string id, object component) { components[id] = component; }
-		public object GetByID(string id) { object c; return components.TryGetValue(id, out c) ? c : null; }
+		/// <summary>Adds a new component of the moniker under the ID.</summary>
+		public void Add(string moniker, string id) { components[id] = Welririx.Core.Business.Store.NewComponent(moniker); }
+		/// <summary>Holds the ID for a component to come.</summary>
+		public void Add(string id) { components[id] = null; }
+		public Welririx.Core.Business.IComponent GetByID(string id) { object c; return components.TryGetValue(id, out c) ? c as Welririx.Core.Business.IComponent : null; }
 		public object GetById(string id) { return GetByID(id); }
 		public T GetById<T>(string id) { return (T)GetByID(id); }
 		public void RemoveByID(string id) { components.Remove(id); }
 		public void Remove(string id) { components.Remove(id); }
+		public void Remove(object component, string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
 		/// <summary>The entries by ID (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
@@ -63,14 +68,6 @@ namespace Welririx.UI.Web
 	}
 
 	public class BusObjPageCollection : List<BusObjPageItem> { }
-
-	/// <summary>What an applet sees of the framework around it: the user, the session, its instance.</summary>
-	public class Context
-	{
-		public WelririxUser CurrentUser { get { return Host.Current.User; } }
-		public Hashtable Session { get { return Host.Current.Session; } }
-		public string InstanceId { get; protected set; }
-	}
 
 	/// <summary>The request an applet answers: the control that raised it, the values of the controls of the view.</summary>
 	public class VisualContext : Context
@@ -159,6 +156,22 @@ namespace Welririx.UI.Web
 			get { return Parent == null ? null : new VisualDelegate { Applet = Parent, Moniker = Parent.GetType().FullName, AppletID = Parent.VContext.InstanceId }; }
 		}
 		public bool IsClean { get; set; }
+		/// <summary>How the page is validated when it is posted.</summary>
+		public PageValidationMode PageValidationMode { get; set; }
+
+		/// <summary>Shows the components' values on the view again.</summary>
+		public Result ToWindow(object data) { Host.Bind(this, Page); return Result.Success; }
+
+		/// <summary>Shows the components' values in each child applet's view again.</summary>
+		public Result ToChildApplets()
+		{
+			foreach (VisualDelegate child in ChildDelegates.Where(c => c.Applet != null && c.Applet.Page != null))
+				Host.Bind(child.Applet, child.Applet.Page);
+			return Result.Success;
+		}
+
+		/// <summary>The save every page does after its own: its view shows the saved values.</summary>
+		public Result DefaultSaveRule() { return ToWindow(VContext.Data); }
 		public bool PerformToWindow { get; set; }
 		public bool InViewPage { get { return Page != null; } }
 
@@ -236,6 +249,11 @@ namespace Welririx.UI.Web
 		{
 			return Host.ShowIn(this, containerId, path);
 		}
+		public Result SwapView(string containerId, string path, out CmdSwapView command)
+		{
+			command = new CmdSwapView(containerId, path);
+			return SwapView(containerId, path);
+		}
 
 		/// <summary>Fills a page of a tab pane with a view, then loads it.</summary>
 		public Result FillTab(string tabPaneId, string tabPageId, string path)
@@ -284,7 +302,7 @@ namespace Welririx.UI.Web
 
 		/// <summary>Adds a child applet inside a container of this applet's view: an applet of this assembly
 		/// shows its view there (its input required when asked); one of another part of the product is a plain stand-in.</summary>
-		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool required, bool readOnly)
+		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, bool required, bool readOnly = false)
 		{
 			VisualDelegate child = new VisualDelegate { Moniker = moniker, Bind = bind, ContainerID = containerId, AppletID = moniker + "_" + containerId };
 			RemoveChild(child.AppletID);
@@ -294,6 +312,12 @@ namespace Welririx.UI.Web
 			if (required && child.Applet != null && child.Applet.GetType().GetMethod("SetRequired") != null)
 				return CallChildApplet(child, "SetRequired", true);
 			return Result.Success;
+		}
+
+		/// <summary>Adds a child applet; the values are its start arguments.</summary>
+		public Result AddChildAppletEx(object key, string moniker, string containerId, string bind, object[] values)
+		{
+			return AddChildAppletEx(key, moniker, containerId, bind, false);
 		}
 
 		/// <summary>The instance of a child applet named by the context's applet ID.</summary>
@@ -352,11 +376,28 @@ namespace Welririx.UI.Web
 		{
 			return context.Applet.Host.Call(context.Applet, method, args);
 		}
+		/// <summary>Raises an event of a child applet of the current applet, by its applet ID.</summary>
+		public static Result CallEventProc(string appletId, string moniker, string method, params object[] args)
+		{
+			VisualDelegate child = Host.Current.Applet.ChildDelegates.FirstOrDefault(c => c.AppletID == appletId);
+			return child == null || child.Applet == null ? Result.Success : Host.Current.Call(child.Applet, method, args);
+		}
 		#endregion
 
 		#region Messages and strings
 		public Result OpenMessageBox(string message) { return Host.Print("message box: " + message); }
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type) { return Host.Print("message box (" + type + "): " + message); }
+		/// <summary>Asks the user; the answer (do:ANSWER, e.g. do:Yes) goes to the callback.</summary>
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
+		{
+			Answer = callback;
+			return Host.Print("message box (" + type + "): " + message + " [" + string.Join("/", buttons) + "]");
+		}
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxButton[] buttons, CmdShowMessageBox.MessageBoxType type, EventDelegate callback)
+		{
+			return OpenMessageBox(message, type, callback, buttons);
+		}
+		internal EventDelegate Answer;
 		public Result OpenErrorBox(Exception e) { return Host.Print("error box: " + e.Message); }
 		public Result OpenErrorBox(Result result) { return Host.Print("error box: " + result.Description); }
 		public Result OpenErrorBox(string message) { return Host.Print("error box: " + message); }
@@ -435,6 +476,9 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Sets an attribute, named also as the browser knows it.</summary>
+		public Result SetControlAttribute(string id, string attribute, string clientAttribute, object value) { return SetControlAttribute(id, attribute, value); }
+
 		public Result EnableControl(string id, bool enabled) { return SetControlAttribute(id, "Enabled", enabled); }
 		public Result ShowControl(string id, bool visible) { return SetControlAttribute(id, "Visible", visible); }
 
@@ -460,10 +504,13 @@ namespace Welririx.UI.Web
 
 	public abstract class ChildVisualApplet : VisualApplet { }
 
+	public enum PageValidationMode { Recursive, OccuringPageOnly_NHIBDB, HidePageOnError }
+
 	/// <summary>An applet shown inside a container (user control container) of its parent's view.</summary>
 	public abstract class ContainedVisualApplet : VisualApplet
 	{
 		public virtual Result InitViewEx(object key, UserControlContainer ucc) { return InitView(key); }
+		public virtual Result InitViewEx(object key, string id) { return InitView(key); }
 		protected virtual Result LoadPrimaryComponent() { return Result.Success; }
 	}
 
@@ -485,9 +532,13 @@ namespace Welririx.UI.Web
 	/// previous step through the keys it was given.</summary>
 	public abstract class InfoViewerApplet : ChildVisualApplet
 	{
-		public virtual Result InitInfoViewer(object key, string componentName) { return Result.Success; }
-		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { return Result.Success; }
-		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { return Result.Success; }
+		public virtual Result InitInfoViewer(object key, string componentName) { return InfoViewerKeys.Init(this, key, componentName); }
+		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { return InfoViewerKeys.Show(this, val); }
+		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { return InfoViewerKeys.Show(this, val); }
+		/// <summary>The next and previous buttons of the viewer: the record after or before in its list.</summary>
+		public Result InfoNext() { return InfoViewerKeys.Step(this, 1); }
+		public Result InfoPrevious() { return InfoViewerKeys.Step(this, -1); }
+		public object UnwrapArray(object value) { return InfoViewerKeys.UnwrapArray(value); }
 		protected virtual Result DeleteGridRows(GridState gs) { return Result.Success; }
 	}
 
@@ -496,5 +547,16 @@ namespace Welririx.UI.Web
 	public class StandInChildApplet : VisualApplet
 	{
 		public string Moniker { get; internal set; }
+	}
+}
+
+namespace Welririx.Core
+{
+	/// <summary>What an applet sees of the framework around it: the user, the session, its instance.</summary>
+	public class Context
+	{
+		public WelririxUser CurrentUser { get { return Welririx.UI.Web.Host.Current.User; } }
+		public System.Collections.Hashtable Session { get { return Welririx.UI.Web.Host.Current.Session; } }
+		public string InstanceId { get; protected set; }
 	}
 }

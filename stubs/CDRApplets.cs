@@ -1,6 +1,8 @@
 // Stands in for the Welririx platform, which these machines don't have: the CDR applet bases that
 // the module's start-case and change-contacts applets derive from, and the CDR helpers they call
-// (applicant checks, filter codes, result codes).
+// (applicant checks, filter codes, result codes). The applicant changes are written to the store as
+// they are confirmed; licence checks answer no, so billing-account changes never come up unasked.
+using System.Collections;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -22,6 +24,78 @@ namespace Welririx.CDR
 
 	public static class CDRUtils
 	{
+		/// <summary>A contact's name, as its record has it.</summary>
+		public static string ContactName(object contact)
+		{
+			if (contact == null)
+				return "";
+			string name = (Converter.CastToString(Store.GetPath(contact, "FirstName")) + " " + Converter.CastToString(Store.GetPath(contact, "LastName"))).Trim();
+			return name.Length > 0 ? name : Converter.CastToString(Store.GetPath(contact, "Name"));
+		}
+
+		/// <summary>Whether a change of account moves fees to the new account (and so needs approval).</summary>
+		public static bool TransferMovesFees(BillingAccountChangeTransferType type)
+		{
+			return type == BillingAccountChangeTransferType.Transfer || type == BillingAccountChangeTransferType.MoveUnpaidBalance;
+		}
+
+		/// <summary>The record that holds an application's account: the application, else its CDR application record.</summary>
+		private static object AccountRecord(ICommonApplication application)
+		{
+			if (application == null)
+				return null;
+			if (Store.Properties(application).ContainsKey("Account"))
+				return application;
+			object record = Store.GetPath(application, "Application");
+			return record != null && Store.Properties(record).ContainsKey("Account") ? record : null;
+		}
+
+		/// <summary>The application's account (null where its records keep none).</summary>
+		public static object AccountOf(ICommonApplication application)
+		{
+			object record = AccountRecord(application);
+			return record == null ? null : Store.GetPath(record, "Account");
+		}
+
+		/// <summary>The account of the contact of the application's account holder (null where there is none).</summary>
+		public static object HolderAccountOf(ICommonApplication application)
+		{
+			ICommonApplicant holder = application == null || application.Applicants == null ? null
+				: application.Applicants.OfType<ICommonApplicant>().FirstOrDefault(a => a.IsRespAccountHolder);
+			return holder == null || holder.Contact == null ? null : Store.GetPath(holder.Contact, "Account");
+		}
+
+		/// <summary>The application's account becomes its account holder's, and its record is written.</summary>
+		public static Result UpdateAccountKey(ICommonApplication application)
+		{
+			object record = AccountRecord(application);
+			object account = HolderAccountOf(application);
+			if (record == null || account == null)
+				return Result.Success;
+			object key = account is IComponent ? ((IComponent)account).PrimaryKey : account;
+			object current = Store.GetPath(record, "Account");
+			if (current is IComponent)
+				((IComponent)current).PrimaryKey = key;
+			else
+				Store.SetPath(record, "Account", key);
+			Component saved = record as Component;
+			if (saved != null && saved.IsLoaded)
+				saved.Row = Store.Save(saved, saved.Row);
+			return Result.Success;
+		}
+
+		/// <summary>The account-holder column of an applicants grid shows only with the CDR Billing licence; the primary column always.</summary>
+		public static Result ShowHideRespAccountHolderColumn(GridState state, bool billing, string primaryColumnId, string holderColumnId)
+		{
+			if (state == null)
+				return Result.NoDataFound;
+			foreach (GridColumn column in state.Columns.Where(c => c.ID == holderColumnId))
+				column.Visible = billing;
+			foreach (GridColumn column in state.Columns.Where(c => c.ID == primaryColumnId))
+				column.Visible = true;
+			return Result.Success;
+		}
+
 		public enum ValidateApplicantResults
 		{
 			PromptForConfirmation = 1274995, PromptForPrimaryContactChange = 1274991,
@@ -80,7 +154,7 @@ namespace Welririx.CDR
 			GridState state = GetControlValue(gridId) as GridState;
 			if (state == null)
 				return Result.NoDataFound;
-			foreach (object key in state.SelectedRows.Select(r => r.Key).Concat(state.DeletedKeys).ToList())
+			foreach (object key in state.SelectedRows.Select(r => r.Key).Concat(state.DeletedKeys.Cast<object>()).ToList())
 			{
 				object applicant = null;
 				if (applicants.FindByKey(key, ref applicant).IsSuccess)
@@ -109,15 +183,25 @@ namespace Welririx.CDR
 	}
 
 	/// <summary>The base of the applets that change the applicants (contacts) of an application: the
-	/// confirmation of a primary or account-holder change, and the save.</summary>
+	/// confirmation of a primary or account-holder change, the page history, and the save.</summary>
 	public abstract class CDRChangeApplicantsAppletBase : ChildVisualApplet
 	{
+		/// <summary>The code of IsApprovalNeeded's answer when the change moves an account and asks the user first.</summary>
+		public const long AccountChangeNeedsApproval = 2290985;
+
 		protected string _ChangeApplicantURL = "";
 
 		public string ApplicationComponentId { get; set; }
 		public string ApplicantComponentId { get; set; }
 		public EventDelegate SetParentValues { get; set; }
 		public CDRApplicantChangeAction ApplicantChangeAction { get; set; }
+
+		/// <summary>What the change of account does with the fees (kept over the requests of the change).</summary>
+		public BillingAccountChangeTransferType ChangeAccountTransferType
+		{
+			get { return GetStateValue<BillingAccountChangeTransferType>("ChangeAccountTransferType"); }
+			set { SaveStateValue("ChangeAccountTransferType", value); }
+		}
 
 		/// <summary>CDR Billing is a licence: refused, like every licence here.</summary>
 		public bool HasCDRBillingLicense { get { return CurrentUser.HasPurchasedServerLicense("CDR Billing"); } }
@@ -127,6 +211,44 @@ namespace Welririx.CDR
 		protected virtual Result CheckContinue() { return Result.Success; }
 		protected virtual Result CheckBeforeAddOrUpdate() { return Result.Success; }
 		public virtual Result ChangeAccount() { return Result.Success; }
+
+		private static bool SameRecord(ICommonApplicant a, ICommonApplicant b)
+		{
+			return a is Component && b is Component && a.GetType() == b.GetType() && Converter.CastToInt(((Component)a).PrimaryKey) > 1
+				&& Store.Format(((Component)a).PrimaryKey) == Store.Format(((Component)b).PrimaryKey);
+		}
+
+		private ICommonApplication Application { get { return CompList.GetByID(ApplicationComponentId ?? "") as ICommonApplication; } }
+		private ICommonApplicant Applicant { get { return CompList.GetByID(ApplicantComponentId ?? "") as ICommonApplicant; } }
+
+		#region Page history
+		/// <summary>Notes the page the applet shows now, on the history kept in state under the key.</summary>
+		public void AddCurrentPage(string historyKey, string page)
+		{
+			Stack history = GetStateValue<Stack>(historyKey);
+			if (history == null)
+				SaveStateValue(historyKey, history = new Stack());
+			history.Push(page);
+		}
+
+		/// <summary>The page the applet shows now ("" before any).</summary>
+		public string GetCurrentPage(string historyKey)
+		{
+			Stack history = GetStateValue<Stack>(historyKey);
+			return history == null || history.Count == 0 ? "" : (string)history.Peek();
+		}
+
+		/// <summary>Goes back: the current page and the one before leave the history (AddCurrentPage notes that one
+		/// again when it shows); "" when there is none before.</summary>
+		public string GetPreviousPage(string historyKey)
+		{
+			Stack history = GetStateValue<Stack>(historyKey);
+			if (history == null || history.Count < 2)
+				return "";
+			history.Pop();
+			return (string)history.Pop();
+		}
+		#endregion
 
 		public string GetConfirmApplicantChangeWindowTitle(long code)
 		{
@@ -138,6 +260,187 @@ namespace Welririx.CDR
 			return ShowControl(checkBoxId, HasCDRBillingLicense && type.RespAccountHolder == CDRRespAccountHolder.Capacity);
 		}
 
+		public Result ShowHideRespAccountHolderGridColumn(GridState state, ICommonApplicationType type, string primaryColumnId, string holderColumnId)
+		{
+			return CDRUtils.ShowHideRespAccountHolderColumn(state, HasCDRBillingLicense, primaryColumnId, holderColumnId);
+		}
+
+		#region Checks
+		/// <summary>A contact must have been picked for the applicant.</summary>
+		protected Result CheckContinue(Welririx.Resources.IContact contact)
+		{
+			if (contact != null && contact.ContactKey > 1)
+				return Result.Success;
+			SetValidationMessage("uccContactSwap", "Pick a contact");
+			return new Result(ResultValue.UI_INVALID_DATA_SET, ResultSeverity.Warning, "No contact is picked");
+		}
+
+		/// <summary>Checks the applicant against the application: not one it has already (the same contact in
+		/// another record), and a new primary applicant asks for confirmation.</summary>
+		public Result ValidateApplicant(ICommonApplication application, ICommonApplicant applicant)
+		{
+			if (application == null || applicant == null)
+				return Result.NoDataFound;
+			if (application.Applicants != null && application.Applicants.OfType<ICommonApplicant>().Any(a => a != applicant && !SameRecord(a, applicant) && a.CompareApplicant(applicant)
+				&& (ApplicantChangeAction == CDRApplicantChangeAction.Add || ApplicantChangeAction == CDRApplicantChangeAction.Added)))
+				return new Result(ResultValue.CDR_COMMON_DUPLICATE_APPLICANT, ResultSeverity.Error, "The contact is an applicant of the application already");
+			return CDRUtils.ValidateApplicants(application, application.CommonApplicationType, applicant, ApplicantChangeAction);
+		}
+
+		/// <summary>Checks the applicant being edited: a contact is picked and it may join the application.</summary>
+		public Result ValidateContact()
+		{
+			ICommonApplicant applicant = Applicant;
+			if (applicant == null)
+				return Result.NoDataFound;
+			Result result = CheckContinue(applicant.Contact);
+			if (result.IsSuccess && Application != null)
+				result += ValidateApplicant(Application, applicant);
+			return result;
+		}
+
+		/// <summary>The message for the user of a failed applicant change.</summary>
+		public string GetValidationMessage(ICommonApplication application, Result result)
+		{
+			string text = result.Description;
+			if (result.Code == ResultValue.CDR_COMMON_DUPLICATE_APPLICANT)
+				LoadLocalString(ref text, "DuplicateApplicant");
+			return text.Length > 0 ? text : "The applicants could not be changed (" + Result.Name(result.Severity) + " " + result.Code + ")";
+		}
+
+		/// <summary>Whether changing the applicant of the applications (keys of T) moves an account: it does when
+		/// the applicant is to hold the account and an application has another holder. With no CDR Billing licence
+		/// no account moves.</summary>
+		public Result IsApprovalNeeded<T>(ICommonApplicant applicant, ArrayList keys, CDRApplicantChangeAction action)
+		{
+			if (applicant == null || keys == null)
+				return Result.NoDataFound;
+			if (!HasCDRBillingLicense || !applicant.IsRespAccountHolder || action == CDRApplicantChangeAction.Remove)
+				return Result.Success;
+			foreach (object key in keys)
+			{
+				ICommonApplication application = LoadApplication<T>(key);
+				if (application != null && application.Applicants.OfType<ICommonApplicant>().Any(a => a.IsRespAccountHolder && !a.CompareApplicant(applicant)))
+					return new Result(ResultCodesApplet.PromptForConfirmation, ResultSeverity.Information, "The account of the applications changes");
+			}
+			return Result.Success;
+		}
+
+		/// <summary>The application of type T with that key, loaded (null when there is none).</summary>
+		private ICommonApplication LoadApplication<T>(object key)
+		{
+			IComponent application = Store.NewComponent(typeof(T)) as IComponent;
+			if (application == null)
+				return null;
+			application.PrimaryKey = key is string ? (object)Converter.CastToInt(key) : key;
+			Result loaded = application.LoadByKey();
+			return loaded.IsSuccess && !loaded.IsNoDataFound ? application as ICommonApplication : null;
+		}
+		#endregion
+
+		#region Changes
+		/// <summary>Removes the applicant (its contact) from each application of type T with those keys; an
+		/// application that has no such applicant, or where it holds the account, joins the failed ones.</summary>
+		public Result RemoveApplicants<T>(ICommonApplicant applicant, ArrayList keys, object failed)
+		{
+			IComponentCollection failedList = failed as IComponentCollection;
+			Result result = Result.Success;
+			foreach (object key in keys ?? new ArrayList())
+			{
+				ICommonApplication application = LoadApplication<T>(key);
+				if (application == null)
+					continue;
+				ICommonApplicant same = application.Applicants.OfType<ICommonApplicant>().FirstOrDefault(a => a.CompareApplicant(applicant));
+				if (same == null || (same.IsRespAccountHolder && HasCDRBillingLicense))
+				{
+					if (failedList != null)
+						failedList.Add(application);
+					continue;
+				}
+				application.Applicants.Remove(same);
+				if (same is Component)
+					result += ((Component)same).DeleteOwnRecord();
+			}
+			return result;
+		}
+
+		/// <summary>Deletes the applicants the user deleted or selected in the grid; the account holder may not
+		/// go while CDR Billing keeps accounts (a fatal result the user is told of).</summary>
+		public Result DeleteApplicants(object applicants, string gridId)
+		{
+			IComponentCollection list = applicants as IComponentCollection;
+			GridState state = GetControlValue(gridId) as GridState ?? GetControlValueContaining(gridId) as GridState;
+			if (list == null || state == null)
+				return Result.NoDataFound;
+			Result result = Result.Success;
+			foreach (object key in state.SelectedRows.Select(r => r.Key).Concat(state.DeletedKeys.Cast<object>()).ToList())
+			{
+				Component applicant = list.OfType<Component>().FirstOrDefault(a => Store.Format(a.PrimaryKey) == Store.Format(key));
+				if (applicant == null)
+					continue;
+				if (HasCDRBillingLicense && applicant is ICommonApplicant && ((ICommonApplicant)applicant).IsRespAccountHolder)
+				{
+					result += new Result(ResultCodesCDR.ApplicantRespAccountHolderConfirm, ResultSeverity.Fatal, "The account holder cannot be deleted");
+					continue;
+				}
+				list.Remove(applicant);
+				result += applicant.DeleteOwnRecord();
+			}
+			state.Refresh(true);
+			return result;
+		}
+
+		/// <summary>Saves the applicant being edited to the application: it joins the application's applicants
+		/// (a primary one makes the others not primary) and its record is written.</summary>
+		public Result AddOrUpdateContactLinkInformation()
+		{
+			ICommonApplication application = Application;
+			ICommonApplicant applicant = Applicant;
+			Component record = applicant as Component;
+			if (application == null || record == null)
+				return Result.NoDataFound;
+			Result result = CheckBeforeAddOrUpdate();
+			if (!result.IsSuccess)
+				return result;
+			applicant.CommonApplication = application;
+			if (applicant is IPrimaryApplicant && ((IPrimaryApplicant)applicant).IsPrimaryContact)
+				foreach (Component other in application.Applicants.OfType<IPrimaryApplicant>().Where(a => a != applicant && a.IsPrimaryContact).OfType<Component>().ToList())
+				{
+					((IPrimaryApplicant)other).IsPrimaryContact = false;
+					other.Row = Store.Save(other, other.Row);
+				}
+			if (!application.Applicants.OfType<object>().Contains(applicant))
+				result += application.Applicants.Add(applicant);
+			record.Row = Store.Save(record, record.Row);
+			return result;
+		}
+
+		/// <summary>The application's account follows its account holder: the holder's contact's account, where
+		/// the records have one, becomes the application's.</summary>
+		public Result UpdateAccountKey(ICommonApplication application)
+		{
+			return CDRUtils.UpdateAccountKey(application);
+		}
+
+		/// <summary>Makes the applicant the holder of the application's account, then saves the change.</summary>
+		public Result ChangeAccountAndUpdate(ICommonApplication application, ICommonApplicant applicant)
+		{
+			Result result = CDRUtils.SetRespAccountHolder(application, applicant, application.CommonApplicationType.AccountType);
+			if (result.IsSuccess)
+				result += AddOrUpdateContactLinkInformation();
+			if (result.IsSuccess)
+				result += UpdateAccountKey(application);
+			return result;
+		}
+
+		/// <summary>Moving fees to another account needs a supervisor's approval; changing the account alone does not.</summary>
+		public bool TransferRequiresApproval()
+		{
+			return CDRUtils.TransferMovesFees(ChangeAccountTransferType);
+		}
+		#endregion
+
+		#region Confirmations
 		/// <summary>Saves the applicant: a new one joins the application's applicants; the parent then takes the values.</summary>
 		public Result ApplicantEditSave(bool edit)
 		{
@@ -188,11 +491,92 @@ namespace Welririx.CDR
 			OnPrimaryCheckNoClick(applicant);
 			return CloseAndCancel();
 		}
+
+		/// <summary>The OK of the check-applicant prompt, for the applet's own application and applicant.</summary>
+		public Result CheckApplicantOkHandler()
+		{
+			if (Application == null || Applicant == null)
+				return Result.NoDataFound;
+			return OnCheckApplicantOk(Application, Applicant, Application.CommonApplicationType.AccountType);
+		}
+
+		/// <summary>The yes to "make this applicant the account holder": it holds the account, then is saved.</summary>
+		public Result RespAccountCheckYesClickHandler()
+		{
+			if (Application == null || Applicant == null)
+				return Result.NoDataFound;
+			Result result = OnRespAccountCheckYesClick(Application, Applicant, Application.CommonApplicationType.AccountType);
+			return result.IsSuccess ? ApplicantEditSave(ApplicantChangeAction == CDRApplicantChangeAction.Modified) : result;
+		}
+
+		/// <summary>The yes to "make this applicant the primary one", for the applet's own application and applicant.</summary>
+		public Result PrimaryCheckYesClickHandler()
+		{
+			if (Application == null || Applicant == null)
+				return Result.NoDataFound;
+			return OnPrimaryCheckYesClick(Application, Applicant);
+		}
+		#endregion
 	}
 
-	/// <summary>The base of the applets that change the site (property) of an application.</summary>
+	/// <summary>The base of the applets that change the site (property) of an application: the main component,
+	/// the site pickers, and the change of account a new primary site can bring.</summary>
 	public abstract class CDRChangeSiteAppletBase : ChildVisualApplet
 	{
+		/// <summary>The code of HasAccountChanged's answer when the account changes (the user is asked how).</summary>
+		public const long AccountChanged = 2290988;
+
 		protected virtual void ChangeAccount() { }
+
+		/// <summary>The ID of the application component in the CompList.</summary>
+		public string MainComponent
+		{
+			get { return GetStateValue<string>("MainComponent"); }
+			set { SaveStateValue("MainComponent", value); }
+		}
+
+		public BillingAccountChangeTransferType ChangeAccountTransferType
+		{
+			get { return GetStateValue<BillingAccountChangeTransferType>("ChangeAccountTransferType"); }
+			set { SaveStateValue("ChangeAccountTransferType", value); }
+		}
+
+		public bool TransferRequiresApproval()
+		{
+			return CDRUtils.TransferMovesFees(ChangeAccountTransferType);
+		}
+
+		/// <summary>Whether the application's account changes with the change (its account holder's account is not
+		/// its account): then the user is asked what to do with the fees (ChangeAccount) and the code is AccountChanged.</summary>
+		public Result HasAccountChanged(ICommonApplication application, short accountTypeConfiguration)
+		{
+			if (application == null)
+				return Result.NoDataFound;
+			object current = CDRUtils.AccountOf(application);
+			object holders = CDRUtils.HolderAccountOf(application);
+			if (holders == null || Store.Format(current) == Store.Format(holders))
+				return Result.Success;
+			ChangeAccount();
+			return new Result(AccountChanged, ResultSeverity.Information, "The account of the application changes");
+		}
+
+		public Result UpdateAccountKey(ICommonApplication application)
+		{
+			return CDRUtils.UpdateAccountKey(application);
+		}
+
+		/// <summary>The platform's search popup over one field of a component: the user picks a record there.</summary>
+		public Result SystemPopupSearch(string moniker, string fieldPath, EventDelegate callback)
+		{
+			SaveStateValue("SystemPopupField", fieldPath);
+			return CallChildApplet(typeof(Welririx.Search.SystemPopupSearchApplet).FullName, callback, moniker, fieldPath);
+		}
+
+		/// <summary>The search popup closed: the field it searched is no longer pending.</summary>
+		public Result SystemPopupClosed(params object[] values)
+		{
+			ClearStateValue("SystemPopupField");
+			return Result.Success;
+		}
 	}
 }

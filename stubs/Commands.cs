@@ -19,7 +19,12 @@ namespace Welririx.UI.Web
 
 	public class CmdShowTab : Command { public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { } }
 	public class CmdSetCurrentTab : Command { public CmdSetCurrentTab(string tabPane, string tabPage) : base(tabPane, tabPage) { } }
-	public class CmdFillTab : Command { public CmdFillTab(params object[] args) : base(args) { } }
+	public class CmdFillTab : Command
+	{
+		public CmdFillTab(params object[] args) : base(args) { }
+		/// <summary>Loads the tab's child controls before the browser shows it.</summary>
+		public Result PreloadChildControls() { return Result.Success; }
+	}
 	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
 	public class CmdSetActionButtonAttribute : Command { public CmdSetActionButtonAttribute(params object[] args) : base(args) { } }
 	public class CmdSetActionButtonCommandsVisibility : Command { public CmdSetActionButtonCommandsVisibility(params object[] args) : base(args) { } }

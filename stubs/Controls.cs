@@ -127,7 +127,14 @@ namespace Welririx.UI.Web.Controls
 		public string Moniker { get; set; }
 		public string AppletId { get; set; }
 		public string Method { get; set; }
-		public bool LoadContent { get; set; }
+		/// <summary>Runs the tab's Method when the tab is shown and still empty.</summary>
+		public bool FillOnShow { get; set; }
+
+		public TabPage() { }
+		public TabPage(string id) { ID = id; }
+
+		/// <summary>Shows a view in the tab page, then loads it.</summary>
+		public Result LoadContent(string path) { return Host.Current.ShowIn(Host.Current.Applet, ID, path); }
 	}
 
 	public class TabPane : WebControl
@@ -175,6 +182,10 @@ namespace Welririx.UI.Web.Controls
 		public string ZoomDelegate { get; set; }
 		public bool UseHTMLEditor { get; set; }
 		public DataType DataType { get; set; }
+		public string Title { get; set; }
+
+		public GridColumn() { }
+		public GridColumn(string id, string title, string bind) { ID = id; Title = title; Bind = bind; }
 	}
 
 	/// <summary>The value of a grid: its rows (key and cells), what the user selected, added, changed and deleted.</summary>
@@ -206,6 +217,8 @@ namespace Welririx.UI.Web.Controls
 			public readonly GridCellCollection Cells = new GridCellCollection();
 		}
 
+		public class GridRowCollection : List<GridRow> { }
+
 		public string ID { get; set; }
 		public readonly List<GridRow> Rows = new List<GridRow>();
 
@@ -216,10 +229,12 @@ namespace Welririx.UI.Web.Controls
 		public static string Alias(string bind) { return bind.Replace('.', '_').ToUpperInvariant(); }
 		public readonly List<GridColumn> Columns = new List<GridColumn>();
 		public readonly List<object> SelectedKeys = new List<object>();
-		public readonly List<GridRow> AddedRows = new List<GridRow>();
-		public readonly List<GridRow> UpdatedRows = new List<GridRow>();
-		public readonly List<object> DeletedKeys = new List<object>();
+		public readonly GridRowCollection AddedRows = new GridRowCollection();
+		public readonly GridRowCollection UpdatedRows = new GridRowCollection();
+		public readonly System.Collections.ArrayList DeletedKeys = new System.Collections.ArrayList();
 		public string PrimaryColumn { get; set; }
+		/// <summary>The column of the last zoom link the user clicked.</summary>
+		public string LastZoomColumn { get; set; }
 		public bool CanAdd { get; set; }
 		public bool CanEdit { get; set; }
 		public bool CanDelete { get; set; }
@@ -295,7 +310,7 @@ namespace Welririx.UI.Web.Controls
 				row.Cells[cell.Substring(0, cell.IndexOf('='))].Value = cell.Substring(cell.IndexOf('=') + 1);
 		}
 		public void ClearData() { Rows.Clear(); }
-		public void ClearSelections() { SelectedKeys.Clear(); }
+		public Result ClearSelections() { SelectedKeys.Clear(); return Result.Success; }
 		/// <summary>Reads the list a bound grid shows anew.</summary>
 		internal Func<DataTable> Rebind;
 
@@ -311,7 +326,9 @@ namespace Welririx.UI.Web.Controls
 		}
 		public void SetCellValue(object key, GridColumn column, object value) { Row(key).Cells[column.ID].Value = value; }
 		public void SetCellForeground(string key, string columnId, Color color) { }
-		public void SetRowForeground(string key, Color color) { }
+		public void SetRowForeground(object key, Color color) { }
+		/// <summary>Adds the column that holds each row's colours.</summary>
+		public void AddStyleColumn() { }
 
 		public override string ToString()
 		{
@@ -354,7 +371,7 @@ namespace Welririx.UI.Web.Controls
 		public void SetCellData(string row, string column, object value) { state.Row(row).Cells[column].Value = value; }
 		public Result AddData(DataTable table, bool clear = false) { return state.AddData(table, clear); }
 		public Result AddData(DataTablePager pager, bool clear = false) { return state.AddData(pager, clear); }
-		public void SetRowForeground(string key, Color color) { }
+		public void SetRowForeground(object key, Color color) { }
 		public override string ToString() { return state.ToString(); }
 	}
 }

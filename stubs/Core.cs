@@ -72,6 +72,15 @@ namespace Welririx.Core
 		public bool HasFailed { get { return !IsSuccess; } }
 		public bool IsNoDataFound { get { return Code == ResultCode.NoDataFound; } }
 
+		/// <summary>Asserts the result succeeded: a failed one is logged, and raised as an exception.</summary>
+		public void Assert()
+		{
+			if (IsSuccess)
+				return;
+			ServerApplication.LogEntry(Severity, "assertion failed: " + this);
+			throw new InvalidOperationException("Assertion failed: " + this, Exception);
+		}
+
 		/// <summary>Joins two results: the worse of the two stands for both.</summary>
 		public static Result operator +(Result a, Result b)
 		{
@@ -124,6 +133,13 @@ namespace Welririx.Core
 
 		public static object NewComponent(string moniker, object user) { return NewComponent(moniker, null, user); }
 
+		/// <summary>Creates the stand-in class that implements a business interface (the flag asks for the
+		/// component's own class, which is the only one here).</summary>
+		public static object NewComponent(Type type, bool implementation, object user)
+		{
+			return Welririx.Core.Business.Store.NewComponent(type);
+		}
+
 		public static DateTime GetDateNow() { return DateTime.Now; }
 		public static DateTime GetDateToday() { return DateTime.Today; }
 
@@ -157,9 +173,11 @@ namespace Welririx.Core
 		}
 
 		/// <summary>The local strings of the applets: the store's LocalString records.</summary>
-		public static class Strings
+		public static readonly LocalStrings Strings = new LocalStrings();
+
+		public class LocalStrings
 		{
-			public static Result LoadLocalString(ref string text, object applet, string key)
+			public Result LoadLocalString(ref string text, object applet, string key)
 			{
 				System.Data.DataRow row = Welririx.Core.Business.Store.Find("LocalString", "Key", key);
 				if (row == null)
@@ -168,14 +186,14 @@ namespace Welririx.Core
 				return Result.Success;
 			}
 
-			public static string LoadLocalString(string key, object applet)
+			public string LoadLocalString(string key, object applet)
 			{
 				string text = key;
 				LoadLocalString(ref text, applet, key);
 				return text;
 			}
 
-			public static Result LoadStringFromResourceFile(ref string text, string key, string resource)
+			public Result LoadStringFromResourceFile(ref string text, string key, string resource)
 			{
 				return LoadLocalString(ref text, null, key);
 			}

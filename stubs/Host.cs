@@ -71,6 +71,8 @@ namespace Welririx.UI.Web
 		public VisualApplet OpenApplet(string moniker, VisualApplet parent, EventDelegate callback, object[] args)
 		{
 			Type type = Module.GetType(moniker) ?? Module.GetTypes().FirstOrDefault(t => t.Name == moniker && typeof(VisualApplet).IsAssignableFrom(t));
+			if (type != null && typeof(StandInChildApplet).IsAssignableFrom(type))
+				type = null;
 			VisualApplet applet = type == null ? new StandInChildApplet { Moniker = moniker } : (VisualApplet)Activator.CreateInstance(type);
 			applet.Host = this;
 			applet.Parent = parent;
@@ -162,7 +164,7 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
-			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.LoadContent && p.Current.Controls.Count == 0).ToList())
+			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.FillOnShow && p.Current.Controls.Count == 0).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
@@ -334,7 +336,7 @@ namespace Welririx.UI.Web
 
 		/// <summary>Shows the values of the applet's components in the bound controls and grids, as each
 		/// response to the browser does.</summary>
-		private static void Bind(VisualApplet applet, System.Web.UI.Control view)
+		internal static void Bind(VisualApplet applet, System.Web.UI.Control view)
 		{
 			foreach (ValueControl box in Controls(view).OfType<ValueControl>().Where(c => c.Bind != null && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null))
 			{

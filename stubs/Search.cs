@@ -55,6 +55,9 @@ namespace Welririx.Core.Data
 			Value = value;
 		}
 
+		/// <summary>Names what is selected: it holds for every record.</summary>
+		public IDOperativeByCommonID(string package, string path) : base(package, path) { Comparison = ComparisonOperator.LeftOuterJoin; }
+
 		public IDOperativeByCommonID(string package, string path, OrderByDirection direction) : base(package, path)
 		{
 			OrderBy = direction;
@@ -217,6 +220,7 @@ namespace Welririx.Core.Data.Paging
 	public class DataTablePager
 	{
 		public DataTablePager(DataTable table) { DataTable = table; }
+		public static implicit operator DataTablePager(DataTable table) { return new DataTablePager(table); }
 		public DataTable DataTable { get; private set; }
 		public DataRowCollection Rows { get { return DataTable.Rows; } }
 	}
@@ -225,6 +229,6 @@ namespace Welririx.Core.Data.Paging
 	{
 		public DataSetPager(DataSet set) { DataSet = set; }
 		public DataSet DataSet { get; private set; }
-		public DataTableCollection Tables { get { return DataSet.Tables; } }
+		public List<DataTablePager> Tables { get { return DataSet.Tables.Cast<DataTable>().Select(t => new DataTablePager(t)).ToList(); } }
 	}
 }

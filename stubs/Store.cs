@@ -91,7 +91,8 @@ namespace Welririx.Core.Business
 		/// <summary>Creates the stand-in class of a business component by its moniker (its full class name).</summary>
 		public static object NewComponent(string moniker)
 		{
-			Type type = typeof(Store).Assembly.GetType(moniker.Trim());
+			// the CDR application's moniker is also a namespace's name here, so its class is CDRApplication
+			Type type = typeof(Store).Assembly.GetType(moniker.Trim() == "Welririx.CDR.Application" ? "Welririx.CDR.CDRApplication" : moniker.Trim());
 			if (type == null)
 				throw new InvalidOperationException("No business component " + moniker);
 			return Activator.CreateInstance(type);

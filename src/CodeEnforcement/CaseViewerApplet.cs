@@ -527,7 +527,7 @@ namespace Welririx.CDR.CodeEnforcement
             args[0] = true;
 
             VContext.Session[SessionPopupSource] = VContext.SourceID;
-            iapiResult = CallChildApplet("Welririx.CDR.CodeEnforcement.CasesPopupApplet", 
+            iapiResult = CallChildApplet("Welririx.CDR.CodeEnforcement.CodeEnforcementPopupApplet", 
                                             new EventDelegate(PopupClosed), args);
             return iapiResult;
         }//end CasesPopup

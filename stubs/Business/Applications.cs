@@ -18,23 +18,28 @@ namespace Welririx.CDR
 	}
 
 	/// <summary>What kind of application it is, for its applicants: who holds the account.</summary>
-	public interface ICommonApplicationType
+	public interface ICommonApplicationType : IComponent
 	{
+		/// <summary>The code of the type (a case type's code).</summary>
+		string ApplicationType { get; set; }
 		CDRRespAccountHolder RespAccountHolder { get; set; }
 		short AccountType { get; set; }
 		Result Load();
 	}
 
-	public interface ICommonApplication
+	public interface ICommonApplication : IComponent
 	{
+		IApplication Application { get; }
 		ICommonApplicationType CommonApplicationType { get; }
 		/// <summary>The application's applicants (a case's contacts).</summary>
 		IComponentCollection Applicants { get; }
 		Result GetPrimaryApplicant(ref ICommonApplicant applicant);
 	}
 
-	public interface ICommonApplicant
+	public interface ICommonApplicant : IComponent
 	{
+		bool IsPrimary { get; set; }
+		Result Clear();
 		ICommonApplication CommonApplication { get; set; }
 		Welririx.Resources.IContact Contact { get; set; }
 		bool IsRespAccountHolder { get; set; }
@@ -47,6 +52,14 @@ namespace Welririx.CDR
 		bool ProcessCollectionsRecursively { get; set; }
 		IApplicationParcelCollection ApplicationParcels { get; }
 		IApplicationAttachmentCollection ApplicationAttachments { get; }
+		CDRProductFamily CDRProductFamily { get; set; }
+		/// <summary>The key of the billing account of the application (1: none).</summary>
+		int Account { get; set; }
+		IFeeCollection Fees { get; }
+		IFeePaymentCollection FeePayments { get; }
+		decimal TotalUnpaidFees { get; }
+		Result GroupAddAttachments(IApplication source);
+		Result LoadFeeTransactionsBilling(ref System.Data.DataTable transactions);
 	}
 
 	/// <summary>The application record of a case (same key as the case).</summary>
@@ -57,8 +70,113 @@ namespace Welririx.CDR
 
 		public int ApplicationKey { get; set; } = 1;
 		public bool ProcessCollectionsRecursively { get; set; }
+		public CDRProductFamily CDRProductFamily { get; set; } = CDRProductFamily.CodeEnforcement;
+		public int Account { get; set; } = 1;
 		protected internal override string TableName { get { return "Application"; } }
 		public IApplicationParcelCollection ApplicationParcels { get { return parcels; } }
+
+		/// <summary>The fees of the application, loaded when asked for.</summary>
+		public IFeeCollection Fees
+		{
+			get
+			{
+				FeeCollection fees = new FeeCollection { Application = ApplicationKey };
+				fees.Load();
+				return fees;
+			}
+		}
+
+		/// <summary>The payments made on the application, loaded when asked for.</summary>
+		public IFeePaymentCollection FeePayments
+		{
+			get
+			{
+				FeePaymentCollection payments = new FeePaymentCollection { Application = ApplicationKey };
+				payments.Load();
+				return payments;
+			}
+		}
+
+		/// <summary>The fees less what has been paid on them.</summary>
+		public decimal TotalUnpaidFees
+		{
+			get
+			{
+				return ((FeeCollection)Fees).Sum(f => f.Amount)
+					- ((FeePaymentCollection)FeePayments).Where(p => p.PaymentStatus == PaymentStatus.Paid).Sum(p => p.Amount);
+			}
+		}
+
+		/// <summary>Links the attachments of another application to this one as well.</summary>
+		public Result GroupAddAttachments(IApplication source)
+		{
+			foreach (System.Data.DataRow row in Store.Rows("ApplicationAttachment", "Application", source.ApplicationKey).ToList())
+			{
+				ApplicationAttachment copy = new ApplicationAttachment { Application = ApplicationKey };
+				copy.Attachment.AttachmentKey = Converter.CastToInt(row["Attachment"]);
+				Store.Save(copy, null);
+			}
+			return Result.Success;
+		}
+
+		/// <summary>The fee and payment transactions of the application, in the order they were made.</summary>
+		public Result LoadFeeTransactionsBilling(ref System.Data.DataTable transactions)
+		{
+			transactions = new System.Data.DataTable("Transactions");
+			transactions.Columns.Add("TransactionType", typeof(string));
+			transactions.Columns.Add("Key", typeof(int));
+			transactions.Columns.Add("Description", typeof(string));
+			transactions.Columns.Add("Status", typeof(string));
+			transactions.Columns.Add("Amount", typeof(decimal));
+			foreach (Fee fee in (FeeCollection)Fees)
+				transactions.Rows.Add("Fee", fee.FeeKey, fee.Description, "", fee.Amount);
+			foreach (FeePayment payment in (FeePaymentCollection)FeePayments)
+				transactions.Rows.Add("Payment", payment.PaymentKey, payment.Description, payment.PaymentStatus.ToString(), -payment.Amount);
+			return transactions.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		/// <summary>Writes the application record under its own key (the case's), adding it when it is new.</summary>
+		internal Result SaveOwnKey()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, ApplicationKey);
+			if (Row == null)
+			{
+				System.Data.DataTable table = Store.Table(TableName);
+				Row = table.NewRow();
+				table.Rows.Add(Row);
+			}
+			return UpdateRecord();
+		}
+
+		/// <summary>Puts the application on the account of the contact (made when the contact has none); the
+		/// unpaid balance or all of the payments go with it as the transfer says.</summary>
+		internal Result TransferToAccount(int contactKey, BillingAccountChangeTransferType transfer)
+		{
+			if (!IsLoaded)
+				LoadByKey();
+			Welririx.Billing.Account account = new Welririx.Billing.Account();
+			System.Data.DataRow row = Store.Find("Account", "Contact", contactKey);
+			if (row != null)
+				account.Load(row);
+			else
+			{
+				account.Contact = contactKey;
+				account.Add();
+			}
+			int old = Account;
+			Account = account.AccountKey;
+			SaveOwnKey();
+			if (transfer == BillingAccountChangeTransferType.None || transfer == BillingAccountChangeTransferType.NoTransfer)
+				return Result.Success;
+			foreach (FeePayment payment in (FeePaymentCollection)FeePayments)
+				if (payment.Account == old && (transfer == BillingAccountChangeTransferType.Transfer || payment.PaymentStatus == PaymentStatus.Awaiting))
+				{
+					payment.Account = Account;
+					payment.Update();
+				}
+			return Result.Success;
+		}
 
 		/// <summary>The service requests the application is linked to.</summary>
 		public ApplicationServiceRequestCollection AppServiceRequests
@@ -107,6 +225,7 @@ namespace Welririx.CDR
 	public class ApplicationAttachment : Component, IApplicationAttachment
 	{
 		public int ApplicationAttachmentKey { get; set; } = 1;
+		public int Application { get; set; }
 		public IAttachment Attachment { get; } = new Attachment();
 	}
 
@@ -116,6 +235,8 @@ namespace Welririx.CDR
 	/// <summary>Links an application to the incident it started from.</summary>
 	public interface IApplicationIncidentLink : IComponent
 	{
+		int ApplIncidentKey { get; set; }
+		Result Delete();
 		IApplication Application { get; }
 		Welririx.Incident.IIncident Incident { get; }
 		Result Add();
@@ -131,6 +252,14 @@ namespace Welririx.CDR
 		public IApplication Application { get; } = new CDRApplication();
 		public Welririx.Incident.IIncident Incident { get; } = new Welririx.Incident.Incident();
 		public Result Add() { return AddRecord(); }
+		public int ApplIncidentKey { get { return ApplicationIncidentLinkKey; } set { ApplicationIncidentLinkKey = value; } }
+
+		public Result Delete()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, ApplicationIncidentLinkKey);
+			return DeleteRecord();
+		}
 
 		public bool LinkExists(int incidentKey, int applicationKey)
 		{
@@ -141,22 +270,29 @@ namespace Welririx.CDR
 	public interface IApplicationIncidentLinkCollection : IComponentCollection
 	{
 		int Incident { get; set; }
+		int Application { get; set; }
 		Result Load();
+		Result Clear();
 	}
 
 	public class ApplicationIncidentLinkCollection : ComponentCollection<ApplicationIncidentLink>, IApplicationIncidentLinkCollection
 	{
-		/// <summary>The key of the incident whose links Load loads.</summary>
+		/// <summary>The key of the incident (else of the application) whose links Load loads.</summary>
 		public int Incident { get; set; }
-		public override Result Load() { return LoadWhere("Incident", Incident); }
+		public int Application { get; set; }
+		public override Result Load() { return Incident > 1 ? LoadWhere("Incident", Incident) : LoadWhere("Application", Application); }
 	}
 
 	/// <summary>Links an application to a CRM service request.</summary>
 	public interface IApplicationServiceRequest : IComponent
 	{
+		int ServiceRequestApplicationKey { get; set; }
+		Welririx.CRM.IServiceRequest ServiceRequest { get; }
 		IApplication Application { get; }
 		bool IsExisting(int serviceRequestNumber, int applicationKey);
 		Result AddNew(int serviceRequestNumber, int applicationKey);
+		Result Add();
+		Result RemoveExistingLink(int key);
 	}
 
 	public class ApplicationServiceRequest : Component, IApplicationServiceRequest
@@ -176,19 +312,42 @@ namespace Welririx.CDR
 			Application.ApplicationKey = applicationKey;
 			return AddRecord();
 		}
+
+		public int ServiceRequestApplicationKey { get { return ApplicationServiceRequestKey; } set { ApplicationServiceRequestKey = value; } }
+
+		/// <summary>Links the service request to the application, once.</summary>
+		public Result Add()
+		{
+			if (IsExisting(ServiceRequest.ServiceRequestNumber, Application.ApplicationKey))
+				return new Result(6201, ResultSeverity.Error, "Service request " + ServiceRequest.ServiceRequestNumber + " is linked to the application already");
+			return AddRecord();
+		}
+
+		/// <summary>Removes the link of that key.</summary>
+		public Result RemoveExistingLink(int key)
+		{
+			System.Data.DataRow row = Store.Find(TableName, KeyColumn, key);
+			if (row == null)
+				return Result.NoDataFound;
+			row.Delete();
+			return Result.Success;
+		}
 	}
 
 	public interface IApplicationServiceRequestCollection : IComponentCollection
 	{
 		int ServiceRequest { get; set; }
+		int Application { get; set; }
 		Result Load();
+		Result Clear();
 	}
 
 	public class ApplicationServiceRequestCollection : ComponentCollection<ApplicationServiceRequest>, IApplicationServiceRequestCollection
 	{
-		/// <summary>The number of the service request whose links Load loads.</summary>
+		/// <summary>The number of the service request (else the key of the application) whose links Load loads.</summary>
 		public int ServiceRequest { get; set; }
-		public override Result Load() { return LoadWhere("ServiceRequest", ServiceRequest); }
+		public int Application { get; set; }
+		public override Result Load() { return ServiceRequest > 0 ? LoadWhere("ServiceRequest", ServiceRequest) : LoadWhere("Application", Application); }
 	}
 
 	/// <summary>A named group of applications (cases worked together).</summary>
@@ -196,6 +355,8 @@ namespace Welririx.CDR
 	{
 		int ApplicationGroupKey { get; set; }
 		string ApplicationGroupName { get; set; }
+		CDRProductFamily CDRProductFamily { get; set; }
+		Result Load();
 	}
 
 	public class ApplicationGroup : Component, IApplicationGroup
@@ -203,6 +364,20 @@ namespace Welririx.CDR
 		public int ApplicationGroupKey { get; set; } = 1;
 		public string ApplicationGroupName { get; set; } = "";
 		public CDRProductFamily Family { get; set; }
+		public CDRProductFamily CDRProductFamily { get { return Family; } set { Family = value; } }
+
+		/// <summary>Loads by key, else the group of that name in the product family.</summary>
+		public override Result Load()
+		{
+			if (ApplicationGroupKey > 1)
+				return LoadByKey();
+			System.Data.DataRow row = Store.Rows(TableName, "ApplicationGroupName", ApplicationGroupName)
+				.FirstOrDefault(r => Store.Format(Family) == Converter.CastToString(r["Family"]));
+			if (row == null)
+				return Result.NoDataFound;
+			Load(row);
+			return Result.Success;
+		}
 	}
 
 	/// <summary>An application's membership of a group.</summary>
@@ -212,6 +387,7 @@ namespace Welririx.CDR
 		IApplicationGroup ApplicationGroup { get; }
 		bool CheckForDuplicate();
 		Result AddApplicationGroupLink();
+		Result DeleteApplicationGroupLink();
 	}
 
 	public class ApplicationGroupLink : Component, IApplicationGroupLink
@@ -227,6 +403,15 @@ namespace Welririx.CDR
 		}
 
 		public Result AddApplicationGroupLink() { return AddRecord(); }
+
+		/// <summary>Takes the application out of the group.</summary>
+		public Result DeleteApplicationGroupLink()
+		{
+			if (Row == null)
+				Row = Store.Rows(TableName, "Application", Application.ApplicationKey)
+					.FirstOrDefault(r => Converter.CastToInt(r["ApplicationGroup"]) == ApplicationGroup.ApplicationGroupKey);
+			return Row == null ? new Result(6211, ResultSeverity.Error, "The application is not in the group") : DeleteRecord();
+		}
 	}
 
 	/// <summary>The fees of an application.</summary>
@@ -265,22 +450,49 @@ namespace Welririx.CDR
 	public interface IApplicationRelatedLinkCollection : IComponentCollection
 	{
 		Result Add(int applicationKey, CDRProductFamily family);
+		Result Load(Welririx.Core.Data.DBOperativeCollection where);
 	}
 
-	public class ApplicationRelatedLink : Component
+	/// <summary>Links two applications (of any products).</summary>
+	public interface IApplicationRelatedLink : IComponent
+	{
+		IApplication Application1 { get; }
+		IApplication Application2 { get; }
+		Result AddLink();
+	}
+
+	public class ApplicationRelatedLink : Component, IApplicationRelatedLink
 	{
 		public int ApplicationRelatedLinkKey { get; set; } = 1;
-		public int RelatedApplication { get; set; }
-		public CDRProductFamily Family { get; set; }
+		public IApplication Application1 { get; } = new CDRApplication();
+		public IApplication Application2 { get; } = new CDRApplication();
+
+		/// <summary>Stores the link, once, between two different applications.</summary>
+		public Result AddLink()
+		{
+			int a = Application1.ApplicationKey, b = Application2.ApplicationKey;
+			if (a <= 1 || b <= 1 || a == b)
+				return new Result(6221, ResultSeverity.Error, "A link needs two different applications");
+			if (Store.Rows(TableName, null, null).Any(r => Converter.CastToInt(r["Application1"]) == a && Converter.CastToInt(r["Application2"]) == b
+				|| Converter.CastToInt(r["Application1"]) == b && Converter.CastToInt(r["Application2"]) == a))
+				return new Result(6222, ResultSeverity.Error, "The applications are linked already");
+			return AddRecord();
+		}
 	}
 
 	public class ApplicationRelatedLinkCollection : ComponentCollection<ApplicationRelatedLink>, IApplicationRelatedLinkCollection
 	{
+		/// <summary>Adds to the list (not the store) a link to the application of that key and product.</summary>
 		public Result Add(int applicationKey, CDRProductFamily family)
 		{
-			Add(new ApplicationRelatedLink { RelatedApplication = applicationKey, Family = family });
+			ApplicationRelatedLink link = new ApplicationRelatedLink();
+			link.Application2.ApplicationKey = applicationKey;
+			link.Application2.CDRProductFamily = family;
+			Add(link);
 			return Result.Success;
 		}
+
+		public Result Load(Welririx.Core.Data.DBOperativeCollection where) { return Load(null, where, null, false, true); }
 	}
 
 	/// <summary>A product's setup: which site a new application starts from, its first tab, whether assets show.</summary>
@@ -290,6 +502,7 @@ namespace Welririx.CDR
 		ApplicationSiteOption PropertyOption { get; set; }
 		CDRStartTab StartTab { get; set; }
 		bool ShowAsset { get; set; }
+		bool IsAutomaticConfirmationOn { get; set; }
 	}
 
 	public class TemplateSetup : Component, ITemplateSetup
@@ -298,6 +511,7 @@ namespace Welririx.CDR
 		public ApplicationSiteOption PropertyOption { get; set; } = ApplicationSiteOption.Address;
 		public CDRStartTab StartTab { get; set; }
 		public bool ShowAsset { get; set; }
+		public bool IsAutomaticConfirmationOn { get; set; }
 		protected internal override string KeyColumn { get { return "CDRProductFamily"; } }
 	}
 }
@@ -322,7 +536,15 @@ namespace Welririx.CRM
 	{
 		int ServiceRequestNumber { get; set; }
 		IRequestType RequestType { get; }
+		Result SearchServiceRequestByAddress(int addressKey, ref Welririx.Core.Data.Paging.DataTablePager requests);
 	}
+
+	public interface IServiceRequestCollection : IComponentCollection
+	{
+		Result Clear();
+	}
+
+	public class ServiceRequestCollection : Welririx.Core.Business.ComponentCollection<ServiceRequest>, IServiceRequestCollection { }
 
 	public class ServiceRequest : Welririx.Core.Business.Component, IServiceRequest
 	{
@@ -332,6 +554,16 @@ namespace Welririx.CRM
 		public string Location { get; set; } = "";
 		public string Comments { get; set; } = "";
 		protected internal override string KeyColumn { get { return "ServiceRequestNumber"; } }
+
+		/// <summary>The service requests made at the address.</summary>
+		public Result SearchServiceRequestByAddress(int addressKey, ref Welririx.Core.Data.Paging.DataTablePager requests)
+		{
+			System.Data.DataTable table = Store.Table(TableName).Clone();
+			foreach (System.Data.DataRow row in Store.Rows(TableName, "Address", addressKey))
+				table.ImportRow(row);
+			requests = new Welririx.Core.Data.Paging.DataTablePager(table);
+			return table.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
 	}
 }
 
@@ -344,6 +576,13 @@ namespace Welririx.Incident
 		string Location { get; set; }
 		string Comments { get; set; }
 	}
+
+	public interface IIncidentCollection : IComponentCollection
+	{
+		Result Clear();
+	}
+
+	public class IncidentCollection : ComponentCollection<Incident>, IIncidentCollection { }
 
 	public class Incident : Component, IIncident
 	{

@@ -17,7 +17,7 @@ namespace Welririx.CDR.CodeEnforcement
 		ICaseType CaseType { get; set; }
 	}
 
-	public interface ICase : ICaseBase, ICommonApplication, IComponent, IReadOnlyComponent
+	public partial interface ICase : ICaseBase, ICommonApplication, IComponent, IReadOnlyComponent
 	{
 		int CaseKey { get; set; }
 		string CaseNumber { get; set; }
@@ -81,7 +81,7 @@ namespace Welririx.CDR.CodeEnforcement
 		Result ClearAgencyChildren();
 	}
 
-	public class Case : Component, ICase
+	public partial class Case : Component, ICase
 	{
 		private CaseType caseType = new CaseType();
 		private readonly CaseContactCollection caseContacts = new CaseContactCollection();
@@ -94,7 +94,20 @@ namespace Welririx.CDR.CodeEnforcement
 		public int CaseKey { get; set; } = 1;
 		public string CaseNumber { get; set; } = "";
 		public bool ProcessCollectionsRecursively { get; set; }
-		public IApplication Application { get { application.ApplicationKey = CaseKey; return application; } }
+		/// <summary>The application record of the case (same key), loaded when the case's key changes.</summary>
+		public IApplication Application
+		{
+			get
+			{
+				if (application.ApplicationKey != CaseKey)
+				{
+					application.ApplicationKey = CaseKey;
+					if (CaseKey > 1)
+						application.LoadByKey();
+				}
+				return application;
+			}
+		}
 		public ICaseType CaseType { get { return caseType; } set { caseType = (CaseType)value; } }
 		public IComponentCode CaseInfoStatus { get; set; } = new CodeItem();
 		public ICaseProcessState ProcessState { get; } = new CaseProcessState();
@@ -137,7 +150,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public IAssociatedPropertyCollection AssociatedProperties { get { return associatedProperties; } }
 		public IAssociatedPropertyCollection AssociatedSites { get { return associatedProperties; } }
 		public IAssociatedPropertyCollection LinkedSites { get { return linkedSites; } }
-		public ICaseDetailCollection Details { get { return details; } }
+		public ICaseDetailCollection Details { get { details.Case = CaseKey; return details; } }
 		public ICommonApplicationType CommonApplicationType { get { return caseType; } }
 		public IComponentCollection Applicants { get { return caseContacts; } }
 
@@ -147,6 +160,7 @@ namespace Welririx.CDR.CodeEnforcement
 			caseContacts.LoadWhere("Case", CaseKey);
 			associatedProperties.LoadWhere("Case", CaseKey);
 			details.LoadWhere("Case", CaseKey);
+			LoadCaseLists();
 		}
 
 		/// <summary>Takes over what a service request says of the place and the complaint.</summary>
@@ -178,6 +192,11 @@ namespace Welririx.CDR.CodeEnforcement
 			if (CaseInfoStatus.Code.Length == 0)
 				CaseInfoStatus.Code = "OPEN";
 			UpdateRecord();
+			if (application.Account > 1)
+			{
+				application.ApplicationKey = CaseKey;
+				application.SaveOwnKey();
+			}
 			foreach (CaseContact contact in caseContacts)
 			{
 				contact.Case = this;
@@ -275,12 +294,12 @@ namespace Welririx.CDR.CodeEnforcement
 	}
 
 	/// <summary>The cases of the store, loaded by a where-collection.</summary>
-	public interface ICaseCollection : IComponentCollection
+	public partial interface ICaseCollection : IComponentCollection
 	{
 		bool AutoPage { get; set; }
 		int MaxRecords { get; set; }
 		Result Load(object parent, Welririx.Core.Data.DBOperativeCollection where, Welririx.Core.Data.DBOperativeCollection sort, bool recursive, bool readOnly);
 	}
 
-	public class CaseCollection : ComponentCollection<Case>, ICaseCollection { }
+	public partial class CaseCollection : ComponentCollection<Case>, ICaseCollection { }
 }

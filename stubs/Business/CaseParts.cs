@@ -2,6 +2,7 @@
 // Enforcement case (type, contacts, associated sites, details, detail types, constraints), records of
 // the in-memory store.
 using System;
+using System.Data;
 using System.Linq;
 using Welririx.AssetManagement;
 using Welririx.AssetManagement.Building;
@@ -21,6 +22,10 @@ namespace Welririx.CDR.CodeEnforcement
 		string StandardOperatingProcedure { get; set; }
 		DateTime ExpireDate { get; set; }
 		ICaseDetailTypeCollection CaseDetailTypes { get; }
+		IStatusCodeLinkCollection StatusCodes { get; }
+		CDRAccountTypeConfiguration AccountTypeConfiguration { get; set; }
+		bool HasSupervisorOverride { get; set; }
+		CDRConstraintsEnum GetConstraintSetting(CDRConstraintControlEnum control);
 		Result Load();
 	}
 
@@ -36,8 +41,31 @@ namespace Welririx.CDR.CodeEnforcement
 		public DateTime ExpireDate { get; set; }
 		public CDRRespAccountHolder RespAccountHolder { get; set; }
 		public short AccountType { get; set; }
+		public CDRAccountTypeConfiguration AccountTypeConfiguration { get; set; }
+		public bool HasSupervisorOverride { get; set; }
 		public ICaseDetailTypeCollection CaseDetailTypes { get { return caseDetailTypes; } }
 		protected internal override string IDColumn { get { return "CaseType"; } }
+		string ICommonApplicationType.ApplicationType { get { return ((ICaseType)this).CaseType; } set { ((ICaseType)this).CaseType = value; } }
+
+		/// <summary>The status codes the case type may take, loaded when asked for.</summary>
+		public IStatusCodeLinkCollection StatusCodes
+		{
+			get
+			{
+				StatusCodeLinkCollection links = new StatusCodeLinkCollection();
+				links.LoadWhere("CaseTypeKey", CaseTypeKey);
+				return links;
+			}
+		}
+
+		/// <summary>How the case type constrains a control, whatever the milestone (None when it does not).</summary>
+		public CDRConstraintsEnum GetConstraintSetting(CDRConstraintControlEnum control)
+		{
+			ComponentCollection<Constraint> constraints = new ComponentCollection<Constraint>();
+			constraints.LoadWhere("CaseTypeKey", CaseTypeKey);
+			Constraint found = constraints.FirstOrDefault(c => c.ConstraintControlType == control && c.Milestone.ProcessStateKey <= 1);
+			return found == null ? CDRConstraintsEnum.None : found.Setting;
+		}
 
 		protected override void OnLoaded() { caseDetailTypes.LoadWhere("CaseType", CaseTypeKey); }
 	}
@@ -57,7 +85,9 @@ namespace Welririx.CDR.CodeEnforcement
 		string AddedBy { get; set; }
 		DateTime AddedDateTime { get; set; }
 		Result Add();
-		Result Clear();
+		Result Update();
+		Result DeleteCaseContact();
+		Result LoadCaseInfoByContractorID(out Welririx.Core.Data.Paging.DataSetPager cases);
 	}
 
 	public class CaseContact : Component, ICaseContact
@@ -77,7 +107,37 @@ namespace Welririx.CDR.CodeEnforcement
 		public DateTime AddedDateTime { get; set; }
 		public ICommonApplication CommonApplication { get { return Case; } set { Case = (ICase)value; } }
 
+		public bool IsPrimary { get { return IsPrimaryContact; } set { IsPrimaryContact = value; } }
+
 		public Result Add() { return AddRecord(); }
+
+		public Result Update()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, CaseContactKey);
+			return Row == null ? new Result(6171, ResultSeverity.Error, "The case contact is not in the database") : UpdateRecord();
+		}
+
+		public Result DeleteCaseContact()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, CaseContactKey);
+			return Row == null ? new Result(6172, ResultSeverity.Error, "The case contact is not in the database") : DeleteRecord();
+		}
+
+		/// <summary>The cases that name a contact of the contractor ID set on the contact's identity.</summary>
+		public Result LoadCaseInfoByContractorID(out Welririx.Core.Data.Paging.DataSetPager cases)
+		{
+			string contractorId = ((Welririx.Resources.Contact)Contact).Identity.ContractorId;
+			System.Data.DataTable table = Welririx.CDR.CodeEnforcement.Case.CaseTable(Store.Rows("ContactIdentity", "ContractorId", contractorId)
+				.SelectMany(identity => Store.Rows("Contact", "Identity", identity["ContactIdentityKey"]))
+				.SelectMany(contact => Store.Rows(TableName, "Contact", contact["ContactKey"]))
+				.Select(link => Store.Find("Case", "CaseKey", link["Case"])).Where(r => r != null).Distinct());
+			System.Data.DataSet set = new System.Data.DataSet();
+			set.Tables.Add(table);
+			cases = new Welririx.Core.Data.Paging.DataSetPager(set);
+			return table.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
 
 		public bool CompareApplicant(ICommonApplicant other)
 		{
@@ -85,7 +145,7 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 	}
 
-	public interface ICaseContactCollection : IComponentCollection
+	public interface ICaseContactCollection : IComponentCollection, IComponent
 	{
 		bool AutoPage { get; set; }
 		Result Clear();
@@ -93,10 +153,21 @@ namespace Welririx.CDR.CodeEnforcement
 		Result FindByKey<T>(object key, ref T found);
 		void DisableAutoPage();
 		Result GetRespAccountHolder(out ICaseContact holder);
+		Result GetPrimaryContact(out ICaseContact primary);
+		int CaseContactKey { get; set; }
 	}
 
 	public class CaseContactCollection : ComponentCollection<CaseContact>, ICaseContactCollection
 	{
+		/// <summary>The key of the contact the list is about (a caller's marker; not a filter).</summary>
+		public int CaseContactKey { get; set; }
+
+		public Result GetPrimaryContact(out ICaseContact primary)
+		{
+			primary = Items.FirstOrDefault(c => c.IsPrimaryContact);
+			return primary == null ? Result.NoDataFound : Result.Success;
+		}
+
 		public void DisableAutoPage() { AutoPage = false; }
 
 		public Result GetRespAccountHolder(out ICaseContact holder)
@@ -116,8 +187,9 @@ namespace Welririx.CDR.CodeEnforcement
 		IParcel Parcel { get; set; }
 		IPropertyInformation Property { get; set; }
 		IAsset Asset { get; set; }
-		IFloorDetail BuildingFloor { get; }
-		IRoomDetail BuildingRoom { get; }
+		IFloorDetail BuildingFloor { get; set; }
+		IRoomDetail BuildingRoom { get; set; }
+		bool AutoLoad { get; set; }
 		double LinearFromFeet { get; set; }
 		double LinearToFeet { get; set; }
 		double LinearFromMeters { get; set; }
@@ -129,6 +201,8 @@ namespace Welririx.CDR.CodeEnforcement
 		string Comments { get; set; }
 		Result AddAssociatedProperty();
 		Result DeleteAssociatedProperty();
+		Result Add();
+		Result Update();
 	}
 
 	public class AssociatedProperty : Component, IAssociatedProperty
@@ -141,8 +215,8 @@ namespace Welririx.CDR.CodeEnforcement
 		public IParcel Parcel { get; set; } = new Parcel();
 		public IPropertyInformation Property { get; set; } = new PropertyInformation();
 		public IAsset Asset { get; set; } = new Asset();
-		public IFloorDetail BuildingFloor { get; } = new FloorDetail();
-		public IRoomDetail BuildingRoom { get; } = new RoomDetail();
+		public IFloorDetail BuildingFloor { get; set; } = new FloorDetail();
+		public IRoomDetail BuildingRoom { get; set; } = new RoomDetail();
 		public double LinearFromFeet { get; set; }
 		public double LinearToFeet { get; set; }
 		public double LinearFromMeters { get; set; }
@@ -171,6 +245,14 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public Result AddAssociatedProperty() { return AddRecord(); }
 		public Result DeleteAssociatedProperty() { return DeleteRecord(); }
+		public Result Add() { return AddRecord(); }
+
+		public Result Update()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, AssociatedPropertyKey);
+			return Row == null ? new Result(6181, ResultSeverity.Error, "The associated site is not in the database") : UpdateRecord();
+		}
 	}
 
 	public interface IAssociatedPropertyCollection : IComponentCollection
@@ -184,6 +266,10 @@ namespace Welririx.CDR.CodeEnforcement
 		int NextAvailableKey { get; }
 		int Case { get; set; }
 		Result Load();
+		IAssociatedProperty this[int index] { get; }
+		Result BeginTransaction(string name = null);
+		Result CommitTransaction(string name = null);
+		Result RollBackTransaction(string name = null);
 	}
 
 	public class AssociatedPropertyCollection : ComponentCollection<AssociatedProperty>, IAssociatedPropertyCollection
@@ -192,6 +278,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public int Case { get; set; }
 
 		public override Result Load() { return LoadWhere("Case", Case); }
+		IAssociatedProperty IAssociatedPropertyCollection.this[int index] { get { return Items[index]; } }
 
 		/// <summary>A key above every key of the list, for a site not yet stored.</summary>
 		public int NextAvailableKey { get { return Items.Select(p => p.AssociatedPropertyKey).DefaultIfEmpty(1).Max() + 1; } }
@@ -206,6 +293,18 @@ namespace Welririx.CDR.CodeEnforcement
 		bool IsEffective { get; set; }
 		ICaseProcessState AddOnProcessState { get; }
 		IConditionFormula AddOnConditionFormula { get; }
+		IAccessItem AccessItem { get; }
+	}
+
+	/// <summary>The access right that guards a detail type.</summary>
+	public interface IAccessItem
+	{
+		int AccessId { get; set; }
+	}
+
+	public class AccessItem : IAccessItem
+	{
+		public int AccessId { get; set; }
 	}
 
 	public class CaseDetailType : Component, ICaseDetailType
@@ -217,6 +316,9 @@ namespace Welririx.CDR.CodeEnforcement
 		public bool IsEffective { get; set; } = true;
 		public ICaseProcessState AddOnProcessState { get; } = new CaseProcessState();
 		public IConditionFormula AddOnConditionFormula { get; } = new ConditionFormula();
+		public IAccessItem AccessItem { get; } = new AccessItem();
+		/// <summary>The access right's ID, as stored.</summary>
+		public int AccessId { get { return AccessItem.AccessId; } set { AccessItem.AccessId = value; } }
 	}
 
 	public interface ICaseDetailTypeCollection : IComponentCollection { }
@@ -238,7 +340,12 @@ namespace Welririx.CDR.CodeEnforcement
 	{
 		int ProcessStateKey { get; set; }
 		string Code { get; set; }
+		string Comments { get; set; }
 		bool IsInitialProcessState { get; set; }
+		bool IsCompletedProcessState { get; set; }
+		ICaseType CaseType { get; set; }
+		IComponentCode CaseInfoStatus { get; set; }
+		Result Load();
 	}
 
 	/// <summary>A milestone of a case type.</summary>
@@ -247,9 +354,26 @@ namespace Welririx.CDR.CodeEnforcement
 		public int ProcessStateKey { get; set; } = 1;
 		public string Code { get; set; } = "";
 		public string Description { get; set; } = "";
+		public string Comments { get; set; } = "";
 		public bool IsInitialProcessState { get; set; }
-		public ICaseType CaseType { get; } = new CaseType();
+		/// <summary>Whether the milestone ends a case (its last one).</summary>
+		public bool IsCompletedProcessState { get; set; }
+		public ICaseType CaseType { get; set; } = new CaseType();
+		/// <summary>The status a case takes on reaching the milestone (none: it keeps its own).</summary>
+		public IComponentCode CaseInfoStatus { get; set; } = new CodeItem();
 		protected internal override string KeyColumn { get { return "ProcessStateKey"; } }
+
+		/// <summary>Loads the milestone of that code of the case type set.</summary>
+		public override Result LoadByID()
+		{
+			DataRow row = Store.Rows(TableName, "Code", Code).FirstOrDefault(r => Converter.CastToInt(r["CaseType"]) == CaseType.CaseTypeKey);
+			if (row == null)
+				return Result.NoDataFound;
+			Load(row);
+			return Result.Success;
+		}
+
+		public override Result Load() { return ProcessStateKey > 1 ? LoadByKey() : LoadByID(); }
 	}
 
 	public interface ICaseDetail : IComponent
@@ -258,6 +382,8 @@ namespace Welririx.CDR.CodeEnforcement
 		ICase Case { get; set; }
 		ICaseDetailType CaseDetailType { get; }
 		Result AddCaseDetail();
+		Result UpdateCaseDetail();
+		Result ClearAgencyChildren();
 	}
 
 	public class CaseDetail : Component, ICaseDetail
@@ -268,10 +394,26 @@ namespace Welririx.CDR.CodeEnforcement
 		public string Value { get; set; } = "";
 
 		public Result AddCaseDetail() { return AddRecord(); }
+
+		/// <summary>Writes the detail back, logging the change of its value.</summary>
+		public Result UpdateCaseDetail()
+		{
+			if (Row == null)
+				Row = Store.Find(TableName, KeyColumn, CaseDetailKey);
+			if (Row == null)
+				return new Result(6191, ResultSeverity.Error, "The case detail is not in the database");
+			string old = Row.Table.Columns.Contains("Value") ? Converter.CastToString(Row["Value"]) : "";
+			Result result = UpdateRecord();
+			if (result.IsSuccess && old != Value)
+				Store.Save(new CaseDetailLog { CaseDetail = CaseDetailKey, OldValue = old, NewValue = Value, ChangeDateTime = ServerApplication.GetDateNow() }, null);
+			return result;
+		}
 	}
 
 	public interface ICaseDetailCollection : IComponentCollection
 	{
+		int Case { get; set; }
+		Result Load();
 		Result Clear();
 		Result RemoveByKey(object key);
 		Result GetSortedListByDisplayOrder(out ICaseDetailCollection sorted);
@@ -279,6 +421,10 @@ namespace Welririx.CDR.CodeEnforcement
 
 	public class CaseDetailCollection : ComponentCollection<CaseDetail>, ICaseDetailCollection
 	{
+		/// <summary>The key of the case whose details Load loads.</summary>
+		public int Case { get; set; }
+		public override Result Load() { return LoadWhere("Case", Case); }
+
 		public Result GetSortedListByDisplayOrder(out ICaseDetailCollection sorted)
 		{
 			CaseDetailCollection list = new CaseDetailCollection();
@@ -293,8 +439,14 @@ namespace Welririx.CDR.CodeEnforcement
 	public interface IConstraint : IComponent
 	{
 		CDRConstraintsEnum Setting { get; set; }
+		CDRConstraintControlEnum ConstraintControlType { get; set; }
 		Result Load(DBOperativeCollection where);
+		Result Clear();
 	}
+
+	public interface IConstraintCollection : IComponentCollection { }
+
+	public class ConstraintCollection : ComponentCollection<Constraint>, IConstraintCollection { }
 
 	public class Constraint : Component, IConstraint
 	{

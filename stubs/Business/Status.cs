@@ -2,6 +2,7 @@
 // milestones (process states) of Code Enforcement cases and their links to case types, records of
 // the in-memory store.
 using System;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -37,8 +38,13 @@ namespace Welririx.CDR.CodeEnforcement
 	public interface IConditionType : IComponent
 	{
 		int ConditionTypeKey { get; set; }
+		/// <summary>The key by the name the case's conditions know it by (same as ConditionTypeKey).</summary>
+		int CaseConditionTypeKey { get; set; }
 		string Code { get; set; }
 		string Description { get; set; }
+		ICaseType CaseType { get; set; }
+		bool IsSupervisorApprovalRequired { get; set; }
+		Result ValidateConditionType();
 	}
 
 	public class ConditionType : Component, IConditionType
@@ -46,10 +52,25 @@ namespace Welririx.CDR.CodeEnforcement
 		public int ConditionTypeKey { get; set; } = 1;
 		public string Code { get; set; } = "";
 		public string Description { get; set; } = "";
-		public ICaseType CaseType { get; } = new CaseType();
+		public ICaseType CaseType { get; set; } = new CaseType();
+		public bool IsSupervisorApprovalRequired { get; set; }
 		public DateTime EffectiveDate { get; set; }
 		public DateTime ExpireDate { get; set; }
 		protected internal override string IDColumn { get { return "Code"; } }
+		int IConditionType.CaseConditionTypeKey { get { return ConditionTypeKey; } set { ConditionTypeKey = value; } }
+
+		/// <summary>Finds the effective condition type of the code for the case type set, and takes its key;
+		/// a failed NoDataFound when the case type has none.</summary>
+		public Result ValidateConditionType()
+		{
+			DateTime today = ServerApplication.GetDateToday();
+			System.Data.DataRow row = Store.Rows(TableName, "Code", Code).FirstOrDefault(r => Converter.CastToInt(r["CaseType"]) == CaseType.CaseTypeKey
+				&& !(r.Table.Columns.Contains("ExpireDate") && r["ExpireDate"] is string && DateTime.Parse((string)r["ExpireDate"]) <= today));
+			if (row == null)
+				return new Result(ResultCode.NoDataFound, ResultSeverity.Error, "Condition type " + Code + " is not defined for case type " + CaseType.CaseType);
+			ConditionTypeKey = Converter.CastToInt(row[KeyColumn]);
+			return Result.Success;
+		}
 	}
 
 	/// <summary>A status code that a case type may take.</summary>

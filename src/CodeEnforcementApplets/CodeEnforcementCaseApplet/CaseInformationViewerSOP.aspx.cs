@@ -11,7 +11,7 @@ namespace Welririx.CDR.CodeEnforcement
   using Welririx.UI.Web;
   using Welririx.Core;
 
-	public class CaseInformationViewerSOP : Welririx.UI.Web.Controls.Page
+	public class CaseViewerSOP : Welririx.UI.Web.Controls.Page
 	{
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
 		public Welririx.UI.Web.Controls.SubProcessBox spbStdOpProc;

@@ -333,7 +333,7 @@ namespace Welririx.CDR.CodeEnforcement
 										result = save.UpdateStatusMilestoneForMultipleCases ( oValidKeys, iStatusLog, !bSameType );
 										if ( result.IsSuccess )
 										{
-											result = VisualApplet.CloseView ( true, "Save" );
+											result = CloseView ( true, "Save" );
 										}
 									}
 								}

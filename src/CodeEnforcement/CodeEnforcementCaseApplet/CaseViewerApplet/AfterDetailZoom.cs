@@ -33,7 +33,7 @@ namespace Welririx.CDR.CodeEnforcement
         public Result AfterDetailZoom()
         {
             Result result = Result.Success;
-            ICase oCase = (ICase) CompList.GetByID(this.m_CASE);
+            ICase oCase = (ICase) CompList.GetByID(m_CASE);
             if (oCase != null)
             {
                 oCase.ProcessCollectionsRecursively = true;

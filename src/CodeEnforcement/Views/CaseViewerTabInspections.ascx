@@ -1,0 +1,4 @@
+<%@ Control Language="c#" AutoEventWireup="false" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:Label id="lbRecordInspectionResults" runat="server" />
+<wx:Grid id="gInspections" runat="server" Bind="Case.Inspections" />
