@@ -430,7 +430,7 @@ namespace Welririx.UI.Web
 			return component == null ? Host.ValueOf(control) : Welririx.Search.SearchApplet.ValueAt(component, bound.Bind.Split('.').Skip(1)) ?? "";
 		}
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
-		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part))); }
+		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).LastOrDefault(c => c.ID.Contains(part))); }
 		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
 		public T GetControlValContaining<T>(string part) { object v = GetControlValueContaining(part); return v is T ? (T)v : default(T); }
 
@@ -461,7 +461,7 @@ namespace Welririx.UI.Web
 
 		public Result SetControlValueContaining(string part, object value)
 		{
-			System.Web.UI.Control control = Host.Controls(Page).FirstOrDefault(c => c.ID.Contains(part));
+			System.Web.UI.Control control = Host.Controls(Page).LastOrDefault(c => c.ID.Contains(part));
 			return control == null ? Result.NoDataFound : SetControlValue(control.ID, value);
 		}
 

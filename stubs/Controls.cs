@@ -127,8 +127,6 @@ namespace Welririx.UI.Web.Controls
 		public string Moniker { get; set; }
 		public string AppletId { get; set; }
 		public string Method { get; set; }
-		/// <summary>Runs the tab's Method when the tab is shown and still empty.</summary>
-		public bool FillOnShow { get; set; }
 
 		public TabPage() { }
 		public TabPage(string id) { ID = id; }
@@ -139,8 +137,24 @@ namespace Welririx.UI.Web.Controls
 
 	public class TabPane : WebControl
 	{
-		public readonly List<TabPage> Pages = new List<TabPage>();
-		public TabPage Current { get; set; }
+		public readonly TabPageCollection Pages;
+		private TabPage current;
+
+		public TabPane() { Pages = new TabPageCollection(this); }
+
+		/// <summary>The pages of the pane, which are its child controls too.</summary>
+		public class TabPageCollection : System.Collections.ObjectModel.Collection<TabPage>
+		{
+			private readonly TabPane pane;
+			public TabPageCollection(TabPane pane) { this.pane = pane; }
+			protected override void InsertItem(int index, TabPage page)
+			{
+				base.InsertItem(index, page);
+				pane.Controls.Add(page);
+			}
+		}
+		/// <summary>The page shown: the first until another is chosen.</summary>
+		public TabPage Current { get { return current ?? Pages.FirstOrDefault(); } set { current = value; } }
 	}
 
 	public class AttachmentsCtl : WebControl
@@ -268,7 +282,7 @@ namespace Welririx.UI.Web.Controls
 				foreach (DataColumn column in table.Columns)
 				{
 					GridColumn gridColumn = Columns.FirstOrDefault(c => c.ID == column.ColumnName || (c.Bind != null && (DbName(c.Bind) == column.ColumnName || Alias(c.Bind) == column.ColumnName)))
-						?? new GridColumn { ID = column.ColumnName };
+						?? new GridColumn { ID = column.ColumnName, Bind = column.ColumnName };
 					row.Cells.Add(new GridCell { Column = gridColumn, Value = dataRow[column] });
 				}
 			}
@@ -342,16 +356,17 @@ namespace Welririx.UI.Web.Controls
 	{
 		public string Bind { get; set; }
 
-		/// <summary>The items of the bound list as a table: the key, then a column for each column bound below the list.</summary>
+		/// <summary>The items of the bound list as a table: the key, then a column for each bound column (its
+		/// bind below the list's, or from the item).</summary>
 		internal DataTable ListTable(System.Collections.IEnumerable items)
 		{
 			DataTable table = new DataTable();
-			List<GridColumn> bound = Columns.Where(c => c.Bind != null && c.Bind.StartsWith(Bind + ".")).ToList();
+			List<GridColumn> bound = Columns.Where(c => c.Bind != null).ToList();
 			table.Columns.Add("KEY", typeof(object));
 			foreach (GridColumn column in bound)
 				table.Columns.Add(column.ID, typeof(object));
 			foreach (Welririx.Core.Business.Component item in (items ?? new object[0]).OfType<Welririx.Core.Business.Component>())
-				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => Welririx.Search.SearchApplet.ValueAt(item, c.Bind.Substring(Bind.Length + 1).Split('.')) ?? DBNull.Value)).ToArray());
+				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => Welririx.Search.SearchApplet.ValueAt(item, (c.Bind.StartsWith(Bind + ".") ? c.Bind.Substring(Bind.Length + 1) : c.Bind).Split('.')) ?? DBNull.Value)).ToArray());
 			return table;
 		}
 		private readonly GridState state = new GridState();

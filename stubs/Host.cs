@@ -164,7 +164,7 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
-			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.FillOnShow && p.Current.Controls.Count == 0).ToList())
+			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
@@ -291,7 +291,8 @@ namespace Welririx.UI.Web
 			return child;
 		}
 
-		/// <summary>Finds a control by ID anywhere under a view; a decorated ID ("_ctl0_SearchEdit_EBCaseType")
+		/// <summary>Finds a control by ID anywhere under a view, the one shown last where views repeat an ID
+		/// (a tab's grid over the page's own); a decorated ID ("_ctl0_SearchEdit_EBCaseType")
 		/// finds the control of its last part, as the host does not decorate.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
@@ -302,13 +303,10 @@ namespace Welririx.UI.Web
 		{
 			if (root == null)
 				return null;
+			System.Web.UI.Control found = null;
 			foreach (System.Web.UI.Control child in root.Controls)
-			{
-				System.Web.UI.Control found = child.ID == id ? child : FindExact(child, id);
-				if (found != null)
-					return found;
-			}
-			return null;
+				found = FindExact(child, id) ?? (child.ID == id ? child : found);
+			return found;
 		}
 
 		/// <summary>Shows a view inside a container (or tab page) of the applet's view and loads it.</summary>
@@ -373,7 +371,7 @@ namespace Welririx.UI.Web
 			if (control is Grid)
 				return ((Grid)control).State;
 			if (control is TabPane)
-				return ((TabPane)control).Current == null ? null : ((TabPane)control).Current.ID;
+				return ((TabPane)control).Current == null ? null : ((TabPane)control).Current.Title ?? ((TabPane)control).Current.ID;
 			if (control is CheckBox)
 				return ((CheckBox)control).Checked;
 			ValueControl valueControl = control as ValueControl;

@@ -63,10 +63,12 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseActivityCollection Inspections { get { inspections.Case = CaseKey; return inspections; } }
 		public ICaseActivityCollection Reviews { get { reviews.Case = CaseKey; return reviews; } }
 
-		/// <summary>Loads the conditions, parent and child links and violated codes of the case.</summary>
+		/// <summary>Loads the conditions, parent and child links, violated codes, inspections and reviews of the case.</summary>
 		private void LoadCaseLists()
 		{
 			Conditions.Load();
+			Inspections.Load();
+			Reviews.Load();
 			ParentRelationships.LoadByID();
 			ChildRelationships.LoadByID();
 			codeViolations.LoadWhere("Case", CaseKey);

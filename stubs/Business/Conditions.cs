@@ -366,6 +366,9 @@ namespace Welririx.CDR.CodeEnforcement
 	public class CaseActivity : Component
 	{
 		public int CaseActivityKey { get; set; } = 1;
+		/// <summary>The key as the inspection and review grids bind it.</summary>
+		public int CaseInspectionKey { get { return CaseActivityKey; } }
+		public int ReviewKey { get { return CaseActivityKey; } }
 		public int Case { get; set; }
 		public string ActivityType { get; set; } = "";
 		public string Description { get; set; } = "";

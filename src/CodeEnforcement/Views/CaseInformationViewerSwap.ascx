@@ -1,0 +1,4 @@
+<%@ Control Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseInformationViewerSwap" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:UserControlContainer id="uccHeader" runat="server" />
+<wx:UserControlContainer id="uccTabPages" runat="server" />
