@@ -106,7 +106,7 @@ public static class CodeEnforcementShell
 				grid.Select(value.Split(','));
 				break;
 			case "delete":
-				grid.DeleteRow(value);
+				host.DeleteRow(rest.Substring(0, dot), value);
 				break;
 			case "add":
 				grid.AddUserRow(value);

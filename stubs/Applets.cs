@@ -497,6 +497,11 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.ID + " is required");
 				valid = false;
 			}
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => (c.Text ?? "").Length > 0 && ((c.Text ?? "").Length < c.MinLength || (c.MaxLength > 0 && c.Text.Length > c.MaxLength))))
+			{
+				SetValidationMessage(control.ID, control.ID + " must have " + control.MinLength + " to " + (control.MaxLength > 0 ? control.MaxLength.ToString() : "any number of") + " characters");
+				valid = false;
+			}
 			return valid;
 		}
 		#endregion
@@ -539,7 +544,22 @@ namespace Welririx.UI.Web
 		public Result InfoNext() { return InfoViewerKeys.Step(this, 1); }
 		public Result InfoPrevious() { return InfoViewerKeys.Step(this, -1); }
 		public object UnwrapArray(object value) { return InfoViewerKeys.UnwrapArray(value); }
-		protected virtual Result DeleteGridRows(GridState gs) { return Result.Success; }
+		/// <summary>The rows the user deleted in a grid bound to a list of a component: their records are deleted.</summary>
+		protected virtual Result DeleteGridRows(GridState gs)
+		{
+			Grid grid = Host.Controls(Page).OfType<Grid>().LastOrDefault(g => g.ID == gs.ID && g.Bind != null);
+			Welririx.Core.Business.IComponentCollection list = grid == null ? null : Welririx.Search.SearchApplet.ValueAt(CompList.GetByID(grid.Bind.Split('.')[0]), grid.Bind.Split('.').Skip(1), true) as Welririx.Core.Business.IComponentCollection;
+			if (list == null)
+				return Result.NoDataFound;
+			foreach (Welririx.Core.Business.Component item in list.Cast<Welririx.Core.Business.Component>().Where(i => gs.DeletedKeys.Cast<object>().Any(k => Converter.CastToString(k) == Converter.CastToString(i.PrimaryKey))).ToList())
+			{
+				item.DeleteOwnRecord();
+				list.Remove(item);
+			}
+			return Result.Success;
+		}
+		/// <summary>The post of a grid the user deleted rows in.</summary>
+		internal Result PostDeletedRows(GridState gs) { return DeleteGridRows(gs); }
 	}
 
 	/// <summary>The host's plain stand-in for an applet of another part of the product: it shows

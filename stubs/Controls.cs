@@ -51,6 +51,9 @@ namespace Welririx.UI.Web.Controls
 		public object Value { get; set; }
 		public bool ReadOnly { get; set; }
 		public bool Required { get; set; }
+		/// <summary>The fewest and most characters the value may have (0: no limit).</summary>
+		public int MinLength { get; set; }
+		public int MaxLength { get; set; }
 		public event EventHandler TextChanged;
 		internal void RaiseTextChanged() { TextChanged?.Invoke(this, EventArgs.Empty); }
 	}
@@ -300,8 +303,9 @@ namespace Welririx.UI.Web.Controls
 
 		public void DeleteRow(string key)
 		{
-			Rows.Remove(Row(key));
-			DeletedKeys.Add(key);
+			GridRow row = Row(key);
+			Rows.Remove(row);
+			DeletedKeys.Add(row == null ? key : row.Key);
 		}
 
 		public void AddUserRow(string cells)

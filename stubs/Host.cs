@@ -109,6 +109,17 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser; a viewer
+		/// gets the post of the grid (DeleteGridRows).</summary>
+		public void DeleteRow(string gridId, string key)
+		{
+			GridState state = ((Grid)Find(Applet.Page, gridId)).State;
+			state.DeleteRow(key);
+			if (Applet is InfoViewerApplet)
+				Report(((InfoViewerApplet)Applet).PostDeletedRows(state), "DeleteGridRows");
+			Refresh(Applet);
+		}
+
 		/// <summary>Closes an applet: returns to its parent and calls the callback (or the parent's method
 		/// that the first value names) with the values it closes with.</summary>
 		public Result Close(VisualApplet applet, object[] values)

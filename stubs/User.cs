@@ -78,11 +78,15 @@ namespace Welririx.Security
 			return GetAccessId(accessPath);
 		}
 
-		/// <summary>The path of an access ID ("CDR/Code Enforcement/..."); an ID never given is not found.</summary>
+		/// <summary>The path of an access ID ("CDR/Code Enforcement/..."), given before or stored as an
+		/// AccessRight record; another ID is not found.</summary>
 		public Welririx.Core.Result GetAccPath(int accessId, ref string accessPath)
 		{
 			string path;
-			if (!AccessPaths.TryGetValue(accessId, out path))
+			System.Data.DataRow right = Welririx.Core.Business.Store.Rows("AccessRight", "AccessId", accessId).FirstOrDefault();
+			if (!AccessPaths.TryGetValue(accessId, out path) && right != null)
+				path = (string)right["Path"];
+			if (path == null)
 				return new Welririx.Core.Result(Welririx.Core.ResultCode.NoDataFound, Welririx.Core.ResultSeverity.Error, "No access path has the ID " + accessId);
 			accessPath = path;
 			return Welririx.Core.Result.Success;

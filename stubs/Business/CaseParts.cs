@@ -311,6 +311,8 @@ namespace Welririx.CDR.CodeEnforcement
 	{
 		public int CaseDetailTypeKey { get; set; } = 1;
 		public string Description { get; set; } = "";
+		/// <summary>The key of the case type the detail type belongs to.</summary>
+		public int CaseType { get; set; }
 		public string ClassName { get; set; } = "";
 		public bool IsShownInStartCase { get; set; }
 		public bool IsEffective { get; set; } = true;

@@ -133,10 +133,8 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
 				return new Result(6012, ResultSeverity.Error, "The case is not in the database");
-			Condition[] open = OpenConditions();
-			if (open.Length > 0)
-				return new Result(6131, ResultSeverity.Error, "Case " + CaseNumber + " has " + open.Length + " condition(s) awaiting approval");
-			return MoveToNextState();
+			// the case stays at its milestone while conditions await approval
+			return OpenConditions().Length > 0 ? Result.Success : MoveToNextState();
 		}
 
 		/// <summary>Moves the case on by a supervisor's override, whatever holds it, and records the approval.</summary>

@@ -24,7 +24,7 @@ namespace Welririx.CDR.CodeEnforcement
 			
 			if (gs.ID.IndexOf("gridCaseDetails") != -1)
 			{
-				foreach (int caseDetailKey in gs.DeletedKeys)
+				foreach (int caseDetailKey in new ArrayList(gs.DeletedKeys))
 				{
 					ICaseDetail cd = (ICaseDetail)NewComponent(typeof(CodeEnforcement.CaseDetail).FullName);
 					cd.CaseDetailKey = caseDetailKey;
@@ -47,25 +47,28 @@ namespace Welririx.CDR.CodeEnforcement
 								{
 									if(CurrentUser.HasAccess("CDR", "Code Enforcement", "Status Codes", "Case Detail", "Delete", "Status", cd.Case.CaseInfoStatus.Code))
 									{
-										res += base.DeleteGridRows(gs);
 										continue;
 									}
 								}
 
 								this.SetValidationMessage(gs.ID, "User does not have access to delete " + cd.CaseDetailType.Description + " case details.");
+								gs.DeletedKeys.Remove(caseDetailKey);
 							}
 							else
 							{
 								OpenMessageBox("There was an error getting the access path from the access id.");
+								gs.DeletedKeys.Remove(caseDetailKey);
 							}
 						}
 						else
 						{
 							//error
 							this.SetValidationMessage(gs.ID, "User does not have access to delete " + cd.CaseDetailType.Description + " case details.");
+							gs.DeletedKeys.Remove(caseDetailKey);
 						}
 					}
 				}
+				res += base.DeleteGridRows(gs);
 				gs.Refresh(true);
 			}
 			else

@@ -14,7 +14,7 @@ namespace Welririx.CDR.CodeEnforcement {
 		public Result InitView(int caseTypeKey, bool bInitialSearch) {
 			DBOperativeCollection wheres = new DBOperativeCollection();
 			wheres.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "CaseDetailType.CaseType", ComparisonOperator.Equal, caseTypeKey));
-			return base.InitView(bInitialSearch, true, PagePath + "/CaseDetailsPopup.ascx", wheres);
+			return base.InitView(true, bInitialSearch, PagePath + "/CaseDetailsPopup.ascx", wheres);
 		}
 
 		public new Result OnSelect() {
