@@ -274,6 +274,8 @@ namespace Welririx.UI.Web
 		#region Closing and children
 		public Result CloseView(params object[] values) { return Host.Close(this, values); }
 		public Result CloseModalView(params object[] values) { return Host.Close(this, values); }
+		/// <summary>Closes the modal window, then calls the applet's method of that name with the arguments.</summary>
+		public Result CloseModalView(string method, object[] args) { return Host.Close(this, new object[] { method }.Concat(args ?? new object[0]).ToArray()); }
 		/// <summary>Closes the modal view; the opener's callback gets the values after the refresh flag.</summary>
 		public Result CloseModalView(bool refresh, params object[] values) { return Host.Close(this, values ?? new object[0]); }
 		public Result CloseAndCancel() { return Host.Close(this, new object[0]); }

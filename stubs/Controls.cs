@@ -383,6 +383,8 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The bind path (or column) whose value keys the rows.</summary>
 		public string PrimaryColumn { get { return state.PrimaryColumn; } set { state.PrimaryColumn = value; } }
 		public bool UseBindForId { get; set; }
+		/// <summary>The applet's method that the deletion of a row raises.</summary>
+		public string DeleteRule { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public bool FollowsRightEdge { get; set; }
 

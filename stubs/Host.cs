@@ -109,14 +109,16 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
-		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser; a viewer
-		/// gets the post of the grid (DeleteGridRows).</summary>
+		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
+		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows).</summary>
 		public void DeleteRow(string gridId, string key)
 		{
-			GridState state = ((Grid)Find(Applet.Page, gridId)).State;
-			state.DeleteRow(key);
-			if (Applet is InfoViewerApplet)
-				Report(((InfoViewerApplet)Applet).PostDeletedRows(state), "DeleteGridRows");
+			Grid grid = (Grid)Find(Applet.Page, gridId);
+			grid.State.DeleteRow(key);
+			if (grid.DeleteRule != null)
+				Report((Result)Invoke(Applet, grid.DeleteRule, new object[0]), grid.DeleteRule);
+			else if (Applet is InfoViewerApplet)
+				Report(((InfoViewerApplet)Applet).PostDeletedRows(grid.State), "DeleteGridRows");
 			Refresh(Applet);
 		}
 

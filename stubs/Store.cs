@@ -318,10 +318,12 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
-		public Result CopyFrom(IComponent source) { return CopyFrom(source, false, false); }
+		/// <summary>Makes the component a copy of another, key included (a clone to edit).</summary>
+		public Result CopyFrom(IComponent source) { return CopyFrom(source, true, false); }
 		public Result CopyFrom(IComponent source, bool copyKeys) { return CopyFrom(source, copyKeys, false); }
 
-		/// <summary>Copies the values of another component of the same kind (its key only when asked).</summary>
+		/// <summary>Copies the values of another component of the same kind (its key only when asked); a part
+		/// that is a component itself (its site, its type) is copied into this one's, not shared.</summary>
 		public virtual Result CopyFrom(IComponent source, bool copyKeys, bool copyChildren)
 		{
 			Dictionary<string, PropertyInfo> from = Store.Properties(source);
@@ -334,6 +336,8 @@ namespace Welririx.Core.Business
 				object mine = property.Value.GetValue(this);
 				if (mine is IComponentCode && value is IComponentCode)
 					((IComponentCode)mine).Code = ((IComponentCode)value).Code;
+				else if (mine is Component && value is Component && mine.GetType() == value.GetType() && !(value is IComponentCollection))
+					((Component)mine).CopyFrom((IComponent)value, true, false);
 				else if (property.Value.CanWrite && (value == null || property.Value.PropertyType.IsInstanceOfType(value)) && !(value is IComponentCollection))
 					property.Value.SetValue(this, value);
 			}
@@ -371,8 +375,11 @@ namespace Welririx.Core.Business
 				.Select(p => new { p.Key, p.Value, Text = Store.Format(p.Value) }).Where(p => !Store.IsUnset(p.Value, p.Text)).Select(p => p.Key + "=" + p.Text)) + ")";
 		}
 
+		/// <summary>Deletes the record: the one loaded, else the one of the key set.</summary>
 		protected Result DeleteRecord()
 		{
+			if (Row == null && Converter.CastToInt(PrimaryKey) > 1)
+				Row = Store.Find(TableName, KeyColumn, PrimaryKey);
 			if (Row == null)
 				return Result.NoDataFound;
 			Row.Delete();

@@ -93,6 +93,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public int CaseKey { get; set; } = 1;
 		public string CaseNumber { get; set; } = "";
+		protected internal override string IDColumn { get { return "CaseNumber"; } }
 		public bool ProcessCollectionsRecursively { get; set; }
 		/// <summary>The application record of the case (same key), loaded when the case's key changes.</summary>
 		public IApplication Application
