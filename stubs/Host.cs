@@ -178,7 +178,7 @@ namespace Welririx.UI.Web
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
 			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0).ToList())
-				Report((Result)Invoke(applet, pane.Current.Method, new object[] { pane.Current.ID }), pane.Current.Method);
+				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
 		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>

@@ -555,12 +555,13 @@ namespace Welririx.CRM
 		public string Comments { get; set; } = "";
 		protected internal override string KeyColumn { get { return "ServiceRequestNumber"; } }
 
-		/// <summary>The service requests made at the address.</summary>
+		/// <summary>The service requests made at the address, the number in the database's column SERVNO.</summary>
 		public Result SearchServiceRequestByAddress(int addressKey, ref Welririx.Core.Data.Paging.DataTablePager requests)
 		{
 			System.Data.DataTable table = Store.Table(TableName).Clone();
+			table.Columns.Add("SERVNO", typeof(object));
 			foreach (System.Data.DataRow row in Store.Rows(TableName, "Address", addressKey))
-				table.ImportRow(row);
+				table.Rows.Add(row.ItemArray.Concat(new[] { row[KeyColumn] }).ToArray());
 			requests = new Welririx.Core.Data.Paging.DataTablePager(table);
 			return table.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
 		}
