@@ -1,0 +1,246 @@
+using System.Linq;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.CodeEnforcement.Tests
+{
+	/// <summary>The case viewer's jobs (CaseViewerApplet, CaseViewerDetailApplet), through the shell's host.</summary>
+	public class CaseViewerTests
+	{
+		private readonly Host host = new Host();
+
+		private void Set(string control, string value) { host.SetControl(control, value); }
+		private void Do(string method, params object[] args) { host.Do(method, args); }
+		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
+		private string Shown(string id) { return ((ValueControl)Host.Find(host.Applet.Page, id)).Text; }
+		private void Close(params object[] values) { host.Close(host.Applet, values); }
+
+		private void View(int caseKey, string tabRule = null, string tabPage = null)
+		{
+			host.OpenApplet("CaseViewerApplet", null, null, new object[] { caseKey });
+			if (tabRule != null)
+				Do(tabRule, tabPage);
+		}
+
+		[Fact]
+		public void ViewerShowsTheCaseHeaderAndItsFirstTab()
+		{
+			View(2);
+
+			Assert.Equal("Status: OPEN", Shown("labelCaseStat1"));
+			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
+			Assert.Equal("Owens", Shown("ebPrimaryContact"));
+			Assert.Equal(14, ((TabPane)Host.Find(host.Applet.Page, "tpApplInfo")).Pages.Count);
+			Assert.Contains("view /CodeEnforcement/CaseViewerTabCaseDesc.ascx in tpgApplViewer1", host.Output);
+		}
+
+		[Fact]
+		public void SearchShowsTheFirstHitAndStepsThroughTheRest()
+		{
+			host.OpenApplet("CaseViewerApplet", null, null, new object[0]);
+			Do("OnSearchCases");
+			Assert.Contains("message box: Enter a case number, name or address to search.", host.Output);
+
+			Set("EBCaseName", "%");
+			Do("OnSearchCases");
+			Assert.Equal("CE2026-0001", Shown("ebCaseNumber"));
+			Do("OnViewNext");
+			Do("OnViewNext");
+			Assert.Equal("CE2025-0107", Shown("ebCaseNumber"));
+			Do("OnViewNext");
+			Assert.Contains("message box: This is the last case.", host.Output);
+			Do("OnViewPrevious");
+			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+		}
+
+		[Fact]
+		public void FeesTabShowsTheTotalsOfTheCase()
+		{
+			View(3, "Rule_swpFees", "tpgFees");
+
+			Assert.Equal("150.00", Shown("ebTotalFeesCharged"));
+			Assert.Equal("50.00", Shown("ebUnpaidFees"));
+		}
+
+		[Fact]
+		public void SupervisorOverrideNeedsANextMilestone()
+		{
+			View(4);
+			Do("OnSupervisorOverride");
+			Assert.Contains("message box: The case has no next milestone to override to.", host.Output);
+
+			View(2);
+			Do("OnSupervisorOverride");
+			Assert.EndsWith("CaseSupervisorOverrideApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void ApprovingConditionsNeedsOneSelectedAndTakesSeveralTogether()
+		{
+			View(2, "Rule_swpConditions", "tpgConditions");
+			Do("OnMultiCondApprv");
+			Assert.Contains("message box: At least one condition must be selected.", host.Output);
+
+			Grid("gConditions").Select(new[] { "2", "3" });
+			Do("OnMultiCondApprv");
+			Assert.EndsWith("CaseConditionMultiApprovalApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void DeletingAConditionRowDeletesItsRecord()
+		{
+			View(2, "Rule_swpConditions", "tpgConditions");
+			host.DeleteRow("gConditions", "3");
+
+			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
+			Assert.NotNull(Store.Find("Condition", "CaseConditionKey", 2));
+		}
+
+		[Fact]
+		public void DetailTypePickedInThePopupIsAddedOnce()
+		{
+			View(2, "Rule_swpDetails", "tpgDetails");
+			for (int i = 0; i < 2; i++)
+			{
+				Do("OnAddDetail");
+				Grid("gdSearch").Select(new[] { "3" });
+				Do("OnSelect");
+			}
+
+			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
+		}
+
+		[Fact]
+		public void DeletingDetailsDeletesOnlyThoseTheUserMayDelete()
+		{
+			View(2, "Rule_swpDetails", "tpgDetails");
+			Do("OnAddDetail");
+			Grid("gdSearch").Select(new[] { "3" });
+			Do("OnSelect");
+			Do("Rule_swpDetails", "tpgDetails");
+
+			host.DeleteRow("gridCaseDetails", "3");
+			host.DeleteRow("gridCaseDetails", "2");
+
+			Assert.Contains("validation message on gridCaseDetails: User does not have access to delete Vehicles on public road case details.", host.Output);
+			Assert.Null(Store.Find("CaseDetail", "CaseDetailKey", 2));
+			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
+		}
+
+		[Fact]
+		public void DetailViewerSavesTheValueAndLogsTheChange()
+		{
+			host.OpenApplet("CaseViewerDetailApplet", null, null, new object[] { 2 });
+			Set("ebValue", "4");
+			Do("OnClickSaveAndClose");
+
+			Assert.Equal("4", Store.Find("CaseDetail", "CaseDetailKey", 2)["Value"]);
+			Assert.Single(Store.Rows("CaseDetailLog", "NewValue", "4"));
+			Assert.Null(host.Applet);
+		}
+
+		[Fact]
+		public void EventLogIsSavedOnlyWithinItsLengthLimits()
+		{
+			View(2);
+			Do("OnEventLogRowAdd");
+			Set("ebLogType", "CALL");
+			Set("HTMLComments1", "Hi");
+			Do("OnClickSaveEventLog");
+			Assert.Contains("validation message on HTMLComments1: HTMLComments1 must have 5 to 200 characters", host.Output);
+
+			Set("HTMLComments1", "Owner promised to remove the cars");
+			Do("OnClickSaveEventLog");
+			Assert.Single(Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars"));
+		}
+
+		[Fact]
+		public void RecordingResultsOpensTheSingleOrTheGroupApplet()
+		{
+			View(2, "Rule_swpInspections", "tpgInspections");
+			Do("OnRecordInspectionResults");
+			Assert.Contains("message box: Select at least one row in the grid.", host.Output);
+
+			Grid("gInspections").Select(new[] { "2", "3" });
+			Do("OnRecordInspectionResults");
+			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseInspectionRecordResultGroupApplet (not in this build)([2, 3])", host.Output);
+		}
+
+		[Fact]
+		public void OnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
+		{
+			View(3);
+			Do("OnReverseLastPayment");
+			Assert.Contains("message box: Only a paid payment can be reversed.", host.Output);
+			Do("OnVoidLastPayment");
+			Assert.Equal("Void", Store.Find("FeePayment", "PaymentKey", 3)["PaymentStatus"]);
+			Do("OnVoidLastPayment");
+			Assert.Contains("message box: Only an awaiting payment can be voided.", host.Output);
+		}
+
+		[Fact]
+		public void AssociatedSiteMayNeitherRepeatNorBeThePrimarySite()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			foreach (string street in new[] { "7 Elm Ave", "7 Elm Ave", "100 Main St" })
+			{
+				Do("OnAssocPropAdd");
+				Set("ebStreetNumber", street.Split(' ')[0]);
+				Set("ebStreetName", street.Substring(street.IndexOf(' ') + 1));
+				Do("OnSiteSelect");
+			}
+
+			Assert.Single(Store.Rows("AssociatedProperty", "Address", 4), r => (string)r["Case"] == "2");
+			Assert.Contains("message box: The site is associated with the case already.", host.Output);
+			Assert.Contains("message box: The associated site is the primary site.", host.Output);
+		}
+
+		[Fact]
+		public void ChangedAssociatedSiteIsSavedOverTheOriginal()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			Do("OnAssocPropChange", 2);
+			Set("ebParcelID", "98-765-00");
+			Do("OnSiteSelect");
+
+			Assert.Equal("4", Store.Find("AssociatedProperty", "AssociatedPropertyKey", 2)["Parcel"]);
+		}
+
+		[Fact]
+		public void NewParentMustBeAnotherLiveCase()
+		{
+			View(2);
+			Do("OnParentAdd");
+			foreach (string number in new[] { "CE9999", "CE2026-0001", "CE2025-0107", "CE2026-0002" })
+			{
+				Set("EBCaseNumber", number);
+				Do("OnParentChildSave", "Parent");
+			}
+
+			Assert.Contains("validation message on EBCaseNumber: No case exists with this number.", host.Output);
+			Assert.Contains("validation message on EBCaseNumber: A case cannot be related to itself.", host.Output);
+			Assert.Contains("validation message on EBCaseNumber: The case has expired.", host.Output);
+			Assert.Single(Store.Rows("ParentChildRelationship", "ParentCase", 3));
+		}
+
+		[Fact]
+		public void RemovingALinkedServiceRequestDeletesTheLink()
+		{
+			View(4, "Rule_swpRelatedRecords", "tpgRelatedRecords");
+			host.DeleteRow("grServiceRequest", "101");
+
+			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
+		}
+
+		[Fact]
+		public void StandardOperatingProceduresOfTheCaseTypeAreShown()
+		{
+			View(2);
+			Do("OpenSOP");
+
+			Assert.StartsWith("Inspect the site", ((CaseViewerSOP)host.Applet.Page).spbStdOpProc.Inner);
+		}
+	}
+}
