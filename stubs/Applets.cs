@@ -76,7 +76,7 @@ namespace Welririx.UI.Web
 
 		public VisualContext(object request, Page page, object session, string instanceId, string moniker, object data)
 		{
-			Page = page;
+			page_ = page;
 			InstanceId = instanceId;
 			Moniker = moniker;
 			Data = data;
@@ -92,7 +92,9 @@ namespace Welririx.UI.Web
 		public string SourceID { get; set; }
 		public string Moniker { get; private set; }
 		public object Data { get; set; }
-		public Page Page { get; private set; }
+		private readonly Page page_;
+		/// <summary>The view of the request: that of the applet whose context it is.</summary>
+		public Page Page { get { return Applet != null ? Applet.Page : page_; } }
 
 		/// <summary>The value of every control of the applet's view, by control ID.</summary>
 		public IDictionary ControlValues

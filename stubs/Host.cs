@@ -177,7 +177,7 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
-			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0).ToList())
+			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
@@ -406,11 +406,12 @@ namespace Welririx.UI.Web
 				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}
 
-		/// <summary>Calls the public method of that name whose parameters fit the arguments.</summary>
+		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,
+		/// then the one with the fewest untyped parameters).</summary>
 		private static object Invoke(object target, string method, object[] args)
 		{
 			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method)
-				.OrderBy(m => Depth(target.GetType(), m.DeclaringType)).Select(m => new { m, convert })).Where(c => Fit(c.m.GetParameters(), args, c.convert) != null).Select(c => c.m).Take(1))
+				.OrderBy(m => Depth(target.GetType(), m.DeclaringType)).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))).Select(m => new { m, convert })).Where(c => Fit(c.m.GetParameters(), args, c.convert) != null).Select(c => c.m).Take(1))
 			{
 				object[] fitted = Fit(m.GetParameters(), args, true);
 				if (fitted == null)

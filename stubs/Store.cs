@@ -252,10 +252,15 @@ namespace Welririx.Core.Business
 		/// <summary>The column that LoadByID looks a record up by (its code or number).</summary>
 		protected internal virtual string IDColumn { get { return KeyColumn; } }
 
+		/// <summary>The key; a text that is no number sets the ID (a case number) for LoadByID.</summary>
 		public object PrimaryKey
 		{
 			get { return Store.GetPath(this, KeyColumn); }
-			set { Store.SetPath(this, KeyColumn, value); }
+			set
+			{
+				int number;
+				Store.SetPath(this, value is string && !int.TryParse((string)value, out number) ? IDColumn : KeyColumn, value);
+			}
 		}
 
 		public bool IsLoaded { get { return Row != null; } }

@@ -195,6 +195,7 @@ namespace Welririx.CDR.CodeEnforcement
             IComponent cApplication = this.CompList.GetByID(m_CASE);
             cApplication.PrimaryKey = sAPNo;
             cApplication.LoadByID();
+            this.SaveStateValue("CaseKey", ((ICase)cApplication).CaseKey);
             res = InitView();
             return res;
         }

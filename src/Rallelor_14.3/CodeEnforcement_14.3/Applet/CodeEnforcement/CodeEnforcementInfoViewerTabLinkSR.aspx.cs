@@ -26,7 +26,7 @@ using Welririx.ParcelClasses;
 using Welririx.InspectionClasses;
 using Welririx.CDR;
 
-namespace CodeEnforcementCaseApplet
+namespace Welririx.CDR.CodeEnforcement
 {
 	/// <summary>
 	///		Summary description for CodeEnforcementInfoViewerTabLinkSR.

@@ -1,0 +1,8 @@
+<%@ Control Language="c#" AutoEventWireup="false" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+  <wx:GridColumn id="gcParentCase" runat="server" Bind="ParentCase.CaseNumber" />
+</wx:Grid>
+<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+  <wx:GridColumn id="gcChildCase" runat="server" Bind="ChildCase.CaseNumber" />
+</wx:Grid>
