@@ -21,9 +21,10 @@ namespace Welririx.UI.Web
 	public class CmdSetCurrentTab : Command { public CmdSetCurrentTab(string tabPane, string tabPage) : base(tabPane, tabPage) { } }
 	public class CmdFillTab : Command
 	{
-		public CmdFillTab(params object[] args) : base(args) { }
-		/// <summary>Loads the tab's child controls before the browser shows it.</summary>
-		public Result PreloadChildControls() { return Result.Success; }
+		private readonly object[] values;
+		public CmdFillTab(params object[] args) : base(args) { values = args; }
+		/// <summary>Loads the tab's view (its child controls) into the current applet's page before the browser shows it.</summary>
+		public Result PreloadChildControls() { return Host.Current.Preload(Host.Current.Applet, (string)values[1], (string)values[2]); }
 	}
 	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
 	public class CmdSetActionButtonAttribute : Command { public CmdSetActionButtonAttribute(params object[] args) : base(args) { } }

@@ -87,6 +87,8 @@ namespace Welririx.UI.Web
 			bool hasInitView = type.GetMethods().Any(m => m.Name == "InitView" && Fit(m.GetParameters(), args, true) != null);
 			Report((Result)Invoke(applet, hasInitView ? "InitView" : "InitViewEx", args), "InitView");
 			Report(applet.RunRetrieveStateSettings(), "RetrieveStateSettings");
+			if (applet is ContainedVisualApplet && applet.Page == null && applet.PendingView == null)
+				applet.Page = new Page { ID = "tab page of " + moniker };
 			Refresh(applet);
 			return applet;
 		}
@@ -320,6 +322,14 @@ namespace Welririx.UI.Web
 			foreach (System.Web.UI.Control child in root.Controls)
 				found = FindExact(child, id) ?? (child.ID == id ? child : found);
 			return found;
+		}
+
+		/// <summary>Fills a tab of the page the applet sits in (a container of that ID, added where the page has none).</summary>
+		internal Result Preload(VisualApplet applet, string tabId, string path)
+		{
+			if (Find(applet.Page, tabId) == null)
+				applet.Page.Controls.Add(new UserControlContainer { ID = tabId });
+			return ShowIn(applet, tabId, path);
 		}
 
 		/// <summary>Shows a view inside a container (or tab page) of the applet's view and loads it.</summary>

@@ -17,6 +17,11 @@ namespace Welririx.CDR.CodeEnforcement {
 			return base.InitView(true, bInitialSearch, PagePath + "/CaseDetailsPopup.ascx", wheres);
 		}
 
+		/// <summary>The info viewer names the case's status too: the types are those of the case type alike.</summary>
+		public Result InitView(int caseTypeKey, object caseStatus, bool bInitialSearch) {
+			return InitView(caseTypeKey, bInitialSearch);
+		}
+
 		public new Result OnSelect() {
 			GridState gridState = GetControlValue("gdSearch") as GridState;
 			if (gridState == null || gridState.SelectedRows.Count == 0)

@@ -642,8 +642,9 @@ namespace Welririx.CDR.CodeEnforcement
 	
 			if (obj.Length > 0)
 			{
-				int nKey = (int)obj[0];
-				string caller = (string)obj[1];
+				IAssociatedProperty picked = obj[0] as IAssociatedProperty;
+				int nKey = picked == null ? (int)obj[0] : picked.Type == ApplicationSiteOption.Parcel ? picked.Parcel.ParcelKey : picked.Type == ApplicationSiteOption.Property ? picked.Property.PropertyKey : picked.Address.AddressKey;
+				string caller = picked == null ? (string)obj[1] : picked.Type.ToString().ToLower();
 				if ( nKey > 1 )
 				{
 					ICase objCase = (ICase)this.CompList.GetByID(m_CASE);
@@ -1279,7 +1280,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 			if (gs.ID.IndexOf("gridCaseDetails") != -1)
 			{
-				foreach (int key in gs.DeletedKeys)
+				foreach (int key in new ArrayList(gs.DeletedKeys))
 				{
 					ICaseDetail objdetail = (ICaseDetail)NewComponent("Welririx.CDR.CodeEnforcement.CaseDetail");
 					objdetail.CaseDetailKey = key;
@@ -1301,7 +1302,6 @@ namespace Welririx.CDR.CodeEnforcement
 
 								if (base.CurrentUser.HaveAccRight(strAccPath + "/Delete"))
 								{
-									res += base.DeleteGridRows(gs);
 								}
 								else
 								{
@@ -1309,20 +1309,24 @@ namespace Welririx.CDR.CodeEnforcement
                                         "User does not have access to delete " + 
                                         objdetail.CaseDetailType.Description + 
                                         " case details.");
+									gs.DeletedKeys.Remove(key);
 								}
 							}
 							else
 							{
 								this.OpenMessageBox("There was an error getting the access path from the access id.");
+								gs.DeletedKeys.Remove(key);
 							}
 						}
 						else
 						{
 							base.SetValidationMessage(gs.ID, "User does not have access to delete " + objdetail.CaseDetailType.Description + " case details.");
+							gs.DeletedKeys.Remove(key);
 						}
 					}
 				}
 
+				res += base.DeleteGridRows(gs);
 				gs.Refresh(true);
 			}
 			else

@@ -1,0 +1,157 @@
+using System.Linq;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.CodeEnforcement.Tests
+{
+	/// <summary>The case info viewer's jobs (CodeEnforcementInfoViewerApplet) and the external case lists
+	/// (CaseInfoExternalApplet), through the shell's host.</summary>
+	public class InfoViewerTests
+	{
+		private readonly Host host = new Host();
+
+		private void Set(string control, string value) { host.SetControl(control, value); }
+		private void Do(string method, params object[] args) { host.Do(method, args); }
+		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
+		private string Shown(string id) { return ((ValueControl)Host.Find(host.Applet.Page, id)).Text; }
+
+		private void View(object caseKeyOrNumber, string tabRule = null, string tabPage = null)
+		{
+			host.OpenApplet("CodeEnforcementInfoViewerApplet", null, null, new[] { caseKeyOrNumber });
+			if (tabRule != null)
+				Do(tabRule, tabPage);
+		}
+
+		[Fact]
+		public void ViewerOpensByKeyAndByNumberOnTheCaseDescription()
+		{
+			View(2);
+			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
+
+			View("CE2026-0002", "Rule_swpLinkSR", "tpgApplViewer8");
+			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Assert.DoesNotContain(host.Output, l => l.StartsWith("error box"));
+		}
+
+		[Fact]
+		public void TabsFillWithTheCaseLists()
+		{
+			View(2, "Rule_swpActivities", "tpgApplViewer5");
+			Assert.Equal(2, Grid("gConditions").Rows.Count);
+			Do("Rule_swpParentChild", "tpgApplViewer10");
+			Assert.Equal(new object[] { 2 }, Grid("grChildren").Rows.Select(r => r.Key).ToArray());
+		}
+
+		[Fact]
+		public void PickedSiteIsAssociatedOnce()
+		{
+			View(2, "Rule_swpProperty", "tpgApplViewer2");
+			for (int i = 0; i < 2; i++)
+			{
+				Do("OnAssocPropAdd");
+				Set("ebStreetNumber", "7");
+				Set("ebStreetName", "Elm Ave");
+				Do("OnSiteSelect");
+			}
+
+			Assert.Single(Store.Rows("AssociatedProperty", "Address", 4), r => (string)r["Case"] == "2");
+			Assert.Contains("message box: Unable to add an association because the site is already linked or associated with this Case.", host.Output);
+		}
+
+		[Fact]
+		public void DeletingDetailsDeletesOnlyThoseTheUserMayDelete()
+		{
+			View(2, "Rule_swpCaseDetails", "tabPage1");
+			Do("OnAddDetail");
+			Grid("gdSearch").Select(new[] { "3" });
+			Do("OnSelect");
+			Do("Rule_swpCaseDetails", "tabPage1");
+
+			host.DeleteRow("gridCaseDetails", "3");
+			host.DeleteRow("gridCaseDetails", "2");
+
+			Assert.Null(Store.Find("CaseDetail", "CaseDetailKey", 2));
+			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
+		}
+
+		[Fact]
+		public void ConditionRowDeletedInTheActivitiesTabIsDeleted()
+		{
+			View(2, "Rule_swpActivities", "tpgApplViewer5");
+			host.DeleteRow("gConditions", "3");
+
+			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
+		}
+
+		[Fact]
+		public void FeeActionsOpenTheirAppletsWithTheCaseKey()
+		{
+			View(3);
+			Do("OnCaseVoidPayment");
+			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseFeeVoidApplet (not in this build)(3)", host.Output);
+			host.Close(host.Applet, new object[] { "Close" });
+			Do("OnCasePayFee");
+			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseFeePayApplet (not in this build)(3)", host.Output);
+		}
+
+		[Fact]
+		public void ChangeContactsOpensWithTheViewerAsCaller()
+		{
+			View(2);
+			Do("OnChangeContacts");
+
+			Assert.Contains("opened Welririx.CDR.CodeEnforcement.CaseChangeContactsApplet(2, \"CODEENFORCEMENTINFOVIEWER\")", host.Output);
+		}
+
+		[Fact]
+		public void RemovingALinkedServiceRequestDeletesTheLink()
+		{
+			View(4, "Rule_swpLinkSR", "tpgApplViewer8");
+			host.DeleteRow("gdServiceRequest", "101");
+
+			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
+		}
+
+		[Fact]
+		public void RelationNeedsAnotherKnownCaseNotLinkedYet()
+		{
+			View(4);
+			Do("OnParentAdd");
+			foreach (string number in new[] { "CE9999", "CE2025-0107", "CE2026-0001", "CE2026-0002" })
+			{
+				Set("EBCaseNumber", number);
+				Do("OnParentChildSave", "Parent");
+			}
+
+			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"No application exists with this number.\")", host.Output);
+			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"Cannot make an application a parent or a child of itself.\")", host.Output);
+			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"Case is already a parent.\")", host.Output);
+			Assert.Single(Store.Rows("ParentChildRelationship", "ParentCase", 3));
+		}
+
+		[Fact]
+		public void CasePickedInThePopupFillsTheNumber()
+		{
+			View(2);
+			Set("ebCaseNo", "CE2026");
+			host.Do("CodeEnforcementPopup", new object[0], "ebCaseNo");
+			Grid("gdSearch").Select(new[] { "CE2026-0002" });
+			Do("OnSelect");
+
+			Assert.Equal("CE2026-0002", Shown("ebCaseNo"));
+		}
+
+		[Fact]
+		public void ExternalListsShowTheCasesAtAnAddressOrOfAContractor()
+		{
+			host.OpenApplet("CaseInfoExternalApplet", null, null, new object[0]);
+			Do("DMTabCaseAddr", "tab", 4);
+			Assert.Equal(new object[] { 3 }, Grid("gCaseInfoExternal").Rows.Select(r => r.Key).ToArray());
+
+			Do("DMTabCaseContractor", "tab", "C-1001");
+			Assert.Equal(new object[] { 4 }, Grid("gCaseInfoExternal").Rows.Select(r => r.Key).ToArray());
+		}
+	}
+}
