@@ -138,10 +138,13 @@ namespace Welririx.UI.Web
 					Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 				return Result.Success;
 			}
+			VisualApplet parent = applet.Parent;
+			// a modal applet closing to one of its own methods (the status box's check status) runs it as it goes
+			if (applet.Callback == null && values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null && (parent == null || parent.GetType().GetMethod((string)values[0]) == null))
+				Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 			applet.RunCleanUp();
 			Applets.Remove(applet);
 			Print("closed " + Name(applet) + "(" + string.Join(", ", values.Select(Show)) + ")");
-			VisualApplet parent = applet.Parent;
 			if (parent == null)
 				return Result.Success;
 			if (applet.Callback != null)

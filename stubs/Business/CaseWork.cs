@@ -167,7 +167,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		/// <summary>What holds the case at its milestone, one row an item under a title row a kind (columns
 		/// gcStatus, gcTitle, gcItemDescription, gcItemStatus, gcType, gcKey, gcDPDesc, gcProcessStateKey,
-		/// gcAssignedTo, gcDueDate, gcSop); passed items are listed only when all are asked for.</summary>
+		/// gcAssignedTo, gcDueDate, gcSop, gcItemType, gcSeriesNum, gcIsPartial); passed items are listed only when all are asked for.</summary>
 		public Result CheckCaseStatus(bool showAll, out DataTable status, ArrayList statusCodes)
 		{
 			status = new DataTable("CaseStatus");
@@ -176,19 +176,19 @@ namespace Welririx.CDR.CodeEnforcement
 			status.Columns.Add("gcKey", typeof(int));
 			status.Columns.Add("gcDPDesc", typeof(string));
 			status.Columns.Add("gcProcessStateKey", typeof(int));
-			foreach (string column in new[] { "gcAssignedTo", "gcDueDate", "gcSop" })
+			foreach (string column in new[] { "gcAssignedTo", "gcDueDate", "gcSop", "gcItemType", "gcSeriesNum", "gcIsPartial" })
 				status.Columns.Add(column, typeof(string));
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
 				return Result.NoDataFound;
 			DataTable table = status;
-			Func<string, DataRow> title = type => table.Rows.Add("Passed", "Y", type, "", type, 0, "", ProcessState.ProcessStateKey, "", "", "N");
+			Func<string, DataRow> title = type => table.Rows.Add("Passed", "Y", type, "", type, 0, "", ProcessState.ProcessStateKey, "", "", "N", type, "", "N");
 			Action<string, string, bool, int, string, string> kind = (type, description, passed, key, assignedTo, due) =>
 			{
 				DataRow head = table.Select("gcType = '" + type + "' and gcTitle = 'Y'").FirstOrDefault() ?? title(type);
 				if (!passed)
 					head["gcStatus"] = "Pending";
 				if (!passed || showAll)
-					table.Rows.Add(passed ? "Passed" : "Pending", "N", description, passed ? "Passed" : "Pending", type, key, "", ProcessState.ProcessStateKey, assignedTo, due, "N");
+					table.Rows.Add(passed ? "Passed" : "Pending", "N", description, passed ? "Passed" : "Pending", type, key, "", ProcessState.ProcessStateKey, assignedTo, due, "N", type, "", "N");
 			};
 			conditions.Case = CaseKey;
 			conditions.Load();
@@ -211,7 +211,7 @@ namespace Welririx.CDR.CodeEnforcement
 					kind("Open Case", child.CaseNumber + " " + child.CaseName, IsClosedStatus(child.CaseInfoStatus.Code, statusCodes), child.CaseKey, "", "");
 			}
 			if (CaseName.Trim().Length == 0)
-				table.Rows.Add("Required", "N", "Case name", "Required", "Required", 0, "", ProcessState.ProcessStateKey, "", "", "N");
+				table.Rows.Add("Required", "N", "Case name", "Required", "Required", 0, "", ProcessState.ProcessStateKey, "", "", "N", "Required", "", "N");
 			return Result.Success;
 		}
 

@@ -292,14 +292,14 @@ namespace Welririx.CDR.CodeEnforcement
 									{
 										int nApp = save.CaseKey;
 										string sAppNo = save.CaseNumber;
-										result = CloseView ( true,
-											nApp,
+										result = CloseView ( nApp, null,
+											true,
 											true,
 											nApp,
-											"Successfully changed the Case Status and Milestone for Case #" +
+											"Successfully changed the Case Status and Milestone for Case #",
 											sAppNo,
 											"",
-											"Welririx.CDR.CodeEnforcement.CaseViewerApplet" );
+											"Welririx.CDR.CodeEnforcement.CaseViewerApplet", nApp );
 									}
 								}
 								else

@@ -306,6 +306,8 @@ namespace Welririx.CDR.CodeEnforcement{
 									}
 								}
 
+								if (!valid)
+									return oRes;
 								if (IsCaseActive(oCase.CaseInfoStatus.Code))
 								{
 									//Calling Update and set return Result

@@ -1,0 +1,7 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseCheckApplicationStatus" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:EditBox id="ebAPNo" runat="server" Bind="Case.CaseNumber" ReadOnly="true" />
+<wx:EditBox id="ebStatus" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessState" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
+<wx:CheckBox id="cbShowAll" runat="server" />
+<wx:UserControlContainer id="uccStatusGrids" runat="server" />
