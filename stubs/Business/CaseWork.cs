@@ -231,7 +231,15 @@ namespace Welririx.CDR.CodeEnforcement
 				if (Row == null)
 					return new Result(6012, ResultSeverity.Error, "The case is not in the database");
 			}
-			return UpdateRecord();
+			Result result = UpdateRecord();
+			// with its collections: the associated sites added since the load are stored, the others updated
+			if (ProcessCollectionsRecursively)
+				foreach (AssociatedProperty site in associatedProperties)
+				{
+					site.Case = this;
+					result += site.IsLoaded ? site.Update() : site.AddAssociatedProperty();
+				}
+			return result;
 		}
 
 		public Result Update() { return UpdateCase(); }

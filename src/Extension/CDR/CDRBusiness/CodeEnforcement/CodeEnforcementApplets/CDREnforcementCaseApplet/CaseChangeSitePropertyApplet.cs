@@ -565,7 +565,7 @@ namespace Welririx.CDR.CodeEnforcement
             if (ValidatePageControls() && oResult.IsSuccess)
             {
                 oResult = ValidateChildApplets();
-                if (oResult.IsSuccess && oResult.Severity == ResultSeverity.Information)
+                if (oResult.IsSuccess && oResult.Severity != ResultSeverity.Information)
                 {
                     if (oCase != null)
                     {
@@ -646,7 +646,7 @@ namespace Welririx.CDR.CodeEnforcement
                             if (asdiff)
                             {
                                 oResult = CheckAddress();
-                                if (oResult.Severity != ResultSeverity.Information)
+                                if (oResult.Severity == ResultSeverity.Information)
                                 {
                                     //pause and move to next applet
                                     return Result.Success;
@@ -760,7 +760,7 @@ namespace Welririx.CDR.CodeEnforcement
                                 string sCaseNbr = oAPCASE.CaseNumber;
                                 if (bCloseView)
                                 {
-                                    this.CloseView(true, nCaseKey, true, true, nCaseKey, "Successfully changed sites for Case #", sCaseNbr, "", "Welririx.CDR.CodeEnforcement.CaseViewerApplet", nCaseKey );
+                                    this.CloseView(nCaseKey, true, true, true, nCaseKey, "Successfully changed sites for Case #", sCaseNbr, "", "Welririx.CDR.CodeEnforcement.CaseViewerApplet", nCaseKey );
                                 }
                             }
                         else
@@ -2117,7 +2117,7 @@ namespace Welririx.CDR.CodeEnforcement
                                 {
                                     AddCurrentPage(sPreviousPage);
                                 }
-                                this.CloseView(true, oCase.CaseKey, true, true, oCase.CaseKey,
+                                this.CloseView(oCase.CaseKey, true, true, true, oCase.CaseKey,
                                     "Successfully changed sites for Case #", oCase.CaseNumber, "",
                                     "Welririx.CDR.CodeEnforcement.CaseViewerApplet", oCase.CaseKey);
                             }
