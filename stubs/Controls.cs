@@ -51,6 +51,8 @@ namespace Welririx.UI.Web.Controls
 		public object Value { get; set; }
 		public bool ReadOnly { get; set; }
 		public bool Required { get; set; }
+		/// <summary>What the value is: a number box gives its value as a number.</summary>
+		public DataType DataType { get; set; }
 		/// <summary>The fewest and most characters the value may have (0: no limit).</summary>
 		public int MinLength { get; set; }
 		public int MaxLength { get; set; }

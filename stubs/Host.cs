@@ -263,7 +263,7 @@ namespace Welririx.UI.Web
 				{
 					PropertyInfo property = control.GetType().GetProperty(attribute.Key);
 					if (property != null && property.CanWrite && attribute.Key != "ID")
-						property.SetValue(control, Convert.ChangeType(attribute.Value, property.PropertyType));
+						property.SetValue(control, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, attribute.Value) : Convert.ChangeType(attribute.Value, property.PropertyType));
 				}
 				if (control is GridColumn && grid != null)
 					grid.Columns.Add((GridColumn)control);
@@ -401,6 +401,9 @@ namespace Welririx.UI.Web
 			if (control is CheckBox)
 				return ((CheckBox)control).Checked;
 			ValueControl valueControl = control as ValueControl;
+			int number;
+			if (valueControl != null && valueControl.DataType == DataType.Number && int.TryParse(valueControl.Text, out number))
+				return number;
 			if (valueControl != null)
 				return valueControl.Value != null && !(valueControl.Value is string) && valueControl.Text == Show(valueControl.Value) ? valueControl.Value : valueControl.Text ?? "";
 			return control is System.Web.UI.ITextControl ? ((System.Web.UI.ITextControl)control).Text : null;

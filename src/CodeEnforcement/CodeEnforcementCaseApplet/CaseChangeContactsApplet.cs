@@ -762,7 +762,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 SaveStateValue("Finish", false);
                 // Hint this is the call back for CodeEnforcementContactEdit.aspx OnContactInfoSave()
-                rResult = CloseModalView("OnContactInfoSave");
+                rResult = CloseModalView("OnContactInfoSave", new object[] { false, false });
             }
             catch (Exception ex)
             {
@@ -778,7 +778,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 SaveStateValue("Finish", true);
                 // Hint this is the call back for CodeEnforcementContactEdit.aspx OnContactInfoSave()
-                rResult = CloseModalView("OnContactInfoSave");
+                rResult = CloseModalView("OnContactInfoSave", new object[] { false, false });
             }
             catch (Exception ex)
             {
