@@ -296,7 +296,8 @@ namespace Welririx.CDR
 			Result result = CheckContinue(applicant.Contact);
 			if (result.IsSuccess && Application != null)
 				result += ValidateApplicant(Application, applicant);
-			return result;
+			// a contact that validates is told as information, for the change to go on
+			return result.IsSuccess ? result + new Result(0, ResultSeverity.Info, "The contact is valid") : result;
 		}
 
 		/// <summary>The message for the user of a failed applicant change.</summary>

@@ -1,0 +1,9 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseChangeMultiAPInfo" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:EditBox id="EBCaseGroup" runat="server" Bind="Case.CaseGroup.Code" />
+<wx:EditBox id="EBPriority" runat="server" Bind="Case.Priority.Code" />
+<wx:EditBox id="EBResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
+<wx:EditBox id="EBSource" runat="server" Bind="Case.Source.Code" />
+<wx:EditBox id="EBCaseName" runat="server" Bind="Case.CaseName" />
+<wx:EditBox id="EBExpireDateTime" runat="server" Bind="Case.ExpireDateTime" />
+<wx:HTMLComments id="hcComments" runat="server" Bind="Case.Comments" />

@@ -1,0 +1,7 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseChangeMultiContact" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:DropDownBox id="ddbChangeType" runat="server" />
+<wx:DropDownBox id="ddbContactType" runat="server" Bind="CaseContact.ContactType" />
+<wx:UserControlContainer id="uccContactSwap" runat="server" />
+<wx:CheckBox id="PrimaryApplCheckBox" runat="server" Bind="CaseContact.IsPrimaryContact" />
+<wx:HTMLComments id="PropOwnerEditComments" runat="server" Bind="CaseContact.Comments" />

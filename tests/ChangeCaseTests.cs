@@ -1,0 +1,174 @@
+using System.Linq;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.CodeEnforcement.Tests
+{
+	/// <summary>The change-a-case jobs (case information, status and milestone, contacts, site, check status,
+	/// the status box, the next-state task), through the shell's host.</summary>
+	public class ChangeCaseTests
+	{
+		private readonly Host host = new Host();
+
+		private void Set(string control, string value) { host.SetControl(control, value); }
+		private void Do(string method, params object[] args) { host.Do(method, args); }
+		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
+
+		private void FromInfoViewer(int caseKey, string change)
+		{
+			host.OpenApplet("CodeEnforcementInfoViewerApplet", null, null, new object[] { caseKey });
+			Do(change);
+		}
+
+		private void FromLookup(string change, params string[] keys)
+		{
+			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
+			Do("PerformSearch");
+			Grid("GDSearch").Select(keys);
+			Do(change);
+		}
+
+		[Fact]
+		public void CaseInformationIsSavedOnlyWithAValidGroupAndTheStatusBoxOpens()
+		{
+			FromInfoViewer(2, "OnChangeAPInfo");
+			Set("EBCaseGroup", "NOPE");
+			Do("OnCaseChangeAPInfoSave");
+			Assert.Contains("validation message on EBCaseGroup: Invalid case group", host.Output);
+			System.Data.DataRow row = Store.Find("Case", "CaseKey", 2);
+			Assert.True(!row.Table.Columns.Contains("CaseGroup") || row["CaseGroup"] is System.DBNull);
+
+			Set("EBCaseGroup", "DOWNTOWN");
+			Set("EBCaseName", "Junk cars and tyres");
+			Do("OnCaseChangeAPInfoSave");
+			Assert.Equal("Junk cars and tyres", Store.Find("Case", "CaseKey", 2)["CaseName"]);
+			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void CaseInformationOfSeveralCasesIsSavedOnEach()
+		{
+			FromLookup("OnChangeAPInfo", "2", "4");
+			Set("EBPriority", "LOW");
+			Do("OnCaseChangeAPInfoSave");
+
+			Assert.Equal(new[] { "LOW", "LOW" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["Priority"]));
+		}
+
+		[Fact]
+		public void StatusMustBeLinkedToTheCaseTypeAndIsLogged()
+		{
+			FromInfoViewer(3, "OnChangeStatusState");
+			Set("ebCaseStatus", "VOID");
+			Do("OnChangeStateStatusSave");
+			Assert.Contains("validation message on ebCaseStatus: Invalid Status Code", host.Output);
+
+			Set("ebCaseStatus", "CLOSED");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("CLOSED", Store.Find("Case", "CaseKey", 3)["CaseInfoStatus"]);
+			Assert.Single(Store.Rows("StatusLog", "Case", 3), r => (string)r["Status"] == "CLOSED");
+			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void SeveralCasesChangeStatusTogetherOnlyWhenOfOneType()
+		{
+			FromLookup("OnChangeStatusState", "2", "3");
+			Assert.Contains("message box: Milestone and Case Status cannot be changed for selected cases with different case types", host.Output);
+
+			FromLookup("OnChangeStatusState", "2", "4");
+			Set("ebCaseStatus", "PENDING");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal(new[] { "PENDING", "PENDING" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["CaseInfoStatus"]));
+		}
+
+		[Fact]
+		public void ContactsOfACaseAreAddedChangedAndDeleted()
+		{
+			FromInfoViewer(2, "OnChangeContacts");
+			Do("OnAddContact");
+			Set("ebContactFirstName", "Tom");
+			Set("ebContactLastName", "Tennant");
+			Do("OnContactSelect");
+			Set("ddbContactType", "Contractor");
+			Do("OnContactModalOK");
+			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["ContactType"] == "Contractor");
+
+			Do("OnUpdateContact", 3);
+			Set("PropOwnerEditComments", "Called twice");
+			Do("OnContactModalOK");
+			Assert.Equal("Called twice", Store.Find("CaseContact", "CaseContactKey", 3)["Comments"]);
+
+			host.DeleteRow("gContacts", "3");
+			Assert.Null(Store.Find("CaseContact", "CaseContactKey", 3));
+		}
+
+		[Fact]
+		public void ContactAddedToSeveralCasesListsTheCasesThatFailed()
+		{
+			FromLookup("OnChangeContacts", "2", "4");
+			Set("ebContactFirstName", "Dave");
+			Set("ebContactLastName", "Builder");
+			Do("OnContactSelect");
+			Set("ddbContactType", "Contractor");
+			Set("ddbChangeType", "Add");
+			Do("OnChangeMultipleApplicants");
+
+			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
+			Assert.Equal(new object[] { 4 }, Grid("gApplicants").Rows.Select(r => r.Key).ToArray());
+		}
+
+		[Fact]
+		public void NewPrimarySiteAndAssociatedSiteAreSaved()
+		{
+			FromInfoViewer(4, "OnChangeSitePropertyInfo");
+			Set("ddbSiteType", "parcel");
+			Do("OnSelectSiteRule");
+			Set("ebParcelID", "98-765-00");
+			Do("OnParcelIDChanged");
+			Do("OnAssocPropAdd");
+			Set("ebStreetNumber", "7");
+			Set("ebStreetName", "Elm Ave");
+			Do("OnSiteSelect");
+			Do("OnCaseChangeSitePropertySave");
+
+			Assert.Equal("4", Store.Find("Case", "CaseKey", 4)["Parcel"]);
+			Assert.Single(Store.Rows("AssociatedProperty", "Case", 4), r => (string)r["Address"] == "4");
+			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void CheckStatusListsWhatHoldsTheCaseAndOpensFromTheStatusBox()
+		{
+			FromInfoViewer(3, "OnChangeStatusState");
+			Set("ebCaseStatus", "CLOSED");
+			Do("OnChangeStateStatusSave");
+			Do("OnCheckStatus");
+
+			Assert.EndsWith("CaseCheckApplicationStatusApplet", Host.Name(host.Applet));
+			host.OpenApplet("CaseCheckApplicationStatusApplet", null, null, new object[] { true, 2 });
+			Assert.Equal("Pending", Grid("gCondStatus").Rows.Single().Key);
+		}
+
+		[Fact]
+		public void NextStateTaskKeepsOnlyKnownValuesAsItsConfiguration()
+		{
+			host.OpenApplet("ProcessNextStateControlApplet", null, null, new object[] { null, "uccTask", "" });
+			Set("ebCaseType", "WEEDZ");
+			Set("ebNumOfRec", "10");
+			Do("OnValidate");
+			Assert.Contains("OnValidate failed: Stop 300: Invalid case type", host.Output);
+
+			Set("ebCaseType", "NUISANCE");
+			Set("ebPriority", "URGENT");
+			Do("OnValidate");
+			Assert.Contains("OnValidate failed: Stop 100: Invalid priority", host.Output);
+
+			Set("ebPriority", "HIGH");
+			Do("OnValidate");
+			Assert.Contains("<CaseType>NUISANCE</CaseType>", ((ProcessNextStateControlApplet)host.Applet).TaskConfig);
+		}
+	}
+}
