@@ -372,7 +372,7 @@ namespace Welririx.CDR
 			if (ApplicationGroupKey > 1)
 				return LoadByKey();
 			System.Data.DataRow row = Store.Rows(TableName, "ApplicationGroupName", ApplicationGroupName)
-				.FirstOrDefault(r => Store.Format(Family) == Converter.CastToString(r["Family"]));
+				.FirstOrDefault(r => Family == (CDRProductFamily)System.Enum.Parse(typeof(CDRProductFamily), Converter.CastToString(r["Family"])));
 			if (row == null)
 				return Result.NoDataFound;
 			Load(row);

@@ -1,0 +1,12 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseBulkAdd" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:DropDownBox id="ddbSite" runat="server" />
+<wx:EditBox id="ebNumberToCreate" runat="server" DataType="Number" />
+<wx:EditBox id="APTypeEditBox" runat="server" />
+<wx:EditBox id="ebApGroupName" runat="server" />
+<wx:EditBox id="ebCapacity" runat="server" />
+<wx:CheckBox id="cbCreateAsGroup" runat="server" />
+<wx:CheckBox id="cbCreateLink" runat="server" />
+<wx:CheckBox id="cbContacts" runat="server" />
+<wx:CheckBox id="cbDetails" runat="server" />
+<wx:UserControlContainer id="uccAddressParcel" runat="server" />
