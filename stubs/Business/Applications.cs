@@ -75,6 +75,12 @@ namespace Welririx.CDR
 		protected internal override string TableName { get { return "Application"; } }
 		public IApplicationParcelCollection ApplicationParcels { get { return parcels; } }
 
+		/// <summary>The links of the application to its groups, loaded when asked for (the remove-from-group grid).</summary>
+		public ComponentCollection<ApplicationGroupLink> GroupLinks
+		{
+			get { ComponentCollection<ApplicationGroupLink> links = new ComponentCollection<ApplicationGroupLink>(); links.LoadWhere("Application", ApplicationKey); return links; }
+		}
+
 		/// <summary>The fees of the application, loaded when asked for.</summary>
 		public IFeeCollection Fees
 		{

@@ -216,6 +216,18 @@ namespace Welririx.CDR.CodeEnforcement
 			return Row == null ? new Result(6114, ResultSeverity.Error, "The relationship is not in the database") : UpdateRecord();
 		}
 
+		/// <summary>Loads by key, else the link of the parent and child cases set.</summary>
+		public override Result Load()
+		{
+			if (ParentChildRelationshipsKey > 1)
+				return LoadByKey();
+			System.Data.DataRow row = Store.Rows(TableName, "ParentCase", ParentCase.CaseKey).FirstOrDefault(r => Converter.CastToInt(r["ChildCase"]) == ChildCase.CaseKey);
+			if (row == null)
+				return Result.NoDataFound;
+			Load(row);
+			return Result.Success;
+		}
+
 		public Result Add() { return AddParentChildRelationship(); }
 		public Result Update() { return UpdateParentChildRelationship(); }
 		public Result Delete() { return DeleteRecord(); }
