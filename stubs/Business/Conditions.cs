@@ -138,7 +138,7 @@ namespace Welririx.CDR.CodeEnforcement
 	public class SupervisorApproval : Component, ISupervisorApproval
 	{
 		public int SupervisorApprovalKey { get; set; } = 1;
-		public Welririx.Core.AccessControl.IAccessUser Supervisor { get; set; }
+		public Welririx.Core.AccessControl.IAccessUser Supervisor { get; set; } = new Welririx.Core.AccessControl.AccessUser();
 		/// <summary>The user name of the supervisor, as stored.</summary>
 		public string SupervisorName { get { return Supervisor == null ? "" : Supervisor.UserName; } }
 		public int Case { get; set; }
