@@ -101,7 +101,7 @@ namespace Welririx.Core.Business
 		/// <summary>Creates the stand-in class that implements a business interface.</summary>
 		public static object NewComponent(Type type)
 		{
-			return Activator.CreateInstance(type.IsInterface ? typeof(Store).Assembly.GetTypes().First(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface) : type);
+			return Activator.CreateInstance(type.IsInterface ? typeof(Store).Assembly.GetTypes().First(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t.GetConstructor(Type.EmptyTypes) != null) : type);
 		}
 
 		/// <summary>The live rows of a table whose column holds the value (all rows when column is null).</summary>
