@@ -182,6 +182,8 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
+			foreach (Grid grid in Controls(applet.Page).OfType<Grid>().Where(g => g.Bind != null))
+				grid.State.Refresh(true);
 			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}

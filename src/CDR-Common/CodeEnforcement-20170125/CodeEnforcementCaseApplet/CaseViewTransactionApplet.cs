@@ -26,7 +26,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// </summary>
         /// <param name="objKey">Object key.</param>
         /// <returns>Result.</returns>
-        public Result InitView(object objKey)
+        public override Result InitView(object objKey)
         {
             Result res = Result.Success;
             // The object key here (case key) gets passed in from the Opener applet. Our task
