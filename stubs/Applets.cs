@@ -202,7 +202,8 @@ namespace Welririx.UI.Web
 		}
 
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
-		internal Result RunRetrieveStateSettings() { return RetrieveStateSettings(); }
+		/// <summary>The end of one request and the start of the next: the applet saves its settings, then reads them back.</summary>
+		internal Result RunRetrieveStateSettings() { SaveStateSettings(false); return RetrieveStateSettings(); }
 		internal Result RunInitialLoad() { return InitialLoad(); }
 		internal Result RunInitialLoad(string id) { return InitialLoad(id); }
 		internal void RunCleanUp() { SaveStateSettings(true); CleanUpStateSettings(); }

@@ -1,0 +1,139 @@
+using System.Linq;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.CodeEnforcement.Tests
+{
+	/// <summary>The group, condition, override and small-viewer jobs, through the shell's host.</summary>
+	public class GroupAndConditionTests
+	{
+		private readonly Host host = new Host();
+
+		private void Set(string control, string value) { host.SetControl(control, value); }
+		private void Do(string method, params object[] args) { host.Do(method, args); }
+		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
+		private void Open(string moniker, params object[] args) { host.OpenApplet(moniker, null, null, args); }
+
+		[Fact]
+		public void GroupAddCreatesCasesInTheNamedGroup()
+		{
+			Open("CaseViewerApplet", 2);
+			Do("OnGroupAdd");
+			Set("ebNumberToCreate", "0");
+			Do("OnCreateApplicationGroup");
+			Assert.Contains("message box: An address or parcel is required.", host.Output);
+
+			Set("ebNumberToCreate", "2");
+			Set("APTypeEditBox", "NUISANCE");
+			host.Do("OnSelectCheckBox", new object[0], "cbCreateAsGroup");
+			Set("ebApGroupName", "Nowhere");
+			Do("OnCreateApplicationGroup");
+			Assert.Contains("page command: CmdSetValidationMsg(\"ebApGroupName\", \"Invalid Case Group Name\")", host.Output);
+
+			Set("ebApGroupName", "Downtown sweep");
+			Do("OnCreateApplicationGroup");
+			Assert.Contains("message box: Successfully created 2 NUISANCE case(s).", host.Output);
+			Assert.Equal(new[] { "2", "5", "6" }, Store.Rows("ApplicationGroupLink", "ApplicationGroup", 2).Select(r => (string)r["Application"]));
+		}
+
+		[Fact]
+		public void RemovingACaseFromItsGroupDeletesTheLink()
+		{
+			Open("CaseRemoveFromGroupApplet", 4);
+			Grid("gApplicationGroups").Select(new[] { "2" });
+			Do("OnRemoveFromApplicationGroup");
+
+			Assert.Null(Store.Find("ApplicationGroupLink", "ApplicationGroupLinkKey", 2));
+		}
+
+		[Fact]
+		public void ParentOfSeveralCasesIsLinkedOrHasItsCommentsAppended()
+		{
+			Open("CaseGroupParentRelationshipApplet", new System.Collections.ArrayList { 3, 4 });
+			Set("ebAppNo", "CE9999");
+			Do("OnParentChildSave");
+			Assert.Contains("validation message on ebAppNo: Application does not exist.", host.Output);
+
+			Set("ebAppNo", "CE2026-0001");
+			Set("ebComments", "Same street");
+			Do("OnParentChildSave");
+			Assert.Single(Store.Rows("ParentChildRelationship", "ChildCase", 3));
+			Assert.EndsWith("<BR><BR>Same street", (string)Store.Find("ParentChildRelationship", "ParentChildRelationshipsKey", 2)["Comments"]);
+		}
+
+		[Fact]
+		public void ApprovalNeedsAValidLiveSupervisor()
+		{
+			Open("CaseConditionApplet", 2, 2, "Update");
+			Set("ebApproval", "APPROVED");
+			Do("OnConditionSave");
+			foreach (string[] login in new[] { new[] { "ceofficer", "x" }, new[] { "oldsup", "x" }, new[] { "jsuper", "wrong" }, new[] { "jsuper", "super1" } })
+			{
+				Set("ebUserName", login[0]);
+				Set("ebPassword", login[1]);
+				Do("OnConditionSuperSave");
+			}
+
+			Assert.Contains("validation message on ebUserName: This user name does not belong to a supervisor", host.Output);
+			Assert.Contains("validation message on ebUserName: This supervisor has expired", host.Output);
+			Assert.Contains("validation message on ebPassword: Invalid Password", host.Output);
+			Assert.Equal("E200", Store.Find("Condition", "CaseConditionKey", 2)["ApprovedBy"]);
+		}
+
+		[Fact]
+		public void ConditionGridDeletesTheRowTheUserDeletes()
+		{
+			Open("CaseConditionGridApplet", 2);
+			host.DeleteRow("gConditions", "3");
+
+			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
+		}
+
+		[Fact]
+		public void SeveralConditionsAreApprovedWithASupervisorOnly()
+		{
+			Open("CaseConditionMultiApprovalApplet", new System.Collections.ArrayList { 2, 3 }, 2);
+			Set("ebApproval", "APPROVED");
+			Do("OnConditionSave");
+			Do("OnConditionSuperSave");
+			Assert.Contains("validation message on ebUserName: A supervisor user name is required", host.Output);
+
+			Set("ebUserName", "jsuper");
+			Set("ebPassword", "super1");
+			Do("OnConditionSuperSave");
+			Assert.Equal("APPROVED", Store.Find("Condition", "CaseConditionKey", 2)["ApprovalCode"]);
+		}
+
+		[Fact]
+		public void OverrideMovesAKnownCaseToItsNextMilestone()
+		{
+			Open("CaseSupervisorOverrideApplet", 99);
+			Assert.Contains("message box: Invalid Case Key", host.Output);
+
+			Open("CaseSupervisorOverrideApplet", 2);
+			Do("OnSupervisorOverrideSave");
+			Assert.Equal("4", Store.Find("Case", "CaseKey", 2)["ProcessState"]);
+			Assert.Single(Store.Rows("SupervisorApproval", "Case", 2));
+		}
+
+		[Fact]
+		public void DetailLogListsTheDetailsChanges()
+		{
+			Open("CaseDetailLogApplet", 2);
+
+			Assert.Equal("3", Grid("gDetailsLog").Rows.Single().Cells["NewValue"].Value);
+		}
+
+		[Fact]
+		public void AssociatedServiceRequestsAreListedAndRemoved()
+		{
+			Open("CodeEnforcementAssociatedServiceRequestApplet", 4);
+			Assert.Equal(new object[] { 101 }, Grid("gdServiceRequest").Rows.Select(r => r.Key).ToArray());
+
+			host.DeleteRow("gdServiceRequest", "101");
+			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
+		}
+	}
+}
