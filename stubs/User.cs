@@ -10,10 +10,7 @@ namespace Welririx.Core.Data
 	/// <summary>The data provider of a user's database (the in-memory store): reads typed values of rows.</summary>
 	public class DataProvider
 	{
-		public System.Data.DataSet Data { get { return Welririx.Core.Business.Store.Data; } }
-
 		public int GetInt(object value) { return Converter.CastToInt(value); }
-		public string GetString(object value) { return Converter.CastToString(value); }
 	}
 }
 

@@ -96,33 +96,6 @@ namespace Welririx.CDR
 		{
 			TabIds[title] = new TabStruct(pageId, rule);
 		}
-
-		/// <summary>Switches the tab pane to the tab of that title: a tab filled before is filled anew by its
-		/// rule; one not filled yet by the rule its tab page names.</summary>
-		public Result ShowTab(string title)
-		{
-			string pageId = null, rule = null;
-			if (TabIds.Contains(title))
-			{
-				TabStruct tab = (TabStruct)TabIds[title];
-				pageId = tab.ClientId;
-				rule = tab.Rule;
-			}
-			else
-			{
-				TabPane pane = FindControl(TabDecorator + "tpApplInfo") as TabPane;
-				TabPage page = pane == null ? null : pane.Pages.FirstOrDefault(p => p.Title == title || p.ID == title);
-				if (page != null)
-				{
-					pageId = page.ID;
-					rule = page.Method;
-				}
-			}
-			if (rule == null)
-				return new Result(ResultCode.NoDataFound, ResultSeverity.Error, "The viewer has no tab " + title);
-			Result result = SetCurrentTab(TabDecorator + "tpApplInfo", pageId);
-			return result + VisualApplet.CallEventProc(VContext, rule, null, pageId);
-		}
 		#endregion
 
 		#region Search group box

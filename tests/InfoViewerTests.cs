@@ -29,6 +29,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(2);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
+			Do("InfoNext");
+			Assert.Contains("message box: This is the last case.", host.Output);
 
 			View("CE2026-0002", "Rule_swpLinkSR", "tpgApplViewer8");
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
