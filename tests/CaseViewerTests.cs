@@ -7,16 +7,8 @@ using Xunit;
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The case viewer's jobs (CaseViewerApplet, CaseViewerDetailApplet), through the shell's host.</summary>
-	public class CaseViewerTests
+	public class CaseViewerTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private void Set(string control, string value) { host.SetControl(control, value); }
-		private void Do(string method, params object[] args) { host.Do(method, args); }
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
-		private string Shown(string id) { return ((ValueControl)Host.Find(host.Applet.Page, id)).Text; }
-		private void Close(params object[] values) { host.Close(host.Applet, values); }
-
 		private void View(int caseKey, string tabRule = null, string tabPage = null)
 		{
 			host.OpenApplet("CaseViewerApplet", null, null, new object[] { caseKey });

@@ -8,14 +8,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The change-a-case jobs (case information, status and milestone, contacts, site, check status,
 	/// the status box, the next-state task), through the shell's host.</summary>
-	public class ChangeCaseTests
+	public class ChangeCaseTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private void Set(string control, string value) { host.SetControl(control, value); }
-		private void Do(string method, params object[] args) { host.Do(method, args); }
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
-
 		private void FromInfoViewer(int caseKey, string change)
 		{
 			host.OpenApplet("CodeEnforcementInfoViewerApplet", null, null, new object[] { caseKey });
@@ -117,7 +111,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnChangeMultipleApplicants");
 
 			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
-			Assert.Equal(new object[] { 4 }, Grid("gApplicants").Rows.Select(r => r.Key).ToArray());
+			Assert.Equal(new object[] { 4 }, Keys("gApplicants"));
 		}
 
 		[Fact]

@@ -7,13 +7,8 @@ using Xunit;
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The group, condition, override and small-viewer jobs, through the shell's host.</summary>
-	public class GroupAndConditionTests
+	public class GroupAndConditionTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private void Set(string control, string value) { host.SetControl(control, value); }
-		private void Do(string method, params object[] args) { host.Do(method, args); }
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
 		private void Open(string moniker, params object[] args) { host.OpenApplet(moniker, null, null, args); }
 
 		[Fact]
@@ -130,7 +125,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void AssociatedServiceRequestsAreListedAndRemoved()
 		{
 			Open("CodeEnforcementAssociatedServiceRequestApplet", 4);
-			Assert.Equal(new object[] { 101 }, Grid("gdServiceRequest").Rows.Select(r => r.Key).ToArray());
+			Assert.Equal(new object[] { 101 }, Keys("gdServiceRequest"));
 
 			host.DeleteRow("gdServiceRequest", "101");
 			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));

@@ -8,15 +8,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The case info viewer's jobs (CodeEnforcementInfoViewerApplet) and the external case lists
 	/// (CaseInfoExternalApplet), through the shell's host.</summary>
-	public class InfoViewerTests
+	public class InfoViewerTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private void Set(string control, string value) { host.SetControl(control, value); }
-		private void Do(string method, params object[] args) { host.Do(method, args); }
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
-		private string Shown(string id) { return ((ValueControl)Host.Find(host.Applet.Page, id)).Text; }
-
 		private void View(object caseKeyOrNumber, string tabRule = null, string tabPage = null)
 		{
 			host.OpenApplet("CodeEnforcementInfoViewerApplet", null, null, new[] { caseKeyOrNumber });
@@ -43,7 +36,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			View(2, "Rule_swpActivities", "tpgApplViewer5");
 			Assert.Equal(2, Grid("gConditions").Rows.Count);
 			Do("Rule_swpParentChild", "tpgApplViewer10");
-			Assert.Equal(new object[] { 2 }, Grid("grChildren").Rows.Select(r => r.Key).ToArray());
+			Assert.Equal(new object[] { 2 }, Keys("grChildren"));
 		}
 
 		[Fact]
@@ -150,10 +143,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			host.OpenApplet("CaseInfoExternalApplet", null, null, new object[0]);
 			Do("DMTabCaseAddr", "tab", 4);
-			Assert.Equal(new object[] { 3 }, Grid("gCaseInfoExternal").Rows.Select(r => r.Key).ToArray());
+			Assert.Equal(new object[] { 3 }, Keys("gCaseInfoExternal"));
 
 			Do("DMTabCaseContractor", "tab", "C-1001");
-			Assert.Equal(new object[] { 4 }, Grid("gCaseInfoExternal").Rows.Select(r => r.Key).ToArray());
+			Assert.Equal(new object[] { 4 }, Keys("gCaseInfoExternal"));
 		}
 	}
 }

@@ -7,14 +7,8 @@ using Xunit;
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The search and pick jobs: the case lookup, the case popup and the small popups, through the shell's host.</summary>
-	public class SearchAndPickTests
+	public class SearchAndPickTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
-		private object[] Keys(string id) { return Grid(id).Rows.Select(r => r.Key).ToArray(); }
-		private string Shown(string id) { return ((ValueControl)Host.Find(host.Applet.Page, id)).Text; }
-
 		private void Search(string control, string value)
 		{
 			host.SetControl(control, value);

@@ -7,10 +7,8 @@ using Xunit;
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The jobs of the first slice, run through the host the shell uses.</summary>
-	public class ShellJobsTests
+	public class ShellJobsTests : HostTest
 	{
-		private readonly Host host = new Host();
-
 		[Fact]
 		public void CaseViewerPageNamesTheCaseViewerApplet()
 		{

@@ -7,14 +7,8 @@ using Xunit;
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>The start-case jobs of CreateCodeEnforcementApplet, through the shell's host.</summary>
-	public class StartCaseTests
+	public class StartCaseTests : HostTest
 	{
-		private readonly Host host = new Host();
-
-		private void Set(string control, string value) { host.SetControl(control, value); }
-		private void Do(string method, params object[] args) { host.Do(method, args); }
-		private GridState Grid(string id) { return ((Grid)Host.Find(host.Applet.Page, id)).State; }
-
 		private void StartNuisanceCase()
 		{
 			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
