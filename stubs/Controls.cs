@@ -310,11 +310,13 @@ namespace Welririx.UI.Web.Controls
 			DeletedKeys.Add(row == null ? key : row.Key);
 		}
 
-		public void AddUserRow(string cells)
+		public void AddUserRow(string cells) { SetCells(NewAddedRow(), cells); }
+
+		private GridRow NewAddedRow()
 		{
 			GridRow row = AddRow((Rows.Count + 2).ToString());
-			SetCells(row, cells);
 			AddedRows.Add(row);
+			return row;
 		}
 
 		public void UpdateRow(string key, string cells)
@@ -344,7 +346,15 @@ namespace Welririx.UI.Web.Controls
 				selected[row.Key] = row;
 			return selected;
 		}
-		public void SetCellValue(object key, GridColumn column, object value) { Row(key).Cells[column.ID].Value = value; }
+		/// <summary>The key of the editor row: the row the user is adding or changing in the grid.</summary>
+		private const string EditorRecord = "_EDITOR_RECORD_";
+		public void SetCellValue(object key, GridColumn column, object value)
+		{
+			GridRow row = Same(key, EditorRecord) ? UpdatedRows.Concat(AddedRows).LastOrDefault() ?? NewAddedRow() : Row(key);
+			if (!row.Cells.Any(c => c.Column.ID == column.ID))
+				row.Cells.Add(new GridCell { Column = column });
+			row.Cells[column.ID].Value = value;
+		}
 		public void SetCellForeground(string key, string columnId, Color color) { }
 		public void SetRowForeground(object key, Color color) { }
 		/// <summary>Adds the column that holds each row's colours.</summary>

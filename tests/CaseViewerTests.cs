@@ -91,6 +91,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ConditionTypePickedInThePopupGoesIntoTheEditorRow()
+		{
+			View(3, "Rule_swpConditions", "tpgConditions");
+			host.Do("CaseConditionTypePopup", new object[0], "gcConditionType");
+			Grid("gdSearch").Select(new[] { "4" });
+			Do("OnSelect");
+
+			Assert.Equal(4, Grid("gConditions").AddedRows.Single().Cells["ConditionType.ConditionTypeKey"].Value);
+		}
+
+		[Fact]
 		public void DetailTypePickedInThePopupIsAddedOnce()
 		{
 			View(2, "Rule_swpDetails", "tpgDetails");

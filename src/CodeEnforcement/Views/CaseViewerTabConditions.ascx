@@ -6,4 +6,11 @@
   <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
   <wx:GridColumn id="gcApproval" runat="server" Bind="ApprovalCode.Code" />
   <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
+  <wx:GridColumn id="gcApprovedDate" runat="server" Bind="ApprovedDateTime" />
+  <wx:GridColumn id="gcApprovedBy" runat="server" Bind="ApprovedBy.EmployeeID" />
+  <wx:GridColumn id="gcAppliedBy" runat="server" Bind="AppliedBy.EmployeeID" />
+  <wx:GridColumn id="gcAppliedDate" runat="server" Bind="AppliedDateTime" />
+  <wx:GridColumn id="gcSupervisorRequired" runat="server" Bind="IsSupervisorRequired" />
+  <wx:GridColumn id="gcAssignedTo" runat="server" Bind="AssignedTo.EmployeeID" />
+  <wx:GridColumn id="gcConditionTypeKey" runat="server" Bind="ConditionType.ConditionTypeKey" HideAlways="true" />
 </wx:Grid>

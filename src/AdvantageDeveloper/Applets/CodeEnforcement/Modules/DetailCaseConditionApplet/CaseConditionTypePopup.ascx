@@ -5,6 +5,7 @@
 <wx:CheckBox id="cbEffectiveOnly" runat="server" Text="True" />
 <wx:Grid id="gdSearch" runat="server">
   <wx:GridColumn id="gcConditionTypeKey" runat="server" Bind="ConditionType.ConditionTypeKey" HideAlways="true" />
+  <wx:GridColumn id="gcCaseConditionTypeKey" runat="server" Bind="ConditionType.CaseConditionTypeKey" HideAlways="true" />
   <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
   <wx:GridColumn id="gcDescription" runat="server" Bind="ConditionType.Description" />
 </wx:Grid>
