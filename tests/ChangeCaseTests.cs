@@ -67,6 +67,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void StatusPickedInThePopupIsSavedAsTheCaseStatus()
+		{
+			FromLookup("OnChangeStatusState", "3");
+			host.Do("OnApplicationStatusPopup", new object[0], "ebCaseStatus");
+			Grid("gdSearch").Select(new[] { "OPEN" });
+			Do("OnSelect");
+			Do("OnChangeStateStatusSave");
+
+			Assert.Equal("OPEN", Store.Find("Case", "CaseKey", 3)["CaseInfoStatus"]);
+		}
+
+		[Fact]
 		public void SeveralCasesChangeStatusTogetherOnlyWhenOfOneType()
 		{
 			FromLookup("OnChangeStatusState", "2", "3");
