@@ -34,6 +34,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void MilestonePickedInThePopupNarrowsTheLookup()
+		{
+			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "ZONING");
+			host.Do("OnMileStonePopup", new object[0], "ebProcessStatus");
+			Grid("gdSearch").Select(new[] { "REVIEW" });
+			Do("OnSelect");
+			Search("EBCaseType", "");
+
+			Assert.Equal(new object[] { 3 }, Keys("GDSearch"));
+		}
+
+		[Fact]
 		public void LookupParcelSearchReachesThePrimaryParcelOnlyWhenLinkedLocationsAreIncluded()
 		{
 			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
@@ -150,7 +163,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.OpenApplet("CaseTypePopupApplet", null, null, new object[] { true });
 			Assert.Equal(new object[] { 2, 3 }, Keys("gdSearch"));
 			host.OpenApplet("CaseProcessStatePopupApplet", null, null, new object[] { true, 3 });
-			Assert.Equal(new object[] { 5, 6 }, Keys("gdSearch"));
+			Assert.Equal(new object[] { "INTAKE", "REVIEW" }, Keys("gdSearch"));
 			host.OpenApplet("CaseConditionTypePopupApplet", null, null, new object[] { true, 2 });
 			Assert.Equal(new object[] { 2 }, Keys("gdSearch"));
 			host.OpenApplet("CaseStatusCodeAppPopupApplet", null, null, new object[] { true, "ZONING", true });
