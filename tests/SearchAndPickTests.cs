@@ -161,7 +161,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void PopupsListWhatIsInEffectForTheCaseType()
 		{
 			host.OpenApplet("CaseTypePopupApplet", null, null, new object[] { true });
-			Assert.Equal(new object[] { 2, 3 }, Keys("gdSearch"));
+			Assert.Equal(new object[] { "NUISANCE", "ZONING" }, Keys("gdSearch"));
 			host.OpenApplet("CaseProcessStatePopupApplet", null, null, new object[] { true, 3 });
 			Assert.Equal(new object[] { "INTAKE", "REVIEW" }, Keys("gdSearch"));
 			host.OpenApplet("CaseConditionTypePopupApplet", null, null, new object[] { true, 2 });

@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:DropDownBox id="ddbSite" runat="server" />
 <wx:EditBox id="ebNumberToCreate" runat="server" DataType="Number" />
-<wx:EditBox id="APTypeEditBox" runat="server" />
+<wx:EditBox id="APTypeEditBox" runat="server" Bind="CaseTypeComponent.CaseType" />
 <wx:EditBox id="ebApGroupName" runat="server" />
 <wx:EditBox id="ebCapacity" runat="server" />
 <wx:CheckBox id="cbCreateAsGroup" runat="server" />
