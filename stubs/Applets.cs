@@ -493,7 +493,8 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Checks the required controls of the view: each must hold a value.</summary>
+		/// <summary>Checks the controls of the view as their markup declares: a required one must hold a value,
+		/// one with lengths must keep to them, one that validates its record must name a record.</summary>
 		public virtual bool ValidatePageControls()
 		{
 			bool valid = true;
@@ -507,7 +508,21 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.ID + " must have " + control.MinLength + " to " + (control.MaxLength > 0 ? control.MaxLength.ToString() : "any number of") + " characters");
 				valid = false;
 			}
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && (c.Text ?? "").Trim().Length > 0 && !NamesRecord(c.Bind)))
+			{
+				SetValidationMessage(control.ID, control.Text + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());
+				valid = false;
+			}
 			return valid;
+		}
+
+		/// <summary>True when the component that holds the bound value (Condition.ConditionType of
+		/// Condition.ConditionType.Code) is a record: its key is above 1.</summary>
+		private bool NamesRecord(string bind)
+		{
+			string[] steps = bind.Split('.');
+			Welririx.Core.Business.Component holder = Welririx.Search.SearchApplet.ValueAt(CompList.GetByID(steps[0]), steps.Skip(1).Take(steps.Length - 2), true) as Welririx.Core.Business.Component;
+			return holder != null && Converter.CastToInt(holder.PrimaryKey) > 1;
 		}
 		#endregion
 	}

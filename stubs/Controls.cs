@@ -56,6 +56,8 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The fewest and most characters the value may have (0: no limit).</summary>
 		public int MinLength { get; set; }
 		public int MaxLength { get; set; }
+		/// <summary>The value must name a record of the component it is bound into (a code that is found).</summary>
+		public bool ValidateRecord { get; set; }
 		public event EventHandler TextChanged;
 		internal void RaiseTextChanged() { TextChanged?.Invoke(this, EventArgs.Empty); }
 	}
