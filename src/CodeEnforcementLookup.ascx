@@ -18,7 +18,7 @@
   <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
   <wx:EditBox id="ebParcelId" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
-  <wx:EditBox id="ebGroupName" runat="server" />
+  <wx:EditBox id="ebGroupName" runat="server" Bind="Case.Application.GroupLinks.ApplicationGroup.ApplicationGroupName" />
   <wx:GroupBox id="gbRelatedRecords" runat="server">
     <wx:EditBox id="ebSerivceRequest" runat="server" />
   </wx:GroupBox>
