@@ -134,6 +134,29 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void SitesSavedUnchangedKeepThePrimaryAddress()
+		{
+			FromLookup("OnChangeSitePropertyInfo", "4");
+			Assert.Equal("River Rd", Shown("ebStreetName"));
+			Do("OnCaseChangeSitePropertySave");
+
+			Assert.Equal("3", Store.Find("Case", "CaseKey", 4)["Address"]);
+			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void AnUnknownAddressStopsTheSiteSave()
+		{
+			FromLookup("OnChangeSitePropertyInfo", "4");
+			Set("ebStreetNumber", "9");
+			Set("ebStreetName", "Nowhere Ln");
+			Do("OnCaseChangeSitePropertySave");
+
+			Assert.Single(host.Output, l => l.Contains("9 Nowhere Ln is not a known address"));
+			Assert.EndsWith("CaseChangeSitePropertyApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
 		public void CheckStatusListsWhatHoldsTheCaseAndOpensFromTheStatusBox()
 		{
 			FromInfoViewer(3, "OnChangeStatusState");

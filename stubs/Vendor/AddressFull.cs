@@ -16,6 +16,21 @@ namespace Welririx.Property
 
 		public override Result InitView() { return SetViewPage("AddressFull.ascx"); }
 
+		/// <summary>The parent's delegate of this control (while the control starts, the one being filled).</summary>
+		private VisualDelegate Bound { get { return Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this) ?? Parent.ChildDelegates.LastOrDefault(d => d.Applet == null && d.Moniker == GetType().FullName); } }
+
+		/// <summary>Shows the address that the bound path holds (none for a key of 1 or less).</summary>
+		protected override Result InitialLoad()
+		{
+			VisualDelegate bound = Bound;
+			Address address = new Address { AddressKey = bound == null || bound.Bind == null ? 1 : Converter.CastToInt(Welririx.Search.SearchApplet.ValueAt(Parent.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1))) };
+			if (address.AddressKey <= 1 || !address.LoadByKey().IsSuccess)
+				return Result.Success;
+			PrimaryKey = address.AddressKey;
+			SetControlValue("ebStreetNumber", address.StreetNumber);
+			return SetControlValue("ebStreetName", address.StreetName);
+		}
+
 		/// <summary>Finds the typed address; a typed address that is not in the store is a validation error.</summary>
 		public override Result OnValidate()
 		{
@@ -28,10 +43,10 @@ namespace Welririx.Property
 			if (found == null)
 			{
 				SetValidationMessage("ebStreetName", number + " " + street + " is not a known address");
-				return new Result(1, ResultSeverity.Warning, "Unknown address");
+				return new Result(1, ResultSeverity.Error, "Unknown address");
 			}
 			PrimaryKey = found.AddressKey;
-			VisualDelegate bound = Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this);
+			VisualDelegate bound = Bound;
 			return bound == null || bound.Bind == null ? Result.Success : Parent.SetComponentProperty(bound.Bind, PrimaryKey);
 		}
 
