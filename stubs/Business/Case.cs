@@ -121,9 +121,13 @@ namespace Welririx.CDR.CodeEnforcement
 		public string Location { get; set; } = "";
 		public DateTime ExpireDateTime { get; set; }
 		public int GroupKey { get; set; }
-		public IAddress Address { get; set; } = new Welririx.Property.Address();
-		public IParcel Parcel { get; set; } = new Parcel();
-		public IPropertyInformation Property { get; set; } = new PropertyInformation();
+		/// <summary>The primary sites; one set to null is cleared (an empty one takes its place).</summary>
+		public IAddress Address { get { return address; } set { address = value ?? new Welririx.Property.Address(); } }
+		public IParcel Parcel { get { return parcel; } set { parcel = value ?? new Parcel(); } }
+		public IPropertyInformation Property { get { return property; } set { property = value ?? new PropertyInformation(); } }
+		private IAddress address = new Welririx.Property.Address();
+		private IParcel parcel = new Parcel();
+		private IPropertyInformation property = new PropertyInformation();
 		public IAsset Asset { get; set; } = new Asset();
 		public IFloorDetail BuildingFloor { get; } = new FloorDetail();
 		public IRoomDetail BuildingRoom { get; } = new RoomDetail();
