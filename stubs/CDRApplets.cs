@@ -392,7 +392,7 @@ namespace Welririx.CDR
 		}
 
 		/// <summary>Saves the applicant being edited to the application: it joins the application's applicants
-		/// (a primary one makes the others not primary) and its record is written.</summary>
+		/// (a primary one makes the others not primary) and its record is written (a new one for a key of 1 or less).</summary>
 		public Result AddOrUpdateContactLinkInformation()
 		{
 			ICommonApplication application = Application;
@@ -412,7 +412,7 @@ namespace Welririx.CDR
 				}
 			if (!application.Applicants.OfType<object>().Contains(applicant))
 				result += application.Applicants.Add(applicant);
-			record.Row = Store.Save(record, record.Row);
+			record.Row = Store.Save(record, Converter.CastToInt(record.PrimaryKey) > 1 ? record.Row : null);
 			return result;
 		}
 

@@ -115,6 +115,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ContactAddedToSeveralCasesGetsARecordOnEach()
+		{
+			FromLookup("OnChangeContacts", "2", "4");
+			Set("ddbChangeType", "Add");
+			Set("ebContactFirstName", "Tom");
+			Set("ebContactLastName", "Tennant");
+			Do("OnContactSelect");
+			Do("OnChangeMultipleApplicants");
+
+			Assert.Equal(new[] { 2, 4 }, new[] { 2, 4 }.Where(k => Store.Rows("CaseContact", "Case", k).Any(r => (string)r["Contact"] == "3")));
+		}
+
+		[Fact]
 		public void NewPrimarySiteAndAssociatedSiteAreSaved()
 		{
 			FromInfoViewer(4, "OnChangeSitePropertyInfo");
