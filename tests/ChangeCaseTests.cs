@@ -67,6 +67,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ATypedMilestoneIsFoundByItsCode()
+		{
+			FromInfoViewer(2, "OnChangeStatusState");
+			Set("ebProcessStatus", "HEARING");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("4", Store.Find("Case", "CaseKey", 2)["ProcessState"]);
+
+			FromLookup("OnChangeStatusState", "2", "4");
+			Set("ebProcessStatus", "INTAKE");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal(new[] { "2", "2" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["ProcessState"]));
+		}
+
+		[Fact]
 		public void SeveralCasesChangeStatusTogetherOnlyWhenOfOneType()
 		{
 			FromLookup("OnChangeStatusState", "2", "3");

@@ -354,7 +354,19 @@ namespace Welririx.CDR.CodeEnforcement
 	public class CaseProcessState : Component, ICaseProcessState
 	{
 		public int ProcessStateKey { get; set; } = 1;
-		public string Code { get; set; } = "";
+		/// <summary>The milestone's code; another code than the loaded record's names another milestone, so the
+		/// key goes (Load finds that milestone by its code).</summary>
+		public string Code
+		{
+			get { return code; }
+			set
+			{
+				if (Row != null && value != Row["Code"] as string)
+					ProcessStateKey = 1;
+				code = value ?? "";
+			}
+		}
+		private string code = "";
 		public string Description { get; set; } = "";
 		public string Comments { get; set; } = "";
 		public bool IsInitialProcessState { get; set; }

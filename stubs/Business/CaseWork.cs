@@ -266,7 +266,7 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>Gives each case of the keys this case's status (when set) and, when the cases share the type,
-		/// its milestone; logs each change. Stops at the first case that cannot take them.</summary>
+		/// the milestone of its code; logs each change. Stops at the first case that cannot take them.</summary>
 		public Result UpdateStatusMilestoneForMultipleCases(ArrayList caseKeys, IStatusLog log, bool statusOnly)
 		{
 			Result result = Result.Success;
@@ -277,10 +277,12 @@ namespace Welririx.CDR.CodeEnforcement
 					return new Result(6012, ResultSeverity.Error, "Case " + key + " is not in the database");
 				if (CaseInfoStatus.Code.Length > 0)
 					other.CaseInfoStatus.Code = CaseInfoStatus.Code;
-				if (!statusOnly && ProcessState.ProcessStateKey > 1)
+				if (!statusOnly && ProcessState.Code.Trim().Length > 0)
 				{
-					other.ProcessState.ProcessStateKey = ProcessState.ProcessStateKey;
-					other.ProcessState.LoadByKey();
+					other.ProcessState.CaseType = other.CaseType;
+					other.ProcessState.Code = ProcessState.Code;
+					if (other.ProcessState.Load().IsNoDataFound)
+						return new Result(6142, ResultSeverity.Error, "Milestone " + ProcessState.Code + " is not a milestone of case type " + other.CaseType.CaseType);
 				}
 				result += other.UpdateProcessState(log);
 				if (result.HasFailed)
