@@ -291,8 +291,9 @@ namespace Welririx.CDR.CodeEnforcement
 			return result;
 		}
 
-		/// <summary>Gives each case of the keys this case's site and case information; the keys left are those
-		/// whose case type does not have this case's group.</summary>
+		/// <summary>Gives each case of the keys this case's site and case information (group, priority, source,
+		/// resolution code, expire date: those set); the keys left are those whose case type does not have this
+		/// case's group.</summary>
 		public Result UpdateMultipleCases(ref ArrayList caseKeys)
 		{
 			ArrayList left = new ArrayList();
@@ -313,6 +314,8 @@ namespace Welririx.CDR.CodeEnforcement
 				if (CaseGroup.Code.Trim().Length > 0) other.CaseGroup.Code = CaseGroup.Code;
 				if (Priority.Code.Trim().Length > 0) other.Priority.Code = Priority.Code;
 				if (Source.Code.Trim().Length > 0) other.Source.Code = Source.Code;
+				if (ResolutionCode.Code.Trim().Length > 0) other.ResolutionCode.Code = ResolutionCode.Code;
+				if (ExpireDateTime != DateTime.MinValue) other.ExpireDateTime = ExpireDateTime;
 				if (Address.AddressKey > 1) other.Address.AddressKey = Address.AddressKey;
 				if (Parcel.ParcelKey > 1) other.Parcel.ParcelKey = Parcel.ParcelKey;
 				if (Property.PropertyKey > 1) other.Property.PropertyKey = Property.PropertyKey;
