@@ -79,6 +79,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ATypedMilestoneIsFoundByItsCode()
+		{
+			FromInfoViewer(2, "OnChangeStatusState");
+			Set("ebProcessStatus", "HEARING");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("4", Store.Find("Case", "CaseKey", 2)["ProcessState"]);
+
+			FromLookup("OnChangeStatusState", "2", "4");
+			Set("ebProcessStatus", "INTAKE");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal(new[] { "2", "2" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["ProcessState"]));
+		}
+
+		[Fact]
 		public void SeveralCasesChangeStatusTogetherOnlyWhenOfOneType()
 		{
 			FromLookup("OnChangeStatusState", "2", "3");
@@ -127,6 +141,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ContactAddedToSeveralCasesGetsARecordOnEach()
+		{
+			FromLookup("OnChangeContacts", "2", "4");
+			Set("ddbChangeType", "Add");
+			Set("ebContactFirstName", "Tom");
+			Set("ebContactLastName", "Tennant");
+			Do("OnContactSelect");
+			Do("OnChangeMultipleApplicants");
+
+			Assert.Equal(new[] { 2, 4 }, new[] { 2, 4 }.Where(k => Store.Rows("CaseContact", "Case", k).Any(r => (string)r["Contact"] == "3")));
+		}
+
+		[Fact]
 		public void NewPrimarySiteAndAssociatedSiteAreSaved()
 		{
 			FromInfoViewer(4, "OnChangeSitePropertyInfo");
@@ -143,6 +170,29 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("4", Store.Find("Case", "CaseKey", 4)["Parcel"]);
 			Assert.Single(Store.Rows("AssociatedProperty", "Case", 4), r => (string)r["Address"] == "4");
 			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void SitesSavedUnchangedKeepThePrimaryAddress()
+		{
+			FromLookup("OnChangeSitePropertyInfo", "4");
+			Assert.Equal("River Rd", Shown("ebStreetName"));
+			Do("OnCaseChangeSitePropertySave");
+
+			Assert.Equal("3", Store.Find("Case", "CaseKey", 4)["Address"]);
+			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
+		public void AnUnknownAddressStopsTheSiteSave()
+		{
+			FromLookup("OnChangeSitePropertyInfo", "4");
+			Set("ebStreetNumber", "9");
+			Set("ebStreetName", "Nowhere Ln");
+			Do("OnCaseChangeSitePropertySave");
+
+			Assert.Single(host.Output, l => l.Contains("9 Nowhere Ln is not a known address"));
+			Assert.EndsWith("CaseChangeSitePropertyApplet", Host.Name(host.Applet));
 		}
 
 		[Fact]
