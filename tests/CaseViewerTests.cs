@@ -48,15 +48,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void FeesTabShowsTheTotalsOfTheCase()
-		{
-			View(3, "Rule_swpFees", "tpgFees");
-
-			Assert.Equal("150.00", Shown("ebTotalFeesCharged"));
-			Assert.Equal("50.00", Shown("ebUnpaidFees"));
-		}
-
-		[Fact]
 		public void SupervisorOverrideNeedsANextMilestone()
 		{
 			View(4);

@@ -2,6 +2,8 @@ using System.Linq;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
 	/// <summary>A fresh shell host for each test, with the user's steps: type into a control, press a

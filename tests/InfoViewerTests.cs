@@ -22,8 +22,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(2);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
-			Do("InfoNext");
-			Assert.Contains("message box: This is the last case.", host.Output);
+			Do("InfoNextButtonClicked", 3, false);
+			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Do("InfoPreviousButtonClicked", 2, false);
+			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 
 			View("CE2026-0002", "Rule_swpLinkSR", "tpgApplViewer8");
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
