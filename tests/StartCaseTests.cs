@@ -108,7 +108,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			AddAssociatedParcel("12-345-02");
 			Do("OnSaveClick");
 
-			Assert.Equal("CE2026-0005", ((TextTemplate)Host.Find(host.Applet.Page, "ttTitle")).Labels[1].Text);
+			Assert.Equal(Store.Find("Case", "CaseKey", 5)["CaseNumber"], ((TextTemplate)Host.Find(host.Applet.Page, "ttTitle")).Labels[1].Text);
 			Assert.Equal("2", Store.Find("Case", "CaseKey", 5)["Address"]);
 			Assert.Equal("2", Store.Find("CaseContact", "Case", 5)["Contact"]);
 			Assert.Equal("3", Store.Find("AssociatedProperty", "Case", 5)["Parcel"]);

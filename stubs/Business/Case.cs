@@ -176,7 +176,7 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
-		/// <summary>Adds the case to the store: the next key, a case number, the open status, and its contacts, sites and details.</summary>
+		/// <summary>Adds the case to the store: the next key, a case number, the initial milestone's status, and its contacts, sites and details.</summary>
 		public Result AddCase()
 		{
 			if (CaseType.CaseTypeKey <= 1)
@@ -191,7 +191,7 @@ namespace Welririx.CDR.CodeEnforcement
 			AddRecord();
 			CaseNumber = "CE" + DateTime.Today.Year + "-" + CaseKey.ToString("0000");
 			if (CaseInfoStatus.Code.Length == 0)
-				CaseInfoStatus.Code = "OPEN";
+				CaseInfoStatus.Code = initial.CaseInfoStatus.Code;
 			UpdateRecord();
 			if (application.Account > 1)
 			{

@@ -215,11 +215,11 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
-		/// <summary>A case is done when its status is one of the codes given, else when it is CLOSED.</summary>
+		/// <summary>A case is done when its status is one of the codes given, else when the store marks its status closed.</summary>
 		private static bool IsClosedStatus(string code, ArrayList statusCodes)
 		{
 			return statusCodes != null && statusCodes.Count > 0 ? statusCodes.Cast<object>().Any(s => string.Equals(Convert.ToString(s), code, StringComparison.OrdinalIgnoreCase))
-				: string.Equals(code, "CLOSED", StringComparison.OrdinalIgnoreCase);
+				: Store.Rows("StatusCode", "IsClosed", true).Any(r => string.Equals(r["Code"] as string, code, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>Writes the case back to the store.</summary>
