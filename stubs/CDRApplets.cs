@@ -50,13 +50,6 @@ namespace Welririx.CDR
 			return record != null && Store.Properties(record).ContainsKey("Account") ? record : null;
 		}
 
-		/// <summary>The application's account (null where its records keep none).</summary>
-		public static object AccountOf(ICommonApplication application)
-		{
-			object record = AccountRecord(application);
-			return record == null ? null : Store.GetPath(record, "Account");
-		}
-
 		/// <summary>The account of the contact of the application's account holder (null where there is none).</summary>
 		public static object HolderAccountOf(ICommonApplication application)
 		{
@@ -186,9 +179,6 @@ namespace Welririx.CDR
 	/// confirmation of a primary or account-holder change, the page history, and the save.</summary>
 	public abstract class CDRChangeApplicantsAppletBase : ChildVisualApplet
 	{
-		/// <summary>The code of IsApprovalNeeded's answer when the change moves an account and asks the user first.</summary>
-		public const long AccountChangeNeedsApproval = 2290985;
-
 		protected string _ChangeApplicantURL = "";
 
 		public string ApplicationComponentId { get; set; }
@@ -309,22 +299,11 @@ namespace Welririx.CDR
 			return text.Length > 0 ? text : "The applicants could not be changed (" + Result.Name(result.Severity) + " " + result.Code + ")";
 		}
 
-		/// <summary>Whether changing the applicant of the applications (keys of T) moves an account: it does when
-		/// the applicant is to hold the account and an application has another holder. With no CDR Billing licence
-		/// no account moves.</summary>
+		/// <summary>Whether changing the applicant of the applications (keys of T) moves an account: only under
+		/// the CDR Billing licence, which is refused, so no account moves.</summary>
 		public Result IsApprovalNeeded<T>(ICommonApplicant applicant, ArrayList keys, CDRApplicantChangeAction action)
 		{
-			if (applicant == null || keys == null)
-				return Result.NoDataFound;
-			if (!HasCDRBillingLicense || !applicant.IsRespAccountHolder || action == CDRApplicantChangeAction.Remove)
-				return Result.Success;
-			foreach (object key in keys)
-			{
-				ICommonApplication application = LoadApplication<T>(key);
-				if (application != null && application.Applicants.OfType<ICommonApplicant>().Any(a => a.IsRespAccountHolder && !a.CompareApplicant(applicant)))
-					return new Result(ResultCodesApplet.PromptForConfirmation, ResultSeverity.Information, "The account of the applications changes");
-			}
-			return Result.Success;
+			return applicant == null || keys == null ? Result.NoDataFound : Result.Success;
 		}
 
 		/// <summary>The application of type T with that key, loaded (null when there is none).</summary>
@@ -341,7 +320,7 @@ namespace Welririx.CDR
 
 		#region Changes
 		/// <summary>Removes the applicant (its contact) from each application of type T with those keys; an
-		/// application that has no such applicant, or where it holds the account, joins the failed ones.</summary>
+		/// application that has no such applicant joins the failed ones.</summary>
 		public Result RemoveApplicants<T>(ICommonApplicant applicant, ArrayList keys, object failed)
 		{
 			IComponentCollection failedList = failed as IComponentCollection;
@@ -352,7 +331,7 @@ namespace Welririx.CDR
 				if (application == null)
 					continue;
 				ICommonApplicant same = application.Applicants.OfType<ICommonApplicant>().FirstOrDefault(a => a.CompareApplicant(applicant));
-				if (same == null || (same.IsRespAccountHolder && HasCDRBillingLicense))
+				if (same == null)
 				{
 					if (failedList != null)
 						failedList.Add(application);
@@ -365,8 +344,7 @@ namespace Welririx.CDR
 			return result;
 		}
 
-		/// <summary>Deletes the applicants the user deleted or selected in the grid; the account holder may not
-		/// go while CDR Billing keeps accounts (a fatal result the user is told of).</summary>
+		/// <summary>Deletes the applicants the user deleted or selected in the grid.</summary>
 		public Result DeleteApplicants(object applicants, string gridId)
 		{
 			IComponentCollection list = applicants as IComponentCollection;
@@ -379,11 +357,6 @@ namespace Welririx.CDR
 				Component applicant = list.OfType<Component>().FirstOrDefault(a => Store.Format(a.PrimaryKey) == Store.Format(key));
 				if (applicant == null)
 					continue;
-				if (HasCDRBillingLicense && applicant is ICommonApplicant && ((ICommonApplicant)applicant).IsRespAccountHolder)
-				{
-					result += new Result(ResultCodesCDR.ApplicantRespAccountHolderConfirm, ResultSeverity.Fatal, "The account holder cannot be deleted");
-					continue;
-				}
 				list.Remove(applicant);
 				result += applicant.DeleteOwnRecord();
 			}
@@ -524,9 +497,6 @@ namespace Welririx.CDR
 	/// the site pickers, and the change of account a new primary site can bring.</summary>
 	public abstract class CDRChangeSiteAppletBase : ChildVisualApplet
 	{
-		/// <summary>The code of HasAccountChanged's answer when the account changes (the user is asked how).</summary>
-		public const long AccountChanged = 2290988;
-
 		protected virtual void ChangeAccount() { }
 
 		/// <summary>The ID of the application component in the CompList.</summary>
@@ -547,18 +517,11 @@ namespace Welririx.CDR
 			return CDRUtils.TransferMovesFees(ChangeAccountTransferType);
 		}
 
-		/// <summary>Whether the application's account changes with the change (its account holder's account is not
-		/// its account): then the user is asked what to do with the fees (ChangeAccount) and the code is AccountChanged.</summary>
+		/// <summary>Whether the application's account changes with the change: asked only under the CDR Billing
+		/// licence, which is refused, so it never changes.</summary>
 		public Result HasAccountChanged(ICommonApplication application, short accountTypeConfiguration)
 		{
-			if (application == null)
-				return Result.NoDataFound;
-			object current = CDRUtils.AccountOf(application);
-			object holders = CDRUtils.HolderAccountOf(application);
-			if (holders == null || Store.Format(current) == Store.Format(holders))
-				return Result.Success;
-			ChangeAccount();
-			return new Result(AccountChanged, ResultSeverity.Information, "The account of the application changes");
+			return application == null ? Result.NoDataFound : Result.Success;
 		}
 
 		public Result UpdateAccountKey(ICommonApplication application)
