@@ -642,9 +642,24 @@ namespace Welririx.CDR.CodeEnforcement
 	
 			if (obj.Length > 0)
 			{
-				IAssociatedProperty picked = obj[0] as IAssociatedProperty;
-				int nKey = picked == null ? (int)obj[0] : picked.Type == ApplicationSiteOption.Parcel ? picked.Parcel.ParcelKey : picked.Type == ApplicationSiteOption.Property ? picked.Property.PropertyKey : picked.Address.AddressKey;
-				string caller = picked == null ? (string)obj[1] : picked.Type.ToString().ToLower();
+				IAssociatedProperty picked = (IAssociatedProperty)obj[0];
+				int nKey;
+				string caller;
+				if (picked.Type == ApplicationSiteOption.Parcel)
+				{
+					nKey = picked.Parcel.ParcelKey;
+					caller = "parcel";
+				}
+				else if (picked.Type == ApplicationSiteOption.Property)
+				{
+					nKey = picked.Property.PropertyKey;
+					caller = "property";
+				}
+				else
+				{
+					nKey = picked.Address.AddressKey;
+					caller = "address";
+				}
 				if ( nKey > 1 )
 				{
 					ICase objCase = (ICase)this.CompList.GetByID(m_CASE);
