@@ -214,7 +214,8 @@ namespace Welririx.UI.Web
 		public T NewComponent<T>() { return (T)Welririx.Core.Business.Store.NewComponent(typeof(T)); }
 
 
-		/// <summary>Sets a value by its bind path ("Case.Address.AddressKey") on the components of the CompList.</summary>
+		/// <summary>Sets a value by its bind path ("Case.Address.AddressKey") on the components of the CompList: a
+		/// record the component refers to, given its key or code, is loaded; the component itself only takes the value.</summary>
 		public Result SetComponentProperty(string bind, object value)
 		{
 			string[] path = bind.Split('.');
@@ -224,7 +225,7 @@ namespace Welririx.UI.Web
 			if (target == null)
 				return Result.NoDataFound;
 			Welririx.Core.Business.Store.SetPath(target, path[path.Length - 1], value);
-			Welririx.Core.Business.Component record = target as Welririx.Core.Business.Component;
+			Welririx.Core.Business.Component record = path.Length > 2 ? target as Welririx.Core.Business.Component : null;
 			if (record != null && record.IDColumn != record.KeyColumn && record.IDColumn == path[path.Length - 1])
 				return record.LoadByID();
 			if (record != null && record.KeyColumn == path[path.Length - 1] && Converter.CastToInt(value) > 1)

@@ -138,6 +138,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnSelect");
 
 			Assert.Equal("CE2026-0002", Shown("ebCaseNo"));
+			Assert.Equal("Junk cars in yard", Shown("ebCaseName"));
 		}
 
 		[Fact]
