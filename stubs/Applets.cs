@@ -259,9 +259,12 @@ namespace Welririx.UI.Web
 			return SwapView(containerId, path);
 		}
 
-		/// <summary>Fills a page of a tab pane with a view, then loads it.</summary>
+		/// <summary>Fills a page of a tab pane with a view, then loads it; its pane shows that page.</summary>
 		public Result FillTab(string tabPaneId, string tabPageId, string path)
 		{
+			TabPage page = FindControl(tabPageId) as TabPage;
+			if (page != null && page.Parent is TabPane)
+				((TabPane)page.Parent).Current = page;
 			return Host.ShowIn(this, tabPageId, path);
 		}
 

@@ -100,6 +100,8 @@ namespace Welririx.UI.Web
 			VisualApplet applet = Applet;
 			if (applet == null)
 				throw new InvalidOperationException("no applet is open");
+			if (ShowLoadedTab(applet, method))
+				return Result.Success;
 			if (source != null)
 				applet.VContext.SourceID = source;
 			VisualApplet target = applet.GetType().GetMethod(method) != null ? applet
@@ -109,6 +111,21 @@ namespace Welririx.UI.Web
 				Report((Result)result, method);
 			Refresh(applet);
 			return result;
+		}
+
+		/// <summary>A tab whose rule the applet (and its children) lack and whose content is loaded (the applet
+		/// fills it itself) is shown again, with its content.</summary>
+		private bool ShowLoadedTab(VisualApplet applet, string method)
+		{
+			TabPage page = new[] { applet }.Concat(applet.ChildDelegates.Select(d => d.Applet)).Any(a => a != null && a.GetType().GetMethods().Any(m => m.Name == method)) ? null
+				: Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.Controls.Count > 0 && p.Parent is TabPane);
+			if (page == null)
+				return false;
+			((TabPane)page.Parent).Current = page;
+			Refresh(applet);
+			Print("tab " + page.ID + " shown: " + string.Join("; ", Controls(page).Where(c => c is Grid ? ((Grid)c).State.Rows.Count > 0 : c is ValueControl && !string.IsNullOrEmpty(((ValueControl)c).Text))
+				.Select(c => c.ID + " = " + (c is Grid ? c.ToString() : ((ValueControl)c).Text))));
+			return true;
 		}
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
@@ -184,7 +201,13 @@ namespace Welririx.UI.Web
 			Report(applet.RunInitialLoad(), "InitialLoad");
 			foreach (Grid grid in Controls(applet.Page).OfType<Grid>().Where(g => g.Bind != null))
 				grid.State.Refresh(true);
-			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
+			LoadCurrentTabs(applet, Controls(applet.Page).OfType<TabPane>());
+		}
+
+		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its rule.</summary>
+		private void LoadCurrentTabs(VisualApplet applet, IEnumerable<TabPane> panes)
+		{
+			foreach (TabPane pane in panes.Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
@@ -343,12 +366,19 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control container = Find(applet.Page, containerId);
 			if (container == null)
 				return Result.NoDataFound;
+			// the tabs with content that the view shown there was on: shown again, as the browser posts them
+			Dictionary<string, string> shown = Controls(container).OfType<TabPane>().Where(p => p.Current != null && p.Current.Controls.Count > 0).ToDictionary(p => p.ID, p => p.Current.ID);
 			container.Controls.Clear();
 			System.Web.UI.Control view = BuildView(path);
 			container.Controls.Add(view);
 			Print("view " + path + " in " + containerId);
 			Load(applet, view);
-			return applet.RunInitialLoad(containerId);
+			Result result = applet.RunInitialLoad(containerId);
+			List<TabPane> panes = Controls(view).OfType<TabPane>().Where(p => shown.ContainsKey(p.ID)).ToList();
+			foreach (TabPane pane in panes)
+				pane.Current = pane.Pages.FirstOrDefault(p => p.ID == shown[pane.ID]) ?? pane.Current;
+			LoadCurrentTabs(applet, panes);
+			return result;
 		}
 
 		/// <summary>Loads a view the applet shows: its bound controls show the values of the applet's

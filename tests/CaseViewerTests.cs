@@ -149,6 +149,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Grid("gInspections").Select(new[] { "2", "3" });
 			Do("OnRecordInspectionResults");
 			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseInspectionRecordResultGroupApplet (not in this build)([2, 3])", host.Output);
+			host.Close(host.Applet, new object[] { true });
+			Assert.Equal(2, Grid("gInspections").Rows.Count);
 		}
 
 		[Fact]
