@@ -1,5 +1,5 @@
 // The start of the Code Enforcement module: plays the web shell's part for one user session. Each
-// argument is one step (page:, applet:, set:, do:, grid:, close, show); after each step it prints
+// argument is one step (page:, applet:, child:, set:, do:, grid:, close, show); after each step it prints
 // what the program did. It parses and prints only; the work is done by the module's own classes
 // through the stand-in host of stubs/.
 using System;
@@ -16,7 +16,7 @@ public static class CodeEnforcementShell
 	{
 		if (steps.Length == 0)
 		{
-			Console.WriteLine("usage: CodeEnforcementShell.exe STEP... (page:X.aspx applet:MONIKER[,ARG...] set:CONTROL=VALUE do:METHOD[,ARG...] grid:GRID.select=K,... close[:VALUE,...] show)");
+			Console.WriteLine("usage: CodeEnforcementShell.exe STEP... (page:X.aspx applet:MONIKER[,ARG...] child:MONIKER[,ARG...] set:CONTROL=VALUE do:METHOD[@CONTROL][,ARG...] grid:GRID.select=K,... close[:VALUE,...] show)");
 			return 2;
 		}
 		Host host = new Host();
