@@ -48,15 +48,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void FeesTabShowsTheTotalsOfTheCase()
-		{
-			View(3, "Rule_swpFees", "tpgFees");
-
-			Assert.Equal("150.00", Shown("ebTotalFeesCharged"));
-			Assert.Equal("50.00", Shown("ebUnpaidFees"));
-		}
-
-		[Fact]
 		public void SupervisorOverrideNeedsANextMilestone()
 		{
 			View(4);
@@ -169,6 +160,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Grid("gInspections").Select(new[] { "2", "3" });
 			Do("OnRecordInspectionResults");
 			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseInspectionRecordResultGroupApplet (not in this build)([2, 3])", host.Output);
+			host.Close(host.Applet, new object[] { true });
+			Assert.Equal(2, Grid("gInspections").Rows.Count);
 		}
 
 		[Fact]

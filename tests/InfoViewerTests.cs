@@ -22,8 +22,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(2);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
-			Do("InfoNext");
-			Assert.Contains("message box: This is the last case.", host.Output);
+			Do("InfoNextButtonClicked", 3, false);
+			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Do("InfoPreviousButtonClicked", 2, false);
+			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 
 			View("CE2026-0002", "Rule_swpLinkSR", "tpgApplViewer8");
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
@@ -37,6 +39,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(2, Grid("gConditions").Rows.Count);
 			Do("Rule_swpParentChild", "tpgApplViewer10");
 			Assert.Equal(new object[] { 2 }, Keys("grChildren"));
+			Do("Rule_swpCaseDescription", "tpgApplViewer1");
+			Assert.Equal("Junk cars in yard", Shown("ebCaseName"));
 		}
 
 		[Fact]
@@ -136,6 +140,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnSelect");
 
 			Assert.Equal("CE2026-0002", Shown("ebCaseNo"));
+			Assert.Equal("Junk cars in yard", Shown("ebCaseName"));
 		}
 
 		[Fact]
