@@ -248,23 +248,26 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public Result FillAssociatedProperties() { return associatedProperties.LoadWhere("Case", CaseKey); }
 
-		public Result FillPrimarySiteCurrentOwners()
-		{
-			return Address.AddressKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Address, Address.AddressKey)
-				: Parcel.ParcelKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Parcel, Parcel.ParcelKey)
-				: FillPrimarySiteCurrentOwners(ApplicationSiteOption.Property, Property.PropertyKey);
-		}
+		public Result FillPrimarySiteCurrentOwners() { return FillPrimarySiteCurrentOwners(ApplicationSiteOption.BlankValue, 1); }
 
-		/// <summary>Adds the owners of the site (its contact links in the store) as property-owner contacts.</summary>
+		/// <summary>The owners the replaced site (siteOption, key) brought leave the contacts; the current owners of
+		/// the case's primary site join them as property-owner contacts.</summary>
 		public Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key)
 		{
-			foreach (System.Data.DataRow link in Store.Rows("SiteOwner", siteOption.ToString(), key))
-			{
-				CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true };
-				owner.Contact.ContactKey = Converter.CastToInt(link["Contact"]);
-				owner.Contact.LoadByKey();
-				caseContacts.Add(owner);
-			}
+			System.Collections.Generic.List<string> replaced = Store.Rows("SiteOwner", siteOption.ToString(), key).Select(r => r["Contact"] as string).ToList();
+			foreach (CaseContact old in caseContacts.Where(c => c.IsAutoPopulated && replaced.Contains(Store.Format(c.Contact.ContactKey))).ToList())
+				caseContacts.Remove(old);
+			SiteOwnerList owners = Address.AddressKey > 1 ? new AddressContactLinkCollection() : Parcel.ParcelKey > 1 ? (SiteOwnerList)new ParcelContactLinkCollection() : new PropertyInformationContactCollection();
+			System.Collections.ArrayList keys = new System.Collections.ArrayList();
+			owners.GetCurrentOwners(keys, Address.AddressKey > 1 ? Address.AddressKey : Parcel.ParcelKey > 1 ? Parcel.ParcelKey : Property.PropertyKey);
+			foreach (int contact in keys)
+				if (!caseContacts.Any(c => c.IsAutoPopulated && c.Contact.ContactKey == contact))
+				{
+					CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true };
+					owner.Contact.ContactKey = contact;
+					owner.Contact.LoadByKey();
+					caseContacts.Add(owner);
+				}
 			return Result.Success;
 		}
 
