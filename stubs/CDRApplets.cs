@@ -442,12 +442,17 @@ namespace Welririx.CDR
 		#endregion
 
 		#region Confirmations
-		/// <summary>Saves the applicant: a new one joins the application's applicants; the parent then takes the values.</summary>
+		/// <summary>Saves the applicant: a new one joins the application's applicants, an edited copy takes the place
+		/// of the applicant of its key; the parent then takes the values.</summary>
 		public Result ApplicantEditSave(bool edit)
 		{
 			ICommonApplication application = (ICommonApplication)CompList.GetByID(ApplicationComponentId);
 			ICommonApplicant applicant = (ICommonApplicant)CompList.GetByID(ApplicantComponentId);
-			if (!edit && !application.Applicants.OfType<object>().Contains(applicant))
+			object original = !edit ? null : application.Applicants.OfType<Component>().FirstOrDefault(a => a != applicant && a.GetType() == applicant.GetType()
+				&& Store.Format(a.PrimaryKey) == Store.Format(((Component)applicant).PrimaryKey));
+			if (original != null)
+				application.Applicants.Remove(original);
+			if ((!edit || original != null) && !application.Applicants.OfType<object>().Contains(applicant))
 				application.Applicants.Add(applicant);
 			if (SetParentValues != null)
 				SetParentValues();

@@ -87,6 +87,37 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void AChangedContactIsKept()
+		{
+			StartNuisanceCase();
+			Do("OnContactRowAdd");
+			Set("ddbContactType", "Contractor");
+			Set("ebContactFirstName", "Dave");
+			Set("ebContactLastName", "Builder");
+			Do("OnCaseContactEditSave");
+			Do("OnContactRowChange", 0);
+			Assert.Equal("Builder", Shown("ebContactLastName"));
+			Set("ddbContactType", "Developer");
+			Do("OnCaseContactEditSave");
+
+			Assert.Contains(Grid("gContactGrid").Rows, r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Builder" && (string)r.Cells["Case.CaseContacts.ContactType"].Value == "Developer");
+		}
+
+		[Fact]
+		public void TheChosenSiteBringsItsCurrentOwners()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Set("ddbSiteType", "parcel");
+			Do("OnSelectSiteRule");
+			Set("ebParcelID", "98-765-00");
+			Do("OnParcelIDChanged");
+
+			Assert.Equal(new object[] { "Tennant" }, Grid("gContactGrid").Rows.Select(r => r.Cells["Case.CaseContacts.Contact.LastName"].Value));
+		}
+
+		[Fact]
 		public void TheCaseGroupComesFromTheFilterCodesOfTheCaseType()
 		{
 			StartNuisanceCase();

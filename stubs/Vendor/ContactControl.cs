@@ -17,6 +17,14 @@ namespace Welririx.Resources
 
 		public override Result InitView() { return SetViewPage("ContactControl.ascx"); }
 
+		/// <summary>Opens on the contact of the path it is bound to.</summary>
+		protected override Result InitialLoad()
+		{
+			VisualDelegate bound = Parent.FindChild(GetType().FullName);
+			string[] path = bound == null || bound.Bind == null ? null : bound.Bind.Split('.');
+			return path == null ? Result.Success : LoadContact(Converter.CastToInt(Welririx.Search.SearchApplet.ValueAt(Parent.CompList.GetByID(path[0]), path.Skip(1))));
+		}
+
 		/// <summary>Finds the typed contact; a typed name that is not in the store is a validation error.</summary>
 		public override Result OnValidate()
 		{
