@@ -141,7 +141,7 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>Writes one property of a component by name: a simple value converted to its type, a
-		/// code into the code object, a key into the component it refers to.</summary>
+		/// code into the code object, a key (or the code of a record stored by code) into the component it refers to.</summary>
 		public static void SetPath(object target, string name, object value)
 		{
 			PropertyInfo property = Properties(target)[name];
@@ -151,8 +151,9 @@ namespace Welririx.Core.Business
 				((IComponentCode)current).Code = Converter.CastToString(value);
 			else if (current is Component && !type.IsInstanceOfType(value))
 			{
-				((Component)current).PrimaryKey = Converter.CastToInt(value);
-				((Component)current).LoadByKey();
+				int number;
+				((Component)current).PrimaryKey = value is string && !int.TryParse((string)value, out number) && ((string)value).Length > 0 ? value : Converter.CastToInt(value);
+				((Component)current).Load();
 			}
 			else if (property.CanWrite)
 				property.SetValue(target, value == null || type.IsInstanceOfType(value) ? value
