@@ -596,7 +596,7 @@ namespace Welririx.CDR.CodeEnforcement
                 iInddex = iInddex + 1;
                 DataRow row = oDataTable.NewRow();
 
-                iPercentage = ((iInddex * 100) / caseTypes.Count);
+                iPercentage = (((int)item.Value * 100) / oCases.Count);
                 row[gcMatchHidden] = Convert.ToInt16(iPercentage);
                 row[gcMatch] = row[gcMatchHidden].ToString() + "%";
                row[CASETYPECODEKEY] = item.Key.ToString().Substring(0, item.Key.ToString().IndexOf(seperator));
