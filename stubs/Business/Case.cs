@@ -240,13 +240,52 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>Data miners fill details from outside sources; none are set up here.</summary>
 		public Result ProcessesDataMiners(string moniker, string flag) { return Result.Success; }
 
-		/// <summary>The sites linked to the primary site: the records of the store that link to it.</summary>
+		/// <summary>The sites linked to the primary site: the parcels its address stands on, or the addresses on its parcel.</summary>
 		public Result FillLinkedProperties()
 		{
-			return linkedSites.LoadWhere("LinkedAddress", Address.AddressKey);
+			linkedSites.Clear();
+			foreach (AssociatedProperty site in SitesLinkedToPrimarySite())
+			{
+				site.isLinkedLocation = true;
+				site.AssociatedPropertyKey = linkedSites.NextAvailableKey;
+				linkedSites.Add(site);
+			}
+			return linkedSites.Count > 0 ? Result.Success : Result.NoDataFound;
 		}
 
-		public Result FillAssociatedProperties() { return associatedProperties.LoadWhere("Case", CaseKey); }
+		/// <summary>Adds the sites linked to the primary site to the associated sites (stored at once for a stored
+		/// case), keeping those there and leaving out the case's own sites.</summary>
+		public Result FillAssociatedProperties()
+		{
+			if (Address.AddressKey <= 1 && Parcel.ParcelKey <= 1 && Property.PropertyKey <= 1)
+				return new Result(1, ResultSeverity.Error, "No primary sites found. Unable to load associated properties.");
+			foreach (AssociatedProperty site in SitesLinkedToPrimarySite().Where(p => p.Address.AddressKey != Address.AddressKey && p.Parcel.ParcelKey != Parcel.ParcelKey))
+				if (isAssocPropADuplicate(site).IsNoDataFound)
+				{
+					site.Case = this;
+					if (CaseKey > 1)
+						site.AddAssociatedProperty();
+					else
+						site.AssociatedPropertyKey = associatedProperties.NextAvailableKey;
+					associatedProperties.Add(site);
+				}
+			return Result.Success;
+		}
+
+		/// <summary>The store's links of the primary address to its parcels, else of the primary parcel to its addresses, as sites.</summary>
+		private System.Collections.Generic.IEnumerable<AssociatedProperty> SitesLinkedToPrimarySite()
+		{
+			bool byAddress = Address.AddressKey > 1;
+			foreach (AddressParcelLink link in byAddress ? Address.AddressParcelLinks : Parcel.AddressParcelLinks)
+			{
+				AssociatedProperty site = new AssociatedProperty { Type = byAddress ? ApplicationSiteOption.Parcel : ApplicationSiteOption.Address };
+				if (byAddress)
+					site.Parcel = link.Parcel;
+				else
+					site.Address = link.Address;
+				yield return site;
+			}
+		}
 
 		public Result FillPrimarySiteCurrentOwners() { return FillPrimarySiteCurrentOwners(ApplicationSiteOption.BlankValue, 1); }
 

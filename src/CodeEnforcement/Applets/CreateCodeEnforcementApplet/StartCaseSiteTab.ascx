@@ -6,6 +6,7 @@
 <wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites">
   <wx:GridColumn id="gcLinkType" runat="server" Bind="Case.LinkedSites.Type" />
   <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Case.LinkedSites.Address.AddressKey" />
+  <wx:GridColumn id="gcLinkParcel" runat="server" Bind="Case.LinkedSites.Parcel.ParcelID" />
 </wx:Grid>
 <wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Case.AssociatedProperties.Type" />
