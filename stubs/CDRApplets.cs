@@ -102,9 +102,19 @@ namespace Welririx.CDR
 			PromptForRespAccountHolderRemove = 1274992, PromptForPrimaryContactBillingAccountChange = 1274996
 		}
 
-		/// <summary>Checks an applicant change: a new primary applicant where the application has another asks for confirmation.</summary>
+		/// <summary>Whether two applicants are one entry of the application: the same object, or a copy of it (same kind and key) being edited.</summary>
+		internal static bool SameEntry(object a, object b)
+		{
+			return a == b || a is Component && b is Component && a.GetType() == b.GetType() && Store.Format(((Component)a).PrimaryKey) == Store.Format(((Component)b).PrimaryKey);
+		}
+
+		/// <summary>Checks an applicant change: the same contact with the same type as another applicant is a duplicate;
+		/// a new primary applicant where the application has another asks for confirmation.</summary>
 		public static Result ValidateApplicants(ICommonApplication application, ICommonApplicationType type, ICommonApplicant applicant, CDRApplicantChangeAction action)
 		{
+			if (action != CDRApplicantChangeAction.Remove && application.Applicants.OfType<ICommonApplicant>().Any(a => !SameEntry(a, applicant) && a.CompareApplicant(applicant)
+				&& Store.Format(Store.GetPath(a, "ContactType")) == Store.Format(Store.GetPath(applicant, "ContactType"))))
+				return new Result(ResultValue.CDR_COMMON_DUPLICATE_APPLICANT, ResultSeverity.Error, "The contact is an applicant of this type already");
 			ICommonApplicant primary = null;
 			application.GetPrimaryApplicant(ref primary);
 			bool changesPrimary = applicant is IPrimaryApplicant && ((IPrimaryApplicant)applicant).IsPrimaryContact
@@ -448,8 +458,7 @@ namespace Welririx.CDR
 		{
 			ICommonApplication application = (ICommonApplication)CompList.GetByID(ApplicationComponentId);
 			ICommonApplicant applicant = (ICommonApplicant)CompList.GetByID(ApplicantComponentId);
-			object original = !edit ? null : application.Applicants.OfType<Component>().FirstOrDefault(a => a != applicant && a.GetType() == applicant.GetType()
-				&& Store.Format(a.PrimaryKey) == Store.Format(((Component)applicant).PrimaryKey));
+			object original = !edit ? null : application.Applicants.OfType<object>().FirstOrDefault(a => a != applicant && CDRUtils.SameEntry(a, applicant));
 			if (original != null)
 				application.Applicants.Remove(original);
 			if ((!edit || original != null) && !application.Applicants.OfType<object>().Contains(applicant))
