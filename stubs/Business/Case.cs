@@ -244,31 +244,76 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>Data miners fill details from outside sources; none are set up here.</summary>
 		public Result ProcessesDataMiners(string moniker, string flag) { return Result.Success; }
 
-		/// <summary>The sites linked to the primary site: the records of the store that link to it.</summary>
+		/// <summary>The sites linked to the primary site: the parcels its address stands on, or the addresses on its parcel.</summary>
 		public Result FillLinkedProperties()
 		{
-			return linkedSites.LoadWhere("LinkedAddress", Address.AddressKey);
+			linkedSites.Clear();
+			foreach (AssociatedProperty site in SitesLinkedToPrimarySite())
+			{
+				site.isLinkedLocation = true;
+				site.AssociatedPropertyKey = linkedSites.NextAvailableKey;
+				linkedSites.Add(site);
+			}
+			return linkedSites.Count > 0 ? Result.Success : Result.NoDataFound;
 		}
 
-		public Result FillAssociatedProperties() { return associatedProperties.LoadWhere("Case", CaseKey); }
-
-		public Result FillPrimarySiteCurrentOwners()
+		/// <summary>Adds the sites linked to the primary site to the associated sites (stored at once for a stored
+		/// case), keeping those there and leaving out the case's own sites.</summary>
+		public Result FillAssociatedProperties()
 		{
-			return Address.AddressKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Address, Address.AddressKey)
-				: Parcel.ParcelKey > 1 ? FillPrimarySiteCurrentOwners(ApplicationSiteOption.Parcel, Parcel.ParcelKey)
-				: FillPrimarySiteCurrentOwners(ApplicationSiteOption.Property, Property.PropertyKey);
+			if (Address.AddressKey <= 1 && Parcel.ParcelKey <= 1 && Property.PropertyKey <= 1)
+				return new Result(1, ResultSeverity.Error, "No primary sites found. Unable to load associated properties.");
+			foreach (AssociatedProperty site in SitesLinkedToPrimarySite().Where(p => p.Address.AddressKey != Address.AddressKey && p.Parcel.ParcelKey != Parcel.ParcelKey))
+				if (isAssocPropADuplicate(site).IsNoDataFound)
+				{
+					site.Case = this;
+					if (CaseKey > 1)
+						site.AddAssociatedProperty();
+					else
+						site.AssociatedPropertyKey = associatedProperties.NextAvailableKey;
+					associatedProperties.Add(site);
+				}
+			return Result.Success;
 		}
 
-		/// <summary>Adds the owners of the site (its contact links in the store) as property-owner contacts.</summary>
+		/// <summary>The store's links of the primary address to its parcels, else of the primary parcel to its addresses, as sites.</summary>
+		private System.Collections.Generic.IEnumerable<AssociatedProperty> SitesLinkedToPrimarySite()
+		{
+			bool byAddress = Address.AddressKey > 1;
+			foreach (AddressParcelLink link in byAddress ? Address.AddressParcelLinks : Parcel.AddressParcelLinks)
+			{
+				AssociatedProperty site = new AssociatedProperty { Type = byAddress ? ApplicationSiteOption.Parcel : ApplicationSiteOption.Address };
+				if (byAddress)
+					site.Parcel = link.Parcel;
+				else
+					site.Address = link.Address;
+				yield return site;
+			}
+		}
+
+		public Result FillPrimarySiteCurrentOwners() { return FillPrimarySiteCurrentOwners(ApplicationSiteOption.BlankValue, 1); }
+
+		/// <summary>The owners the replaced site (siteOption, key) brought leave the contacts; the current owners of
+		/// the case's primary site join them as property-owner contacts, its primary owner as the primary contact
+		/// where the case has none.</summary>
 		public Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key)
 		{
-			foreach (System.Data.DataRow link in Store.Rows("SiteOwner", siteOption.ToString(), key))
-			{
-				CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true };
-				owner.Contact.ContactKey = Converter.CastToInt(link["Contact"]);
-				owner.Contact.LoadByKey();
-				caseContacts.Add(owner);
-			}
+			System.Collections.Generic.List<string> replaced = Store.Rows("SiteOwner", siteOption.ToString(), key).Select(r => r["Contact"] as string).ToList();
+			foreach (CaseContact old in caseContacts.Where(c => c.IsAutoPopulated && replaced.Contains(Store.Format(c.Contact.ContactKey))).ToList())
+				caseContacts.Remove(old);
+			SiteOwnerList owners = Address.AddressKey > 1 ? new AddressContactLinkCollection() : Parcel.ParcelKey > 1 ? (SiteOwnerList)new ParcelContactLinkCollection() : new PropertyInformationContactCollection();
+			System.Collections.ArrayList keys = new System.Collections.ArrayList();
+			int primary = 0;
+			owners.GetCurrentOwners(keys, Address.AddressKey > 1 ? Address.AddressKey : Parcel.ParcelKey > 1 ? Parcel.ParcelKey : Property.PropertyKey, ref primary);
+			foreach (int contact in keys)
+				if (!caseContacts.Any(c => c.IsAutoPopulated && c.Contact.ContactKey == contact))
+				{
+					CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true,
+						IsPrimaryContact = contact == primary && !caseContacts.Any(c => c.IsPrimaryContact) };
+					owner.Contact.ContactKey = contact;
+					owner.Contact.LoadByKey();
+					caseContacts.Add(owner);
+				}
 			return Result.Success;
 		}
 
