@@ -149,6 +149,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void LogsTabShowsTheCaseLogsAndANewOne()
+		{
+			View(2, "Rule_swpLogs", "tpgLogs");
+			Assert.Equal(new object[] { 2, 3 }, Keys("gEventLog"));
+
+			Do("OnEventLogRowAdd");
+			Set("ebLogType", "CALL");
+			Set("HTMLComments1", "Owner promised to remove the cars");
+			Do("OnClickSaveEventLog");
+			Assert.Equal(3, Keys("gEventLog").Length);
+		}
+
+		[Fact]
 		public void RecordingResultsOpensTheSingleOrTheGroupApplet()
 		{
 			View(2, "Rule_swpInspections", "tpgInspections");

@@ -63,6 +63,12 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseActivityCollection Inspections { get { inspections.Case = CaseKey; return inspections; } }
 		public ICaseActivityCollection Reviews { get { reviews.Case = CaseKey; return reviews; } }
 
+		/// <summary>The event log of the case, loaded when asked for (a new entry shows at once).</summary>
+		public LogCollection EventLogs
+		{
+			get { LogCollection logs = new LogCollection(); logs.LoadWhere("Case", CaseKey); return logs; }
+		}
+
 		/// <summary>Loads the conditions, parent and child links, violated codes, inspections and reviews of the case.</summary>
 		private void LoadCaseLists()
 		{

@@ -285,6 +285,11 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 	}
 
+	public class LogCollection : ComponentCollection<Log>
+	{
+		protected internal override string TableName { get { return "CaseEventLog"; } }
+	}
+
 	/// <summary>A change of a case's status and milestone, with the reason given.</summary>
 	public interface IStatusLog : IComponent
 	{
