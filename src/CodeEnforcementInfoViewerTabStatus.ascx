@@ -14,3 +14,18 @@
     <wx:GridColumn id="gcPrimaryContact" runat="server" Bind="Case.CaseContacts.IsPrimaryContact" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:GroupBox id="gbConditions" runat="server">
+  <wx:Grid id="gConditions" runat="server" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey">
+    <wx:GridColumn id="CaseConditionKey" runat="server" Bind="CaseConditionKey" HideAlways="true" />
+    <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
+    <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbLog" runat="server">
+  <wx:Grid id="gEventLog" runat="server" Bind="Case.EventLogs" PrimaryColumn="CaseEventLogKey">
+    <wx:GridColumn id="gcApplicationLogKey" runat="server" Bind="CaseEventLogKey" HideAlways="true" />
+    <wx:GridColumn id="gcLogType" runat="server" Bind="EventType.Code" />
+    <wx:GridColumn id="gcLogDate" runat="server" Bind="EventDateTime" />
+    <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
+  </wx:Grid>
+</wx:GroupBox>
