@@ -106,7 +106,7 @@ namespace Welririx.CDR.CodeEnforcement
                 CDRProductFamily prodFamily = (listKeys == m_CDRCASE) ? CDRProductFamily.Case : 0;
                 if ((prodFamily != 0) && (coll != null))
                 {
-                    for (int i = 1; i < obj.Length - 1; i++)
+                    for (int i = 1; i < obj.Length; i++)
                         coll.Add((int)obj[i], prodFamily);
 
                     if (BulkAddGridFlag)
