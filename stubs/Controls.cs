@@ -48,7 +48,9 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The property path the markup binds the control to.</summary>
 		public string Bind { get; set; }
 		public virtual string Text { get; set; }
-		public object Value { get; set; }
+		private object value;
+		/// <summary>The value; the text shows what the applet puts in.</summary>
+		public object Value { get { return value; } set { this.value = value; Text = value == null ? "" : value as string ?? Host.Show(value); } }
 		public bool ReadOnly { get; set; }
 		public bool Required { get; set; }
 		/// <summary>What the value is: a number box gives its value as a number.</summary>

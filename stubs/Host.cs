@@ -182,8 +182,7 @@ namespace Welririx.UI.Web
 			Print("view " + path + " (" + view.ID + ")");
 			Load(applet, view);
 			Report(applet.RunInitialLoad(), "InitialLoad");
-			foreach (Grid grid in Controls(applet.Page).OfType<Grid>().Where(g => g.Bind != null))
-				grid.State.Refresh(true);
+			Bind(applet, applet.Page, true);
 			foreach (TabPane pane in Controls(applet.Page).OfType<TabPane>().Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
 				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}
@@ -361,13 +360,13 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Shows the values of the applet's components in the bound controls and grids, as each
-		/// response to the browser does.</summary>
-		internal static void Bind(VisualApplet applet, System.Web.UI.Control view)
+		/// response to the browser does; after a view's load, an empty value leaves what the load put in a box.</summary>
+		internal static void Bind(VisualApplet applet, System.Web.UI.Control view, bool afterLoad = false)
 		{
 			foreach (ValueControl box in Controls(view).OfType<ValueControl>().Where(c => c.Bind != null && applet.CompList.GetByID(c.Bind.Split('.')[0]) != null))
 			{
 				object value = Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(box.Bind.Split('.')[0]), box.Bind.Split('.').Skip(1));
-				if (value != null && !(value is int && (int)value <= 1) && !(value is DateTime && (DateTime)value == DateTime.MinValue))
+				if (value != null && !(value is int && (int)value <= 1) && !(value is DateTime && (DateTime)value == DateTime.MinValue) && !(afterLoad && "".Equals(value)))
 					SetValue(box, value);
 			}
 			foreach (Grid grid in Controls(view).OfType<Grid>().Where(g => g.Bind != null && applet.CompList.GetByID(g.Bind.Split('.')[0]) != null))
