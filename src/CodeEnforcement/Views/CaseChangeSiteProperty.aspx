@@ -1,0 +1,11 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseChangeSiteProperty" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:DropDownBox id="ddbSiteType" runat="server" />
+<wx:UserControlContainer id="ctlInfo" runat="server" />
+<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete">
+  <wx:GridColumn id="gcAssocType" runat="server" Bind="Type" />
+  <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Address.StreetName" />
+  <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Parcel.ParcelID" />
+  <wx:GridColumn id="gcAssocProperty" runat="server" Bind="Property.PropertyID" />
+</wx:Grid>
+<wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites" PrimaryColumn="AssociatedPropertyKey" />
