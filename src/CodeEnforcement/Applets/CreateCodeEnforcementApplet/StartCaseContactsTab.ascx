@@ -3,7 +3,7 @@
 <wx:DropDownBox id="ddbContactType" runat="server" />
 <wx:UserControlContainer id="uccContactSwap" runat="server" />
 <wx:CheckBox id="cbRespAccountHolder" runat="server" />
-<wx:Grid id="gContactGrid" runat="server" Bind="Case.CaseContacts">
+<wx:Grid id="gContactGrid" runat="server" Bind="Case.CaseContacts" DeleteRule="OnContactRowDelete">
   <wx:GridColumn id="ColContact" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
   <wx:GridColumn id="ColCapacity" runat="server" Bind="Case.CaseContacts.ContactType" />
   <wx:GridColumn id="ColPrimary" runat="server" Bind="Case.CaseContacts.IsPrimaryContact" />

@@ -7,7 +7,7 @@
   <wx:GridColumn id="gcLinkType" runat="server" Bind="Case.LinkedSites.Type" />
   <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Case.LinkedSites.Address.AddressKey" />
 </wx:Grid>
-<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties">
+<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" DeleteRule="OnAssocPropDelete">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Case.AssociatedProperties.Type" />
   <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Case.AssociatedProperties.Address.AddressKey" />
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Case.AssociatedProperties.Parcel.ParcelID" />
