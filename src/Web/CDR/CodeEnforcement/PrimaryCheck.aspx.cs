@@ -9,7 +9,7 @@ using Welririx.Core.Business;
 
 namespace Welririx.CDR.CodeEnforcement
 {
-	public class PrimaryCheck : Page
+	public class CodeEnforcementPrimaryCheck : Page
 	{
 		protected System.Web.UI.WebControls.Label Label1;
 		protected GroupBox GroupBox1;
