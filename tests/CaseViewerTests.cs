@@ -220,13 +220,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnParentAdd");
 			foreach (string number in new[] { "CE9999", "CE2026-0001", "CE2025-0107", "CE2026-0002" })
 			{
-				Set("EBCaseNumber", number);
+				Set("ebAppNo", number);
 				Do("OnParentChildSave", "Parent");
 			}
 
-			Assert.Contains("validation message on EBCaseNumber: No case exists with this number.", host.Output);
-			Assert.Contains("validation message on EBCaseNumber: A case cannot be related to itself.", host.Output);
-			Assert.Contains("validation message on EBCaseNumber: The case has expired.", host.Output);
+			Assert.Contains("validation message on ebAppNo: No case exists with this number.", host.Output);
+			Assert.Contains("validation message on ebAppNo: A case cannot be related to itself.", host.Output);
+			Assert.Contains("validation message on ebAppNo: The case has expired.", host.Output);
 			Assert.Single(Store.Rows("ParentChildRelationship", "ParentCase", 3));
 		}
 

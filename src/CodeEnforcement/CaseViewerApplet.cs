@@ -758,7 +758,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                SetValidationMessage(GetDecoratedName("EBCaseNumber"), results);
+                SetValidationMessage(GetDecoratedName("ebAppNo"), results);
             }//end if
             return iapiResult;
         }//end OnParentChildSave

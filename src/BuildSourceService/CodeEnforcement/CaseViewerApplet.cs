@@ -431,7 +431,7 @@ namespace Welririx.CDR.CodeEnforcement
 				bool bIsAdd = (bool) GetStateValue(m_IsAddNotUpdate);
 				if ( !bIsAdd )
 				{
-					r += EnableControl(GetDecoratedName("EBCaseNumber"), false);
+					r += EnableControl(GetDecoratedName("ebAppNo"), false);
 				}
 			}
 			return r;

@@ -1,4 +1,4 @@
 <%@ Page Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:EditBox id="EBCaseNumber" runat="server" Bind="ParentChildRelationship.ChildCase.CaseNumber" Required="true" />
-<wx:HTMLComments id="ebComments" runat="server" Bind="ParentChildRelationship.Comments" />
+<wx:EditBox id="ebAppNo" runat="server" Bind="ParentChildRelationship.ChildCase.CaseNumber" Required="true" />
+<wx:HTMLComments id="HTMLComments1" runat="server" Bind="ParentChildRelationship.Comments" />
