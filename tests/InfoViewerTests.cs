@@ -116,7 +116,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnParentAdd");
 			foreach (string number in new[] { "CE9999", "CE2025-0107", "CE2026-0001", "CE2026-0002" })
 			{
-				Set("EBCaseNumber", number);
+				Set("ebAppNo", number);
 				Do("OnParentChildSave", "Parent");
 			}
 
