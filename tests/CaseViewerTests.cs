@@ -69,6 +69,22 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void CaseMovesOnOnlyWhenItsStatusChecksAreMet()
+		{
+			View(2, "Rule_swpConditions", "tpgConditions");
+			host.DeleteRow("gConditions", "2");
+			Do("OnEventLogRowAdd");
+			Set("ebLogType", "CALL");
+			Set("HTMLComments1", "Owner called back");
+			Do("OnClickSaveEventLog");
+			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
+
+			host.OpenApplet("CaseSupervisorOverrideApplet", null, null, new object[] { 4 });
+			Do("OnSupervisorOverrideSave");
+			Assert.Empty(Store.Rows("SupervisorApproval", "Case", 4));
+		}
+
+		[Fact]
 		public void ApprovingConditionsNeedsOneSelectedAndTakesSeveralTogether()
 		{
 			View(2, "Rule_swpConditions", "tpgConditions");

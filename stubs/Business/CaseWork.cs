@@ -119,22 +119,16 @@ namespace Welririx.CDR.CodeEnforcement
 			return Milestones().Any(m => m.ProcessStateKey == ProcessState.ProcessStateKey);
 		}
 
-		/// <summary>The conditions that hold the case at its milestone: supervisor approval needed and not given.</summary>
-		private Condition[] OpenConditions()
-		{
-			conditions.Case = CaseKey;
-			conditions.Load();
-			return conditions.Where(c => (c.IsSupervisorRequired || c.ConditionType.IsSupervisorApprovalRequired) && !c.IsApproved).ToArray();
-		}
-
-		/// <summary>Moves the case to its next milestone, unless a condition still waits for approval; the
-		/// milestone's status (when it names one) becomes the case's.</summary>
+		/// <summary>Moves the case to its next milestone when the status checks of its milestone (what
+		/// CheckCaseStatus reads) are all met; the milestone's status (when it names one) becomes the case's.</summary>
 		public Result ProcessNextState()
 		{
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
 				return new Result(6012, ResultSeverity.Error, "The case is not in the database");
-			// the case stays at its milestone while conditions await approval
-			return OpenConditions().Length > 0 ? Result.Success : MoveToNextState();
+			DataTable status;
+			CheckCaseStatus(false, out status, null);
+			// the case stays at its milestone while a check is pending or a required field is empty
+			return status.Rows.Cast<DataRow>().Any(r => (string)r["gcStatus"] != "Passed") ? Result.Success : MoveToNextState();
 		}
 
 		/// <summary>Moves the case on by a supervisor's override, whatever holds it, and records the approval.</summary>
@@ -145,7 +139,8 @@ namespace Welririx.CDR.CodeEnforcement
 			SupervisorApproval record = (SupervisorApproval)approval;
 			record.MilestoneFrom.ProcessStateKey = ProcessState.ProcessStateKey;
 			Result result = MoveToNextState();
-			if (result.IsSuccess)
+			// at the last milestone the case does not move: nothing to record
+			if (result.IsSuccess && record.MilestoneFrom.ProcessStateKey != ProcessState.ProcessStateKey)
 			{
 				record.MilestoneTo.ProcessStateKey = ProcessState.ProcessStateKey;
 				result += record.Record(CaseKey, "Supervisor override");
