@@ -34,6 +34,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void GroupAddCopiesTheCaseDataUnderTheTypeNamed()
+		{
+			Open("CaseViewerApplet", 2);
+			Do("OnGroupAdd");
+			Set("ebNumberToCreate", "2");
+			Set("APTypeEditBox", "ZONING");
+			host.Do("OnSelectCheckBox", new object[0], "cbApData");
+			Do("OnCreateApplicationGroup");
+
+			Assert.Equal(new[] { "3:Junk cars in yard", "3:Junk cars in yard" }, Store.Rows("Case", null, null).Skip(3).Select(r => r["CaseType"] + ":" + r["CaseName"]));
+		}
+
+		[Fact]
 		public void RemovingACaseFromItsGroupDeletesTheLink()
 		{
 			Open("CaseRemoveFromGroupApplet", 4);

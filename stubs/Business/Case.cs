@@ -109,7 +109,9 @@ namespace Welririx.CDR.CodeEnforcement
 				return application;
 			}
 		}
-		public ICaseType CaseType { get { return caseType; } set { caseType = (CaseType)value; } }
+		/// <summary>The case's own type: setting it copies the type given (loaded anew), so that changing one
+		/// case's type later leaves the other's alone.</summary>
+		public ICaseType CaseType { get { return caseType; } set { caseType = new CaseType(); caseType.CopyFrom(value, true); caseType.Load(); } }
 		public IComponentCode CaseInfoStatus { get; set; } = new CodeItem();
 		public ICaseProcessState ProcessState { get; } = new CaseProcessState();
 		public IComponentCode CaseGroup { get; set; } = new CodeItem();

@@ -68,6 +68,9 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		protected override void OnLoaded() { caseDetailTypes.LoadWhere("CaseType", CaseTypeKey); }
+
+		/// <summary>Loads the case type by its code when that is set (the code typed in), else by key.</summary>
+		public override Result Load() { return ((ICaseType)this).CaseType.Length > 0 ? LoadByID() : LoadByKey(); }
 	}
 
 	public interface ICaseContact : IComponent, ICommonApplicant, IPrimaryApplicant
