@@ -300,7 +300,8 @@ namespace Welririx.CDR
 			return copy ? CopyDetails(target, source) : Result.Success;
 		}
 
-		/// <summary>Copies each detail of the source into the target's detail of the same type, or into a new one.</summary>
+		/// <summary>Copies each detail of the source into the target's detail of the same type, or into a new one:
+		/// its type and its values; the target's detail keeps its own key and case.</summary>
 		public Result CopyDetails(object target, object source)
 		{
 			IComponentCollection to = target as IComponentCollection, from = source as IComponentCollection;
@@ -315,16 +316,27 @@ namespace Welririx.CDR
 					same = (Component)Activator.CreateInstance(detail.GetType());
 					result += to.Add(same);
 				}
-				result += same.CopyFrom(detail, false, false);
+				foreach (var property in Store.Properties(detail).Where(p => p.Value.CanRead))
+				{
+					object value = property.Value.GetValue(detail);
+					if (property.Key != detail.KeyColumn && !(value is IComponentCollection) && (!(value is Component) || property.Key == TypeOf(detail)))
+						Store.SetPath(same, property.Key, value is Component ? ((Component)value).PrimaryKey : value is IComponentCode ? ((IComponentCode)value).Code : value);
+				}
 			}
 			return result;
 		}
 
-		/// <summary>The type of a detail (its ...Type component's key), which two details match by.</summary>
+		/// <summary>The name of a detail's type (its ...Type component), which two details match by.</summary>
+		private static string TypeOf(Component detail)
+		{
+			return Store.Properties(detail).Where(p => p.Key.EndsWith("Type") && p.Value.GetValue(detail) is Component).Select(p => p.Key).FirstOrDefault();
+		}
+
+		/// <summary>The type of a detail (the key of its type), or its kind when it has none.</summary>
 		private static string Kind(Component detail)
 		{
-			var type = Store.Properties(detail).Where(p => p.Key.EndsWith("Type") && typeof(Component).IsAssignableFrom(p.Value.PropertyType)).Select(p => p.Value.GetValue(detail)).FirstOrDefault();
-			return type == null ? detail.GetType().Name : Store.Format(type);
+			string type = TypeOf(detail);
+			return type == null ? detail.GetType().Name : Store.Format(Store.GetPath(detail, type));
 		}
 
 		/// <summary>Shows the user the error a result carries; the result stays as it is.</summary>
