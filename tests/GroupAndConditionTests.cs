@@ -47,6 +47,27 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void GroupAddTakesADuplicateSiteWhenTheUserSaysYes()
+		{
+			Open("CaseViewerApplet", 4);
+			Do("OnGroupAdd");
+			Set("ddbSite", "EnterPrimarySites");
+			Do("OnSelectSiteRule");
+			foreach (string parcel in new[] { "98-765-00", "12-345-02", "98-765-00" })
+			{
+				Do("OnSitePropAdd");
+				Set("ddbSiteType", "parcel");
+				Do("OnSelectSiteTypeRule");
+				Set("ebParcelID", parcel);
+				Do("OnSiteSelect");
+			}
+			Assert.Contains("message box (YesNo): This site is in the list already. Add it again? [No/Yes]", host.Output);
+			Do("AddDuplicateProp", "Yes");
+
+			Assert.Equal("3", Shown("ebNumberToCreate"));
+		}
+
+		[Fact]
 		public void RemovingACaseFromItsGroupDeletesTheLink()
 		{
 			Open("CaseRemoveFromGroupApplet", 4);

@@ -1129,7 +1129,7 @@ namespace Welririx.CDR.CodeEnforcement
 
             //MessageForm also passes the button clicked to this function
             string sOption = (string)obj[0];
-            if (sOption == "Ok")
+            if (sOption == "Yes")
             {
                 IAssociatedPropertyCollection apcNewProps = (IAssociatedPropertyCollection)CompList.GetByID(m_NEWPROPS);
                 if (apcNewProps != null)
