@@ -66,24 +66,45 @@ namespace Welririx.Core.Data
 		public ComparisonOperator Comparison { get; private set; }
 		public OrderByDirection? OrderBy { get; private set; }
 
-		public bool Matches(object component)
+		public bool Matches(object component) { return Matches(component, new Dictionary<string, IEnumerable>()); }
+
+		/// <summary>Whether the component meets the operand; a list on the path that the row joins (by the path
+		/// up to it) is read as the row's element only.</summary>
+		internal bool Matches(object component, Dictionary<string, IEnumerable> row)
 		{
 			string[] steps = Path.Split('.');
-			return Matches(component, steps, component.GetType().Name == steps[0] || steps.Length > 1 ? 1 : 0);
+			return Matches(component, steps, First(component, steps), row);
 		}
 
-		private bool Matches(object current, string[] steps, int step)
+		private static int First(object component, string[] steps) { return component.GetType().Name == steps[0] || steps.Length > 1 ? 1 : 0; }
+
+		private bool Matches(object current, string[] steps, int step, Dictionary<string, IEnumerable> row)
 		{
 			if (current is IEnumerable && !(current is string))
 			{
-				foreach (object element in (IEnumerable)current)
-					if (Matches(element, steps, step))
+				IEnumerable joined;
+				foreach (object element in row.TryGetValue(string.Join(".", steps, 0, step), out joined) ? joined : (IEnumerable)current)
+					if (Matches(element, steps, step, row))
 						return true;
 				return false;
 			}
 			if (step < steps.Length)
-				return current != null && Matches(Welririx.Core.Business.Store.GetPath(current, steps[step]), steps, step + 1);
+				return current != null && Matches(Welririx.Core.Business.Store.GetPath(current, steps[step]), steps, step + 1, row);
 			return Compare(current);
+		}
+
+		/// <summary>The first list on a property path of the component: the path up to it and its elements (none when the path has no list).</summary>
+		internal static KeyValuePair<string, IEnumerable> List(object component, string path)
+		{
+			string[] steps = path.Split('.');
+			object current = component;
+			for (int step = First(component, steps); current != null && step < steps.Length; step++)
+			{
+				current = Welririx.Core.Business.Store.GetPath(current, steps[step]);
+				if (current is IEnumerable && !(current is string))
+					return new KeyValuePair<string, IEnumerable>(string.Join(".", steps, 0, step + 1), (IEnumerable)current);
+			}
+			return new KeyValuePair<string, IEnumerable>(null, null);
 		}
 
 		/// <summary>Compares a value read from a component with the operand's value, as text without case
@@ -157,8 +178,34 @@ namespace Welririx.Core.Data
 		/// <summary>Tells whether a component meets the where-collection: each operand is read at its property
 		/// path from the component (the path's first step names the component); a list on the path meets
 		/// the operand when any of its elements does; operands join by their concatinators (And where none
-		/// is given), left to right; the operands of a nest join by the nest's inner concatinator.</summary>
+		/// is given), left to right; the operands of a nest join by the nest's inner concatinator.
+		/// Operands on one list (Case.CaseContacts...) meet in the same element, as the rows of a join do.</summary>
 		public bool Matches(object component, Concatinator join = Concatinator.None)
+		{
+			return Joined(component, new[] { this }).Any(row => Matches(component, join, row));
+		}
+
+		/// <summary>Whether a component meets all the where-collections, as one query: joined once.</summary>
+		public static bool MatchesAll(object component, params DBOperativeCollection[] wheres)
+		{
+			return Joined(component, wheres).Any(row => wheres.All(where => where.Matches(component, Concatinator.None, row)));
+		}
+
+		/// <summary>The rows a join of the lists on the paths gives: one element of each list a row (a list with
+		/// no elements gives a row where it has none).</summary>
+		private static IEnumerable<Dictionary<string, IEnumerable>> Joined(object component, IEnumerable<DBOperativeCollection> wheres)
+		{
+			IEnumerable<Dictionary<string, IEnumerable>> rows = new[] { new Dictionary<string, IEnumerable>() };
+			foreach (IGrouping<string, IEnumerable> list in wheres.SelectMany(w => w.Paths()).Select(p => IDOperativeByCommonID.List(component, p)).Where(l => l.Key != null).GroupBy(l => l.Key, l => l.Value))
+			{
+				object[] elements = list.First().Cast<object>().ToArray();
+				IEnumerable<object[]> picks = elements.Length == 0 ? new[] { new object[0] } : elements.Select(e => new[] { e });
+				rows = rows.SelectMany(row => picks.Select(pick => new Dictionary<string, IEnumerable>(row) { { list.Key, pick } })).ToList();
+			}
+			return rows;
+		}
+
+		private bool Matches(object component, Concatinator join, Dictionary<string, IEnumerable> row)
 		{
 			bool? result = null;
 			foreach (DBOperative operative in operatives)
@@ -167,7 +214,7 @@ namespace Welririx.Core.Data
 				IDOpNestCollection nest = operative as IDOpNestCollection;
 				if ((compare == null || compare.OrderBy != null) && nest == null)
 					continue;
-				bool match = nest != null ? nest.Operatives.Matches(component, nest.Inner) : compare.Matches(component);
+				bool match = nest != null ? nest.Operatives.Matches(component, nest.Inner, row) : compare.Matches(component, row);
 				Concatinator joins = join != Concatinator.None ? join : operative.Concatinator;
 				result = result == null ? match : joins == Concatinator.Or ? result.Value || match : result.Value && match;
 			}

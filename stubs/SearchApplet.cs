@@ -77,7 +77,7 @@ namespace Welririx.Search
 			{
 				Component component = (Component)Activator.CreateInstance(type);
 				component.Load(row);
-				if ((wheres.Count == 0 || wheres.Any(w => w.Matches(component))) && preset.Matches(component) && typed.Matches(component))
+				if ((wheres.Count == 0 ? new List<DBOperativeCollection> { new DBOperativeCollection() } : wheres).Any(w => DBOperativeCollection.MatchesAll(component, w, preset, typed)))
 					found.Add(component);
 			}
 			Result result = LoadGridData(new DataTablePager(ResultTable(root, found, grid)), grid.State);

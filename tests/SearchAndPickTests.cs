@@ -34,6 +34,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void LookupPrimaryContactOnlyMeetsTheNameInThatContact()
+		{
+			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
+			host.SetControl("cbPrimaryOnly", "True");
+
+			Search("ebLastName", "Caller");
+			Assert.Empty(Keys("GDSearch"));
+			Search("ebLastName", "Owens");
+			Assert.Equal(new object[] { 2 }, Keys("GDSearch"));
+		}
+
+		[Fact]
 		public void LookupParcelSearchReachesThePrimaryParcelOnlyWhenLinkedLocationsAreIncluded()
 		{
 			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
