@@ -119,9 +119,10 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Equals:
 					return string.Equals(text.Trim(), wanted.Trim(), System.StringComparison.OrdinalIgnoreCase);
 				case ComparisonOperator.Contains:
-					return text.IndexOf(wanted, System.StringComparison.OrdinalIgnoreCase) >= 0;
 				case ComparisonOperator.Like:
-					return System.Text.RegularExpressions.Regex.IsMatch(text, "^" + System.Text.RegularExpressions.Regex.Escape(wanted).Replace("%", ".*").Replace("\\*", ".*") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					// a % (or *) stands for any text, as in SQL's LIKE; contains is LIKE '%value%'
+					string pattern = System.Text.RegularExpressions.Regex.Escape(wanted).Replace("%", ".*").Replace("\\*", ".*");
+					return System.Text.RegularExpressions.Regex.IsMatch(text, Comparison == ComparisonOperator.Like ? "^" + pattern + "$" : pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 				case ComparisonOperator.In:
 				case ComparisonOperator.NotIn:
 					bool found = ((IEnumerable)(Value as IEnumerable ?? wanted.Split(','))).Cast<object>().Any(v => string.Equals(Welririx.Core.Business.Store.Format(v).Trim(), text.Trim(), System.StringComparison.OrdinalIgnoreCase));
