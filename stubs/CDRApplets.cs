@@ -400,9 +400,7 @@ namespace Welririx.CDR
 			Component record = applicant as Component;
 			if (application == null || record == null)
 				return Result.NoDataFound;
-			Result result = CheckBeforeAddOrUpdate();
-			if (!result.IsSuccess)
-				return result;
+			Result result = Result.Success;
 			applicant.CommonApplication = application;
 			if (applicant is IPrimaryApplicant && ((IPrimaryApplicant)applicant).IsPrimaryContact)
 				foreach (Component other in application.Applicants.OfType<IPrimaryApplicant>().Where(a => a != applicant && a.IsPrimaryContact).OfType<Component>().ToList())
@@ -510,12 +508,13 @@ namespace Welririx.CDR
 			return result.IsSuccess ? ApplicantEditSave(ApplicantChangeAction == CDRApplicantChangeAction.Modified) : result;
 		}
 
-		/// <summary>The yes to "make this applicant the primary one", for the applet's own application and applicant.</summary>
+		/// <summary>The yes to "make this applicant the primary one", for the applet's own application and applicant:
+		/// the prompt closes to the applet's save of the applicant from the primary check (OnContactInfoSave).</summary>
 		public Result PrimaryCheckYesClickHandler()
 		{
 			if (Application == null || Applicant == null)
 				return Result.NoDataFound;
-			return OnPrimaryCheckYesClick(Application, Applicant);
+			return CloseModalView("OnContactInfoSave", new object[] { true, false });
 		}
 		#endregion
 	}

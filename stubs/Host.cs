@@ -102,8 +102,8 @@ namespace Welririx.UI.Web
 				throw new InvalidOperationException("no applet is open");
 			if (source != null)
 				applet.VContext.SourceID = source;
-			VisualApplet target = applet.GetType().GetMethod(method) != null ? applet
-				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && c.GetType().GetMethod(method) != null) ?? applet;
+			VisualApplet target = Pressable(applet, method) ? applet
+				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method)) ?? applet;
 			object result = Invoke(target, method, args);
 			if (result is Result)
 				Report((Result)result, method);
@@ -134,13 +134,13 @@ namespace Welririx.UI.Web
 			{
 				applet.Page = applet.Windows.Pop();
 				Print("closed window, back to " + applet.Page.ID);
-				if (values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null)
+				if (values.Length > 0 && values[0] is string && Pressable(applet, (string)values[0]))
 					Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 				return Result.Success;
 			}
 			VisualApplet parent = applet.Parent;
 			// a modal applet closing to one of its own methods (the status box's check status) runs it as it goes
-			if (applet.Callback == null && values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null && (parent == null || parent.GetType().GetMethod((string)values[0]) == null))
+			if (applet.Callback == null && values.Length > 0 && values[0] is string && Pressable(applet, (string)values[0]) && (parent == null || !Pressable(parent, (string)values[0])))
 				Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 			applet.RunCleanUp();
 			Applets.Remove(applet);
@@ -149,7 +149,7 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			if (applet.Callback != null)
 				Report(applet.Callback(values), "callback");
-			else if (values.Length > 0 && values[0] is string && parent.GetType().GetMethod((string)values[0]) != null)
+			else if (values.Length > 0 && values[0] is string && Pressable(parent, (string)values[0]))
 				Report((Result)Invoke(parent, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 			Refresh(parent);
 			return Result.Success;
@@ -282,7 +282,7 @@ namespace Welririx.UI.Web
 		internal Result ContinueParent(VisualApplet child)
 		{
 			VisualApplet parent = child.Parent;
-			if (parent == null || parent.GetType().GetMethod("Continue") == null)
+			if (parent == null || !Pressable(parent, "Continue"))
 				return Result.Success;
 			parent.VContext.SourceID = parent.ChildDelegates.First(d => d.Applet == child).AppletID;
 			return Call(parent, "Continue", new object[0]);
@@ -424,11 +424,18 @@ namespace Welririx.UI.Web
 				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}
 
+		/// <summary>Whether the applet has a public method of that name that a user can press (a property's
+		/// accessor is none), of any overload.</summary>
+		private static bool Pressable(object target, string method)
+		{
+			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName);
+		}
+
 		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,
-		/// then the one with the fewest untyped parameters).</summary>
+		/// then the one with the fewest untyped parameters); a property's accessor is no such method.</summary>
 		private static object Invoke(object target, string method, object[] args)
 		{
-			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method)
+			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method && !m.IsSpecialName)
 				.OrderBy(m => Depth(target.GetType(), m.DeclaringType)).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))).Select(m => new { m, convert })).Where(c => Fit(c.m.GetParameters(), args, c.convert) != null).Select(c => c.m).Take(1))
 			{
 				object[] fitted = Fit(m.GetParameters(), args, true);

@@ -100,6 +100,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void NewPrimaryContactIsStoredOnceTheUserConfirms()
+		{
+			FromInfoViewer(3, "OnChangeContacts");
+			Do("OnAddContact");
+			Set("ebContactFirstName", "Dave");
+			Set("ebContactLastName", "Builder");
+			Do("OnContactSelect");
+			Set("PrimaryApplCheckBox", "True");
+			Do("OnCaseContactEditSave");
+			Do("OnPrimaryCheckYesClick");
+
+			Assert.Equal("4", Store.Rows("CaseContact", "Case", 3).Single(r => (string)r["IsPrimaryContact"] == "True")["Contact"]);
+		}
+
+		[Fact]
 		public void ContactAddedToSeveralCasesListsTheCasesThatFailed()
 		{
 			FromLookup("OnChangeContacts", "2", "4");
