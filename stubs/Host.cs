@@ -104,7 +104,9 @@ namespace Welririx.UI.Web
 				applet.VContext.SourceID = source;
 			VisualApplet target = Pressable(applet, method) ? applet
 				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method)) ?? applet;
+			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
 			object result = Invoke(target, method, args);
+			Posted(posted);
 			if (result is Result)
 				Report((Result)result, method);
 			Refresh(applet);
@@ -112,7 +114,8 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
-		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows).</summary>
+		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows);
+		/// else the deletion goes with the next button's post.</summary>
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
@@ -121,7 +124,16 @@ namespace Welririx.UI.Web
 				Report((Result)Invoke(Applet, grid.DeleteRule, new object[0]), grid.DeleteRule);
 			else if (Applet is InfoViewerApplet)
 				Report(((InfoViewerApplet)Applet).PostDeletedRows(grid.State), "DeleteGridRows");
+			if (grid.DeleteRule != null || Applet is InfoViewerApplet)
+				Posted(new[] { grid });
 			Refresh(Applet);
+		}
+
+		/// <summary>A post is done: the rows deleted in its grids went with it; the next post carries its own.</summary>
+		private static void Posted(IEnumerable<Grid> grids)
+		{
+			foreach (Grid grid in grids)
+				grid.State.DeletedKeys.Clear();
 		}
 
 		/// <summary>Closes an applet: returns to its parent and calls the callback (or the parent's method

@@ -72,12 +72,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void ConditionRowDeletedInTheActivitiesTabIsDeleted()
+		public void ConditionRowsDeletedOneAfterTheOtherInTheActivitiesTabAreEachDeleted()
 		{
 			View(2, "Rule_swpActivities", "tpgApplViewer5");
 			host.DeleteRow("gConditions", "3");
+			host.DeleteRow("gConditions", "2");
 
-			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
+			Assert.Empty(Store.Rows("Condition", "Case", 2));
 		}
 
 		[Fact]
