@@ -47,6 +47,7 @@ namespace Welririx.Search
 
 		protected override Result InitialLoad()
 		{
+			FillBoxesFromPreset();
 			DataTablePager rows = GetStateValue("SearchRows") as DataTablePager;
 			ClearStateValue("SearchRows");
 			if (rows != null && ResultGrid() != null)
@@ -55,6 +56,26 @@ namespace Welririx.Search
 				return Result.Success;
 			SaveStateValue("InitialSearch", false);
 			return PerformSearch();
+		}
+
+		/// <summary>The preset where-collection fills the search boxes bound to its paths, once: later searches use
+		/// what the boxes hold; what no box shows stays preset.</summary>
+		private void FillBoxesFromPreset()
+		{
+			DBOperativeCollection preset = GetStateValue("SearchWheres") as DBOperativeCollection;
+			if (preset == null)
+				return;
+			DBOperativeCollection kept = new DBOperativeCollection();
+			foreach (DBOperative operative in preset)
+			{
+				IDOperativeByCommonID compare = operative as IDOperativeByCommonID;
+				ValueControl box = compare == null ? null : Host.Controls(Page).OfType<ValueControl>().FirstOrDefault(c => c.Bind == compare.Path);
+				if (box != null)
+					Host.SetValue(box, compare.Value);
+				else
+					kept.Add(operative);
+			}
+			SaveStateValue("SearchWheres", kept);
 		}
 
 		public virtual Result PerformSearch() { return PerformSearch(new DBOperativeCollection(), false); }
