@@ -89,7 +89,8 @@ namespace Welririx.UI.Web.Controls
 
 	public class CheckBox : ValueControl
 	{
-		public bool Checked { get { return Text == bool.TrueString; } set { Text = value.ToString(); } }
+		/// <summary>Ticked when the text says so as a browser posts it: true (in any case), on, checked or 1.</summary>
+		public bool Checked { get { return new[] { "true", "on", "checked", "1" }.Contains((Text ?? "").Trim().ToLowerInvariant()); } set { Text = value.ToString(); } }
 	}
 
 	public class DropDownItem : ValueControl
@@ -101,6 +102,8 @@ namespace Welririx.UI.Web.Controls
 	{
 		public readonly List<DropDownItem> Items = new List<DropDownItem>();
 		public string DefaultValue { get; set; }
+		/// <summary>The choice shown, as the browser posts it: the default until one is picked.</summary>
+		public override string Text { get { return string.IsNullOrEmpty(base.Text) ? DefaultValue : base.Text; } set { base.Text = value; } }
 		public bool IsVisible { get; set; }
 		public void AddItem(DropDownItem item) { Items.Add(item); }
 	}

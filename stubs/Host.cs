@@ -175,7 +175,7 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No control " + id + " on the current view");
 			SetValue(control, value);
 			Applet.VContext.SourceID = id;
-			Report(Applet.Post(control, value), "set");
+			Report(Applet.Post(control, control is CheckBox ? ValueOf(control) : value), "set");
 			(control as ValueControl)?.RaiseTextChanged();
 		}
 

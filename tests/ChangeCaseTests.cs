@@ -122,7 +122,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebContactLastName", "Builder");
 			Do("OnContactSelect");
 			Set("ddbContactType", "Contractor");
-			Set("ddbChangeType", "Add");
 			Do("OnChangeMultipleApplicants");
 
 			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
