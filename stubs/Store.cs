@@ -61,9 +61,50 @@ namespace Welririx.Core.Business
 			}
 		}
 
+		/// <summary>The store as each open transaction found it (the innermost last): its live rows with their values.</summary>
+		private static readonly Stack<Dictionary<DataRow, object[]>> Savepoints = new Stack<Dictionary<DataRow, object[]>>();
+
+		internal static void Begin()
+		{
+			Savepoints.Push(Data.Tables.Cast<DataTable>().SelectMany(t => t.Rows.Cast<DataRow>()).Where(r => r.RowState != DataRowState.Deleted).ToDictionary(r => r, r => r.ItemArray));
+		}
+
+		internal static void Commit()
+		{
+			if (Savepoints.Count > 0)
+				Savepoints.Pop();
+		}
+
+		/// <summary>Undoes what was written since the innermost transaction began: the rows added go, the rows
+		/// changed or deleted hold the values they had again.</summary>
+		internal static void RollBack()
+		{
+			if (Savepoints.Count == 0)
+				return;
+			Dictionary<DataRow, object[]> saved = Savepoints.Pop();
+			foreach (DataRow added in Data.Tables.Cast<DataTable>().SelectMany(t => t.Rows.Cast<DataRow>()).Where(r => r.RowState != DataRowState.Deleted && !saved.ContainsKey(r)).ToList())
+				added.Table.Rows.Remove(added);
+			foreach (KeyValuePair<DataRow, object[]> row in saved)
+			{
+				if (row.Key.RowState == DataRowState.Detached)
+				{
+					row.Key.Table.Rows.Add(row.Value);
+					continue;
+				}
+				if (row.Key.RowState == DataRowState.Deleted)
+					row.Key.RejectChanges();
+				for (int i = 0; i < row.Value.Length; i++)
+					if (!Equals(row.Key[i], row.Value[i]))
+						row.Key[i] = row.Value[i];
+				if (row.Key.RowState == DataRowState.Modified && row.Key.Table.Columns.Cast<DataColumn>().All(c => Equals(row.Key[c, DataRowVersion.Original], row.Key[c])))
+					row.Key.RejectChanges();
+			}
+		}
+
 		/// <summary>Loads the seed file anew: each element under the root is a row of the table it is named after.</summary>
 		public static void Reset()
 		{
+			Savepoints.Clear();
 			data = new DataSet("Store");
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(Store).Assembly.CodeBase).LocalPath), "data", "store.xml"));
@@ -349,10 +390,10 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
-		/// <summary>Records are written as they change: a transaction has nothing to hold back.</summary>
-		public Result BeginTransaction(string name = null) { return Result.Success; }
-		public Result CommitTransaction(string name = null) { return Result.Success; }
-		public Result RollBackTransaction(string name = null) { return Result.Success; }
+		/// <summary>Records are written as they change; a rollback undoes what was written since the transaction began.</summary>
+		public Result BeginTransaction(string name = null) { Store.Begin(); return Result.Success; }
+		public Result CommitTransaction(string name = null) { Store.Commit(); return Result.Success; }
+		public Result RollBackTransaction(string name = null) { Store.RollBack(); return Result.Success; }
 		public Result ClearAgencyChildren() { return Result.Success; }
 
 		/// <summary>Adds the record to the store with the next key.</summary>

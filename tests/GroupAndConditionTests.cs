@@ -59,6 +59,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ParentRefusedForOneOfTheCasesIsLinkedToNone()
+		{
+			Open("CaseGroupParentRelationshipApplet", new System.Collections.ArrayList { 2, 3 });
+			Set("ebAppNo", "CE2026-0002");
+			Do("OnParentChildSave");
+
+			Assert.Contains("validation message on ebAppNo: Cannot set the parent relationship with itself. (Application #CE2026-0002)", host.Output);
+			Assert.Empty(Store.Rows("ParentChildRelationship", "ParentCase", 3));
+		}
+
+		[Fact]
 		public void ApprovalNeedsAValidLiveSupervisor()
 		{
 			Open("CaseConditionApplet", 2, 2, "Update");
