@@ -46,27 +46,22 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void ParentOfSeveralCasesIsLinkedOrHasItsCommentsAppended()
 		{
-			Open("CaseGroupParentRelationshipApplet", new System.Collections.ArrayList { 3, 4 });
+			Open("CaseGroupParentRelationshipApplet", new System.Collections.ArrayList { 4, 3 });
 			Set("ebAppNo", "CE9999");
 			Do("OnParentChildSave");
 			Assert.Contains("validation message on ebAppNo: Application does not exist.", host.Output);
+
+			// refused for the second case: the link the first one got is rolled back
+			Set("ebAppNo", "CE2026-0002");
+			Do("OnParentChildSave");
+			Assert.Contains("validation message on ebAppNo: Cannot set the parent relationship with itself. (Application #CE2026-0002)", host.Output);
+			Assert.Empty(Store.Rows("ParentChildRelationship", "ParentCase", 3));
 
 			Set("ebAppNo", "CE2026-0001");
 			Set("ebComments", "Same street");
 			Do("OnParentChildSave");
 			Assert.Single(Store.Rows("ParentChildRelationship", "ChildCase", 3));
 			Assert.EndsWith("<BR><BR>Same street", (string)Store.Find("ParentChildRelationship", "ParentChildRelationshipsKey", 2)["Comments"]);
-		}
-
-		[Fact]
-		public void ParentRefusedForOneOfTheCasesIsLinkedToNone()
-		{
-			Open("CaseGroupParentRelationshipApplet", new System.Collections.ArrayList { 2, 3 });
-			Set("ebAppNo", "CE2026-0002");
-			Do("OnParentChildSave");
-
-			Assert.Contains("validation message on ebAppNo: Cannot set the parent relationship with itself. (Application #CE2026-0002)", host.Output);
-			Assert.Empty(Store.Rows("ParentChildRelationship", "ParentCase", 3));
 		}
 
 		[Fact]
