@@ -104,9 +104,11 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			if (source != null)
 				applet.VContext.SourceID = source;
-			VisualApplet target = applet.GetType().GetMethod(method) != null ? applet
-				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && c.GetType().GetMethod(method) != null) ?? applet;
+			VisualApplet target = Pressable(applet, method) ? applet
+				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method)) ?? applet;
+			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
 			object result = Invoke(target, method, args);
+			Posted(posted);
 			if (result is Result)
 				Report((Result)result, method);
 			Refresh(applet);
@@ -129,7 +131,8 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
-		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows).</summary>
+		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows);
+		/// else the deletion goes with the next button's post.</summary>
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
@@ -138,7 +141,16 @@ namespace Welririx.UI.Web
 				Report((Result)Invoke(Applet, grid.DeleteRule, new object[0]), grid.DeleteRule);
 			else if (Applet is InfoViewerApplet)
 				Report(((InfoViewerApplet)Applet).PostDeletedRows(grid.State), "DeleteGridRows");
+			if (grid.DeleteRule != null || Applet is InfoViewerApplet)
+				Posted(new[] { grid });
 			Refresh(Applet);
+		}
+
+		/// <summary>A post is done: the rows deleted in its grids went with it; the next post carries its own.</summary>
+		private static void Posted(IEnumerable<Grid> grids)
+		{
+			foreach (Grid grid in grids)
+				grid.State.DeletedKeys.Clear();
 		}
 
 		/// <summary>Closes an applet: returns to its parent and calls the callback (or the parent's method
@@ -151,13 +163,13 @@ namespace Welririx.UI.Web
 			{
 				applet.Page = applet.Windows.Pop();
 				Print("closed window, back to " + applet.Page.ID);
-				if (values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null)
+				if (values.Length > 0 && values[0] is string && Pressable(applet, (string)values[0]))
 					Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 				return Result.Success;
 			}
 			VisualApplet parent = applet.Parent;
 			// a modal applet closing to one of its own methods (the status box's check status) runs it as it goes
-			if (applet.Callback == null && values.Length > 0 && values[0] is string && applet.GetType().GetMethod((string)values[0]) != null && (parent == null || parent.GetType().GetMethod((string)values[0]) == null))
+			if (applet.Callback == null && values.Length > 0 && values[0] is string && Pressable(applet, (string)values[0]) && (parent == null || !Pressable(parent, (string)values[0])))
 				Report((Result)Invoke(applet, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 			applet.RunCleanUp();
 			Applets.Remove(applet);
@@ -166,7 +178,7 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			if (applet.Callback != null)
 				Report(applet.Callback(values), "callback");
-			else if (values.Length > 0 && values[0] is string && parent.GetType().GetMethod((string)values[0]) != null)
+			else if (values.Length > 0 && values[0] is string && Pressable(parent, (string)values[0]))
 				Report((Result)Invoke(parent, (string)values[0], values.Skip(1).ToArray()), (string)values[0]);
 			Refresh(parent);
 			return Result.Success;
@@ -180,7 +192,7 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No control " + id + " on the current view");
 			SetValue(control, value);
 			Applet.VContext.SourceID = id;
-			Report(Applet.Post(control, value), "set");
+			Report(Applet.Post(control, control is CheckBox ? ValueOf(control) : value), "set");
 			(control as ValueControl)?.RaiseTextChanged();
 		}
 
@@ -304,7 +316,7 @@ namespace Welririx.UI.Web
 		internal Result ContinueParent(VisualApplet child)
 		{
 			VisualApplet parent = child.Parent;
-			if (parent == null || parent.GetType().GetMethod("Continue") == null)
+			if (parent == null || !Pressable(parent, "Continue"))
 				return Result.Success;
 			parent.VContext.SourceID = parent.ChildDelegates.First(d => d.Applet == child).AppletID;
 			return Call(parent, "Continue", new object[0]);
@@ -453,11 +465,18 @@ namespace Welririx.UI.Web
 				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}
 
+		/// <summary>Whether the applet has a public method of that name that a user can press (a property's
+		/// accessor is none), of any overload.</summary>
+		private static bool Pressable(object target, string method)
+		{
+			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName);
+		}
+
 		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,
-		/// then the one with the fewest untyped parameters).</summary>
+		/// then the one with the fewest untyped parameters); a property's accessor is no such method.</summary>
 		private static object Invoke(object target, string method, object[] args)
 		{
-			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method)
+			foreach (MethodInfo m in new[] { false, true }.SelectMany(convert => target.GetType().GetMethods().Where(m => m.Name == method && !m.IsSpecialName)
 				.OrderBy(m => Depth(target.GetType(), m.DeclaringType)).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))).Select(m => new { m, convert })).Where(c => Fit(c.m.GetParameters(), args, c.convert) != null).Select(c => c.m).Take(1))
 			{
 				object[] fitted = Fit(m.GetParameters(), args, true);

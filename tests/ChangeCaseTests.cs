@@ -126,6 +126,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void NewPrimaryContactIsStoredOnceTheUserConfirms()
+		{
+			FromInfoViewer(3, "OnChangeContacts");
+			Do("OnAddContact");
+			Set("ebContactFirstName", "Dave");
+			Set("ebContactLastName", "Builder");
+			Do("OnContactSelect");
+			Set("PrimaryApplCheckBox", "True");
+			Do("OnCaseContactEditSave");
+			Do("OnPrimaryCheckYesClick");
+
+			Assert.Equal("4", Store.Rows("CaseContact", "Case", 3).Single(r => (string)r["IsPrimaryContact"] == "True")["Contact"]);
+		}
+
+		[Fact]
 		public void ContactAddedToSeveralCasesListsTheCasesThatFailed()
 		{
 			FromLookup("OnChangeContacts", "2", "4");
@@ -133,7 +148,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebContactLastName", "Builder");
 			Do("OnContactSelect");
 			Set("ddbContactType", "Contractor");
-			Set("ddbChangeType", "Add");
 			Do("OnChangeMultipleApplicants");
 
 			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
