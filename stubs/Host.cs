@@ -119,7 +119,7 @@ namespace Welririx.UI.Web
 		/// fills it itself) is shown again, with its content.</summary>
 		private bool ShowLoadedTab(VisualApplet applet, string method)
 		{
-			TabPage page = new[] { applet }.Concat(applet.ChildDelegates.Select(d => d.Applet)).Any(a => a != null && a.GetType().GetMethods().Any(m => m.Name == method)) ? null
+			TabPage page = new[] { applet }.Concat(applet.ChildDelegates.Select(d => d.Applet)).Any(a => a != null && Pressable(a, method)) ? null
 				: Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.Controls.Count > 0 && p.Parent is TabPane);
 			if (page == null)
 				return false;
@@ -218,8 +218,8 @@ namespace Welririx.UI.Web
 		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its rule.</summary>
 		private void LoadCurrentTabs(VisualApplet applet, IEnumerable<TabPane> panes)
 		{
-			foreach (TabPane pane in panes.Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
-				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
+			foreach (TabPane pane in panes.Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && Pressable(applet, p.Current.Method)).ToList())
+				Report((Result)Invoke(applet, pane.Current.Method, Pressable(applet, pane.Current.Method, 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
 		}
 
 		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>
@@ -466,10 +466,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Whether the applet has a public method of that name that a user can press (a property's
-		/// accessor is none), of any overload.</summary>
-		private static bool Pressable(object target, string method)
+		/// accessor is none), of any overload (or of that many parameters).</summary>
+		private static bool Pressable(object target, string method, int parameters = -1)
 		{
-			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName);
+			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName && (parameters < 0 || m.GetParameters().Length == parameters));
 		}
 
 		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,

@@ -1315,10 +1315,7 @@ namespace Welririx.CDR.CodeEnforcement
 								int nOldStrLen = strAccPath.LastIndexOf("/");
 								strAccPath = strAccPath.Remove(nOldStrLen, strAccPath.Length - nOldStrLen);
 
-								if (base.CurrentUser.HaveAccRight(strAccPath + "/Delete"))
-								{
-								}
-								else
+								if (!base.CurrentUser.HaveAccRight(strAccPath + "/Delete"))
 								{
 									base.SetValidationMessage(gs.ID, 
                                         "User does not have access to delete " + 
