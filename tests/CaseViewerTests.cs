@@ -73,6 +73,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.OpenApplet("CaseSupervisorOverrideApplet", null, null, new object[] { 4 });
 			Do("OnSupervisorOverrideSave");
 			Assert.Empty(Store.Rows("SupervisorApproval", "Case", 4));
+
+			host.OpenApplet("CaseChangeStatusStateApplet", null, null, new object[] { 4 });
+			Set("ebProcessStatus", "INTAKE");
+			Do("OnChangeStateStatusSave");
+			host.OpenApplet("CaseCheckApplicationStatusApplet", null, null, new object[] { true, 4 });
+			Assert.Equal(new[] { "INTAKE", "2", "Priority" }, new[] { Shown("ebProcessState"), (string)Store.Find("Case", "CaseKey", 4)["ProcessState"], (string)Grid("gRequiredStatus").Rows.Single().Cells["gcItemDescriptionRF"].Value });
 		}
 
 		[Fact]

@@ -211,9 +211,32 @@ namespace Welririx.CDR.CodeEnforcement
 				if (child.LoadByKey().IsSuccess)
 					kind("Open Case", child.CaseNumber + " " + child.CaseName, IsClosedStatus(child.CaseInfoStatus.Code, statusCodes), child.CaseKey, "", "");
 			}
-			if (CaseName.Trim().Length == 0)
-				table.Rows.Add("Required", "N", "Case name", "Required", "Required", 0, "", ProcessState.ProcessStateKey, "", "", "N", "Required", "", "N");
+			// the case's fields that its type's constraints require, at every milestone or at this one, and that are empty
+			ComponentCollection<Constraint> constraints = new ComponentCollection<Constraint>();
+			constraints.LoadWhere("CaseTypeKey", CaseType.CaseTypeKey);
+			foreach (Constraint c in constraints.Where(c => c.Setting == CDRConstraintsEnum.Required && (c.Milestone.ProcessStateKey <= 1 || c.Milestone.ProcessStateKey == ProcessState.ProcessStateKey)))
+			{
+				string field = EmptyField(c.ConstraintControlType);
+				if (field != null)
+					table.Rows.Add("Required", "N", field, "Required", "Required", 0, "", ProcessState.ProcessStateKey, "", "", "N", "Required", "", "N");
+			}
 			return Result.Success;
+		}
+
+		/// <summary>The name of the case's field that a constraint is on when that field is empty; null when it is filled or the constraint is on no field of the case.</summary>
+		private string EmptyField(CDRConstraintControlEnum control)
+		{
+			switch (control)
+			{
+				case CDRConstraintControlEnum.CaseInfoCaseName: return CaseName.Trim().Length == 0 ? "Case name" : null;
+				case CDRConstraintControlEnum.CaseInfoPriority: return string.IsNullOrEmpty(Priority.Code) ? "Priority" : null;
+				case CDRConstraintControlEnum.CaseInfoSource: return string.IsNullOrEmpty(Source.Code) ? "Source" : null;
+				case CDRConstraintControlEnum.CaseInfoResCode: return string.IsNullOrEmpty(ResolutionCode.Code) ? "Resolution code" : null;
+				case CDRConstraintControlEnum.CaseInfoCaseGroup: return string.IsNullOrEmpty(CaseGroup.Code) ? "Case group" : null;
+				case CDRConstraintControlEnum.CaseInfoComment: return Comments.Trim().Length == 0 ? "Comments" : null;
+				case CDRConstraintControlEnum.CaseInfoExpDate: return ExpireDateTime == DateTime.MinValue ? "Expire date" : null;
+				default: return null;
+			}
 		}
 
 		/// <summary>A case is done when its status is one of the codes given, else when the store marks its status closed.</summary>
