@@ -389,8 +389,17 @@ namespace Welririx.UI.Web.Controls
 			foreach (GridColumn column in bound)
 				table.Columns.Add(column.ID, typeof(object));
 			foreach (Welririx.Core.Business.Component item in (items ?? new object[0]).OfType<Welririx.Core.Business.Component>())
-				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => Welririx.Search.SearchApplet.ValueAt(item, (c.Bind.StartsWith(Bind + ".") ? c.Bind.Substring(Bind.Length + 1) : c.Bind).Split('.')) ?? DBNull.Value)).ToArray());
+				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => CellValue(item, c))).ToArray());
 			return table;
+		}
+
+		/// <summary>An item's value in a bound column; a Number column holds a code (an enum) as its number, a
+		/// smallint as the database keeps it.</summary>
+		private object CellValue(object item, GridColumn column)
+		{
+			string[] path = (column.Bind.StartsWith(Bind + ".") ? column.Bind.Substring(Bind.Length + 1) : column.Bind).Split('.');
+			object whole = Welririx.Search.SearchApplet.ValueAt(item, path, true);
+			return column.DataType == DataType.Number && whole is Enum ? Convert.ToInt16(whole) : Welririx.Search.SearchApplet.ValueAt(item, path) ?? DBNull.Value;
 		}
 		private readonly GridState state = new GridState();
 		public GridState State { get { state.ID = ID; return state; } }
