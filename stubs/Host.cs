@@ -132,10 +132,15 @@ namespace Welririx.UI.Web
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
 		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows);
-		/// else the deletion goes with the next button's post.</summary>
+		/// else the deletion goes with the next button's post. A row the grid doesn't show can't be deleted.</summary>
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
+			if (grid.State.Row(key) == null)
+			{
+				Print(gridId + " has no row " + key);
+				return;
+			}
 			grid.State.DeleteRow(key);
 			if (grid.DeleteRule != null)
 				Report((Result)Invoke(Applet, grid.DeleteRule, new object[0]), grid.DeleteRule);
