@@ -139,6 +139,8 @@ namespace Welririx.UI.Web.Controls
 		public string Moniker { get; set; }
 		public string AppletId { get; set; }
 		public string Method { get; set; }
+		/// <summary>The applet's method that the browser raises when the tab is shown (the tab's select event).</summary>
+		public string SelectRule { get; set; }
 
 		public TabPage() { }
 		public TabPage(string id) { ID = id; }

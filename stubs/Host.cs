@@ -220,11 +220,16 @@ namespace Welririx.UI.Web
 			LoadCurrentTabs(applet, Controls(applet.Page).OfType<TabPane>());
 		}
 
-		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its rule.</summary>
+		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its
+		/// rule, then raises the tab's select event where its markup names one.</summary>
 		private void LoadCurrentTabs(VisualApplet applet, IEnumerable<TabPane> panes)
 		{
 			foreach (TabPane pane in panes.Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && applet.GetType().GetMethod(p.Current.Method) != null).ToList())
+			{
 				Report((Result)Invoke(applet, pane.Current.Method, applet.GetType().GetMethods().Any(m => m.Name == pane.Current.Method && m.GetParameters().Length == 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
+				if (pane.Current.SelectRule != null)
+					Report((Result)Invoke(applet, pane.Current.SelectRule, new object[0]), pane.Current.SelectRule);
+			}
 		}
 
 		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>

@@ -5,9 +5,9 @@
   <wx:Button id="btnStartInfo" runat="server" />
 </wx:GroupBox>
 <wx:TabPane id="tpApplInfo" runat="server">
-  <wx:TabPage id="tpgSites" runat="server" Title="Sites" Method="Rule_swpSites" />
-  <wx:TabPage id="tpgContacts" runat="server" Title="Contacts" Method="Rule_swpContacts" />
-  <wx:TabPage id="tpgCaseInformation" runat="server" Title="Case Information" Method="Rule_swpCaseInformation" />
+  <wx:TabPage id="tpgSites" runat="server" Title="Sites" Method="Rule_swpSites" SelectRule="OnSelectSitesTab" />
+  <wx:TabPage id="tpgContacts" runat="server" Title="Contacts" Method="Rule_swpContacts" SelectRule="OnSelectContactsTab" />
+  <wx:TabPage id="tpgCaseInformation" runat="server" Title="Case Information" Method="Rule_swpCaseInformation" SelectRule="OnSelectCaseInformationTab" />
   <wx:TabPage id="tpgDetails" runat="server" Title="Details" Method="Rule_swpDetails" />
 </wx:TabPane>
 <wx:Button id="btnSave" runat="server" />
