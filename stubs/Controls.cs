@@ -369,10 +369,16 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Adds the column that holds each row's colours.</summary>
 		public void AddStyleColumn() { }
 
+		/// <summary>The rows, then the rows the user is adding (the editor row among them), marked "new".</summary>
 		public override string ToString()
 		{
-			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": "
-				+ string.Join("; ", r.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => (c.Column.Bind ?? c.Column.ID) + "=" + c.Value))));
+			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": " + Cells(r)))
+				+ string.Concat(AddedRows.Select(r => " | new: " + Cells(r)));
+		}
+
+		private static string Cells(GridRow row)
+		{
+			return string.Join("; ", row.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => (c.Column.Bind ?? c.Column.ID) + "=" + c.Value));
 		}
 	}
 
