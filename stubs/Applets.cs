@@ -474,10 +474,11 @@ namespace Welririx.UI.Web
 			return control == null ? Result.NoDataFound : SetControlValue(control.ID, value);
 		}
 
-		/// <summary>Sets an attribute (Visible, Enabled, Required, ReadOnly, ...) of a control.</summary>
+		/// <summary>Sets an attribute (Visible, Enabled, Required, ReadOnly, ...) of a control; a grid's frame
+		/// (ID_Outer, which the browser draws around it) is the grid's.</summary>
 		public Result SetControlAttribute(string id, string attribute, object value)
 		{
-			System.Web.UI.Control control = FindControl(id);
+			System.Web.UI.Control control = FindControl(id) ?? (id.EndsWith("_Outer") ? FindControl(id.Substring(0, id.Length - "_Outer".Length)) as Grid : null);
 			PropertyInfo property = control == null ? null : control.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, attribute, StringComparison.OrdinalIgnoreCase) && p.CanWrite);
 			if (property == null)
 				return Result.NoDataFound;
