@@ -153,6 +153,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("message box: Select Before Processing", host.Output);
 			Grid("gdCodeEnfocementCaseTypeSearchGrid").Select(new[] { "NUISANCE" });
 			Do("OnNextProcessToStartCase");
+			Assert.Equal("River Rd", Shown("ebStreetName"));
 			Set("ebContactFirstName", "Ann");
 			Set("ebContactLastName", "Owens");
 			Do("OnContactSelect");
