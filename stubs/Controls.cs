@@ -139,6 +139,8 @@ namespace Welririx.UI.Web.Controls
 		public string Moniker { get; set; }
 		public string AppletId { get; set; }
 		public string Method { get; set; }
+		/// <summary>The applet's method that the browser raises when the tab is shown (the tab's select event).</summary>
+		public string SelectRule { get; set; }
 
 		public TabPage() { }
 		public TabPage(string id) { ID = id; }
@@ -367,10 +369,16 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Adds the column that holds each row's colours.</summary>
 		public void AddStyleColumn() { }
 
+		/// <summary>The rows, then the rows the user is adding (the editor row among them), marked "new".</summary>
 		public override string ToString()
 		{
-			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": "
-				+ string.Join("; ", r.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => (c.Column.Bind ?? c.Column.ID) + "=" + c.Value))));
+			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": " + Cells(r)))
+				+ string.Concat(AddedRows.Select(r => " | new: " + Cells(r)));
+		}
+
+		private static string Cells(GridRow row)
+		{
+			return string.Join("; ", row.Cells.Where(c => c.Value != null && !(c.Value is DBNull)).Select(c => (c.Column.Bind ?? c.Column.ID) + "=" + c.Value));
 		}
 	}
 
@@ -389,8 +397,17 @@ namespace Welririx.UI.Web.Controls
 			foreach (GridColumn column in bound)
 				table.Columns.Add(column.ID, typeof(object));
 			foreach (Welririx.Core.Business.Component item in (items ?? new object[0]).OfType<Welririx.Core.Business.Component>())
-				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => Welririx.Search.SearchApplet.ValueAt(item, (c.Bind.StartsWith(Bind + ".") ? c.Bind.Substring(Bind.Length + 1) : c.Bind).Split('.')) ?? DBNull.Value)).ToArray());
+				table.Rows.Add(new[] { item.PrimaryKey }.Concat(bound.Select(c => CellValue(item, c))).ToArray());
 			return table;
+		}
+
+		/// <summary>An item's value in a bound column; a Number column holds a code (an enum) as its number, a
+		/// smallint as the database keeps it.</summary>
+		private object CellValue(object item, GridColumn column)
+		{
+			string[] path = (column.Bind.StartsWith(Bind + ".") ? column.Bind.Substring(Bind.Length + 1) : column.Bind).Split('.');
+			object whole = Welririx.Search.SearchApplet.ValueAt(item, path, true);
+			return column.DataType == DataType.Number && whole is Enum ? Convert.ToInt16(whole) : Welririx.Search.SearchApplet.ValueAt(item, path) ?? DBNull.Value;
 		}
 		private readonly GridState state = new GridState();
 		public GridState State { get { state.ID = ID; return state; } }

@@ -132,10 +132,15 @@ namespace Welririx.UI.Web
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
 		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows);
-		/// else the deletion goes with the next button's post.</summary>
+		/// else the deletion goes with the next button's post. A row the grid doesn't show can't be deleted.</summary>
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
+			if (grid.State.Row(key) == null)
+			{
+				Print(gridId + " has no row " + key);
+				return;
+			}
 			grid.State.DeleteRow(key);
 			if (grid.DeleteRule != null)
 				Report((Result)Invoke(Applet, grid.DeleteRule, new object[0]), grid.DeleteRule);
@@ -215,11 +220,16 @@ namespace Welririx.UI.Web
 			LoadCurrentTabs(applet, Controls(applet.Page).OfType<TabPane>());
 		}
 
-		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its rule.</summary>
+		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its
+		/// rule, then raises the tab's select event where its markup names one.</summary>
 		private void LoadCurrentTabs(VisualApplet applet, IEnumerable<TabPane> panes)
 		{
 			foreach (TabPane pane in panes.Where(p => p.Current != null && p.Current.Method != null && p.Current.Controls.Count == 0 && Pressable(applet, p.Current.Method)).ToList())
+			{
 				Report((Result)Invoke(applet, pane.Current.Method, Pressable(applet, pane.Current.Method, 0) ? new object[0] : new object[] { pane.Current.ID }), pane.Current.Method);
+				if (pane.Current.SelectRule != null)
+					Report((Result)Invoke(applet, pane.Current.SelectRule, new object[0]), pane.Current.SelectRule);
+			}
 		}
 
 		/// <summary>The page that holds a user-control view, in its form (a search's page is a CustomSearch).</summary>
