@@ -182,7 +182,7 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
-		/// <summary>Adds the case to the store: the next key, a case number, the initial milestone's status, and its contacts, sites and details.</summary>
+		/// <summary>Adds the case to the store: the next key, a case number, the initial milestone's status, and its contacts, sites, details and violated codes.</summary>
 		public Result AddCase()
 		{
 			if (CaseType.CaseTypeKey <= 1)
@@ -218,6 +218,11 @@ namespace Welririx.CDR.CodeEnforcement
 			{
 				detail.Case = this;
 				detail.AddCaseDetail();
+			}
+			foreach (ViolatedCode code in codeViolations)
+			{
+				code.Case = CaseKey;
+				code.Add();
 			}
 			return Result.Success;
 		}
