@@ -1,4 +1,4 @@
 <%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseGroupParentRelationship" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:EditBox id="ebAppNo" runat="server" Bind="ParentChildRelationship.ParentCase.CaseNumber" Required="true" />
-<wx:HTMLComments id="ebComments" runat="server" Bind="ParentChildRelationship.Comments" />
+<wx:HTMLComments id="HTMLComments1" runat="server" Bind="ParentChildRelationship.Comments" />
