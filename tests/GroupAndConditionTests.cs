@@ -41,9 +41,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebNumberToCreate", "2");
 			Set("APTypeEditBox", "ZONING");
 			host.Do("OnSelectCheckBox", new object[0], "cbApData");
+			host.Do("OnSelectCheckBox", new object[0], "cbCodeViolations");
 			Do("OnCreateApplicationGroup");
 
 			Assert.Equal(new[] { "3:Junk cars in yard", "3:Junk cars in yard" }, Store.Rows("Case", null, null).Skip(3).Select(r => r["CaseType"] + ":" + r["CaseName"]));
+			Assert.Equal(new[] { "2", "5", "6" }, Store.Rows("ViolatedCode", "ViolationCode", "PMC-302.8").Select(r => r["Case"].ToString()));
 		}
 
 		[Fact]
@@ -92,7 +94,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Empty(Store.Rows("ParentChildRelationship", "ParentCase", 3));
 
 			Set("ebAppNo", "CE2026-0001");
-			Set("ebComments", "Same street");
+			Set("HTMLComments1", "Same street");
 			Do("OnParentChildSave");
 			Assert.Single(Store.Rows("ParentChildRelationship", "ChildCase", 3));
 			Assert.EndsWith("<BR><BR>Same street", (string)Store.Find("ParentChildRelationship", "ParentChildRelationshipsKey", 2)["Comments"]);
@@ -104,13 +106,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Open("CaseConditionApplet", 2, 2, "Update");
 			Set("ebApproval", "APPROVED");
 			Do("OnConditionSave");
-			foreach (string[] login in new[] { new[] { "ceofficer", "x" }, new[] { "oldsup", "x" }, new[] { "jsuper", "wrong" }, new[] { "jsuper", "super1" } })
+			foreach (string[] login in new[] { new[] { "", "" }, new[] { "ceofficer", "x" }, new[] { "oldsup", "x" }, new[] { "jsuper", "wrong" }, new[] { "jsuper", "super1" } })
 			{
 				Set("ebUserName", login[0]);
 				Set("ebPassword", login[1]);
 				Do("OnConditionSuperSave");
 			}
 
+			Assert.Contains("validation message on ebUserName: A supervisor user name is required", host.Output);
 			Assert.Contains("validation message on ebUserName: This user name does not belong to a supervisor", host.Output);
 			Assert.Contains("validation message on ebUserName: This supervisor has expired", host.Output);
 			Assert.Contains("validation message on ebPassword: Invalid Password", host.Output);
@@ -159,6 +162,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Open("CaseDetailLogApplet", 2);
 
 			Assert.Equal("3", Grid("gDetailsLog").Rows.Single().Cells["NewValue"].Value);
+		}
+
+		[Fact]
+		public void TransactionsListThePaymentsOfTheCase()
+		{
+			Open("CaseViewTransactionApplet", 3);
+
+			Assert.Equal(new object[] { 2, 3 }, Keys("gFeeTransactions"));
 		}
 
 		[Fact]
