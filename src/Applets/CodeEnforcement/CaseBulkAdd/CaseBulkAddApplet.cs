@@ -228,7 +228,7 @@ namespace Welririx.CDR.CodeEnforcement
             foreach (int key in alKeys)
             {
                 IAssociatedProperty newProperty = (IAssociatedProperty)this.NewComponent("Welririx.CDR.CodeEnforcement.AssociatedProperty");
-                newProperty.AssociatedPropertyKey = apcNewProps.Count + 1;
+                newProperty.AssociatedPropertyKey = this.NextKey;
                 switch (pType)
                 {
                     case ApplicationSiteOption.Parcel:
