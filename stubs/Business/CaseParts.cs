@@ -214,9 +214,12 @@ namespace Welririx.CDR.CodeEnforcement
 		public ApplicationSiteOption Type { get; set; }
 		public bool isLinkedLocation { get; set; }
 		public ICase Case { get; set; } = new Case();
-		public IAddress Address { get; set; } = new Welririx.Property.Address();
-		public IParcel Parcel { get; set; } = new Parcel();
-		public IPropertyInformation Property { get; set; } = new PropertyInformation();
+		private IAddress address = new Welririx.Property.Address();
+		private IParcel parcel = new Parcel();
+		private IPropertyInformation property = new PropertyInformation();
+		public IAddress Address { get { return Loaded(address); } set { address = value; } }
+		public IParcel Parcel { get { return Loaded(parcel); } set { parcel = value; } }
+		public IPropertyInformation Property { get { return Loaded(property); } set { property = value; } }
 		public IAsset Asset { get; set; } = new Asset();
 		public IFloorDetail BuildingFloor { get; set; } = new FloorDetail();
 		public IRoomDetail BuildingRoom { get; set; } = new RoomDetail();
@@ -244,6 +247,18 @@ namespace Welririx.CDR.CodeEnforcement
 					default: return Address.AddressKey;
 				}
 			}
+		}
+
+		public AssociatedProperty() { AutoLoad = true; }
+
+		/// <summary>A site given by its key alone (a site picked on the map) is loaded when read, while AutoLoad is on.</summary>
+		private T Loaded<T>(T site)
+		{
+			Component component = site as Component;
+			int key = component == null ? 1 : Converter.CastToInt(component.PrimaryKey);
+			if (AutoLoad && key > 1 && (component.Row == null || Converter.CastToInt(component.Row[component.KeyColumn]) != key))
+				component.LoadByKey();
+			return site;
 		}
 
 		public Result AddAssociatedProperty() { return AddRecord(); }
