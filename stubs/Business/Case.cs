@@ -301,8 +301,8 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result FillPrimarySiteCurrentOwners() { return FillPrimarySiteCurrentOwners(ApplicationSiteOption.BlankValue, 1); }
 
 		/// <summary>The owners the replaced site (siteOption, key) brought leave the contacts; the current owners of
-		/// the case's primary site join them as property-owner contacts, its primary owner as the primary contact
-		/// where the case has none.</summary>
+		/// the case's primary site join them as property-owner contacts (unless one is its owner contact already), its
+		/// primary owner as the primary contact where the case has none.</summary>
 		public Result FillPrimarySiteCurrentOwners(ApplicationSiteOption siteOption, int key)
 		{
 			System.Collections.Generic.List<string> replaced = Store.Rows("SiteOwner", siteOption.ToString(), key).Select(r => r["Contact"] as string).ToList();
@@ -313,7 +313,7 @@ namespace Welririx.CDR.CodeEnforcement
 			int primary = 0;
 			owners.GetCurrentOwners(keys, Address.AddressKey > 1 ? Address.AddressKey : Parcel.ParcelKey > 1 ? Parcel.ParcelKey : Property.PropertyKey, ref primary);
 			foreach (int contact in keys)
-				if (!caseContacts.Any(c => c.IsAutoPopulated && c.Contact.ContactKey == contact))
+				if (!caseContacts.Any(c => (c.IsAutoPopulated || c.ContactType == CaseContactType.PropertyOwner) && c.Contact.ContactKey == contact))
 				{
 					CaseContact owner = new CaseContact { ContactType = CaseContactType.PropertyOwner, IsAutoPopulated = true,
 						IsPrimaryContact = contact == primary && !caseContacts.Any(c => c.IsPrimaryContact) };
