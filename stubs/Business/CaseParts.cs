@@ -249,14 +249,12 @@ namespace Welririx.CDR.CodeEnforcement
 			}
 		}
 
-		public AssociatedProperty() { AutoLoad = true; }
-
-		/// <summary>A site given by its key alone (a site picked on the map) is loaded when read, while AutoLoad is on.</summary>
+		/// <summary>A site given by its key alone (a location picked on the map) is loaded when read.</summary>
 		private T Loaded<T>(T site)
 		{
 			Component component = site as Component;
 			int key = component == null ? 1 : Converter.CastToInt(component.PrimaryKey);
-			if (AutoLoad && key > 1 && (component.Row == null || Converter.CastToInt(component.Row[component.KeyColumn]) != key))
+			if (key > 1 && (component.Row == null || Converter.CastToInt(component.Row[component.KeyColumn]) != key))
 				component.LoadByKey();
 			return site;
 		}
