@@ -461,11 +461,6 @@ namespace Welririx.CDR.CodeEnforcement
 						}
 					}
 				}
-				else if(oCondition.ApprovalCode.Code.Length > 0)
-				{
-					this.SetValidationMessage("ebUserName", "A supervisor user name is required");
-					bUpdate = false;
-				}
 				if ( objResult.IsSuccess ) 
 				{
 					if(bUpdate)
