@@ -161,10 +161,11 @@ namespace Welririx.Core.Data
 		}
 	}
 
-	/// <summary>A where-collection nested in another, joined to its neighbours by the concatinator.</summary>
-	public class IDOpNestCollection : DBOperative
+	/// <summary>A where-collection nested in another, joined to its neighbours by the concatinator; an operand
+	/// of the collection it sits in, as the callers read it (a foreach of IDOperative over a where-collection).</summary>
+	public class IDOpNestCollection : IDOperative
 	{
-		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator outer, Concatinator inner)
+		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator outer, Concatinator inner) : base(null, null)
 		{
 			Operatives = operatives;
 			Concatinator = outer;
@@ -235,11 +236,11 @@ namespace Welririx.Core.Data
 		{
 			foreach (DBOperative operative in operatives)
 			{
-				if (operative is IDOperative)
-					yield return ((IDOperative)operative).Path;
-				else if (operative is IDOpNestCollection)
+				if (operative is IDOpNestCollection)
 					foreach (string path in ((IDOpNestCollection)operative).Operatives.Paths())
 						yield return path;
+				else if (operative is IDOperative)
+					yield return ((IDOperative)operative).Path;
 			}
 		}
 		public DBOperative this[int index] { get { return operatives[index]; } }

@@ -138,7 +138,8 @@ namespace Welririx.Search
 			return typed;
 		}
 
-		/// <summary>One row a record: its key first, then a column for each bound grid column, named as the database names it.</summary>
+		/// <summary>One row a record: its key first, then a column for each bound grid column, named as the database names it;
+		/// a date that is not set is empty, as a NULL is.</summary>
 		private static DataTable ResultTable(string root, List<Component> found, Grid grid)
 		{
 			DataTable table = new DataTable(root);
@@ -150,7 +151,7 @@ namespace Welririx.Search
 			foreach (string bind in binds)
 				table.Columns.Add(table.Columns.Contains(GridState.DbName(bind)) ? GridState.Alias(bind) : GridState.DbName(bind), typeof(object));
 			foreach (Component component in found.GroupBy(c => Store.Format(c.PrimaryKey)).Select(g => g.First()))
-				table.Rows.Add(binds.Select(b => ValueAt(component, b.Split('.').Skip(1)) ?? DBNull.Value).ToArray());
+				table.Rows.Add(binds.Select(b => ValueAt(component, b.Split('.').Skip(1))).Select(v => v == null || DateTime.MinValue.Equals(v) ? DBNull.Value : v).ToArray());
 			return table;
 		}
 

@@ -170,6 +170,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void CasePopupWithoutExpiredCasesFindsTheCaseOfAParcel()
+		{
+			host.OpenApplet("CodeEnforcementPopupApplet", null, null, new object[] { true, false });
+
+			Search("ebParcel", "12-345");
+			Assert.Equal(new object[] { "CE2026-0001" }, Keys("gdSearch"));
+		}
+
+		[Fact]
 		public void PopupsListWhatIsInEffectForTheCaseType()
 		{
 			host.OpenApplet("CaseTypePopupApplet", null, null, new object[] { true });
