@@ -8,13 +8,19 @@
   <wx:EditBox id="EBPriority" runat="server" Bind="Case.Priority.Code" />
   <wx:EditBox id="EBResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
   <wx:EditBox id="EBSource" runat="server" Bind="Case.Source.Code" />
-  <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
-  <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" />
-  <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
-  <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
-  <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
-  <wx:DropDownBox id="ddbContactType" runat="server" />
-  <wx:CheckBox id="cbPrimaryOnly" runat="server" />
+  <wx:SearchRange id="srExpireDate" runat="server" Bind="Case.ExpireDateTime" />
+  <wx:GroupBox id="gbMilestoneStatus" runat="server">
+    <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+    <wx:DropDownBox id="ddbApplStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+    <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" />
+  </wx:GroupBox>
+  <wx:GroupBox id="gbAppEmp" runat="server">
+    <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
+    <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
+    <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
+    <wx:DropDownBox id="ddbContactType" runat="server" />
+    <wx:CheckBox id="cbPrimaryOnly" runat="server" />
+  </wx:GroupBox>
   <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
   <wx:EditBox id="ebParcelId" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
@@ -36,4 +42,7 @@
   <wx:GridColumn id="gridColumn5" runat="server" Bind="Case.CaseInfoStatus.Code" />
   <wx:GridColumn id="gridColumn6" runat="server" Bind="Case.ProcessState.Code" />
   <wx:GridColumn id="gridColumn7" runat="server" Bind="Case.CaseName" />
+  <wx:GridColumn id="gridColumn8" runat="server" Bind="Case.Priority.Code" />
+  <wx:GridColumn id="gridColumn9" runat="server" Bind="Case.CaseGroup.Code" />
+  <wx:GridColumn id="gridColumn10" runat="server" Bind="Case.ExpireDateTime" />
 </wx:Grid>

@@ -9,7 +9,12 @@
   <wx:EditBox id="ebProcessState" runat="server" Bind="Case.ProcessState.Code" />
   <wx:EditBox id="ebAPName" runat="server" Bind="Case.CaseName" />
   <wx:DropDownBox id="SearchCombo_DDBCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+  <wx:DropDownBox id="DDBCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+  <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
   <wx:DropDownBox id="ddbContactType" runat="server" />
+  <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
+  <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
+  <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
   <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
   <wx:EditBox id="ebParcel" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />

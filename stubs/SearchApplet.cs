@@ -125,14 +125,20 @@ namespace Welririx.Search
 			return path.Split('.')[0];
 		}
 
-		/// <summary>What the user typed into the bound search boxes: text contains, a drop-down or check box equals.</summary>
+		/// <summary>What the user typed into the bound search boxes: text contains, a drop-down or check box equals,
+		/// a range ("from..to", either end left open, or one value) holds the values from its start to its end.</summary>
 		private DBOperativeCollection BoundWheres(string root)
 		{
 			DBOperativeCollection typed = new DBOperativeCollection();
 			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Bind != null && c.Bind.StartsWith(root + ".")))
 			{
 				string text = (box.Text ?? "").Trim();
-				if (text.Length > 0 && text != "---")
+				string[] ends = text.Split(new[] { ".." }, StringSplitOptions.None);
+				if (box is SearchRange)
+					for (int end = 0; end < 2; end++)
+						if (ends[end * (ends.Length - 1)].Trim().Length > 0)
+							typed.Add(new IDOperativeByCommonID("", box.Bind, end == 0 ? ComparisonOperator.GTEqual : ComparisonOperator.LessEqual, ends[end * (ends.Length - 1)].Trim()));
+				if (text.Length > 0 && text != "---" && !(box is SearchRange))
 					typed.Add(new IDOperativeByCommonID("", box.Bind, box is DropDownBox || box is CheckBox ? ComparisonOperator.Equals : ComparisonOperator.Contains, text));
 			}
 			return typed;
