@@ -29,3 +29,17 @@
     <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:GroupBox id="gbInspections" runat="server">
+  <wx:Grid id="gInspections" runat="server" Bind="Case.Inspections" PrimaryColumn="CaseInspectionKey">
+    <wx:GridColumn id="gcCaseInspectionKey" runat="server" Bind="CaseInspectionKey" HideAlways="true" />
+    <wx:GridColumn id="gcInspectionDescription" runat="server" Bind="Description" />
+    <wx:GridColumn id="gcInspectionStatus" runat="server" Bind="Status.Code" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbPlanReviews" runat="server">
+  <wx:Grid id="gPlanReviews" runat="server" Bind="Case.Reviews" PrimaryColumn="ReviewKey">
+    <wx:GridColumn id="gcReviewKey" runat="server" Bind="ReviewKey" HideAlways="true" />
+    <wx:GridColumn id="gcReviewDescription" runat="server" Bind="Description" />
+    <wx:GridColumn id="gcReviewStatus" runat="server" Bind="Status.Code" />
+  </wx:Grid>
+</wx:GroupBox>
