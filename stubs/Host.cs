@@ -195,6 +195,11 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = Find(Applet.Page, id);
 			if (control == null)
 				throw new ArgumentException("No control " + id + " on the current view");
+			DropDownBox box = control as DropDownBox;
+			DropDownItem choice = box == null ? null : box.Items.FirstOrDefault(i => string.Equals(Converter.CastToString(i.Value), value, StringComparison.OrdinalIgnoreCase) || string.Equals(i.Text, value, StringComparison.OrdinalIgnoreCase));
+			if (box != null && box.Items.Count > 0 && !string.IsNullOrEmpty(value) && choice == null)
+				throw new ArgumentException(id + " offers no choice " + value + " (a browser posts only a choice the drop-down offers)");
+			value = choice != null && choice.Value != null ? Converter.CastToString(choice.Value) : value;
 			SetValue(control, value);
 			Applet.VContext.SourceID = id;
 			Report(Applet.Post(control, control is CheckBox ? ValueOf(control) : value), "set");
@@ -278,7 +283,8 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Reads the view's markup (views/NAME.ascx or .aspx beside the assembly), where there is one:
-		/// each control tag gives the control of that ID its bind path, or adds it; grid columns join their grid.</summary>
+		/// each control tag gives the control of that ID its bind path, or adds it; grid columns join their grid,
+		/// a drop-down's items its choices.</summary>
 		private static void ReadMarkup(System.Web.UI.Control view, string name)
 		{
 			string folder = Path.Combine(Path.GetDirectoryName(new Uri(Module.CodeBase).LocalPath), "views");
@@ -287,12 +293,14 @@ namespace Welririx.UI.Web
 				return;
 			Grid grid = null;
 			TabPane pane = null;
+			DropDownBox box = null;
 			foreach (System.Text.RegularExpressions.Match tag in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"<(/?)wx:(\w+)([^>]*)>"))
 			{
 				if (tag.Groups[1].Value == "/")
 				{
 					grid = tag.Groups[2].Value == "Grid" ? null : grid;
 					pane = tag.Groups[2].Value == "TabPane" ? null : pane;
+					box = tag.Groups[2].Value == "DropDownBox" ? null : box;
 					continue;
 				}
 				Dictionary<string, string> attributes = System.Text.RegularExpressions.Regex.Matches(tag.Groups[3].Value, "(\\w+)=\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>()
@@ -303,7 +311,10 @@ namespace Welririx.UI.Web
 				{
 					control = (System.Web.UI.Control)Activator.CreateInstance(Module.GetType("Welririx.UI.Web.Controls." + tag.Groups[2].Value) ?? typeof(ValueControl));
 					control.ID = id;
-					view.Controls.Add(control);
+					if (control is DropDownItem && box != null)
+						box.AddItem((DropDownItem)control);
+					else
+						view.Controls.Add(control);
 				}
 				foreach (KeyValuePair<string, string> attribute in attributes)
 				{
@@ -319,6 +330,8 @@ namespace Welririx.UI.Web
 					pane = (TabPane)control;
 				if (control is Grid && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
 					grid = (Grid)control;
+				if (control is DropDownBox && !tag.Groups[3].Value.TrimEnd().EndsWith("/"))
+					box = (DropDownBox)control;
 			}
 		}
 
