@@ -18,7 +18,7 @@
   <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
   <wx:EditBox id="ebParcel" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
-  <wx:EditBox id="ebGroupName" runat="server" />
+  <wx:EditBox id="ebGroupName" runat="server" Bind="Case.Application.GroupLinks.ApplicationGroup.ApplicationGroupName" />
   <wx:UserControlContainer id="uccAddress" runat="server" AppletMoniker="Welririx.Property.AddressSearchApplet" />
   <wx:AssetControl id="assetControl" runat="server" />
 </wx:GroupBox>
