@@ -18,10 +18,18 @@
     <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
     <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
     <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
-    <wx:DropDownBox id="ddbContactType" runat="server" />
+    <wx:DropDownBox id="ddbContactType" runat="server">
+      <wx:DropDownItem id="ddiNone" runat="server" Value="0" Text="None" />
+      <wx:DropDownItem id="ddiOwner" runat="server" Value="Owner" Text="Owner" />
+      <wx:DropDownItem id="ddiTenant" runat="server" Value="Tenant" Text="Tenant" />
+      <wx:DropDownItem id="ddiDeveloper" runat="server" Value="Developer" Text="Developer" />
+    </wx:DropDownBox>
     <wx:CheckBox id="cbPrimaryOnly" runat="server" />
   </wx:GroupBox>
-  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
+  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y">
+    <wx:DropDownItem id="ddiLinkedToo" runat="server" Value="Y" Text="Y" />
+    <wx:DropDownItem id="ddiNotLinked" runat="server" Value="N" Text="N" />
+  </wx:DropDownBox>
   <wx:EditBox id="ebParcelId" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
   <wx:EditBox id="ebGroupName" runat="server" Bind="Case.Application.GroupLinks.ApplicationGroup.ApplicationGroupName" />

@@ -11,11 +11,18 @@
   <wx:DropDownBox id="SearchCombo_DDBCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
   <wx:DropDownBox id="DDBCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
   <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
-  <wx:DropDownBox id="ddbContactType" runat="server" />
+  <wx:DropDownBox id="ddbContactType" runat="server">
+    <wx:DropDownItem id="ddiApplicant" runat="server" Value="Applicant" Text="Applicant" />
+    <wx:DropDownItem id="ddiComplainant" runat="server" Value="Complainant" Text="Complainant" />
+    <wx:DropDownItem id="ddiOwner" runat="server" Value="Owner" Text="Owner" />
+  </wx:DropDownBox>
   <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
   <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
   <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
-  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
+  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y">
+    <wx:DropDownItem id="ddiLinkedToo" runat="server" Value="Y" Text="Y" />
+    <wx:DropDownItem id="ddiNotLinked" runat="server" Value="N" Text="N" />
+  </wx:DropDownBox>
   <wx:EditBox id="ebParcel" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
   <wx:EditBox id="ebGroupName" runat="server" Bind="Case.Application.GroupLinks.ApplicationGroup.ApplicationGroupName" />
