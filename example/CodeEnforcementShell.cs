@@ -98,11 +98,16 @@ public static class CodeEnforcementShell
 	private static void RunGrid(Host host, string rest)
 	{
 		int dot = rest.IndexOf('.'), eq = rest.IndexOf('=');
-		GridState grid = ((Grid)Host.Find(host.Applet.Page, rest.Substring(0, dot))).State;
+		Grid found = Host.Find(host.Applet.Page, rest.Substring(0, dot)) as Grid;
+		if (found == null)
+			throw new ArgumentException("No grid " + rest.Substring(0, dot) + " on the current view");
+		GridState grid = found.State;
 		string action = rest.Substring(dot + 1, eq - dot - 1), value = rest.Substring(eq + 1);
 		switch (action)
 		{
 			case "select":
+				foreach (string key in value.Split(',').Where(k => k.Length > 0 && grid.Row(k) == null))
+					throw new ArgumentException(found.ID + " has no row " + key);
 				grid.Select(value.Split(','));
 				break;
 			case "delete":
