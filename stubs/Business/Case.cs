@@ -328,13 +328,17 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public Result CheckInDatabase() { return LoadByKey(); }
 
-		/// <summary>Removes the case from the store with its contacts, sites and details.</summary>
+		/// <summary>Removes the case from the store with its contacts, sites and details, and the records that
+		/// name it (its conditions, logs, violated codes, activities, its links to parent and child cases).</summary>
 		public Result DeleteCase()
 		{
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
 				return new Result(6012, ResultSeverity.Error, "The case is not in the database");
 			foreach (Component part in caseContacts.Cast<Component>().Concat(associatedProperties).Concat(details).ToList())
 				part.DeleteOwnRecord();
+			foreach (System.Data.DataRow row in new[] { "Condition.Case", "CaseEventLog.Case", "ViolatedCode.Case", "CaseActivity.Case", "ParentChildRelationship.ParentCase", "ParentChildRelationship.ChildCase" }
+				.SelectMany(naming => Store.Rows(naming.Split('.')[0], naming.Split('.')[1], CaseKey)).ToList())
+				row.Delete();
 			return DeleteRecord();
 		}
 
