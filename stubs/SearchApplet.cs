@@ -133,12 +133,15 @@ namespace Welririx.Search
 			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Bind != null && c.Bind.StartsWith(root + ".")))
 			{
 				string text = (box.Text ?? "").Trim();
-				string[] ends = text.Split(new[] { ".." }, StringSplitOptions.None);
+				string[] ends = text.Split(new[] { ".." }, StringSplitOptions.None).Select(e => e.Trim()).ToArray();
 				if (box is SearchRange)
-					for (int end = 0; end < 2; end++)
-						if (ends[end * (ends.Length - 1)].Trim().Length > 0)
-							typed.Add(new IDOperativeByCommonID("", box.Bind, end == 0 ? ComparisonOperator.GTEqual : ComparisonOperator.LessEqual, ends[end * (ends.Length - 1)].Trim()));
-				if (text.Length > 0 && text != "---" && !(box is SearchRange))
+				{
+					if (ends[0].Length > 0)
+						typed.Add(new IDOperativeByCommonID("", box.Bind, ComparisonOperator.GTEqual, ends[0]));
+					if (ends[ends.Length - 1].Length > 0)
+						typed.Add(new IDOperativeByCommonID("", box.Bind, ComparisonOperator.LessEqual, ends[ends.Length - 1]));
+				}
+				else if (text.Length > 0 && text != "---")
 					typed.Add(new IDOperativeByCommonID("", box.Bind, box is DropDownBox || box is CheckBox ? ComparisonOperator.Equals : ComparisonOperator.Contains, text));
 			}
 			return typed;
