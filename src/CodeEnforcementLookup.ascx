@@ -8,14 +8,28 @@
   <wx:EditBox id="EBPriority" runat="server" Bind="Case.Priority.Code" />
   <wx:EditBox id="EBResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
   <wx:EditBox id="EBSource" runat="server" Bind="Case.Source.Code" />
-  <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
-  <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" />
-  <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
-  <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
-  <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
-  <wx:DropDownBox id="ddbContactType" runat="server" />
-  <wx:CheckBox id="cbPrimaryOnly" runat="server" />
-  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y" />
+  <wx:SearchRange id="srExpireDate" runat="server" Bind="Case.ExpireDateTime" />
+  <wx:GroupBox id="gbMilestoneStatus" runat="server">
+    <wx:EditBox id="ebCaseStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+    <wx:DropDownBox id="ddbApplStatus" runat="server" Bind="Case.CaseInfoStatus.Code" />
+    <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" />
+  </wx:GroupBox>
+  <wx:GroupBox id="gbAppEmp" runat="server">
+    <wx:EditBox id="ebFirstName" runat="server" Bind="Case.CaseContacts.Contact.FirstName" />
+    <wx:EditBox id="ebLastName" runat="server" Bind="Case.CaseContacts.Contact.LastName" />
+    <wx:EditBox id="ebCapacityType" runat="server" Bind="Case.CaseContacts.Capacity.Code" />
+    <wx:DropDownBox id="ddbContactType" runat="server">
+      <wx:DropDownItem id="ddiNone" runat="server" Value="0" Text="None" />
+      <wx:DropDownItem id="ddiOwner" runat="server" Value="Owner" Text="Owner" />
+      <wx:DropDownItem id="ddiTenant" runat="server" Value="Tenant" Text="Tenant" />
+      <wx:DropDownItem id="ddiDeveloper" runat="server" Value="Developer" Text="Developer" />
+    </wx:DropDownBox>
+    <wx:CheckBox id="cbPrimaryOnly" runat="server" />
+  </wx:GroupBox>
+  <wx:DropDownBox id="ddbLocationType" runat="server" Text="Y">
+    <wx:DropDownItem id="ddiLinkedToo" runat="server" Value="Y" Text="Y" />
+    <wx:DropDownItem id="ddiNotLinked" runat="server" Value="N" Text="N" />
+  </wx:DropDownBox>
   <wx:EditBox id="ebParcelId" runat="server" />
   <wx:EditBox id="ebProperty" runat="server" />
   <wx:EditBox id="ebGroupName" runat="server" Bind="Case.Application.GroupLinks.ApplicationGroup.ApplicationGroupName" />
@@ -36,4 +50,7 @@
   <wx:GridColumn id="gridColumn5" runat="server" Bind="Case.CaseInfoStatus.Code" />
   <wx:GridColumn id="gridColumn6" runat="server" Bind="Case.ProcessState.Code" />
   <wx:GridColumn id="gridColumn7" runat="server" Bind="Case.CaseName" />
+  <wx:GridColumn id="gridColumn8" runat="server" Bind="Case.Priority.Code" />
+  <wx:GridColumn id="gridColumn9" runat="server" Bind="Case.CaseGroup.Code" />
+  <wx:GridColumn id="gridColumn10" runat="server" Bind="Case.ExpireDateTime" />
 </wx:Grid>

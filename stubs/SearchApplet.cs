@@ -125,20 +125,30 @@ namespace Welririx.Search
 			return path.Split('.')[0];
 		}
 
-		/// <summary>What the user typed into the bound search boxes: text contains, a drop-down or check box equals.</summary>
+		/// <summary>What the user typed into the bound search boxes: text contains, a drop-down or check box equals,
+		/// a range ("from..to", either end left open, or one value) holds the values from its start to its end.</summary>
 		private DBOperativeCollection BoundWheres(string root)
 		{
 			DBOperativeCollection typed = new DBOperativeCollection();
 			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Bind != null && c.Bind.StartsWith(root + ".")))
 			{
 				string text = (box.Text ?? "").Trim();
-				if (text.Length > 0 && text != "---")
+				string[] ends = text.Split(new[] { ".." }, StringSplitOptions.None).Select(e => e.Trim()).ToArray();
+				if (box is SearchRange)
+				{
+					if (ends[0].Length > 0)
+						typed.Add(new IDOperativeByCommonID("", box.Bind, ComparisonOperator.GTEqual, ends[0]));
+					if (ends[ends.Length - 1].Length > 0)
+						typed.Add(new IDOperativeByCommonID("", box.Bind, ComparisonOperator.LessEqual, ends[ends.Length - 1]));
+				}
+				else if (text.Length > 0 && text != "---")
 					typed.Add(new IDOperativeByCommonID("", box.Bind, box is DropDownBox || box is CheckBox ? ComparisonOperator.Equals : ComparisonOperator.Contains, text));
 			}
 			return typed;
 		}
 
-		/// <summary>One row a record: its key first, then a column for each bound grid column, named as the database names it.</summary>
+		/// <summary>One row a record: its key first, then a column for each bound grid column, named as the database names it;
+		/// a date that is not set is empty, as a NULL is.</summary>
 		private static DataTable ResultTable(string root, List<Component> found, Grid grid)
 		{
 			DataTable table = new DataTable(root);
@@ -150,7 +160,7 @@ namespace Welririx.Search
 			foreach (string bind in binds)
 				table.Columns.Add(table.Columns.Contains(GridState.DbName(bind)) ? GridState.Alias(bind) : GridState.DbName(bind), typeof(object));
 			foreach (Component component in found.GroupBy(c => Store.Format(c.PrimaryKey)).Select(g => g.First()))
-				table.Rows.Add(binds.Select(b => ValueAt(component, b.Split('.').Skip(1)) ?? DBNull.Value).ToArray());
+				table.Rows.Add(binds.Select(b => ValueAt(component, b.Split('.').Skip(1))).Select(v => v == null || DateTime.MinValue.Equals(v) ? DBNull.Value : v).ToArray());
 			return table;
 		}
 
