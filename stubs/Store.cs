@@ -193,24 +193,41 @@ namespace Welririx.Core.Business
 			else if (current is Component && !type.IsInstanceOfType(value))
 			{
 				int number;
-				((Component)current).PrimaryKey = value is string && !int.TryParse((string)value, out number) && ((string)value).Length > 0 ? value : Converter.CastToInt(value);
-				((Component)current).Load();
+				bool byCode = value is string && !int.TryParse((string)value, out number) && ((string)value).Length > 0;
+				((Component)current).PrimaryKey = byCode ? value : Converter.CastToInt(value);
+				if (byCode)
+					((Component)current).LoadByID();
+				else
+					((Component)current).LoadByKey();
 			}
 			else if (property.CanWrite)
 				property.SetValue(target, value == null || type.IsInstanceOfType(value) ? value
 					: type.IsEnum ? Enum.Parse(type, value.ToString(), true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
 		}
 
-		/// <summary>Copies a row's columns into the like-named properties of a component.</summary>
+		/// <summary>Copies a row's columns into the like-named properties of a component; a column the row
+		/// leaves empty empties its property (what the component held of another record goes).</summary>
 		internal static void Fill(object target, DataRow row)
 		{
 			Dictionary<string, PropertyInfo> properties = Properties(target);
+			object fresh = null;
 			foreach (DataColumn column in row.Table.Columns)
 			{
 				PropertyInfo property;
 				string text = row[column] as string;
-				if (text == null || !properties.TryGetValue(column.ColumnName, out property))
+				if (!properties.TryGetValue(column.ColumnName, out property))
 					continue;
+				if (text == null)
+				{
+					object current = property.GetValue(target);
+					if (current is IComponentCode)
+						((IComponentCode)current).Code = "";
+					else if (current is Component && !(current is IComponentCollection))
+						((Component)current).Clear();
+					else if (IsSimple(property.PropertyType) && property.CanWrite && column.ColumnName != ((Component)target).KeyColumn)
+						property.SetValue(target, property.GetValue(fresh = fresh ?? Activator.CreateInstance(target.GetType())));
+					continue;
+				}
 				if (IsSimple(property.PropertyType) ? property.CanWrite : property.GetValue(target) is IComponentCode || property.GetValue(target) is Component)
 					SetPath(target, column.ColumnName, text);
 			}

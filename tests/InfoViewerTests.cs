@@ -24,6 +24,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 			Do("InfoNextButtonClicked", 3, false);
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Assert.Equal("ZONING", Shown("ebCaseType"));
 			Do("InfoPreviousButtonClicked", 2, false);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 
