@@ -207,11 +207,6 @@ namespace Welririx.CDR.CodeEnforcement
 			Result res = Result.Success;
 			try
 			{
-				if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
-				{
-					res += SetParentChildGridTitles();
-				}
-
 				if (val != null)
 				{
 					if (val.ToString().Length > 0)
@@ -230,6 +225,11 @@ namespace Welririx.CDR.CodeEnforcement
 					if (res.IsSuccess)
 					{
 						res = base.InfoPreviousButtonClicked(val, windowClosed);
+
+						if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
+						{
+							res += SetParentChildGridTitles();
+						}
 
 						// resetting CaseType
 						res += SetAccessFromCaseType();
@@ -252,11 +252,6 @@ namespace Welririx.CDR.CodeEnforcement
 			Result res = Result.Success;
 			try
 			{
-				if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
-				{
-					res += SetParentChildGridTitles();
-				}
-
 				if (val != null)
 				{
 					if (val.ToString().Length > 0)
@@ -275,6 +270,11 @@ namespace Welririx.CDR.CodeEnforcement
 					if (res.IsSuccess)
 					{
 						res = base.InfoNextButtonClicked(val, windowClosed);
+
+						if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
+						{
+							res += SetParentChildGridTitles();
+						}
 
 						// resetting CaseType
 						res += SetAccessFromCaseType();
