@@ -22,6 +22,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(2);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
+			Assert.Equal(2, Grid("gContacts").Rows.Count);
 			Do("InfoNextButtonClicked", 3, false);
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
 			Assert.Equal("ZONING", Shown("ebCaseType"));
