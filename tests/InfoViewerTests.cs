@@ -99,6 +99,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void CreatedInspectionReloadsTheCaseWithoutAStatusMessage()
+		{
+			View(3);
+			Do("OnCreateInspection");
+			host.Close(host.Applet, new object[] { 3, null, true });
+
+			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Assert.DoesNotContain(host.Output, l => l.Contains("CodeEnforcementStatusApplet"));
+		}
+
+		[Fact]
 		public void ChangeContactsOpensWithTheViewerAsCaller()
 		{
 			View(2);

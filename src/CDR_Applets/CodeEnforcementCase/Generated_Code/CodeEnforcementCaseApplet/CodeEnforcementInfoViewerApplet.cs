@@ -1570,7 +1570,7 @@ namespace Welririx.CDR.CodeEnforcement
                     tcase.CaseKey = (int)keys[0];
                     ReloadApplication();
 
-                    if (keys.Length > 2)
+                    if (keys.Length > 9)
 						res = this.CallChildApplet("Welririx.CDR.CodeEnforcement.CodeEnforcementStatusApplet", null, keys[2], keys[3], keys[4], keys[5], keys[6], keys[7], keys[8], keys[9]);
 				}
 			}
