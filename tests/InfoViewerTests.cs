@@ -68,6 +68,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnAddDetail");
 			Grid("gdSearch").Select(new[] { "3" });
 			Do("OnSelect");
+			Assert.Equal("Vehicles on public road", Grid("gridCaseDetails").Rows.Last().Cells["gcDescription"].Value);
 			Do("Rule_swpCaseDetails", "tabPage1");
 
 			host.DeleteRow("gridCaseDetails", "3");

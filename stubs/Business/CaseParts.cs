@@ -410,7 +410,8 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseDetailType CaseDetailType { get; } = new CaseDetailType();
 		public string Value { get; set; } = "";
 
-		public Result AddCaseDetail() { return AddRecord(); }
+		/// <summary>Adds the detail; its type is read back with it (what the grid shows of it).</summary>
+		public Result AddCaseDetail() { Result result = AddRecord(); ((Component)CaseDetailType).LoadByKey(); return result; }
 
 		/// <summary>Writes the detail back, logging the change of its value.</summary>
 		public Result UpdateCaseDetail()
