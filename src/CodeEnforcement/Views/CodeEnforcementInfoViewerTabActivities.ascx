@@ -16,3 +16,27 @@
 <wx:Grid id="gInspections" runat="server" Bind="Case.Inspections">
   <wx:GridColumn id="gcDescription" runat="server" Bind="Description" />
 </wx:Grid>
+<wx:EditBox id="ebLocation" runat="server" Bind="Case.Location" ReadOnly="true" />
+<wx:EditBox id="ebState" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatusDesc" runat="server" Bind="Case.ProcessState.Description" ReadOnly="true" />
+<wx:EditBox id="ebAPExpires" runat="server" Bind="Case.ExpireDateTime" ReadOnly="true" />
+<wx:GroupBox id="gbContacts" runat="server">
+  <wx:Grid id="gContacts" runat="server" Bind="Case.CaseContacts" PrimaryColumn="CaseContactKey">
+    <wx:GridColumn id="CaseContactKey" runat="server" Bind="CaseContactKey" HideAlways="true" />
+    <wx:GridColumn id="gcContactCapacity" runat="server" Bind="ContactType" />
+    <wx:GridColumn id="gcContactCoName" runat="server" Bind="Contact.LastName" />
+    <wx:GridColumn id="gcPrimaryContact" runat="server" Bind="IsPrimaryContact" />
+    <wx:GridColumn id="gcContactEffective" runat="server" Bind="EffectiveDate" />
+    <wx:GridColumn id="gcContactExpire" runat="server" Bind="ExpireDate" />
+    <wx:GridColumn id="gcContactComments" runat="server" Bind="Comments" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbLog" runat="server">
+  <wx:Grid id="gEventLog" runat="server" Bind="Case.EventLogs" PrimaryColumn="CaseEventLogKey">
+    <wx:GridColumn id="gcApplicationLogKey" runat="server" Bind="CaseEventLogKey" HideAlways="true" />
+    <wx:GridColumn id="gcLogType" runat="server" Bind="EventType.Code" />
+    <wx:GridColumn id="gcLogDate" runat="server" Bind="EventDateTime" />
+    <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
+  </wx:Grid>
+</wx:GroupBox>

@@ -11,3 +11,41 @@
     <wx:GridColumn id="gcContactComments" runat="server" Bind="Comments" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:EditBox id="ebLocation" runat="server" Bind="Case.Location" ReadOnly="true" />
+<wx:EditBox id="ebState" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatusDesc" runat="server" Bind="Case.ProcessState.Description" ReadOnly="true" />
+<wx:EditBox id="ebAPExpires" runat="server" Bind="Case.ExpireDateTime" ReadOnly="true" />
+<wx:GroupBox id="gbConditions" runat="server">
+  <wx:Grid id="gConditions" runat="server" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey">
+    <wx:GridColumn id="CaseConditionKey" runat="server" Bind="CaseConditionKey" HideAlways="true" />
+    <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
+    <wx:GridColumn id="gcApproval" runat="server" Bind="ApprovalCode.Code" />
+    <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
+    <wx:GridColumn id="gcApprovedDate" runat="server" Bind="ApprovedDateTime" />
+    <wx:GridColumn id="gcApprovedBy" runat="server" Bind="ApprovedBy.EmployeeID" />
+    <wx:GridColumn id="gcAppliedBy" runat="server" Bind="AppliedBy.EmployeeID" />
+    <wx:GridColumn id="gcAppliedDate" runat="server" Bind="AppliedDateTime" />
+    <wx:GridColumn id="gcSupervisorRequired" runat="server" Bind="IsSupervisorRequired" />
+    <wx:GridColumn id="gcAssignedTo" runat="server" Bind="AssignedTo.EmployeeID" />
+    <wx:GridColumn id="gcConditionTypeKey" runat="server" Bind="ConditionType.CaseConditionTypeKey" HideAlways="true" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbInspections" runat="server">
+  <wx:Grid id="gInspections" runat="server" Bind="Case.Inspections">
+    <wx:GridColumn id="gcDescription" runat="server" Bind="Description" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbPlanReviews" runat="server">
+  <wx:Grid id="gPlanReviews" runat="server" Bind="Case.Reviews">
+    <wx:GridColumn id="gcReviewDescription" runat="server" Bind="Description" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbLog" runat="server">
+  <wx:Grid id="gEventLog" runat="server" Bind="Case.EventLogs" PrimaryColumn="CaseEventLogKey">
+    <wx:GridColumn id="gcApplicationLogKey" runat="server" Bind="CaseEventLogKey" HideAlways="true" />
+    <wx:GridColumn id="gcLogType" runat="server" Bind="EventType.Code" />
+    <wx:GridColumn id="gcLogDate" runat="server" Bind="EventDateTime" />
+    <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
+  </wx:Grid>
+</wx:GroupBox>
