@@ -36,3 +36,13 @@
     <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:GroupBox id="gbInspections" runat="server">
+  <wx:Grid id="gInspections" runat="server" Bind="Case.Inspections">
+    <wx:GridColumn id="gcDescription" runat="server" Bind="Description" />
+  </wx:Grid>
+</wx:GroupBox>
+<wx:GroupBox id="gbPlanReviews" runat="server">
+  <wx:Grid id="gPlanReviews" runat="server" Bind="Case.Reviews">
+    <wx:GridColumn id="gcReviewDescription" runat="server" Bind="Description" />
+  </wx:Grid>
+</wx:GroupBox>
