@@ -22,8 +22,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(2);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
+			Assert.Equal(2, Grid("gContacts").Rows.Count);
 			Do("InfoNextButtonClicked", 3, false);
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Assert.Equal("ZONING", Shown("ebCaseType"));
 			Do("InfoPreviousButtonClicked", 2, false);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 
@@ -66,6 +68,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnAddDetail");
 			Grid("gdSearch").Select(new[] { "3" });
 			Do("OnSelect");
+			Assert.Equal("Vehicles on public road", Grid("gridCaseDetails").Rows.Last().Cells["gcDescription"].Value);
 			Do("Rule_swpCaseDetails", "tabPage1");
 
 			host.DeleteRow("gridCaseDetails", "3");
@@ -94,6 +97,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.Close(host.Applet, new object[] { "Close" });
 			Do("OnCasePayFee");
 			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseFeePayApplet (not in this build)(3)", host.Output);
+		}
+
+		[Fact]
+		public void CreatedInspectionReloadsTheCaseWithoutAStatusMessage()
+		{
+			View(3);
+			Do("OnCreateInspection");
+			host.Close(host.Applet, new object[] { 3, null, true });
+
+			Assert.Equal("Shed without permit", Shown("ebCaseName"));
+			Assert.DoesNotContain(host.Output, l => l.Contains("CodeEnforcementStatusApplet"));
 		}
 
 		[Fact]

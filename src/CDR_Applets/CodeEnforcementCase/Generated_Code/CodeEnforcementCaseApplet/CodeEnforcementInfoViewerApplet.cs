@@ -207,11 +207,6 @@ namespace Welririx.CDR.CodeEnforcement
 			Result res = Result.Success;
 			try
 			{
-				if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
-				{
-					res += SetParentChildGridTitles();
-				}
-
 				if (val != null)
 				{
 					if (val.ToString().Length > 0)
@@ -230,6 +225,11 @@ namespace Welririx.CDR.CodeEnforcement
 					if (res.IsSuccess)
 					{
 						res = base.InfoPreviousButtonClicked(val, windowClosed);
+
+						if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
+						{
+							res += SetParentChildGridTitles();
+						}
 
 						// resetting CaseType
 						res += SetAccessFromCaseType();
@@ -252,11 +252,6 @@ namespace Welririx.CDR.CodeEnforcement
 			Result res = Result.Success;
 			try
 			{
-				if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
-				{
-					res += SetParentChildGridTitles();
-				}
-
 				if (val != null)
 				{
 					if (val.ToString().Length > 0)
@@ -275,6 +270,11 @@ namespace Welririx.CDR.CodeEnforcement
 					if (res.IsSuccess)
 					{
 						res = base.InfoNextButtonClicked(val, windowClosed);
+
+						if (GetStateValue(m_OnParentTab) != null && (bool)GetStateValue(m_OnParentTab) == true)
+						{
+							res += SetParentChildGridTitles();
+						}
 
 						// resetting CaseType
 						res += SetAccessFromCaseType();
@@ -1570,7 +1570,7 @@ namespace Welririx.CDR.CodeEnforcement
                     tcase.CaseKey = (int)keys[0];
                     ReloadApplication();
 
-                    if (keys.Length > 2)
+                    if (keys.Length > 9)
 						res = this.CallChildApplet("Welririx.CDR.CodeEnforcement.CodeEnforcementStatusApplet", null, keys[2], keys[3], keys[4], keys[5], keys[6], keys[7], keys[8], keys[9]);
 				}
 			}
