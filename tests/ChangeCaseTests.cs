@@ -60,9 +60,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("validation message on ebCaseStatus: Invalid Status Code", host.Output);
 
 			Set("ebCaseStatus", "CLOSED");
+			Set("HTMLStatusLogComments", "Permit granted");
 			Do("OnChangeStateStatusSave");
 			Assert.Equal("CLOSED", Store.Find("Case", "CaseKey", 3)["CaseInfoStatus"]);
-			Assert.Single(Store.Rows("StatusLog", "Case", 3), r => (string)r["Status"] == "CLOSED");
+			Assert.Single(Store.Rows("StatusLog", "Case", 3), r => (string)r["Status"] == "CLOSED" && (string)r["Comments"] == "Permit granted");
 			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
 		}
 
@@ -82,6 +83,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void ATypedMilestoneIsFoundByItsCode()
 		{
 			FromInfoViewer(2, "OnChangeStatusState");
+			Set("ebProcessStatus", "FOO");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("3", Store.Find("Case", "CaseKey", 2)["ProcessState"]);
 			Set("ebProcessStatus", "HEARING");
 			Do("OnChangeStateStatusSave");
 			Assert.Equal("4", Store.Find("Case", "CaseKey", 2)["ProcessState"]);

@@ -283,7 +283,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			if (CaseInfoStatus.Code.Length > 0 && !IsStatusOfType(CaseInfoStatus.Code, CaseType.CaseTypeKey))
 				return new Result(6141, ResultSeverity.Error, "Status " + CaseInfoStatus.Code + " is not a status of case type " + CaseType.CaseType);
-			if (ProcessState.ProcessStateKey > 1 && !IsCurrentMilestoneValid())
+			if ((ProcessState.ProcessStateKey > 1 || ProcessState.Code.Trim().Length > 0) && !IsCurrentMilestoneValid())
 				return new Result(6142, ResultSeverity.Error, "Milestone " + ProcessState.Code + " is not a milestone of case type " + CaseType.CaseType);
 			Result result = UpdateCase();
 			return result.IsSuccess ? result + ((StatusLog)log).Record(this) : result;
