@@ -369,11 +369,12 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Adds the column that holds each row's colours.</summary>
 		public void AddStyleColumn() { }
 
-		/// <summary>The rows, then the rows the user is adding (the editor row among them), marked "new".</summary>
+		/// <summary>The rows, then the rows the user is adding (the editor row among them), marked "new", then the detail rows of the sub-grid.</summary>
 		public override string ToString()
 		{
 			return Rows.Count + " rows" + string.Concat(Rows.Select(r => " | " + r.Key + (SelectedKeys.Any(k => Same(k, r.Key)) ? "*" : "") + ": " + Cells(r)))
-				+ string.Concat(AddedRows.Select(r => " | new: " + Cells(r)));
+				+ string.Concat(AddedRows.Select(r => " | new: " + Cells(r)))
+				+ (SubDataSource == null ? "" : string.Concat(SubDataSource.Rows.Cast<DataRow>().Select(r => " | detail: " + string.Join("; ", SubDataSource.Columns.Cast<DataColumn>().Where(c => r[c].ToString().Length > 0).Select(c => c.ColumnName + "=" + r[c])))));
 		}
 
 		private static string Cells(GridRow row)
