@@ -969,9 +969,9 @@ namespace Welririx.CDR.CodeEnforcement
                                 oCols.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.ConstraintControlType", ComparisonOperator.Equal, CDRConstraintControlEnum.CaseContactType));
                                 oCols.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.Milestone.ProcessStateKey", ComparisonOperator.Equal, oCase.ProcessState.ProcessStateKey));
                                 result = oConstraint.Load(oCols);
-                                if (result.IsSuccess && !result.IsNoDataFound)
+                                if (result.IsSuccess)
                                 {
-                                    if ((oConstraint.Setting != CDRConstraintsEnum.Mandatory) && (oConstraint.Setting != CDRConstraintsEnum.Optional) && (oConstraint.Setting != CDRConstraintsEnum.Display))
+                                    if (!result.IsNoDataFound && (oConstraint.Setting != CDRConstraintsEnum.Mandatory) && (oConstraint.Setting != CDRConstraintsEnum.Optional) && (oConstraint.Setting != CDRConstraintsEnum.Display))
                                     {
                                         OpenMessageBox("User has restricted constraint to Change Contact.");
                                     }
