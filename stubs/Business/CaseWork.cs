@@ -256,9 +256,10 @@ namespace Welririx.CDR.CodeEnforcement
 					return new Result(6012, ResultSeverity.Error, "The case is not in the database");
 			}
 			Result result = UpdateRecord();
-			// with its collections: the associated sites added since the load are stored, the others updated
+			// with its collections: the associated sites added since the load are stored, the others updated, and
+			// the sites linked to its primary site (FillLinkedProperties) that are not associated already, as linked locations
 			if (ProcessCollectionsRecursively)
-				foreach (AssociatedProperty site in associatedProperties)
+				foreach (AssociatedProperty site in associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList())
 				{
 					site.Case = this;
 					result += site.IsLoaded ? site.Update() : site.AddAssociatedProperty();

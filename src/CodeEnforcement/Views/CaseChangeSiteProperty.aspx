@@ -8,4 +8,9 @@
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Parcel.ParcelID" />
   <wx:GridColumn id="gcAssocProperty" runat="server" Bind="Property.PropertyID" />
 </wx:Grid>
-<wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites" PrimaryColumn="AssociatedPropertyKey" />
+<wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites" PrimaryColumn="AssociatedPropertyKey">
+  <wx:GridColumn id="gcLinkType" runat="server" Bind="Type" />
+  <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Address.StreetName" />
+  <wx:GridColumn id="gcLinkParcel" runat="server" Bind="Parcel.ParcelID" />
+  <wx:GridColumn id="gcLinkProperty" runat="server" Bind="Property.PropertyID" />
+</wx:Grid>
