@@ -549,11 +549,16 @@ namespace Welririx.CDR
 			return CallChildApplet(typeof(Welririx.Search.SystemPopupSearchApplet).FullName, callback, moniker, fieldPath);
 		}
 
-		/// <summary>The search popup closed: the field it searched is no longer pending.</summary>
+		/// <summary>The search popup closed: the picked record's value of the field it searched goes into that
+		/// field (a record the field names is loaded), and the field is no longer pending.</summary>
 		public Result SystemPopupClosed(params object[] values)
 		{
+			string field = GetStateValue("SystemPopupField") as string;
 			ClearStateValue("SystemPopupField");
-			return Result.Success;
+			GridState picked = values != null && values.Length > 0 ? values[0] as GridState : null;
+			GridState.GridRow row = picked == null || field == null ? null : picked.SelectedRows.FirstOrDefault();
+			GridState.GridCell cell = row == null ? null : row.Cells.FirstOrDefault(c => c.Column.Bind == field);
+			return cell == null ? Result.Success : SetComponentProperty(field, cell.Value);
 		}
 	}
 }
