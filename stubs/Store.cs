@@ -351,6 +351,12 @@ namespace Welririx.Core.Business
 		protected virtual void OnLoaded() { }
 
 		public virtual Result LoadByKey() { return LoadBy(KeyColumn); }
+		/// <summary>A loaded record given another key (a site's parcel changed to another parcel) holds that record's values.</summary>
+		protected void Reload(int key)
+		{
+			if (Row != null && Row.RowState != DataRowState.Deleted && Row.RowState != DataRowState.Detached && key > 1 && Converter.CastToInt(Row[KeyColumn]) != key)
+				LoadByKey();
+		}
 		public virtual Result LoadByID() { return LoadBy(IDColumn); }
 		/// <summary>Loads by key when the key is set, else by ID (a case type by its code).</summary>
 		public virtual Result Load() { return Converter.CastToInt(PrimaryKey) > 1 || IDColumn == KeyColumn ? LoadByKey() : LoadByID(); }

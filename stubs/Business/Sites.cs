@@ -15,7 +15,9 @@ namespace Welririx.Property
 
 	public class Address : Component, IAddress
 	{
-		public int AddressKey { get; set; } = 1;
+		private int addressKey = 1;
+		/// <summary>The key; a loaded address given another key loads that record (a site changed to another address).</summary>
+		public int AddressKey { get { return addressKey; } set { addressKey = value; Reload(value); } }
 		public string StreetNumber { get; set; } = "";
 		public string StreetName { get; set; } = "";
 		public string City { get; set; } = "";
@@ -42,7 +44,9 @@ namespace Welririx.Property
 
 	public class Parcel : Component, IParcel
 	{
-		public int ParcelKey { get; set; } = 1;
+		private int parcelKey = 1;
+		/// <summary>The key; a loaded parcel given another key loads that record.</summary>
+		public int ParcelKey { get { return parcelKey; } set { parcelKey = value; Reload(value); } }
 		public string ParcelID { get; set; } = "";
 		protected internal override string IDColumn { get { return "ParcelID"; } }
 
@@ -152,7 +156,9 @@ namespace Welririx.Property
 
 	public class PropertyInformation : Component, IPropertyInformation
 	{
-		public int PropertyKey { get; set; } = 1;
+		private int propertyKey = 1;
+		/// <summary>The key; a loaded property given another key loads that record.</summary>
+		public int PropertyKey { get { return propertyKey; } set { propertyKey = value; Reload(value); } }
 		public string PropertyID { get; set; } = "";
 		protected internal override string KeyColumn { get { return "PropertyKey"; } }
 		protected internal override string IDColumn { get { return "PropertyID"; } }
