@@ -513,6 +513,11 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.ID + " must have " + control.MinLength + " to " + (control.MaxLength > 0 ? control.MaxLength.ToString() : "any number of") + " characters");
 				valid = false;
 			}
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.DataType == DataType.Number && (c.Text ?? "").Trim().Length > 0 && !decimal.TryParse(c.Text, out _)))
+			{
+				SetValidationMessage(control.ID, control.Text + " is not a number");
+				valid = false;
+			}
 			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && (c.Text ?? "").Trim().Length > 0 && !NamesRecord(c.Bind)))
 			{
 				SetValidationMessage(control.ID, control.Text + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());
