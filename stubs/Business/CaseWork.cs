@@ -256,9 +256,10 @@ namespace Welririx.CDR.CodeEnforcement
 					return new Result(6012, ResultSeverity.Error, "The case is not in the database");
 			}
 			Result result = UpdateRecord();
-			// with its collections: the associated sites added since the load are stored, the others updated
+			// with its collections: the associated sites added since the load are stored, the others updated, and
+			// the sites linked to its primary site (FillLinkedProperties) that are not associated already, as linked locations
 			if (ProcessCollectionsRecursively)
-				foreach (AssociatedProperty site in associatedProperties)
+				foreach (AssociatedProperty site in associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList())
 				{
 					site.Case = this;
 					result += site.IsLoaded ? site.Update() : site.AddAssociatedProperty();
@@ -283,7 +284,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			if (CaseInfoStatus.Code.Length > 0 && !IsStatusOfType(CaseInfoStatus.Code, CaseType.CaseTypeKey))
 				return new Result(6141, ResultSeverity.Error, "Status " + CaseInfoStatus.Code + " is not a status of case type " + CaseType.CaseType);
-			if (ProcessState.ProcessStateKey > 1 && !IsCurrentMilestoneValid())
+			if ((ProcessState.ProcessStateKey > 1 || ProcessState.Code.Trim().Length > 0) && !IsCurrentMilestoneValid())
 				return new Result(6142, ResultSeverity.Error, "Milestone " + ProcessState.Code + " is not a milestone of case type " + CaseType.CaseType);
 			Result result = UpdateCase();
 			return result.IsSuccess ? result + ((StatusLog)log).Record(this) : result;
