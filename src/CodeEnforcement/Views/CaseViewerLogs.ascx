@@ -8,3 +8,40 @@
     <wx:GridColumn id="gcLogComments" runat="server" Bind="Comments" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:EditBox id="ebLocation" runat="server" Bind="Case.Location" ReadOnly="true" />
+<wx:EditBox id="ebState" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
+<wx:EditBox id="ebProcessStatusDesc" runat="server" Bind="Case.ProcessState.Description" ReadOnly="true" />
+<wx:EditBox id="ebAPExpires" runat="server" Bind="Case.ExpireDateTime" ReadOnly="true" />
+<wx:Grid id="gReviews" runat="server" Bind="Case.Reviews">
+  <wx:GridColumn id="gcReviewKey" runat="server" Bind="ReviewKey" HideAlways="true" />
+  <wx:GridColumn id="gcReviewDescription" runat="server" Bind="Description" />
+  <wx:GridColumn id="gcReviewStatus" runat="server" Bind="Status.Code" />
+</wx:Grid>
+<wx:Grid id="gInspections" runat="server" Bind="Case.Inspections">
+  <wx:GridColumn id="gcCaseInspectionKey" runat="server" Bind="CaseInspectionKey" HideAlways="true" />
+  <wx:GridColumn id="gcInspectionDescription" runat="server" Bind="Description" />
+  <wx:GridColumn id="gcInspectionStatus" runat="server" Bind="Status.Code" />
+</wx:Grid>
+<wx:Grid id="gContacts" runat="server" Bind="Case.CaseContacts" PrimaryColumn="CaseContactKey">
+  <wx:GridColumn id="CaseContactKey" runat="server" Bind="CaseContactKey" HideAlways="true" />
+  <wx:GridColumn id="gcContactCapacity" runat="server" Bind="ContactType" />
+  <wx:GridColumn id="gcContactCoName" runat="server" Bind="Contact.LastName" />
+  <wx:GridColumn id="gcPrimaryContact" runat="server" Bind="IsPrimaryContact" />
+  <wx:GridColumn id="gcContactEffective" runat="server" Bind="EffectiveDate" />
+  <wx:GridColumn id="gcContactExpire" runat="server" Bind="ExpireDate" />
+  <wx:GridColumn id="gcContactComments" runat="server" Bind="Comments" />
+</wx:Grid>
+<wx:Grid id="gConditions" runat="server" DeleteRule="OnConditionDelete" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey">
+  <wx:GridColumn id="CaseConditionKey" runat="server" Bind="CaseConditionKey" HideAlways="true" />
+  <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
+  <wx:GridColumn id="gcApproval" runat="server" Bind="ApprovalCode.Code" />
+  <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
+  <wx:GridColumn id="gcApprovedDate" runat="server" Bind="ApprovedDateTime" />
+  <wx:GridColumn id="gcApprovedBy" runat="server" Bind="ApprovedBy.EmployeeID" />
+  <wx:GridColumn id="gcAppliedBy" runat="server" Bind="AppliedBy.EmployeeID" />
+  <wx:GridColumn id="gcAppliedDate" runat="server" Bind="AppliedDateTime" />
+  <wx:GridColumn id="gcSupervisorRequired" runat="server" Bind="IsSupervisorRequired" />
+  <wx:GridColumn id="gcAssignedTo" runat="server" Bind="AssignedTo.EmployeeID" />
+  <wx:GridColumn id="gcConditionTypeKey" runat="server" Bind="ConditionType.ConditionTypeKey" HideAlways="true" />
+</wx:Grid>
