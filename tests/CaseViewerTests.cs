@@ -84,7 +84,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void ApprovingConditionsNeedsOneSelectedAndTakesSeveralTogether()
 		{
-			View(2, "Rule_swpConditions", "tpgConditions");
+			View(2, "Rule_swpContacts", "tpgContacts");
+			Do("Rule_swpConditions", "tpgConditions");
 			Do("OnMultiCondApprv");
 			Assert.Contains("message box: At least one condition must be selected.", host.Output);
 
@@ -101,6 +102,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
 			Assert.NotNull(Store.Find("Condition", "CaseConditionKey", 2));
+			Assert.Equal("HIGH", Shown("ebPriority"));
 		}
 
 		[Fact]
@@ -126,6 +128,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			}
 
 			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
+			Assert.Contains("Vehicles on public road", Grid("gridCaseDetails").ToString());
 		}
 
 		[Fact]

@@ -410,7 +410,13 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseDetailType CaseDetailType { get; } = new CaseDetailType();
 		public string Value { get; set; } = "";
 
-		public Result AddCaseDetail() { return AddRecord(); }
+		/// <summary>Adds the detail; its type reads as stored (its description), as the grid of details shows it.</summary>
+		public Result AddCaseDetail()
+		{
+			Result result = AddRecord();
+			((CaseDetailType)CaseDetailType).LoadByKey();
+			return result;
+		}
 
 		/// <summary>Writes the detail back, logging the change of its value.</summary>
 		public Result UpdateCaseDetail()
