@@ -186,6 +186,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("HTMLComments1", "Owner promised to remove the cars");
 			Do("OnClickSaveEventLog");
 			Assert.Equal(3, Keys("gEventLog").Length);
+
+			Do("OnChangeStatusState");
+			Set("hcComments", "Owner asked for time");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("Owner asked for time", Grid("gStatus").Rows.Single().Cells["Comments"].Value);
 		}
 
 		[Fact]

@@ -69,6 +69,12 @@ namespace Welririx.CDR.CodeEnforcement
 			get { LogCollection logs = new LogCollection(); logs.LoadWhere("Case", CaseKey); return logs; }
 		}
 
+		/// <summary>The status log of the case (its changes of status and milestone), loaded when asked for.</summary>
+		public ComponentCollection<StatusLog> StatusLogs
+		{
+			get { ComponentCollection<StatusLog> logs = new ComponentCollection<StatusLog>(); logs.LoadWhere("Case", CaseKey); return logs; }
+		}
+
 		/// <summary>Loads the conditions, parent and child links, violated codes, inspections and reviews of the case.</summary>
 		private void LoadCaseLists()
 		{
