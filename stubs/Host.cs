@@ -395,8 +395,8 @@ namespace Welririx.UI.Web
 			Print("view " + path + " in " + containerId);
 			Load(applet, view);
 			Result result = applet.RunInitialLoad(containerId);
-			List<TabPane> panes = Controls(view).OfType<TabPane>().Where(p => shown.ContainsKey(p.ID)).ToList();
-			foreach (TabPane pane in panes)
+			List<TabPane> panes = Controls(view).OfType<TabPane>().ToList();
+			foreach (TabPane pane in panes.Where(p => shown.ContainsKey(p.ID)))
 				pane.Current = pane.Pages.FirstOrDefault(p => p.ID == shown[pane.ID]) ?? pane.Current;
 			LoadCurrentTabs(applet, panes);
 			return result;

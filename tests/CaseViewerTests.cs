@@ -38,6 +38,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("EBCaseName", "%");
 			Do("OnSearchCases");
 			Assert.Equal("CE2026-0001", Shown("ebCaseNumber"));
+			Assert.Equal("HIGH", Shown("ebPriority"));
 			Do("OnViewNext");
 			Do("OnViewNext");
 			Assert.Equal("CE2025-0107", Shown("ebCaseNumber"));
