@@ -6,3 +6,12 @@
 <wx:Grid id="gdLinkedIncidents" runat="server" Bind="Incident" DeleteRule="RemoveLinkedIncident">
   <wx:GridColumn id="gcLocation" runat="server" Bind="Location" />
 </wx:Grid>
+<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+  <wx:GridColumn id="gcParentCase" runat="server" Bind="ParentCase.CaseNumber" />
+</wx:Grid>
+<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+  <wx:GridColumn id="gcChildCase" runat="server" Bind="ChildCase.CaseNumber" />
+</wx:Grid>
+<wx:Grid id="gCaseGroups" runat="server" Bind="Case.Application.GroupLinks" PrimaryColumn="ApplicationGroupLinkKey">
+  <wx:GridColumn id="gcGroupName" runat="server" Bind="ApplicationGroup.ApplicationGroupName" />
+</wx:Grid>
