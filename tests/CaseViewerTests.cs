@@ -238,6 +238,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void FillingSitesOfACaseWithTwoPrimarySitesSaysSo()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			Do("OnFillAssociatedProperties");
+			Assert.Contains("message box: More than one primary site found. Unable to load associated properties.", host.Output);
+		}
+
+		[Fact]
 		public void ChangedAssociatedSiteIsSavedOverTheOriginal()
 		{
 			View(2, "Rule_swpProperty", "tpgSites");

@@ -265,6 +265,8 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			if (Address.AddressKey <= 1 && Parcel.ParcelKey <= 1 && Property.PropertyKey <= 1)
 				return new Result(1, ResultSeverity.Error, "No primary sites found. Unable to load associated properties.");
+			if (new[] { Address.AddressKey, Parcel.ParcelKey, Property.PropertyKey, Asset.AssetKey }.Count(k => k > 1) > 1)
+				return new Result(1, ResultSeverity.Error, "More than one primary site found. Unable to load associated properties.");
 			foreach (AssociatedProperty site in SitesLinkedToPrimarySite().Where(p => p.Address.AddressKey != Address.AddressKey && p.Parcel.ParcelKey != Parcel.ParcelKey))
 				if (isAssocPropADuplicate(site).IsNoDataFound)
 				{
