@@ -24,6 +24,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("Status: OPEN", Shown("labelCaseStat1"));
 			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
 			Assert.Equal("Owens", Shown("ebPrimaryContact"));
+			Assert.Equal("12-345-01", Shown("ebParcel"));
 			Assert.Equal(14, ((TabPane)Host.Find(host.Applet.Page, "tpApplInfo")).Pages.Count);
 			Assert.Contains("view /CodeEnforcement/CaseViewerTabCaseDesc.ascx in tpgApplViewer1", host.Output);
 		}
