@@ -24,6 +24,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("Status: OPEN", Shown("labelCaseStat1"));
 			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
 			Assert.Equal("Owens", Shown("ebPrimaryContact"));
+			Assert.Equal("12-345-01", Shown("ebParcel"));
 			Assert.Equal(14, ((TabPane)Host.Find(host.Applet.Page, "tpApplInfo")).Pages.Count);
 			Assert.Contains("view /CodeEnforcement/CaseViewerTabCaseDesc.ascx in tpgApplViewer1", host.Output);
 		}
@@ -38,6 +39,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("EBCaseName", "%");
 			Do("OnSearchCases");
 			Assert.Equal("CE2026-0001", Shown("ebCaseNumber"));
+			Assert.Equal("HIGH", Shown("ebPriority"));
 			Do("OnViewNext");
 			Do("OnViewNext");
 			Assert.Equal("CE2025-0107", Shown("ebCaseNumber"));
@@ -84,7 +86,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void ApprovingConditionsNeedsOneSelectedAndTakesSeveralTogether()
 		{
-			View(2, "Rule_swpConditions", "tpgConditions");
+			View(2, "Rule_swpContacts", "tpgContacts");
+			Do("Rule_swpConditions", "tpgConditions");
 			Do("OnMultiCondApprv");
 			Assert.Contains("message box: At least one condition must be selected.", host.Output);
 
@@ -101,6 +104,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));
 			Assert.NotNull(Store.Find("Condition", "CaseConditionKey", 2));
+			Assert.Equal("HIGH", Shown("ebPriority"));
 		}
 
 		[Fact]
@@ -126,6 +130,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			}
 
 			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
+			Assert.Contains("Vehicles on public road", Grid("gridCaseDetails").ToString());
 		}
 
 		[Fact]
@@ -183,6 +188,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("HTMLComments1", "Owner promised to remove the cars");
 			Do("OnClickSaveEventLog");
 			Assert.Equal(3, Keys("gEventLog").Length);
+
+			Do("OnChangeStatusState");
+			Set("hcComments", "Owner asked for time");
+			Do("OnChangeStateStatusSave");
+			Assert.Equal("Owner asked for time", Grid("gStatus").Rows.Single().Cells["Comments"].Value);
 		}
 
 		[Fact]
@@ -226,6 +236,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Single(Store.Rows("AssociatedProperty", "Address", 4), r => (string)r["Case"] == "2");
 			Assert.Contains("message box: The site is associated with the case already.", host.Output);
 			Assert.Contains("message box: The associated site is the primary site.", host.Output);
+		}
+
+		[Fact]
+		public void FillingSitesOfACaseWithTwoPrimarySitesSaysSo()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			Do("OnFillAssociatedProperties");
+			Assert.Contains("message box: More than one primary site found. Unable to load associated properties.", host.Output);
 		}
 
 		[Fact]

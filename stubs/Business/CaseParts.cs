@@ -423,8 +423,13 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseDetailType CaseDetailType { get; } = new CaseDetailType();
 		public string Value { get; set; } = "";
 
-		/// <summary>Adds the detail; its type is read back with it (what the grid shows of it).</summary>
-		public Result AddCaseDetail() { Result result = AddRecord(); ((Component)CaseDetailType).LoadByKey(); return result; }
+		/// <summary>Adds the detail; its type reads as stored (its description), as the grid of details shows it.</summary>
+		public Result AddCaseDetail()
+		{
+			Result result = AddRecord();
+			((CaseDetailType)CaseDetailType).LoadByKey();
+			return result;
+		}
 
 		/// <summary>Writes the detail back, logging the change of its value.</summary>
 		public Result UpdateCaseDetail()
