@@ -190,7 +190,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(3, Keys("gEventLog").Length);
 
 			Do("OnChangeStatusState");
-			Set("hcComments", "Owner asked for time");
+			Set("HTMLStatusLogComments", "Owner asked for time");
 			Do("OnChangeStateStatusSave");
 			Assert.Equal("Owner asked for time", Grid("gStatus").Rows.Single().Cells["Comments"].Value);
 		}
