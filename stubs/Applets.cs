@@ -237,7 +237,15 @@ namespace Welririx.UI.Web
 		#region Views
 		public Result SetViewPage(string path) { PendingView = path; return Result.Success; }
 		public Result SetViewPage(string path, bool keep) { PendingView = path; return Result.Success; }
-		public Result OpenWindow(string path, int width, int height) { PendingView = path; return Result.Success; }
+		/// <summary>Shows the view in a window of its own; one opened over a view the applet shows (the case type's
+		/// procedures over start case) goes back to that view when it closes.</summary>
+		public Result OpenWindow(string path, int width, int height)
+		{
+			if (Page != null)
+				Windows.Push(Page);
+			PendingView = path;
+			return Result.Success;
+		}
 		public Result OpenModalWindow(string path, int width, int height, string title)
 		{
 			Host.Print("modal window \"" + title + "\" " + width + "x" + height);

@@ -187,6 +187,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void TheCaseTypeProceduresCloseBackToTheStartPage()
+		{
+			StartNuisanceCase();
+			Do("OpenStartInstructions");
+			Assert.StartsWith("Inspect the site", ((CaseStdOperatingProcedures)host.Applet.Page).spbStdOpProc.Inner);
+			Do("CloseRule");
+
+			Assert.Equal("HIGH", Shown("EBPriority"));
+		}
+
+		[Fact]
 		public void ClearEmptiesTheFormAndHomeLeaves()
 		{
 			StartNuisanceCase();
