@@ -203,6 +203,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			StartNuisanceCase();
 			Do("OnClearClick");
 			Assert.Equal("", ((ICase)host.Applet.CompList.GetByID("Case")).CaseType.CaseType);
+			Assert.Equal("", Shown("ebStreetName"));
 			Do("OnHomeClick");
 			Assert.Empty(host.Applets);
 		}

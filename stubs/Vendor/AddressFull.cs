@@ -57,6 +57,9 @@ namespace Welririx.Property
 			return found.IsSuccess && found.Severity < ResultSeverity.Warning ? Host.ContinueParent(this) : found;
 		}
 
+		/// <summary>Empties the control (start case's clear and site change call it so, with no argument).</summary>
+		public Result ClearAddress() { return ClearAddress(false); }
+
 		public Result ClearAddress(bool keepRequired)
 		{
 			PrimaryKey = 1;
