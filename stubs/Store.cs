@@ -352,6 +352,13 @@ namespace Welririx.Core.Business
 
 		public virtual Result LoadByKey() { return LoadBy(KeyColumn); }
 		public virtual Result LoadByID() { return LoadBy(IDColumn); }
+		/// <summary>Loads a record given by its key alone (its ID still empty), as a reference read for its ID.</summary>
+		protected void LoadKeyOnly(int key, string id)
+		{
+			if (id.Length == 0 && key > 1 && !IsLoaded)
+				LoadByKey();
+		}
+
 		/// <summary>Loads by key when the key is set, else by ID (a case type by its code).</summary>
 		public virtual Result Load() { return Converter.CastToInt(PrimaryKey) > 1 || IDColumn == KeyColumn ? LoadByKey() : LoadByID(); }
 

@@ -118,6 +118,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void SitesPickedOnTheMapShowTheirIDs()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Do("OnMapDrawerSetLocation", Host.StandInValue("Parcel#4"));
+			Do("OnSelectFromMapDrawer", Host.StandInValue("Parcel#3+Address#3"));
+
+			Assert.Equal("98-765-00", Shown("ebParcelID"));
+			Assert.Equal("12-345-02", Grid("grAssocProp").Rows[0].Cells["Case.AssociatedProperties.Parcel.ParcelID"].Value);
+		}
+
+		[Fact]
 		public void TheCaseGroupComesFromTheFilterCodesOfTheCaseType()
 		{
 			StartNuisanceCase();

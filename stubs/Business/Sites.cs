@@ -43,7 +43,9 @@ namespace Welririx.Property
 	public class Parcel : Component, IParcel
 	{
 		public int ParcelKey { get; set; } = 1;
-		public string ParcelID { get; set; } = "";
+		/// <summary>The parcel's ID; a parcel given by its key alone (picked on the map) reads it from the store.</summary>
+		public string ParcelID { get { LoadKeyOnly(ParcelKey, parcelID); return parcelID; } set { parcelID = value; } }
+		private string parcelID = "";
 		protected internal override string IDColumn { get { return "ParcelID"; } }
 
 		/// <summary>The addresses on the parcel, loaded when asked for.</summary>
@@ -153,7 +155,9 @@ namespace Welririx.Property
 	public class PropertyInformation : Component, IPropertyInformation
 	{
 		public int PropertyKey { get; set; } = 1;
-		public string PropertyID { get; set; } = "";
+		/// <summary>The property's ID; a property given by its key alone reads it from the store.</summary>
+		public string PropertyID { get { LoadKeyOnly(PropertyKey, propertyID); return propertyID; } set { propertyID = value; } }
+		private string propertyID = "";
 		protected internal override string KeyColumn { get { return "PropertyKey"; } }
 		protected internal override string IDColumn { get { return "PropertyID"; } }
 	}
