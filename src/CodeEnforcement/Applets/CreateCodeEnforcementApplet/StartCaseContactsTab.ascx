@@ -1,6 +1,6 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:DropDownBox id="ddbContactType" runat="server" />
+<wx:DropDownBox id="ddbContactType" runat="server" Bind="PrimaryContact.ContactType" />
 <wx:UserControlContainer id="uccContactSwap" runat="server" />
 <wx:CheckBox id="cbRespAccountHolder" runat="server" />
 <wx:Grid id="gContactGrid" runat="server" Bind="Case.CaseContacts" DeleteRule="OnContactRowDelete">
