@@ -218,6 +218,25 @@ namespace Welririx.UI.Web
 			Report(applet.RunInitialLoad(), "InitialLoad");
 			Bind(applet, applet.Page, true);
 			LoadCurrentTabs(applet, Controls(applet.Page).OfType<TabPane>());
+			Restore(applet, applet.Page);
+		}
+
+		/// <summary>The view each container of an applet's views was given last, by container ID.</summary>
+		private readonly Dictionary<VisualApplet, Dictionary<string, string>> swapped = new Dictionary<VisualApplet, Dictionary<string, string>>();
+
+		/// <summary>A view shown again (the start page after going back a page) holds what its containers held
+		/// before, where its load left them empty: the applet's child that lives there, else the view swapped in.</summary>
+		private void Restore(VisualApplet applet, System.Web.UI.Control view)
+		{
+			Dictionary<string, string> swaps;
+			foreach (UserControlContainer container in Controls(view).OfType<UserControlContainer>().Where(c => c.Controls.Count == 0).ToList())
+			{
+				VisualDelegate child = applet.ChildDelegates.LastOrDefault(d => d.ContainerID == container.ID && d.Applet != null);
+				if (child != null)
+					applet.AddChildAppletEx(null, child.Moniker, child.ContainerID, child.Bind, false);
+				else if (swapped.TryGetValue(applet, out swaps) && swaps.ContainsKey(container.ID))
+					ShowIn(applet, container.ID, swaps[container.ID]);
+			}
 		}
 
 		/// <summary>The browser asks for the tab each pane shows: a current tab with no content yet is filled by its
@@ -393,12 +412,19 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control view = BuildView(path);
 			container.Controls.Add(view);
 			Print("view " + path + " in " + containerId);
+			if (container is UserControlContainer)
+			{
+				if (!swapped.ContainsKey(applet))
+					swapped[applet] = new Dictionary<string, string>();
+				swapped[applet][containerId] = path;
+			}
 			Load(applet, view);
 			Result result = applet.RunInitialLoad(containerId);
 			List<TabPane> panes = Controls(view).OfType<TabPane>().Where(p => shown.ContainsKey(p.ID)).ToList();
 			foreach (TabPane pane in panes)
 				pane.Current = pane.Pages.FirstOrDefault(p => p.ID == shown[pane.ID]) ?? pane.Current;
 			LoadCurrentTabs(applet, panes);
+			Restore(applet, view);
 			return result;
 		}
 
