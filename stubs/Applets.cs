@@ -47,8 +47,15 @@ namespace Welririx.UI.Web
 		public void Remove(object component, string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
-		/// <summary>The entries by ID (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
-		public IDictionaryEnumerator GetEnumerator() { return new Hashtable(components).GetEnumerator(); }
+		/// <summary>The entries by ID in the order the list was filled (the first of the locations picked on a map
+		/// is the primary one) (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
+		public IDictionaryEnumerator GetEnumerator()
+		{
+			System.Collections.Specialized.OrderedDictionary entries = new System.Collections.Specialized.OrderedDictionary();
+			foreach (KeyValuePair<string, object> entry in components)
+				entries.Add(entry.Key, entry.Value);
+			return entries.GetEnumerator();
+		}
 		IEnumerator<object> IEnumerable<object>.GetEnumerator() { return components.Values.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return components.Values.GetEnumerator(); }
 	}
