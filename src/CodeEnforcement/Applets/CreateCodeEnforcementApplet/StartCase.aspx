@@ -1,7 +1,7 @@
 <%@ Page Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:GroupBox id="gbCaseType" runat="server">
-  <wx:EditBox id="EBCaseType" runat="server" Bind="Case.CaseType.CaseType" Required="true" />
+  <wx:EditBox id="EBCaseType" runat="server" Bind="Case.CaseType.CaseType" Required="true" ValidateRecord="true" />
   <wx:Button id="btnStartInfo" runat="server" />
 </wx:GroupBox>
 <wx:TabPane id="tpApplInfo" runat="server">
