@@ -47,8 +47,8 @@ namespace Welririx.UI.Web
 		public void Remove(object component, string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
-		/// <summary>The entries by ID in the order the list was filled (the first of the locations picked on a map
-		/// is the primary one) (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
+		/// <summary>The entries by ID (foreach over the list), in the order the list was filled: of the locations
+		/// picked on a map the first is the primary one; as a sequence (LINQ) the list is its components.</summary>
 		public IDictionaryEnumerator GetEnumerator()
 		{
 			System.Collections.Specialized.OrderedDictionary entries = new System.Collections.Specialized.OrderedDictionary();
