@@ -47,8 +47,15 @@ namespace Welririx.UI.Web
 		public void Remove(object component, string id) { components.Remove(id); }
 		public void Clear() { components.Clear(); }
 		public int Count { get { return components.Count; } }
-		/// <summary>The entries by ID (foreach over the list); as a sequence (LINQ) the list is its components.</summary>
-		public IDictionaryEnumerator GetEnumerator() { return new Hashtable(components).GetEnumerator(); }
+		/// <summary>The entries by ID (foreach over the list), in the order the list was filled: of the locations
+		/// picked on a map the first is the primary one; as a sequence (LINQ) the list is its components.</summary>
+		public IDictionaryEnumerator GetEnumerator()
+		{
+			System.Collections.Specialized.OrderedDictionary entries = new System.Collections.Specialized.OrderedDictionary();
+			foreach (KeyValuePair<string, object> entry in components)
+				entries.Add(entry.Key, entry.Value);
+			return entries.GetEnumerator();
+		}
 		IEnumerator<object> IEnumerable<object>.GetEnumerator() { return components.Values.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return components.Values.GetEnumerator(); }
 	}
@@ -237,7 +244,15 @@ namespace Welririx.UI.Web
 		#region Views
 		public Result SetViewPage(string path) { PendingView = path; return Result.Success; }
 		public Result SetViewPage(string path, bool keep) { PendingView = path; return Result.Success; }
-		public Result OpenWindow(string path, int width, int height) { PendingView = path; return Result.Success; }
+		/// <summary>Shows the view in a window of its own; one opened over a view the applet shows (the case type's
+		/// procedures over start case) goes back to that view when it closes.</summary>
+		public Result OpenWindow(string path, int width, int height)
+		{
+			if (Page != null)
+				Windows.Push(Page);
+			PendingView = path;
+			return Result.Success;
+		}
 		public Result OpenModalWindow(string path, int width, int height, string title)
 		{
 			Host.Print("modal window \"" + title + "\" " + width + "x" + height);

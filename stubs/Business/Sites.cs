@@ -47,7 +47,9 @@ namespace Welririx.Property
 		private int parcelKey = 1;
 		/// <summary>The key; a loaded parcel given another key loads that record.</summary>
 		public int ParcelKey { get { return parcelKey; } set { parcelKey = value; Reload(value); } }
-		public string ParcelID { get; set; } = "";
+		/// <summary>The parcel's ID; a parcel given by its key alone (picked on the map) reads it from the store.</summary>
+		public string ParcelID { get { LoadKeyOnly(ParcelKey, parcelID); return parcelID; } set { parcelID = value; } }
+		private string parcelID = "";
 		protected internal override string IDColumn { get { return "ParcelID"; } }
 
 		/// <summary>The addresses on the parcel, loaded when asked for.</summary>
@@ -159,7 +161,9 @@ namespace Welririx.Property
 		private int propertyKey = 1;
 		/// <summary>The key; a loaded property given another key loads that record.</summary>
 		public int PropertyKey { get { return propertyKey; } set { propertyKey = value; Reload(value); } }
-		public string PropertyID { get; set; } = "";
+		/// <summary>The property's ID; a property given by its key alone reads it from the store.</summary>
+		public string PropertyID { get { LoadKeyOnly(PropertyKey, propertyID); return propertyID; } set { propertyID = value; } }
+		private string propertyID = "";
 		protected internal override string KeyColumn { get { return "PropertyKey"; } }
 		protected internal override string IDColumn { get { return "PropertyID"; } }
 	}
