@@ -206,12 +206,13 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>Copies a row's columns into the like-named properties of a component; a column the row
-		/// leaves empty empties its property (what the component held of another record goes).</summary>
+		/// leaves empty empties its property (what the component held of another record goes), before the
+		/// columns it fills are read (an empty column of another name for one property, as IsPrimary, keeps the value).</summary>
 		internal static void Fill(object target, DataRow row)
 		{
 			Dictionary<string, PropertyInfo> properties = Properties(target);
 			object fresh = null;
-			foreach (DataColumn column in row.Table.Columns)
+			foreach (DataColumn column in row.Table.Columns.Cast<DataColumn>().OrderBy(c => row[c] is string))
 			{
 				PropertyInfo property;
 				string text = row[column] as string;
