@@ -533,6 +533,11 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.Text + " is not a number");
 				valid = false;
 			}
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.DataType == DataType.Date && (c.Text ?? "").Trim().Length > 0 && !DateTime.TryParse(c.Text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _)))
+			{
+				SetValidationMessage(control.ID, control.Text + " is not a date");
+				valid = false;
+			}
 			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && (c.Text ?? "").Trim().Length > 0 && !NamesRecord(c.Bind)))
 			{
 				SetValidationMessage(control.ID, control.Text + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());

@@ -6,7 +6,7 @@
 <wx:EditBox id="EBResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
 <wx:EditBox id="EBSource" runat="server" Bind="Case.Source.Code" />
 <wx:EditBox id="EBCaseName" runat="server" Bind="Case.CaseName" />
-<wx:EditBox id="EBExpireDateTime" runat="server" Bind="Case.ExpireDateTime" />
+<wx:EditBox id="EBExpireDateTime" runat="server" Bind="Case.ExpireDateTime" DataType="Date" />
 <wx:CheckBox id="CBIsBuildingApplicationAffected" runat="server" Bind="Case.IsBuildingApplicationAffected" />
 <wx:CheckBox id="CBIsPlanningApplicationAffected" runat="server" Bind="Case.IsPlanningApplicationAffected" />
 <wx:CheckBox id="CBIsProjectApplicationAffected" runat="server" Bind="Case.IsProjectApplicationAffected" />

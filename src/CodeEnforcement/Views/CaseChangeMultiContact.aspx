@@ -5,6 +5,6 @@
 <wx:UserControlContainer id="uccContactSwap" runat="server" />
 <wx:CheckBox id="PrimaryApplCheckBox" runat="server" Bind="CaseContact.IsPrimaryContact" />
 <wx:EditBox id="ebCapacityType" runat="server" Bind="CaseContact.Capacity.Code" />
-<wx:EditBox id="ebEffectiveDate" runat="server" Bind="CaseContact.EffectiveDate" />
-<wx:EditBox id="ebExpireDate" runat="server" Bind="CaseContact.ExpireDate" />
+<wx:EditBox id="ebEffectiveDate" runat="server" Bind="CaseContact.EffectiveDate" DataType="Date" />
+<wx:EditBox id="ebExpireDate" runat="server" Bind="CaseContact.ExpireDate" DataType="Date" />
 <wx:HTMLComments id="PropOwnerEditComments" runat="server" Bind="CaseContact.Comments" />
