@@ -1,6 +1,10 @@
 <%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseChangeMultiContact" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:DropDownBox id="ddbChangeType" runat="server" />
+<wx:DropDownBox id="ddbChangeType" runat="server">
+  <wx:DropDownItem id="ddiAdd" runat="server" Value="Add" Text="Add" />
+  <wx:DropDownItem id="ddiRemove" runat="server" Value="Remove" Text="Remove" />
+  <wx:DropDownItem id="ddiReplace" runat="server" Value="Replace" Text="Replace" />
+</wx:DropDownBox>
 <wx:DropDownBox id="ddbContactType" runat="server" Bind="CaseContact.ContactType" />
 <wx:UserControlContainer id="uccContactSwap" runat="server" />
 <wx:CheckBox id="PrimaryApplCheckBox" runat="server" Bind="CaseContact.IsPrimaryContact" />
