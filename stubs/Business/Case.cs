@@ -182,7 +182,7 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
-		/// <summary>Adds the case to the store: the next key, a case number, the initial milestone's status, and its contacts, sites, details and violated codes.</summary>
+		/// <summary>Adds the case to the store: the next key, a case number, the initial milestone's status, and its contacts, sites (with its linked locations), details and violated codes.</summary>
 		public Result AddCase()
 		{
 			if (CaseType.CaseTypeKey <= 1)
@@ -209,7 +209,7 @@ namespace Welririx.CDR.CodeEnforcement
 				contact.Case = this;
 				contact.Add();
 			}
-			foreach (AssociatedProperty site in associatedProperties)
+			foreach (AssociatedProperty site in SitesToStore())
 			{
 				site.Case = this;
 				site.AddAssociatedProperty();
@@ -327,6 +327,13 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success).</summary>
+		/// <summary>The associated sites, then the sites linked to the primary site (FillLinkedProperties) that
+		/// are not associated already, which are stored as linked locations.</summary>
+		private System.Collections.Generic.List<AssociatedProperty> SitesToStore()
+		{
+			return associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList();
+		}
+
 		public Result isAssocPropADuplicate(IAssociatedProperty property)
 		{
 			bool duplicate = associatedProperties.Any(p => p != property && p.Type == property.Type && Store.Format(p.SiteKey) == Store.Format(((AssociatedProperty)property).SiteKey));

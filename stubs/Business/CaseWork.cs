@@ -265,7 +265,7 @@ namespace Welririx.CDR.CodeEnforcement
 			// with its collections: the associated sites added since the load are stored, the others updated, and
 			// the sites linked to its primary site (FillLinkedProperties) that are not associated already, as linked locations
 			if (ProcessCollectionsRecursively)
-				foreach (AssociatedProperty site in associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList())
+				foreach (AssociatedProperty site in SitesToStore())
 				{
 					site.Case = this;
 					result += site.IsLoaded ? site.Update() : site.AddAssociatedProperty();
