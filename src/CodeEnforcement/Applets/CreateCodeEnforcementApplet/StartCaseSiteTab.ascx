@@ -1,6 +1,10 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:DropDownBox id="ddbSiteType" runat="server" />
+<wx:DropDownBox id="ddbSiteType" runat="server">
+  <wx:DropDownItem id="ddiAddress" runat="server" Value="address" Text="Address" />
+  <wx:DropDownItem id="ddiParcel" runat="server" Value="parcel" Text="Parcel" />
+  <wx:DropDownItem id="ddiProperty" runat="server" Value="property" Text="Property" />
+</wx:DropDownBox>
 <wx:UserControlContainer id="ctlInfo" runat="server" />
 <wx:MapDrawer id="mdAddressGIS" runat="server" />
 <wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites">
