@@ -41,6 +41,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(2, Grid("gConditions").Rows.Count);
 			Do("Rule_swpParentChild", "tpgApplViewer10");
 			Assert.Equal(new object[] { 2 }, Keys("grChildren"));
+			Do("Rule_swpStatus", "tpgApplViewer4");
+			Assert.Equal("CE2026-0001", Shown("ebAPNo"));
 			Do("Rule_swpCaseDescription", "tpgApplViewer1");
 			Assert.Equal("Junk cars in yard", Shown("ebCaseName"));
 		}
