@@ -113,6 +113,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void StatusChangeShowsInTheStatusLogOnceItsMessageCloses()
+		{
+			View(2);
+			Do("OnChangeStatusState");
+			Set("HTMLStatusLogComments", "Owner asked for time");
+			Do("OnChangeStateStatusSave");
+			Do("OnAPStatusClose");
+
+			Assert.Equal("Owner asked for time", Grid("gStatus").Rows.Single().Cells["Comments"].Value);
+		}
+
+		[Fact]
 		public void ChangeContactsOpensWithTheViewerAsCaller()
 		{
 			View(2);

@@ -52,3 +52,10 @@
     <wx:GridColumn id="gcReviewDescription" runat="server" Bind="Description" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:Grid id="gStatus" runat="server" Bind="Case.StatusLogs" PrimaryColumn="StatusLogKey">
+  <wx:GridColumn id="gcStatusLogKey" runat="server" Bind="StatusLogKey" HideAlways="true" />
+  <wx:GridColumn id="gcStatusCode" runat="server" Bind="Status.Code" />
+  <wx:GridColumn id="gcStatusMilestone" runat="server" Bind="ProcessState.Code" />
+  <wx:GridColumn id="gcStatusDate" runat="server" Bind="ChangeDateTime" />
+  <wx:GridColumn id="gcStatusComments" runat="server" Bind="Comments" />
+</wx:Grid>
