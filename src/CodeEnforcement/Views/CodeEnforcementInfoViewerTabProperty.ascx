@@ -8,9 +8,9 @@
 <wx:EditBox id="ebProcessStatusDesc" runat="server" Bind="Case.ProcessState.Description" ReadOnly="true" />
 <wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete">
   <wx:GridColumn id="gcType" runat="server" Bind="Type" />
-  <wx:GridColumn id="gcAddress" runat="server" Bind="Address.AddressKey" />
-  <wx:GridColumn id="gcParcel" runat="server" Bind="Parcel.ParcelKey" />
-  <wx:GridColumn id="gcProperty" runat="server" Bind="Property.PropertyKey" />
+  <wx:GridColumn id="gcAddress" runat="server" Bind="Address.StreetName" />
+  <wx:GridColumn id="gcParcel" runat="server" Bind="Parcel.ParcelID" />
+  <wx:GridColumn id="gcProperty" runat="server" Bind="Property.PropertyID" />
 </wx:Grid>
 <wx:EditBox id="ebAPExpires" runat="server" Bind="Case.ExpireDateTime" ReadOnly="true" />
 <wx:GroupBox id="gbContacts" runat="server">
