@@ -514,7 +514,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Checks the controls of the view as their markup declares: a required one must hold a value,
-		/// one with lengths must keep to them, one that validates its record must name a record.</summary>
+		/// one with lengths must keep to them, a number or date one must hold one, one that validates its record must name a record.</summary>
 		public virtual bool ValidatePageControls()
 		{
 			bool valid = true;
@@ -528,9 +528,9 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.ID + " must have " + control.MinLength + " to " + (control.MaxLength > 0 ? control.MaxLength.ToString() : "any number of") + " characters");
 				valid = false;
 			}
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.DataType == DataType.Number && (c.Text ?? "").Trim().Length > 0 && !decimal.TryParse(c.Text, out _)))
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => (c.Text ?? "").Trim().Length > 0 && (c.DataType == DataType.Number && !decimal.TryParse(c.Text, out _) || c.DataType == DataType.Date && !DateTime.TryParse(c.Text, out _))))
 			{
-				SetValidationMessage(control.ID, control.Text + " is not a number");
+				SetValidationMessage(control.ID, control.Text + " is not a " + (control.DataType == DataType.Number ? "number" : "date"));
 				valid = false;
 			}
 			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && (c.Text ?? "").Trim().Length > 0 && !NamesRecord(c.Bind)))

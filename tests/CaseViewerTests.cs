@@ -163,18 +163,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void EventLogIsSavedOnlyWithinItsLengthLimits()
+		public void EventLogIsSavedOnlyWithinItsLengthsAndWithADate()
 		{
 			View(2);
 			Do("OnEventLogRowAdd");
 			Set("ebLogType", "CALL");
 			Set("HTMLComments1", "Hi");
+			Set("ebLogFromDate", "2026-02-30");
 			Do("OnClickSaveEventLog");
 			Assert.Contains("validation message on HTMLComments1: HTMLComments1 must have 5 to 200 characters", host.Output);
+			Assert.Contains("validation message on ebLogFromDate: 2026-02-30 is not a date", host.Output);
 
 			Set("HTMLComments1", "Owner promised to remove the cars");
+			Set("ebLogFromDate", "2026-02-03");
 			Do("OnClickSaveEventLog");
-			Assert.Single(Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars"));
+			Assert.Equal("2026-02-03T00:00:00", Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars").Single()["EventDateTime"]);
 		}
 
 		[Fact]
