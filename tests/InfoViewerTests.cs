@@ -41,6 +41,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(2, Grid("gConditions").Rows.Count);
 			Do("Rule_swpParentChild", "tpgApplViewer10");
 			Assert.Equal(new object[] { 2 }, Keys("grChildren"));
+			Do("Rule_swpStatus", "tpgApplViewer4");
+			Assert.Equal("CE2026-0001", Shown("ebAPNo"));
 			Do("Rule_swpCaseDescription", "tpgApplViewer1");
 			Assert.Equal("Junk cars in yard", Shown("ebCaseName"));
 		}
@@ -108,6 +110,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
 			Assert.DoesNotContain(host.Output, l => l.Contains("CodeEnforcementStatusApplet"));
+		}
+
+		[Fact]
+		public void StatusChangeShowsInTheStatusLogOnceItsMessageCloses()
+		{
+			View(2);
+			Do("OnChangeStatusState");
+			Set("HTMLStatusLogComments", "Owner asked for time");
+			Do("OnChangeStateStatusSave");
+			Do("OnAPStatusClose");
+
+			Assert.Equal("Owner asked for time", Grid("gStatus").Rows.Single().Cells["Comments"].Value);
 		}
 
 		[Fact]
