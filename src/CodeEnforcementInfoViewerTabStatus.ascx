@@ -7,6 +7,13 @@
   <wx:EditBox id="ebMilestone" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
   <wx:EditBox id="ebLocation" runat="server" Bind="Case.Location" ReadOnly="true" />
 </wx:GroupBox>
+<wx:GroupBox id="gbCaseStatus" runat="server">
+  <wx:EditBox id="ebAPNo" runat="server" Bind="Case.CaseNumber" ReadOnly="true" />
+  <wx:EditBox id="ebState" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
+  <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
+  <wx:EditBox id="ebExpireDate" runat="server" Bind="Case.ExpireDateTime" ReadOnly="true" />
+  <wx:HTMLComments id="hcComments" runat="server" Bind="Case.Comments" ReadOnly="true" />
+</wx:GroupBox>
 <wx:GroupBox id="gbContacts" runat="server">
   <wx:Grid id="gContacts" runat="server" Bind="Case.CaseContacts">
     <wx:GridColumn id="gcContactCapacity" runat="server" Bind="Case.CaseContacts.ContactType" />
@@ -51,3 +58,10 @@
     <wx:GridColumn id="gcReviewStatus" runat="server" Bind="Status.Code" />
   </wx:Grid>
 </wx:GroupBox>
+<wx:Grid id="gStatus" runat="server" Bind="Case.StatusLogs" PrimaryColumn="StatusLogKey">
+  <wx:GridColumn id="gcStatusLogKey" runat="server" Bind="StatusLogKey" HideAlways="true" />
+  <wx:GridColumn id="gcStatusCode" runat="server" Bind="Status.Code" />
+  <wx:GridColumn id="gcStatusMilestone" runat="server" Bind="ProcessState.Code" />
+  <wx:GridColumn id="gcStatusDate" runat="server" Bind="ChangeDateTime" />
+  <wx:GridColumn id="gcStatusComments" runat="server" Bind="Comments" />
+</wx:Grid>

@@ -210,7 +210,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void BrowserInfoShowsTheCaseOfACaseOrContactKey()
 		{
 			host.OpenApplet("CaseBrowserInfoApplet", null, null, new object[] { 4, "tab", "0" });
-			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+			Assert.Equal("CE2026-0002", Shown("ebAPNo"));
+			Assert.Equal("PENDING", Shown("ebState"));
 			host.Do("OnCaseViewer", new object[0]);
 			Assert.EndsWith("CaseViewerApplet", Host.Name(host.Applet));
 
