@@ -1,6 +1,10 @@
 <%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseBulkAdd" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:DropDownBox id="ddbSite" runat="server" />
+<wx:DropDownBox id="ddbSite" runat="server">
+  <wx:DropDownItem id="ddiNone" runat="server" Value="None" Text="None" />
+  <wx:DropDownItem id="ddiEnterPrimarySites" runat="server" Value="EnterPrimarySites" Text="Enter primary sites" />
+  <wx:DropDownItem id="ddiCopyPrimarySite" runat="server" Value="CopyPrimarySite" Text="Copy primary site" />
+</wx:DropDownBox>
 <wx:EditBox id="ebNumberToCreate" runat="server" DataType="Number" />
 <wx:EditBox id="APTypeEditBox" runat="server" Bind="CaseTypeComponent.CaseType" />
 <wx:EditBox id="ebApGroupName" runat="server" />
