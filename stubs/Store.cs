@@ -64,6 +64,16 @@ namespace Welririx.Core.Business
 		/// <summary>The store as each open transaction found it (the innermost last): its live rows with their values.</summary>
 		private static readonly Stack<Dictionary<DataRow, object[]>> Savepoints = new Stack<Dictionary<DataRow, object[]>>();
 
+		/// <summary>The highest key each table has given a record: a deleted record's key is not given again, as a database's identity.</summary>
+		private static readonly Dictionary<string, int> LastKeys = new Dictionary<string, int>();
+
+		internal static int KeyGiven(string table, int key)
+		{
+			int last;
+			LastKeys.TryGetValue(table, out last);
+			return LastKeys[table] = Math.Max(last, key);
+		}
+
 		internal static void Begin()
 		{
 			Savepoints.Push(Data.Tables.Cast<DataTable>().SelectMany(t => t.Rows.Cast<DataRow>()).Where(r => r.RowState != DataRowState.Deleted).ToDictionary(r => r, r => r.ItemArray));
@@ -105,6 +115,7 @@ namespace Welririx.Core.Business
 		public static void Reset()
 		{
 			Savepoints.Clear();
+			LastKeys.Clear();
 			data = new DataSet("Store");
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(Store).Assembly.CodeBase).LocalPath), "data", "store.xml"));
@@ -245,8 +256,8 @@ namespace Welririx.Core.Business
 			{
 				row = t.NewRow();
 				Column(t, source.KeyColumn);
-				source.PrimaryKey = Math.Max(1, t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted)
-					.Select(r => Converter.CastToInt(r[source.KeyColumn])).DefaultIfEmpty(1).Max()) + 1;
+				source.PrimaryKey = KeyGiven(t.TableName, Math.Max(KeyGiven(t.TableName, 1), t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted)
+					.Select(r => Converter.CastToInt(r[source.KeyColumn])).DefaultIfEmpty(1).Max()) + 1);
 				t.Rows.Add(row);
 			}
 			foreach (KeyValuePair<string, PropertyInfo> property in Properties(source))
@@ -462,6 +473,7 @@ namespace Welririx.Core.Business
 				Row = Store.Find(TableName, KeyColumn, PrimaryKey);
 			if (Row == null)
 				return Result.NoDataFound;
+			Store.KeyGiven(TableName, Converter.CastToInt(Row[KeyColumn]));
 			Row.Delete();
 			Row = null;
 			return Result.Success;
