@@ -431,7 +431,7 @@ namespace Welririx.CDR.CodeEnforcement
 			return result;
 		}
 
-		/// <summary>Writes the detail back, logging the change of its value.</summary>
+		/// <summary>Writes the detail back, logging the change of its value by the signed-in user.</summary>
 		public Result UpdateCaseDetail()
 		{
 			if (Row == null)
@@ -441,7 +441,7 @@ namespace Welririx.CDR.CodeEnforcement
 			string old = Row.Table.Columns.Contains("Value") ? Converter.CastToString(Row["Value"]) : "";
 			Result result = UpdateRecord();
 			if (result.IsSuccess && old != Value)
-				Store.Save(new CaseDetailLog { CaseDetail = CaseDetailKey, OldValue = old, NewValue = Value, ChangeDateTime = ServerApplication.GetDateNow() }, null);
+				Store.Save(new CaseDetailLog { CaseDetail = CaseDetailKey, OldValue = old, NewValue = Value, ChangedBy = Welririx.UI.Web.Host.Current.User.UserName, ChangeDateTime = ServerApplication.GetDateNow() }, null);
 			return result;
 		}
 	}
