@@ -105,7 +105,9 @@ namespace Welririx.UI.Web
 			if (source != null)
 				applet.VContext.SourceID = source;
 			VisualApplet target = Pressable(applet, method) ? applet
-				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method)) ?? applet;
+				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method));
+			if (target == null)
+				throw new ArgumentException("The current view has no button " + method);
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
 			object result = Invoke(target, method, args);
 			Posted(posted);
@@ -515,10 +517,12 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Whether the applet has a public method of that name that a user can press (a property's
-		/// accessor is none), of any overload (or of that many parameters).</summary>
+		/// accessor is none, nor a service of the framework's applet base, such as SaveStateValue), of any
+		/// overload (or of that many parameters).</summary>
 		private static bool Pressable(object target, string method, int parameters = -1)
 		{
-			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName && (parameters < 0 || m.GetParameters().Length == parameters));
+			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName && !m.DeclaringType.IsAssignableFrom(typeof(VisualApplet))
+				&& (parameters < 0 || m.GetParameters().Length == parameters));
 		}
 
 		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,
