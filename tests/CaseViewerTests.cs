@@ -119,7 +119,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void DetailTypePickedInThePopupIsAddedOnce()
+		public void DetailTypePickedInThePopupIsAddedOnceAndOnlyDetailsTheUserMayDeleteAreDeleted()
 		{
 			View(2, "Rule_swpDetails", "tpgDetails");
 			for (int i = 0; i < 2; i++)
@@ -128,18 +128,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 				Grid("gdSearch").Select(new[] { "3" });
 				Do("OnSelect");
 			}
-
 			Assert.Single(Store.Rows("CaseDetail", "CaseDetailType", 3));
 			Assert.Contains("Vehicles on public road", Grid("gridCaseDetails").ToString());
-		}
-
-		[Fact]
-		public void DeletingDetailsDeletesOnlyThoseTheUserMayDelete()
-		{
-			View(2, "Rule_swpDetails", "tpgDetails");
-			Do("OnAddDetail");
-			Grid("gdSearch").Select(new[] { "3" });
-			Do("OnSelect");
 			Do("Rule_swpDetails", "tpgDetails");
 
 			host.DeleteRow("gridCaseDetails", "3");
@@ -163,30 +153,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void EventLogIsSavedOnlyWithinItsLengthLimits()
-		{
-			View(2);
-			Do("OnEventLogRowAdd");
-			Set("ebLogType", "CALL");
-			Set("HTMLComments1", "Hi");
-			Do("OnClickSaveEventLog");
-			Assert.Contains("validation message on HTMLComments1: HTMLComments1 must have 5 to 200 characters", host.Output);
-
-			Set("HTMLComments1", "Owner promised to remove the cars");
-			Do("OnClickSaveEventLog");
-			Assert.Single(Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars"));
-		}
-
-		[Fact]
-		public void LogsTabShowsTheCaseLogsAndANewOne()
+		public void LogsTabShowsTheCaseLogsAndANewOneSavedOnlyWithinItsLengthLimits()
 		{
 			View(2, "Rule_swpLogs", "tpgLogs");
 			Assert.Equal(new object[] { 2, 3 }, Keys("gEventLog"));
 
 			Do("OnEventLogRowAdd");
 			Set("ebLogType", "CALL");
+			Set("HTMLComments1", "Hi");
+			Do("OnClickSaveEventLog");
+			Assert.Contains("validation message on HTMLComments1: HTMLComments1 must have 5 to 200 characters", host.Output);
 			Set("HTMLComments1", "Owner promised to remove the cars");
 			Do("OnClickSaveEventLog");
+			Assert.Single(Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars"));
 			Assert.Equal(3, Keys("gEventLog").Length);
 
 			Do("OnChangeStatusState");

@@ -52,7 +52,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void StatusMustBeLinkedToTheCaseTypeAndIsLogged()
+		public void StatusMustBeLinkedToTheCaseTypeIsLoggedAndItsBoxOpensCheckStatus()
 		{
 			FromInfoViewer(3, "OnChangeStatusState");
 			Set("ebCaseStatus", "VOID");
@@ -65,6 +65,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("CLOSED", Store.Find("Case", "CaseKey", 3)["CaseInfoStatus"]);
 			Assert.Single(Store.Rows("StatusLog", "Case", 3), r => (string)r["Status"] == "CLOSED" && (string)r["Comments"] == "Permit granted");
 			Assert.EndsWith("CodeEnforcementStatusApplet", Host.Name(host.Applet));
+
+			Do("OnCheckStatus");
+			Assert.EndsWith("CaseCheckApplicationStatusApplet", Host.Name(host.Applet));
+			host.OpenApplet("CaseCheckApplicationStatusApplet", null, null, new object[] { true, 2 });
+			Assert.Equal("Pending", Grid("gCondStatus").Rows.Single().Key);
 		}
 
 		[Fact]
@@ -145,21 +150,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void ContactAddedToSeveralCasesListsTheCasesThatFailed()
-		{
-			FromLookup("OnChangeContacts", "2", "4");
-			Set("ebContactFirstName", "Dave");
-			Set("ebContactLastName", "Builder");
-			Do("OnContactSelect");
-			Set("ddbContactType", "Contractor");
-			Do("OnChangeMultipleApplicants");
-
-			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
-			Assert.Equal(new object[] { 4 }, Keys("gApplicants"));
-		}
-
-		[Fact]
-		public void ContactAddedToSeveralCasesGetsARecordOnEach()
+		public void ContactAddedToSeveralCasesGetsARecordOnEachAndListsTheCasesThatFailed()
 		{
 			FromLookup("OnChangeContacts", "2", "4");
 			Set("ddbChangeType", "Add");
@@ -167,8 +158,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebContactLastName", "Tennant");
 			Do("OnContactSelect");
 			Do("OnChangeMultipleApplicants");
-
 			Assert.Equal(new[] { 2, 4 }, new[] { 2, 4 }.Where(k => Store.Rows("CaseContact", "Case", k).Any(r => (string)r["Contact"] == "3")));
+
+			FromLookup("OnChangeContacts", "2", "4");
+			Set("ebContactFirstName", "Dave");
+			Set("ebContactLastName", "Builder");
+			Do("OnContactSelect");
+			Set("ddbContactType", "Contractor");
+			Do("OnChangeMultipleApplicants");
+			Assert.Single(Store.Rows("CaseContact", "Case", 2), r => (string)r["Contact"] == "4");
+			Assert.Equal(new object[] { 4 }, Keys("gApplicants"));
 		}
 
 		[Fact]
@@ -211,19 +210,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Single(host.Output, l => l.Contains("9 Nowhere Ln is not a known address"));
 			Assert.EndsWith("CaseChangeSitePropertyApplet", Host.Name(host.Applet));
-		}
-
-		[Fact]
-		public void CheckStatusListsWhatHoldsTheCaseAndOpensFromTheStatusBox()
-		{
-			FromInfoViewer(3, "OnChangeStatusState");
-			Set("ebCaseStatus", "CLOSED");
-			Do("OnChangeStateStatusSave");
-			Do("OnCheckStatus");
-
-			Assert.EndsWith("CaseCheckApplicationStatusApplet", Host.Name(host.Applet));
-			host.OpenApplet("CaseCheckApplicationStatusApplet", null, null, new object[] { true, 2 });
-			Assert.Equal("Pending", Grid("gCondStatus").Rows.Single().Key);
 		}
 
 		[Fact]

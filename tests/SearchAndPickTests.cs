@@ -161,18 +161,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void CasePopupLeavesExpiredCasesOutWhenAskedAndOffersTheStatusCodes()
+		public void CasePopupLeavesExpiredCasesOutWhenAskedOffersTheStatusCodesAndFindsAParcel()
 		{
 			host.OpenApplet("CodeEnforcementPopupApplet", null, null, new object[] { true, false });
 
 			Assert.Equal(new object[] { "CE2026-0001", "CE2026-0002" }, Keys("gdSearch"));
 			Assert.Equal(new[] { "OPEN", "PENDING", "CLOSED", "VOID" }, ((DropDownBox)Host.Find(host.Applet.Page, "SearchCombo_DDBCaseStatus")).Items.Select(i => i.Text));
-		}
-
-		[Fact]
-		public void CasePopupWithoutExpiredCasesFindsTheCaseOfAParcel()
-		{
-			host.OpenApplet("CodeEnforcementPopupApplet", null, null, new object[] { true, false });
 
 			Search("ebParcel", "12-345");
 			Assert.Equal(new object[] { "CE2026-0001" }, Keys("gdSearch"));

@@ -28,7 +28,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void CaseStatusShowsItsMessagesAndCloses()
+		public void CaseStatusShowsItsMessagesAndClosesAndNoZoomWithoutARecord()
 		{
 			VisualApplet status = OpenStatus(2, 2);
 
@@ -37,14 +37,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("End", ((TextButton)status.FindControl("tbEndMsg")).Text);
 			host.Do("OnAPStatusClose", new object[0]);
 			Assert.Empty(host.Applets);
-		}
 
-		[Fact]
-		public void CaseStatusLeavesTheZoomOutWithoutARecordToZoomTo()
-		{
-			VisualApplet status = OpenStatus(2, 1);
-
-			Assert.Null(((TextButton)status.FindControl("tbZoomMsg")).Text);
+			Assert.Null(((TextButton)OpenStatus(2, 1).FindControl("tbZoomMsg")).Text);
 		}
 
 		[Fact]

@@ -74,20 +74,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void ContactsAddedInTheContactEditorJoinTheCase()
-		{
-			StartNuisanceCase();
-			Do("OnContactRowAdd");
-			Set("ddbContactType", "Complainant");
-			Set("ebContactFirstName", "Cathy");
-			Set("ebContactLastName", "Caller");
-			Do("OnCaseContactEditSave");
-
-			Assert.Contains(Grid("gContactGrid").Rows, r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Caller");
-		}
-
-		[Fact]
-		public void AChangedContactIsKept()
+		public void AContactAddedInTheEditorJoinsTheCaseAndKeepsItsChange()
 		{
 			StartNuisanceCase();
 			Do("OnContactRowAdd");
@@ -95,6 +82,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebContactFirstName", "Dave");
 			Set("ebContactLastName", "Builder");
 			Do("OnCaseContactEditSave");
+			Assert.Contains(Grid("gContactGrid").Rows, r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Builder");
 			Do("OnContactRowChange", 0);
 			Assert.Equal("Builder", Shown("ebContactLastName"));
 			Set("ddbContactType", "Developer");
