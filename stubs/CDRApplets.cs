@@ -39,44 +39,6 @@ namespace Welririx.CDR
 			return type == BillingAccountChangeTransferType.Transfer || type == BillingAccountChangeTransferType.MoveUnpaidBalance;
 		}
 
-		/// <summary>The record that holds an application's account: the application, else its CDR application record.</summary>
-		private static object AccountRecord(ICommonApplication application)
-		{
-			if (application == null)
-				return null;
-			if (Store.Properties(application).ContainsKey("Account"))
-				return application;
-			object record = Store.GetPath(application, "Application");
-			return record != null && Store.Properties(record).ContainsKey("Account") ? record : null;
-		}
-
-		/// <summary>The account of the contact of the application's account holder (null where there is none).</summary>
-		public static object HolderAccountOf(ICommonApplication application)
-		{
-			ICommonApplicant holder = application == null || application.Applicants == null ? null
-				: application.Applicants.OfType<ICommonApplicant>().FirstOrDefault(a => a.IsRespAccountHolder);
-			return holder == null || holder.Contact == null ? null : Store.GetPath(holder.Contact, "Account");
-		}
-
-		/// <summary>The application's account becomes its account holder's, and its record is written.</summary>
-		public static Result UpdateAccountKey(ICommonApplication application)
-		{
-			object record = AccountRecord(application);
-			object account = HolderAccountOf(application);
-			if (record == null || account == null)
-				return Result.Success;
-			object key = account is IComponent ? ((IComponent)account).PrimaryKey : account;
-			object current = Store.GetPath(record, "Account");
-			if (current is IComponent)
-				((IComponent)current).PrimaryKey = key;
-			else
-				Store.SetPath(record, "Account", key);
-			Component saved = record as Component;
-			if (saved != null && saved.IsLoaded)
-				saved.Row = Store.Save(saved, saved.Row);
-			return Result.Success;
-		}
-
 		/// <summary>The account-holder column of an applicants grid shows only with the CDR Billing licence; the primary column always.</summary>
 		public static Result ShowHideRespAccountHolderColumn(GridState state, bool billing, string primaryColumnId, string holderColumnId)
 		{
@@ -173,10 +135,10 @@ namespace Welririx.CDR
 			return applicant == null ? Result.NoDataFound : applicant.Clear();
 		}
 
-		/// <summary>The account-holder check box shows for types whose account goes by capacity; it needs the CDR Billing licence.</summary>
+		/// <summary>The account-holder check box shows only with the CDR Billing licence, which is refused: it is hidden.</summary>
 		public Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType type, ICommonApplicant applicant, string checkBoxId, bool typeChanged)
 		{
-			return ShowControl(checkBoxId, CurrentUser.HasPurchasedServerLicense("CDR Billing") && type.RespAccountHolder == CDRRespAccountHolder.Capacity);
+			return ShowControl(checkBoxId, CurrentUser.HasPurchasedServerLicense("CDR Billing"));
 		}
 
 		public Result ShowHideRespAccountHolderGridColumn(string gridId, ICommonApplicationType type, string primaryColumnId, string holderColumnId)
@@ -255,9 +217,10 @@ namespace Welririx.CDR
 			return code == ResultCodesCDR.ApplicantPrimaryConfirm ? "Change Primary Contact" : "Change Account Holder";
 		}
 
+		/// <summary>The account-holder check box shows only with the CDR Billing licence, which is refused: it is hidden.</summary>
 		public Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType type, string checkBoxId)
 		{
-			return ShowControl(checkBoxId, HasCDRBillingLicense && type.RespAccountHolder == CDRRespAccountHolder.Capacity);
+			return ShowControl(checkBoxId, HasCDRBillingLicense);
 		}
 
 		public Result ShowHideRespAccountHolderGridColumn(GridState state, ICommonApplicationType type, string primaryColumnId, string holderColumnId)
@@ -397,22 +360,16 @@ namespace Welririx.CDR
 			return result;
 		}
 
-		/// <summary>The application's account follows its account holder: the holder's contact's account, where
-		/// the records have one, becomes the application's.</summary>
+		/// <summary>The application's billing account is CDR Billing's, whose licence is refused: the account stays.</summary>
 		public Result UpdateAccountKey(ICommonApplication application)
 		{
-			return CDRUtils.UpdateAccountKey(application);
+			return application == null ? Result.NoDataFound : Result.Success;
 		}
 
-		/// <summary>Makes the applicant the holder of the application's account, then saves the change.</summary>
+		/// <summary>Asked only under the CDR Billing licence, which is refused, so never.</summary>
 		public Result ChangeAccountAndUpdate(ICommonApplication application, ICommonApplicant applicant)
 		{
-			Result result = CDRUtils.SetRespAccountHolder(application, applicant, application.CommonApplicationType.AccountType);
-			if (result.IsSuccess)
-				result += AddOrUpdateContactLinkInformation();
-			if (result.IsSuccess)
-				result += UpdateAccountKey(application);
-			return result;
+			return Result.NoDataFound;
 		}
 
 		/// <summary>Moving fees to another account needs a supervisor's approval; changing the account alone does not.</summary>
@@ -537,9 +494,10 @@ namespace Welririx.CDR
 			return application == null ? Result.NoDataFound : Result.Success;
 		}
 
+		/// <summary>Asked only under the CDR Billing licence, which is refused, so never.</summary>
 		public Result UpdateAccountKey(ICommonApplication application)
 		{
-			return CDRUtils.UpdateAccountKey(application);
+			return Result.NoDataFound;
 		}
 
 		/// <summary>The platform's search popup over one field of a component: the user picks a record there.</summary>
