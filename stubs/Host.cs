@@ -197,6 +197,8 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = Find(Applet.Page, id);
 			if (control == null)
 				throw new ArgumentException("No control " + id + " on the current view");
+			if (!control.Visible)
+				throw new ArgumentException(id + " is hidden (a browser posts only the controls it shows)");
 			DropDownBox box = control as DropDownBox;
 			DropDownItem choice = box == null ? null : box.Items.FirstOrDefault(i => string.Equals(Converter.CastToString(i.Value), value, StringComparison.OrdinalIgnoreCase) || string.Equals(i.Text, value, StringComparison.OrdinalIgnoreCase));
 			if (box != null && box.Items.Count > 0 && !string.IsNullOrEmpty(value) && choice == null)

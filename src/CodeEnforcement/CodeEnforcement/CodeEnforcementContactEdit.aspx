@@ -3,7 +3,7 @@
 <wx:DropDownBox id="ddbContactType" runat="server" Bind="CaseContact.ContactType" />
 <wx:UserControlContainer id="uccContactSwap" runat="server" />
 <wx:CheckBox id="PrimaryApplCheckBox" runat="server" Bind="CaseContact.IsPrimaryContact" />
-<wx:CheckBox id="cbRespAccountHolder" runat="server" Bind="CaseContact.IsRespAccountHolder" />
+<wx:CheckBox id="cbRespAccountHolder" runat="server" Bind="CaseContact.IsRespAccountHolder" Visible="false" />
 <wx:EditBox id="ebCapacityType" runat="server" Bind="CaseContact.Capacity.Code" />
 <wx:EditBox id="ebEffectiveDate" runat="server" Bind="CaseContact.EffectiveDate" />
 <wx:EditBox id="ebExpireDate" runat="server" Bind="CaseContact.ExpireDate" />
