@@ -155,35 +155,6 @@ namespace Welririx.CDR
 			return UpdateRecord();
 		}
 
-		/// <summary>Puts the application on the account of the contact (made when the contact has none); the
-		/// unpaid balance or all of the payments go with it as the transfer says.</summary>
-		internal Result TransferToAccount(int contactKey, BillingAccountChangeTransferType transfer)
-		{
-			if (!IsLoaded)
-				LoadByKey();
-			Welririx.Billing.Account account = new Welririx.Billing.Account();
-			System.Data.DataRow row = Store.Find("Account", "Contact", contactKey);
-			if (row != null)
-				account.Load(row);
-			else
-			{
-				account.Contact = contactKey;
-				account.Add();
-			}
-			int old = Account;
-			Account = account.AccountKey;
-			SaveOwnKey();
-			if (transfer == BillingAccountChangeTransferType.None || transfer == BillingAccountChangeTransferType.NoTransfer)
-				return Result.Success;
-			foreach (FeePayment payment in (FeePaymentCollection)FeePayments)
-				if (payment.Account == old && (transfer == BillingAccountChangeTransferType.Transfer || payment.PaymentStatus == PaymentStatus.Awaiting))
-				{
-					payment.Account = Account;
-					payment.Update();
-				}
-			return Result.Success;
-		}
-
 		/// <summary>The service requests the application is linked to.</summary>
 		public ApplicationServiceRequestCollection AppServiceRequests
 		{

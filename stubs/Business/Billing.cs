@@ -79,13 +79,5 @@ namespace Welririx.Billing
 		/// <summary>The key of the contact the account belongs to.</summary>
 		public int Contact { get { return Identity.IdentityKey; } set { Identity.IdentityKey = value; } }
 		public IAccountIdentity Identity { get; } = new AccountIdentity();
-
-		/// <summary>Opens the account with the next key and a number made from it.</summary>
-		public Result Add()
-		{
-			AddRecord();
-			Number = "A-" + AccountKey.ToString("00000");
-			return UpdateRecord();
-		}
 	}
 }

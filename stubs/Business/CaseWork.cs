@@ -357,19 +357,11 @@ namespace Welririx.CDR.CodeEnforcement
 			return result;
 		}
 
-		/// <summary>Moves the case's fees to the account of its responsible account holder as the transfer
-		/// says, and records the supervisor's approval when one was needed.</summary>
+		/// <summary>Moves the case's fees to its account holder's account: asked only under the CDR Billing
+		/// licence, which is refused, so never.</summary>
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transfer)
 		{
-			ICaseContact holder;
-			if (caseContacts.GetRespAccountHolder(out holder).IsNoDataFound)
-				return new Result(6151, ResultSeverity.Error, "Case " + CaseNumber + " has no responsible account holder");
-			CDRApplication application = (CDRApplication)Application;
-			Result result = application.TransferToAccount(holder.Contact.ContactKey, transfer);
-			SupervisorApproval record = approval as SupervisorApproval;
-			if (result.IsSuccess && record != null && record.Supervisor != null && record.Supervisor.UserName.Trim().Length > 0)
-				result += record.Record(CaseKey, "Billing account change: " + transfer);
-			return result;
+			return Result.NoDataFound;
 		}
 
 		/// <summary>Links the case under each parent case and over each child case of the keys.</summary>
@@ -489,8 +481,6 @@ namespace Welririx.CDR.CodeEnforcement
 				Result result = c.CaseContacts.Cast<CaseContact>().Any(x => x.Contact.ContactKey == copy.Contact.ContactKey && x.ContactType == copy.ContactType)
 					? new Result(ResultValue.CDR_COMMON_DUPLICATE_APPLICANT, ResultSeverity.Error, "The contact is on case " + c.CaseNumber + " already")
 					: copy.Add();
-				if (result.IsSuccess && copy.IsRespAccountHolder)
-					result += c.ProcessBillingAccountTransfer(approval, transfer);
 				if (result.HasFailed)
 					failed.Add(c);
 			}
