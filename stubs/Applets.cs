@@ -411,17 +411,15 @@ namespace Welririx.UI.Web
 		#region Messages and strings
 		public Result OpenMessageBox(string message) { return Host.Print("message box: " + message); }
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type) { return Host.Print("message box (" + type + "): " + message); }
-		/// <summary>Asks the user; the answer (do:ANSWER, e.g. do:Yes) goes to the callback.</summary>
+		/// <summary>Asks the user, who answers by pressing the callback with the button (do:CALLBACK,Yes).</summary>
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
-			Answer = callback;
 			return Host.Print("message box (" + type + "): " + message + " [" + string.Join("/", buttons) + "]");
 		}
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxButton[] buttons, CmdShowMessageBox.MessageBoxType type, EventDelegate callback)
 		{
 			return OpenMessageBox(message, type, callback, buttons);
 		}
-		internal EventDelegate Answer;
 		public Result OpenErrorBox(Exception e) { return Host.Print("error box: " + e.Message); }
 		public Result OpenErrorBox(Result result) { return Host.Print("error box: " + result.Description); }
 		public Result OpenErrorBox(string message) { return Host.Print("error box: " + message); }
