@@ -335,10 +335,16 @@ namespace Welririx.UI.Web.Controls
 			UpdatedRows.Add(row);
 		}
 
+		/// <summary>Types into cells of a row; a hidden column takes nothing, as a browser posts only what it shows.</summary>
 		private static void SetCells(GridRow row, string cells)
 		{
 			foreach (string cell in cells.Split(';'))
-				row.Cells[cell.Substring(0, cell.IndexOf('='))].Value = cell.Substring(cell.IndexOf('=') + 1);
+			{
+				GridCell typed = row.Cells[cell.Substring(0, cell.IndexOf('='))];
+				if (typed.Column != null && !typed.Column.Visible)
+					throw new ArgumentException(typed.Column.ID + " is hidden (a browser posts only the columns it shows)");
+				typed.Value = cell.Substring(cell.IndexOf('=') + 1);
+			}
 		}
 		public void ClearData() { Rows.Clear(); }
 		public Result ClearSelections() { SelectedKeys.Clear(); return Result.Success; }
