@@ -200,7 +200,13 @@ namespace Welririx.Core.Business
 			Type type = property.PropertyType;
 			object current = property.GetValue(target);
 			if (current is IComponentCode && !(value is IComponentCode))
+			{
 				((IComponentCode)current).Code = Converter.CastToString(value);
+				// a code kept in a table of its own name (Priority) brings that table's description
+				DataRow code = Find(name, "Code", value);
+				if (Data.Tables[name] != null && Data.Tables[name].Columns.Contains("Description"))
+					((IComponentCode)current).Description = code == null ? "" : code["Description"] as string ?? "";
+			}
 			else if (current is Component && !type.IsInstanceOfType(value))
 			{
 				int number;
@@ -233,7 +239,7 @@ namespace Welririx.Core.Business
 				{
 					object current = property.GetValue(target);
 					if (current is IComponentCode)
-						((IComponentCode)current).Code = "";
+						((IComponentCode)current).Code = ((IComponentCode)current).Description = "";
 					else if (current is Component && !(current is IComponentCollection))
 						((Component)current).Clear();
 					else if (IsSimple(property.PropertyType) && property.CanWrite && column.ColumnName != ((Component)target).KeyColumn)

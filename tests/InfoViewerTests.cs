@@ -26,6 +26,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("InfoNextButtonClicked", 3, false);
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));
 			Assert.Equal("ZONING", Shown("ebCaseType"));
+			Assert.Equal("Low", Shown("ebPriorityDesc"));
 			Do("InfoPreviousButtonClicked", 2, false);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
 

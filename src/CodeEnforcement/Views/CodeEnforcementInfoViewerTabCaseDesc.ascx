@@ -3,6 +3,7 @@
 <wx:EditBox id="ebCaseName" runat="server" Bind="Case.CaseName" />
 <wx:EditBox id="ebCaseGroup" runat="server" Bind="Case.CaseGroup.Code" />
 <wx:EditBox id="ebPriority" runat="server" Bind="Case.Priority.Code" />
+<wx:EditBox id="ebPriorityDesc" runat="server" Bind="Case.Priority.Description" />
 <wx:EditBox id="ebSource" runat="server" Bind="Case.Source.Code" />
 <wx:EditBox id="ebResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
 <wx:EditBox id="ebAPExpires" runat="server" Bind="Case.ExpireDateTime" />
