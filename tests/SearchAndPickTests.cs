@@ -59,13 +59,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void LookupParcelSearchReachesThePrimaryParcelOnlyWhenLinkedLocationsAreIncluded()
+		public void LookupSiteSearchReachesThePrimaryAndLinkedSitesOnlyWhenLinkedLocationsAreIncluded()
 		{
 			host.OpenApplet("LookupCodeEnforcementApplet", null, null, new object[0]);
 
 			Search("ebParcelId", "12-345-01");
 			Assert.Equal(new object[] { 2 }, Keys("GDSearch"));
 			Search("ddbLocationType", "N");
+			Assert.Empty(Keys("GDSearch"));
+			host.SetControl("ebParcelId", "");
+			Search("ebStreetName", "Elm");
 			Assert.Empty(Keys("GDSearch"));
 		}
 

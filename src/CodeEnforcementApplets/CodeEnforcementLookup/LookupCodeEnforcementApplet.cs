@@ -633,7 +633,7 @@ namespace Welririx.CDR.CodeEnforcement
                             controlSetOpsCollection.Add(op);
                         }
                     }
-                    if (csearchAssociatedProperty.Count > 0)
+                    if (csearchAssociatedProperty.Count > 0 || csearchProperty.Count > 0)
                         controlSetOpsCollection.Add(cSearchBaseOps);
                     ArrayList alOps = new ArrayList();
                     alOps.Add(controlSetOpsCollection);
@@ -652,7 +652,7 @@ namespace Welririx.CDR.CodeEnforcement
                         {
                             controlSetOpsCollection.Add(op);
                         }
-                    if (csearchAssociatedProperty.Count > 0)
+                    if (csearchAssociatedProperty.Count > 0 || csearchProperty.Count > 0)
                         controlSetOpsCollection.Add(cSearchBaseOps);
                     result = PerformSearch(controlSetOpsCollection, false, sb);
                 }
