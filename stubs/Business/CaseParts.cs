@@ -296,8 +296,10 @@ namespace Welririx.CDR.CodeEnforcement
 		public override Result Load() { return LoadWhere("Case", Case); }
 		IAssociatedProperty IAssociatedPropertyCollection.this[int index] { get { return Items[index]; } }
 
-		/// <summary>A key above every key of the list, for a site not yet stored.</summary>
-		public int NextAvailableKey { get { return Items.Select(p => p.AssociatedPropertyKey).DefaultIfEmpty(1).Max() + 1; } }
+		/// <summary>A key above every key of the list and of the stored sites, for a site not yet stored (a site
+		/// removed from the list keeps its stored key until the save deletes it).</summary>
+		public int NextAvailableKey { get { return Items.Select(p => p.AssociatedPropertyKey).Concat(Store.Rows("AssociatedProperty", null, null)
+			.Select(r => Converter.CastToInt(r["AssociatedPropertyKey"]))).DefaultIfEmpty(1).Max() + 1; } }
 	}
 
 	public interface ICaseDetailType : IComponent
