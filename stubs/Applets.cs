@@ -452,7 +452,9 @@ namespace Welririx.UI.Web
 			return component == null ? Host.ValueOf(control) : Welririx.Search.SearchApplet.ValueAt(component, bound.Bind.Split('.').Skip(1)) ?? "";
 		}
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
-		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page).LastOrDefault(c => c.ID.Contains(part))); }
+		/// <summary>The posted value of the control whose ID holds the text: before the applet shows its view (in
+		/// its InitView), the request's post is its parent's view, as in VContext.ControlValues.</summary>
+		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page ?? (Parent == null ? null : Parent.Page)).LastOrDefault(c => c.ID.Contains(part))); }
 		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
 		public T GetControlValContaining<T>(string part) { object v = GetControlValueContaining(part); return v is T ? (T)v : default(T); }
 
