@@ -199,6 +199,8 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No control " + id + " on the current view");
 			if (!control.Visible)
 				throw new ArgumentException(id + " is hidden (a browser posts only the controls it shows)");
+			if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled)
+				throw new ArgumentException(id + " is disabled (a browser posts only the controls the user can change)");
 			DropDownBox box = control as DropDownBox;
 			DropDownItem choice = box == null ? null : box.Items.FirstOrDefault(i => string.Equals(Converter.CastToString(i.Value), value, StringComparison.OrdinalIgnoreCase) || string.Equals(i.Text, value, StringComparison.OrdinalIgnoreCase));
 			if (box != null && box.Items.Count > 0 && !string.IsNullOrEmpty(value) && choice == null)
