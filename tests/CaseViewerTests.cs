@@ -221,6 +221,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void SitesTabShowsTheCaseLinkedLocations()
+		{
+			View(3, "Rule_swpProperty", "tpgSites");
+			Assert.Equal(new object[] { 3 }, Keys("grLinkedSites"));
+		}
+
+		[Fact]
 		public void FillingSitesOfACaseWithTwoPrimarySitesSaysSo()
 		{
 			View(2, "Rule_swpProperty", "tpgSites");

@@ -161,11 +161,14 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICommonApplicationType CommonApplicationType { get { return caseType; } }
 		public IComponentCollection Applicants { get { return caseContacts; } }
 
-		/// <summary>Loads the case's lists: contacts, associated sites, details.</summary>
+		/// <summary>Loads the case's lists: contacts, associated sites (its linked locations also as its linked sites), details.</summary>
 		protected override void OnLoaded()
 		{
 			caseContacts.LoadWhere("Case", CaseKey);
 			associatedProperties.LoadWhere("Case", CaseKey);
+			linkedSites.Clear();
+			foreach (AssociatedProperty site in associatedProperties.Where(p => p.isLinkedLocation).ToList())
+				linkedSites.Add(site);
 			details.LoadWhere("Case", CaseKey);
 			LoadCaseLists();
 		}
