@@ -9,12 +9,12 @@
 <wx:MapDrawer id="mdAddressGIS" runat="server" />
 <wx:Grid id="grLinkSite" runat="server" Bind="Case.LinkedSites">
   <wx:GridColumn id="gcLinkType" runat="server" Bind="Case.LinkedSites.Type" />
-  <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Case.LinkedSites.Address.AddressKey" />
+  <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Case.LinkedSites.Address.StreetName" />
   <wx:GridColumn id="gcLinkParcel" runat="server" Bind="Case.LinkedSites.Parcel.ParcelID" />
 </wx:Grid>
 <wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" DeleteRule="OnAssocPropDelete">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Case.AssociatedProperties.Type" />
-  <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Case.AssociatedProperties.Address.AddressKey" />
+  <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Case.AssociatedProperties.Address.StreetName" />
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Case.AssociatedProperties.Parcel.ParcelID" />
   <wx:GridColumn id="gcAssocProperty" runat="server" Bind="Case.AssociatedProperties.Property.PropertyID" />
 </wx:Grid>
