@@ -334,7 +334,8 @@ namespace Welririx.Core.Business
 			}
 		}
 
-		public bool IsLoaded { get { return Row != null; } }
+		/// <summary>Whether the component holds its record: a key set since the load names another record, not loaded.</summary>
+		public bool IsLoaded { get { return Row != null && (Row.RowState == DataRowState.Detached || Store.Format(Row[KeyColumn]) == Store.Format(PrimaryKey)); } }
 		public bool AutoLoad { get; set; }
 
 		public static bool IsEmptyValue(object value)

@@ -221,6 +221,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ReloadWithAKeyOfNoCaseLeavesTheCaseAlone()
+		{
+			View(2, "Rule_swpInspections", "tpgInspections");
+			Do("OnCreateInspection");
+			host.Close(host.Applet, new object[] { 5 });
+
+			Assert.Equal("CE2026-0001", Store.Find("Case", "CaseKey", 2)["CaseNumber"]);
+			Assert.Null(Store.Find("Case", "CaseKey", 5));
+		}
+
+		[Fact]
 		public void SitesTabShowsTheCaseLinkedLocations()
 		{
 			View(3, "Rule_swpProperty", "tpgSites");
