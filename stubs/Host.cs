@@ -100,14 +100,14 @@ namespace Welririx.UI.Web
 			VisualApplet applet = Applet;
 			if (applet == null)
 				throw new InvalidOperationException("no applet is open");
-			if (ShowLoadedTab(applet, method))
-				return Result.Success;
-			if (source != null)
-				applet.VContext.SourceID = source;
 			VisualApplet target = Pressable(applet, method) ? applet
 				: applet.ChildDelegates.Select(d => d.Applet).FirstOrDefault(c => c != null && Pressable(c, method));
+			if (target == null && ShowLoadedTab(applet, method))
+				return Result.Success;
 			if (target == null)
 				throw new ArgumentException("The current view has no button " + method);
+			if (source != null)
+				applet.VContext.SourceID = source;
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
 			object result = Invoke(target, method, args);
 			Posted(posted);
@@ -118,11 +118,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>A tab whose rule the applet (and its children) lack and whose content is loaded (the applet
-		/// fills it itself) is shown again, with its content.</summary>
+		/// fills it itself) is shown again, with its content; the caller has found no such rule.</summary>
 		private bool ShowLoadedTab(VisualApplet applet, string method)
 		{
-			TabPage page = new[] { applet }.Concat(applet.ChildDelegates.Select(d => d.Applet)).Any(a => a != null && Pressable(a, method)) ? null
-				: Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.Controls.Count > 0 && p.Parent is TabPane);
+			TabPage page = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.Controls.Count > 0 && p.Parent is TabPane);
 			if (page == null)
 				return false;
 			((TabPane)page.Parent).Current = page;
