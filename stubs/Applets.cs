@@ -49,13 +49,7 @@ namespace Welririx.UI.Web
 		public int Count { get { return components.Count; } }
 		/// <summary>The entries by ID (foreach over the list), in the order the list was filled: of the locations
 		/// picked on a map the first is the primary one; as a sequence (LINQ) the list is its components.</summary>
-		public IDictionaryEnumerator GetEnumerator()
-		{
-			System.Collections.Specialized.OrderedDictionary entries = new System.Collections.Specialized.OrderedDictionary();
-			foreach (KeyValuePair<string, object> entry in components)
-				entries.Add(entry.Key, entry.Value);
-			return entries.GetEnumerator();
-		}
+		public IDictionaryEnumerator GetEnumerator() { return ((IDictionary)new Dictionary<string, object>(components)).GetEnumerator(); }
 		IEnumerator<object> IEnumerable<object>.GetEnumerator() { return components.Values.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return components.Values.GetEnumerator(); }
 	}

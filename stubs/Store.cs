@@ -203,9 +203,8 @@ namespace Welririx.Core.Business
 			{
 				((IComponentCode)current).Code = Converter.CastToString(value);
 				// a code kept in a table of its own name (Priority) brings that table's description
-				DataRow code = Find(name, "Code", value);
 				if (Data.Tables[name] != null && Data.Tables[name].Columns.Contains("Description"))
-					((IComponentCode)current).Description = code == null ? "" : code["Description"] as string ?? "";
+					((IComponentCode)current).Description = Find(name, "Code", value)?["Description"] as string ?? "";
 			}
 			else if (current is Component && !type.IsInstanceOfType(value))
 			{
