@@ -393,10 +393,10 @@ namespace Welririx.Core.Business
 				LoadByKey();
 		}
 		public virtual Result LoadByID() { return LoadBy(IDColumn); }
-		/// <summary>Loads a record given by its key alone (its ID still empty), as a reference read for its ID.</summary>
-		protected void LoadKeyOnly(int key, string id)
+		/// <summary>Loads the record that a component given by its key alone names (a site picked on the map), as a reference read.</summary>
+		protected internal void LoadKeyOnly()
 		{
-			if (id.Length == 0 && key > 1 && !IsLoaded)
+			if (Converter.CastToInt(PrimaryKey) > 1 && !IsLoaded)
 				LoadByKey();
 		}
 

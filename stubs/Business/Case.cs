@@ -329,7 +329,6 @@ namespace Welririx.CDR.CodeEnforcement
 			return Result.Success;
 		}
 
-		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success).</summary>
 		/// <summary>The associated sites, then the sites linked to the primary site (FillLinkedProperties) that
 		/// are not associated already, which are stored as linked locations.</summary>
 		private System.Collections.Generic.List<AssociatedProperty> SitesToStore()
@@ -337,6 +336,7 @@ namespace Welririx.CDR.CodeEnforcement
 			return associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList();
 		}
 
+		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success).</summary>
 		public Result isAssocPropADuplicate(IAssociatedProperty property)
 		{
 			bool duplicate = associatedProperties.Any(p => p != property && p.Type == property.Type && Store.Format(p.SiteKey) == Store.Format(((AssociatedProperty)property).SiteKey));

@@ -250,12 +250,9 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>A site given by its key alone (a location picked on the map) is loaded when read.</summary>
-		private T Loaded<T>(T site)
+		private static T Loaded<T>(T site)
 		{
-			Component component = site as Component;
-			int key = component == null ? 1 : Converter.CastToInt(component.PrimaryKey);
-			if (key > 1 && (component.Row == null || Converter.CastToInt(component.Row[component.KeyColumn]) != key))
-				component.LoadByKey();
+			(site as Component)?.LoadKeyOnly();
 			return site;
 		}
 

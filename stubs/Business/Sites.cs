@@ -48,7 +48,7 @@ namespace Welririx.Property
 		/// <summary>The key; a loaded parcel given another key loads that record.</summary>
 		public int ParcelKey { get { return parcelKey; } set { parcelKey = value; Reload(value); } }
 		/// <summary>The parcel's ID; a parcel given by its key alone (picked on the map) reads it from the store.</summary>
-		public string ParcelID { get { LoadKeyOnly(ParcelKey, parcelID); return parcelID; } set { parcelID = value; } }
+		public string ParcelID { get { if (parcelID.Length == 0) LoadKeyOnly(); return parcelID; } set { parcelID = value; } }
 		private string parcelID = "";
 		protected internal override string IDColumn { get { return "ParcelID"; } }
 
@@ -162,7 +162,7 @@ namespace Welririx.Property
 		/// <summary>The key; a loaded property given another key loads that record.</summary>
 		public int PropertyKey { get { return propertyKey; } set { propertyKey = value; Reload(value); } }
 		/// <summary>The property's ID; a property given by its key alone reads it from the store.</summary>
-		public string PropertyID { get { LoadKeyOnly(PropertyKey, propertyID); return propertyID; } set { propertyID = value; } }
+		public string PropertyID { get { if (propertyID.Length == 0) LoadKeyOnly(); return propertyID; } set { propertyID = value; } }
 		private string propertyID = "";
 		protected internal override string KeyColumn { get { return "PropertyKey"; } }
 		protected internal override string IDColumn { get { return "PropertyID"; } }
