@@ -65,12 +65,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void CaseMovesOnOnlyWhenItsStatusChecksAreMet()
 		{
 			View(2, "Rule_swpConditions", "tpgConditions");
-			host.DeleteRow("gConditions", "2");
 			Do("OnEventLogRowAdd");
 			Set("ebLogType", "CALL");
 			Set("HTMLComments1", "Owner called back");
 			Do("OnClickSaveEventLog");
 			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
+			// BOARDUP held it; the scheduled reinspection and the review are not checks of INSPECT
+			host.DeleteRow("gConditions", "2");
+			Do("OnEventLogRowAdd");
+			Set("ebLogType", "NOTICE");
+			Set("HTMLComments1", "Notice posted on the gate.");
+			Do("OnClickSaveEventLog");
+			Assert.Equal("Milestone: HEARING", Shown("labelCaseStat2"));
 
 			host.OpenApplet("CaseSupervisorOverrideApplet", null, null, new object[] { 4 });
 			Do("OnSupervisorOverrideSave");

@@ -132,7 +132,7 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>Moves the case to its next milestone when the status checks of its milestone (what
-		/// CheckCaseStatus reads) are all met; the milestone's status (when it names one) becomes the case's.</summary>
+		/// CheckCaseStatus lists, as the check page shows it) are all met; the milestone's status (when it names one) becomes the case's.</summary>
 		public Result ProcessNextState()
 		{
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
@@ -188,9 +188,13 @@ namespace Welririx.CDR.CodeEnforcement
 			if (!IsLoaded && LoadByKey().IsNoDataFound)
 				return Result.NoDataFound;
 			DataTable table = status;
+			// only the kinds of item that the milestone's effective checks look at (none at a milestone not of the case's type)
+			string[] checkedKinds = IsCurrentMilestoneValid() ? CheckedKinds() : new string[0];
 			Func<string, DataRow> title = type => table.Rows.Add("Passed", "Y", type, "", type, 0, "", ProcessState.ProcessStateKey, "", "", "N", type, "", "N");
 			Action<string, string, bool, int, string, string> kind = (type, description, passed, key, assignedTo, due) =>
 			{
+				if (!checkedKinds.Contains(type))
+					return;
 				DataRow head = table.Select("gcType = '" + type + "' and gcTitle = 'Y'").FirstOrDefault() ?? title(type);
 				if (!passed)
 					head["gcStatus"] = "Pending";
@@ -227,6 +231,16 @@ namespace Welririx.CDR.CodeEnforcement
 					table.Rows.Add("Required", "N", field, "Required", "Required", 0, "", ProcessState.ProcessStateKey, "", "", "N", "Required", "", "N");
 			}
 			return Result.Success;
+		}
+
+		/// <summary>The kinds of item (gcType) that the present milestone's effective checks look at.</summary>
+		private string[] CheckedKinds()
+		{
+			ProcessStateStatusCheckCollection checks = new ProcessStateStatusCheckCollection { ProcessState = ProcessState.ProcessStateKey };
+			checks.Load();
+			return checks.Where(c => c.IsEffective).Select(c => c.CheckType == CodeEnforcementProcessStateCheckType.OpenCase ? "Open Case"
+				: c.CheckType == CodeEnforcementProcessStateCheckType.Standard || c.CheckType == CodeEnforcementProcessStateCheckType.Comprehensive ? "Condition"
+				: c.CheckType.ToString()).ToArray();
 		}
 
 		/// <summary>The name of the case's field that a constraint is on when that field is empty; null when it is filled or the constraint is on no field of the case.</summary>
