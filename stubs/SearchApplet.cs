@@ -47,7 +47,7 @@ namespace Welririx.Search
 
 		protected override Result InitialLoad()
 		{
-			FillBoxesFromPreset();
+			DBOperativeCollection shown = FillBoxesFromPreset();
 			DataTablePager rows = GetStateValue("SearchRows") as DataTablePager;
 			ClearStateValue("SearchRows");
 			if (rows != null && ResultGrid() != null)
@@ -55,30 +55,48 @@ namespace Welririx.Search
 			if (!GetStateValue<bool>("InitialSearch"))
 				return Result.Success;
 			SaveStateValue("InitialSearch", false);
-			return PerformSearch();
+			SaveStateValue("PresetShown", shown);
+			Result result = PerformSearch();
+			ClearStateValue("PresetShown");
+			return result;
 		}
 
-		/// <summary>The preset where-collection fills the search boxes bound to its paths, once: later searches use
-		/// what the boxes hold; what no box shows stays preset.</summary>
-		private void FillBoxesFromPreset()
+		/// <summary>The preset where-collection fills the search boxes bound to its paths, once: the initial search
+		/// goes by those where-operations, later searches by what the boxes hold; what no box shows stays preset.
+		/// Returns the where-operations that the boxes show.</summary>
+		private DBOperativeCollection FillBoxesFromPreset()
 		{
+			DBOperativeCollection shown = new DBOperativeCollection();
 			DBOperativeCollection preset = GetStateValue("SearchWheres") as DBOperativeCollection;
 			if (preset == null)
-				return;
+				return shown;
 			DBOperativeCollection kept = new DBOperativeCollection();
 			foreach (DBOperative operative in preset)
 			{
 				IDOperativeByCommonID compare = operative as IDOperativeByCommonID;
 				ValueControl box = compare == null ? null : Host.Controls(Page).OfType<ValueControl>().FirstOrDefault(c => c.Bind == compare.Path);
 				if (box != null)
+				{
 					Host.SetValue(box, compare.Value);
+					shown.Add(operative);
+				}
 				else
 					kept.Add(operative);
 			}
 			SaveStateValue("SearchWheres", kept);
+			return shown;
 		}
 
-		public virtual Result PerformSearch() { return PerformSearch(new DBOperativeCollection(), false); }
+		/// <summary>The initial search hands the preset that the boxes show, with its operators, to the applet's search
+		/// as its first where-operations (those boxes add nothing of their own then); later searches start empty.</summary>
+		public virtual Result PerformSearch()
+		{
+			DBOperativeCollection wheres = new DBOperativeCollection();
+			DBOperativeCollection shown = GetStateValue("PresetShown") as DBOperativeCollection;
+			if (shown != null)
+				wheres.Add(shown);
+			return PerformSearch(wheres, false);
+		}
 		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute) { return PerformSearch(wheres, substitute, null); }
 		protected Result PerformSearch(DBOperativeCollection wheres, bool substitute, SqlBuilder builder) { return Search(new[] { wheres }, builder); }
 
@@ -92,7 +110,8 @@ namespace Welririx.Search
 			string root = Root(wheres, builder, grid);
 			Type type = typeof(Store).Assembly.GetTypes().First(t => t.Name == root && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
 			DBOperativeCollection preset = GetStateValue("SearchWheres") as DBOperativeCollection ?? new DBOperativeCollection();
-			DBOperativeCollection typed = BoundWheres(root);
+			DBOperativeCollection shown = GetStateValue("PresetShown") as DBOperativeCollection;
+			DBOperativeCollection typed = BoundWheres(root, shown == null ? new string[0] : shown.Paths().ToArray());
 			List<Component> found = new List<Component>();
 			foreach (DataRow row in Store.Rows(((Component)Activator.CreateInstance(type)).TableName, null, null))
 			{
@@ -125,12 +144,12 @@ namespace Welririx.Search
 			return path.Split('.')[0];
 		}
 
-		/// <summary>What the user typed into the bound search boxes: text contains, a drop-down or check box equals,
+		/// <summary>What the user typed into the bound search boxes (but those showing the preset of the initial search): text contains, a drop-down or check box equals,
 		/// a range ("from..to", either end left open, or one value) holds the values from its start to its end.</summary>
-		private DBOperativeCollection BoundWheres(string root)
+		private DBOperativeCollection BoundWheres(string root, string[] presetPaths)
 		{
 			DBOperativeCollection typed = new DBOperativeCollection();
-			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Bind != null && c.Bind.StartsWith(root + ".")))
+			foreach (ValueControl box in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Bind != null && c.Bind.StartsWith(root + ".") && !presetPaths.Contains(c.Bind)))
 			{
 				string text = (box.Text ?? "").Trim();
 				string[] ends = text.Split(new[] { ".." }, StringSplitOptions.None).Select(e => e.Trim()).ToArray();

@@ -186,6 +186,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(new object[] { 2 }, Keys("gdSearch"));
 			host.OpenApplet("CaseStatusCodeAppPopupApplet", null, null, new object[] { true, "ZONING", true });
 			Assert.Equal(new object[] { 6, 7 }, Keys("gdSearch"));
+
+			// a preset keeps its operator on the first search; the user's search reads the box
+			host.OpenApplet("CaseStatusCodeAppPopupApplet", null, null, new object[] { true, "NUISANCE", true, "O%" });
+			Assert.Equal(new object[] { 2 }, Keys("gdSearch"));
+			host.OpenApplet("CaseTypePopupApplet", null, null, new object[] { true, "/Case/Start Case", "ZON" });
+			Assert.Empty(Keys("gdSearch"));
+			Search("ebApplType", "ZON");
+			Assert.Equal(new object[] { "ZONING" }, Keys("gdSearch"));
 		}
 
 		[Fact]
