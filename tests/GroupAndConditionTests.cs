@@ -120,6 +120,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ATypedConditionTypeMustBeOfTheCaseType()
+		{
+			Open("CaseConditionApplet", 1, 2, "Add");
+			Set("ebConditionType", "PERMIT");
+			Do("OnConditionSave");
+			Assert.Contains("validation message on ebConditionType: PERMIT is an invalid value for ConditionType", host.Output);
+			Set("ebConditionType", "BOARDUP");
+			Do("OnConditionSave");
+			Assert.Equal(new[] { "2", "3", "2" }, Store.Rows("Condition", "Case", 2).Select(r => (string)r["ConditionType"]));
+		}
+
+		[Fact]
 		public void ConditionGridDeletesTheRowTheUserDeletes()
 		{
 			Open("CaseConditionGridApplet", 2);

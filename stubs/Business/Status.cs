@@ -63,13 +63,34 @@ namespace Welririx.CDR.CodeEnforcement
 		/// a failed NoDataFound when the case type has none.</summary>
 		public Result ValidateConditionType()
 		{
-			DateTime today = ServerApplication.GetDateToday();
-			System.Data.DataRow row = Store.Rows(TableName, "Code", Code).FirstOrDefault(r => Converter.CastToInt(r["CaseType"]) == CaseType.CaseTypeKey
-				&& !(r.Table.Columns.Contains("ExpireDate") && r["ExpireDate"] is string && DateTime.Parse((string)r["ExpireDate"]) <= today));
+			System.Data.DataRow row = OfCaseType(true);
 			if (row == null)
 				return new Result(ResultCode.NoDataFound, ResultSeverity.Error, "Condition type " + Code + " is not defined for case type " + CaseType.CaseType);
 			ConditionTypeKey = Converter.CastToInt(row[KeyColumn]);
 			return Result.Success;
+		}
+
+		/// <summary>A code names a condition type only among those of its case type (a typed code, with no case type
+		/// set, names none): that one is loaded; else the component names no record.</summary>
+		public override Result LoadByID()
+		{
+			System.Data.DataRow row = OfCaseType(false);
+			if (row == null)
+			{
+				Row = null;
+				ConditionTypeKey = 1;
+				return Result.NoDataFound;
+			}
+			Load(row);
+			return Result.Success;
+		}
+
+		/// <summary>The stored condition type of the code for the case type set; an effective one when asked.</summary>
+		private System.Data.DataRow OfCaseType(bool effectiveOnly)
+		{
+			DateTime today = ServerApplication.GetDateToday();
+			return Store.Rows(TableName, "Code", Code).FirstOrDefault(r => Converter.CastToInt(r["CaseType"]) == CaseType.CaseTypeKey
+				&& !(effectiveOnly && r.Table.Columns.Contains("ExpireDate") && r["ExpireDate"] is string && DateTime.Parse((string)r["ExpireDate"]) <= today));
 		}
 	}
 
