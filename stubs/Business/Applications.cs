@@ -125,20 +125,11 @@ namespace Welririx.CDR
 			return Result.Success;
 		}
 
-		/// <summary>The fee and payment transactions of the application, in the order they were made.</summary>
+		/// <summary>The fee and payment transactions of the application: asked only under the CDR Billing
+		/// licence, which is refused, so never.</summary>
 		public Result LoadFeeTransactionsBilling(ref System.Data.DataTable transactions)
 		{
-			transactions = new System.Data.DataTable("Transactions");
-			transactions.Columns.Add("TransactionType", typeof(string));
-			transactions.Columns.Add("Key", typeof(int));
-			transactions.Columns.Add("Description", typeof(string));
-			transactions.Columns.Add("Status", typeof(string));
-			transactions.Columns.Add("Amount", typeof(decimal));
-			foreach (Fee fee in (FeeCollection)Fees)
-				transactions.Rows.Add("Fee", fee.FeeKey, fee.Description, "", fee.Amount);
-			foreach (FeePayment payment in (FeePaymentCollection)FeePayments)
-				transactions.Rows.Add("Payment", payment.PaymentKey, payment.Description, payment.PaymentStatus.ToString(), -payment.Amount);
-			return transactions.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
+			return Result.NoDataFound;
 		}
 
 		/// <summary>Writes the application record under its own key (the case's), adding it when it is new.</summary>
