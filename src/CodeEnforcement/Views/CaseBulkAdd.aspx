@@ -23,7 +23,6 @@
 <wx:CheckBox id="cbProject" runat="server" />
 <wx:CheckBox id="cbUsePermits" runat="server" />
 <wx:CheckBox id="cbLicense" runat="server" />
-<wx:CheckBox id="cbTrade" runat="server" />
 <wx:CheckBox id="cbTradeLicense" runat="server" />
 <wx:CheckBox id="cbServRequests" runat="server" />
 <wx:UserControlContainer id="uccAddressParcel" runat="server" />

@@ -1880,7 +1880,7 @@ namespace Welririx.CDR.CodeEnforcement
                     case "cbLicense":
                         pg.bLicense = bChecked;
                         break;
-                    case "cbTrade":
+                    case "cbTradeLicense":
                         pg.bTrade = bChecked;
                         break;
                     case "cbServRequests":
