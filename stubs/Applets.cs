@@ -405,9 +405,10 @@ namespace Welririx.UI.Web
 		#region Messages and strings
 		public Result OpenMessageBox(string message) { return Host.Print("message box: " + message); }
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type) { return Host.Print("message box (" + type + "): " + message); }
-		/// <summary>Asks the user, who answers by pressing the callback with the button (do:CALLBACK,Yes).</summary>
+		/// <summary>Asks the user, who answers by pressing the callback with the button (do:CALLBACK,Yes) while the box is open.</summary>
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
+			Host.Prompt = callback;
 			return Host.Print("message box (" + type + "): " + message + " [" + string.Join("/", buttons) + "]");
 		}
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxButton[] buttons, CmdShowMessageBox.MessageBoxType type, EventDelegate callback)

@@ -15,6 +15,17 @@ namespace Welririx.UI.Web
 		{
 			return GetType().Name + "(" + string.Join(", ", args.Select(Host.Show)) + ")";
 		}
+
+		/// <summary>What the browser does with the command to a control the page declares; most change nothing there.</summary>
+		internal virtual void Apply(Welririx.UI.Web.Controls.Page page) { }
+
+		/// <summary>The control that the command's next to last value names (a menu item, a button) takes its last value.</summary>
+		protected void SetOnPage(Welririx.UI.Web.Controls.Page page, string attribute, bool negate)
+		{
+			System.Web.UI.WebControls.WebControl control = Host.Find(page, args[args.Length - 2] as string) as System.Web.UI.WebControls.WebControl;
+			if (control != null)
+				control.GetType().GetProperty(attribute).SetValue(control, (bool)args[args.Length - 1] != negate);
+		}
 	}
 
 	public class CmdShowTab : Command { public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { } }
@@ -28,8 +39,18 @@ namespace Welririx.UI.Web
 	}
 	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
 	public class CmdSetActionButtonAttribute : Command { public CmdSetActionButtonAttribute(params object[] args) : base(args) { } }
-	public class CmdSetActionButtonCommandsVisibility : Command { public CmdSetActionButtonCommandsVisibility(params object[] args) : base(args) { } }
-	public class CmdSetInternalButtonDisabled : Command { public CmdSetInternalButtonDisabled(params object[] args) : base(args) { } }
+	public class CmdSetActionButtonCommandsVisibility : Command
+	{
+		public CmdSetActionButtonCommandsVisibility(params object[] args) : base(args) { }
+		/// <summary>The menu item (button, shown, item, shown) is shown or hidden.</summary>
+		internal override void Apply(Welririx.UI.Web.Controls.Page page) { SetOnPage(page, "Visible", false); }
+	}
+	public class CmdSetInternalButtonDisabled : Command
+	{
+		public CmdSetInternalButtonDisabled(params object[] args) : base(args) { }
+		/// <summary>The button ([bar,] button, disabled) is disabled or enabled.</summary>
+		internal override void Apply(Welririx.UI.Web.Controls.Page page) { SetOnPage(page, "Enabled", true); }
+	}
 	public class CmdModifyGrid : Command { public CmdModifyGrid(string grid) : base(grid) { } }
 	public class CmdSetFocus : Command { public CmdSetFocus(string id) : base(id) { } }
 	public class CmdSetMapDrawerID : Command { public CmdSetMapDrawerID(string id, string key, object user) : base(id, key) { } }

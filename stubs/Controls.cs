@@ -32,6 +32,7 @@ namespace Welririx.UI.Web.Controls
 		public Result AddCommand(Command command)
 		{
 			Commands.Items.Add(command);
+			command.Apply(this);
 			Host.Current.Print("page command: " + command);
 			return Result.Success;
 		}
@@ -60,6 +61,8 @@ namespace Welririx.UI.Web.Controls
 		public int MaxLength { get; set; }
 		/// <summary>The value must name a record of the component it is bound into (a code that is found).</summary>
 		public bool ValidateRecord { get; set; }
+		/// <summary>The applet's method that the control runs when pressed (a button's, a menu item's).</summary>
+		public string Rule { get; set; }
 		public event EventHandler TextChanged;
 		internal void RaiseTextChanged() { TextChanged?.Invoke(this, EventArgs.Empty); }
 	}
@@ -428,6 +431,8 @@ namespace Welririx.UI.Web.Controls
 		public bool UseBindForId { get; set; }
 		/// <summary>The applet's method that the deletion of a row raises.</summary>
 		public string DeleteRule { get; set; }
+		/// <summary>The applet's method that the grid's add button runs.</summary>
+		public string AddRule { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public bool FollowsRightEdge { get; set; }
 

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Emit = System.Reflection.Emit;
 using Welririx.Core;
 using Welririx.Security;
 using Welririx.UI.Web.Controls;
@@ -106,6 +107,7 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			if (target == null)
 				throw new ArgumentException("The current view has no button " + method);
+			Refuse(applet, target, method, source);
 			if (source != null)
 				applet.VContext.SourceID = source;
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
@@ -133,10 +135,12 @@ namespace Welririx.UI.Web
 
 		/// <summary>Deletes a row of a grid of the current view, as the user does in the browser: the grid's
 		/// delete rule runs, where it names one; else a viewer gets the post of the grid (DeleteGridRows);
-		/// else the deletion goes with the next button's post. A row the grid doesn't show can't be deleted.</summary>
+		/// else the deletion goes with the next button's post. A row the grid doesn't show, or a hidden grid's, can't be deleted.</summary>
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
+			if (Refusal(grid) != null)
+				throw new ArgumentException(Refusal(grid));
 			if (grid.State.Row(key) == null)
 			{
 				Print(gridId + " has no row " + key);
@@ -196,10 +200,8 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = Find(Applet.Page, id);
 			if (control == null)
 				throw new ArgumentException("No control " + id + " on the current view");
-			if (!control.Visible)
-				throw new ArgumentException(id + " is hidden (a browser posts only the controls it shows)");
-			if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled)
-				throw new ArgumentException(id + " is disabled (a browser posts only the controls the user can change)");
+			if (Refusal(control) != null)
+				throw new ArgumentException(Refusal(control));
 			DropDownBox box = control as DropDownBox;
 			DropDownItem choice = box == null ? null : box.Items.FirstOrDefault(i => string.Equals(Converter.CastToString(i.Value), value, StringComparison.OrdinalIgnoreCase) || string.Equals(i.Text, value, StringComparison.OrdinalIgnoreCase));
 			if (box != null && box.Items.Count > 0 && !string.IsNullOrEmpty(value) && choice == null)
@@ -527,6 +529,70 @@ namespace Welririx.UI.Web
 			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName && !m.DeclaringType.IsAssignableFrom(typeof(VisualApplet))
 				&& (parameters < 0 || m.GetParameters().Length == parameters));
 		}
+
+		/// <summary>Why the user can't use a control (null when they can): a browser shows no hidden control and
+		/// posts nothing from a disabled one.</summary>
+		public static string Refusal(System.Web.UI.Control control)
+		{
+			if (!control.Visible)
+				return control.ID + " is hidden (a browser posts only the controls it shows)";
+			if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled)
+				return control.ID + " is disabled (a browser posts only the controls the user can change)";
+			return null;
+		}
+
+		/// <summary>The attributes by which a view names the applet's method that a control runs.</summary>
+		private static readonly string[] Rules = { "DeleteRule", "SelectRule", "AddRule", "Rule" };
+
+		/// <summary>The box the user answers now: the callback of the message box open (null when none is).</summary>
+		internal EventDelegate Prompt;
+
+		/// <summary>Refuses what the user can't press: a message box's answer while no box of it is open, a method that
+		/// the view names only as hidden or disabled controls' action, an event whose source is such a control.</summary>
+		private void Refuse(VisualApplet applet, VisualApplet target, string method, string source)
+		{
+			if (Answers.Value.Contains(method) && (Prompt == null || Prompt.Target != target || Prompt.Method.Name != method))
+				throw new ArgumentException(method + " answers a message box, and no prompt is open" + (Prompt == null ? "" : " for it (the open one is answered by " + Prompt.Method.Name + ")"));
+			if (Answers.Value.Contains(method))
+				Prompt = null;
+			List<System.Web.UI.Control> runners = Controls(applet.Page).Where(c => Rules.Any(r => method.Equals(c.GetType().GetProperty(r)?.GetValue(c)))).ToList();
+			if (runners.Count > 0 && runners.All(c => Refusal(c) != null))
+				throw new ArgumentException(method + " runs from no control the user can press: " + Refusal(runners[0]));
+			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
+			if (from != null && Refusal(from) != null)
+				throw new ArgumentException(Refusal(from));
+		}
+
+		/// <summary>The methods that the module hands to OpenMessageBox as the box's answer, read from its code (the
+		/// method's ldftn, then a call of an OpenMessageBox that takes the callback).</summary>
+		private static readonly Lazy<HashSet<string>> Answers = new Lazy<HashSet<string>>(() =>
+		{
+			Dictionary<short, Emit.OpCode> codes = typeof(Emit.OpCodes).GetFields().Select(f => (Emit.OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+			HashSet<string> answers = new HashSet<string>();
+			foreach (MethodBase method in Module.GetTypes().Where(t => t.Namespace == "Welririx.CDR.CodeEnforcement").SelectMany(t => t.GetMethods(Members | BindingFlags.DeclaredOnly).Cast<MethodBase>().Concat(t.GetConstructors(Members))))
+			{
+				byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+				string handed = null;
+				for (int i = 0; i < il.Length;)
+				{
+					Emit.OpCode code = codes[il[i] == 0xFE ? unchecked((short)(0xFE00 | il[i + 1])) : il[i]];
+					i += code.Size;
+					bool takes = code == Emit.OpCodes.Ldftn || code == Emit.OpCodes.Ldvirtftn;
+					if (takes || code == Emit.OpCodes.Call || code == Emit.OpCodes.Callvirt)
+					{
+						MethodBase called = Module.ManifestModule.ResolveMethod(BitConverter.ToInt32(il, i), method.DeclaringType.GetGenericArguments(), method.IsGenericMethod ? method.GetGenericArguments() : null);
+						if (called.Name == "OpenMessageBox" && handed != null && called.GetParameters().Any(p => p.ParameterType == typeof(EventDelegate)))
+							answers.Add(handed);
+						handed = takes ? called.Name : null;
+					}
+					Emit.OperandType operand = code.OperandType;
+					i += operand == Emit.OperandType.InlineNone ? 0 : operand == Emit.OperandType.InlineVar ? 2 : operand == Emit.OperandType.InlineI8 || operand == Emit.OperandType.InlineR ? 8
+						: operand == Emit.OperandType.ShortInlineBrTarget || operand == Emit.OperandType.ShortInlineI || operand == Emit.OperandType.ShortInlineVar ? 1
+						: operand == Emit.OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, i) : 4;
+				}
+			}
+			return answers;
+		});
 
 		/// <summary>Calls the public method of that name whose parameters fit the arguments (the most derived,
 		/// then the one with the fewest untyped parameters); a property's accessor is no such method.</summary>

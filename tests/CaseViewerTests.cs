@@ -150,6 +150,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("4", Store.Find("CaseDetail", "CaseDetailKey", 2)["Value"]);
 			Assert.Single(Store.Rows("CaseDetailLog", "NewValue", "4"));
 			Assert.Null(host.Applet);
+
+			host.OpenApplet("CaseViewerDetailApplet", null, null, new object[] { 3 });
+			Assert.Throws<System.ArgumentException>(() => Do("OnSave"));
 		}
 
 		[Fact]
@@ -275,12 +278,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void RemovingALinkedServiceRequestDeletesTheLink()
+		public void LinkedServiceRequestsAreHiddenAndKeptWithoutTheCustomerServiceLicence()
 		{
 			View(4, "Rule_swpRelatedRecords", "tpgRelatedRecords");
-			host.DeleteRow("grServiceRequest", "101");
+			Assert.Throws<System.ArgumentException>(() => host.DeleteRow("grServiceRequest", "101"));
+			Assert.Throws<System.ArgumentException>(() => Do("AddAssociatedServiceRequest"));
 
-			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
+			Assert.NotNull(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
 		}
 
 		[Fact]

@@ -67,6 +67,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("AddDuplicateProp", "Yes");
 
 			Assert.Equal("3", Shown("ebNumberToCreate"));
+			Assert.Throws<System.ArgumentException>(() => Do("AddDuplicateProp", "Yes"));
 		}
 
 		[Fact]

@@ -5,3 +5,5 @@
   <wx:TabPage id="tbDetail" runat="server" Title="Details" Method="Rule_swpDetails" />
   <wx:TabPage id="tbComment" runat="server" Title="Comments" Method="Rule_swpComments" />
 </wx:TabPane>
+<wx:Button id="saveButton" runat="server" Rule="OnSave" />
+<wx:Button id="btnSaveClose" runat="server" Rule="OnClickSaveAndClose" />

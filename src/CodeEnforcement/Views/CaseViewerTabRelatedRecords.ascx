@@ -1,9 +1,9 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:Grid id="grServiceRequest" runat="server" Bind="ServiceRequest" DeleteRule="RemoveAssociatedServiceRequest">
+<wx:Grid id="grServiceRequest" runat="server" Bind="ServiceRequest" DeleteRule="RemoveAssociatedServiceRequest" AddRule="AddAssociatedServiceRequest">
   <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
 </wx:Grid>
-<wx:Grid id="gdLinkedIncidents" runat="server" Bind="Incident" DeleteRule="RemoveLinkedIncident">
+<wx:Grid id="gdLinkedIncidents" runat="server" Bind="Incident" DeleteRule="RemoveLinkedIncident" AddRule="OnLinkIncident">
   <wx:GridColumn id="gcLocation" runat="server" Bind="Location" />
 </wx:Grid>
 <wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey">
