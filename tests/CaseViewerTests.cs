@@ -55,6 +55,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			View(4);
 			Do("OnSupervisorOverride");
 			Assert.Contains("message box: The case has no next milestone to override to.", host.Output);
+			View(3);
+			Assert.Throws<System.ArgumentException>(() => Do("OnSupervisorOverride"));
 
 			View(2);
 			Do("OnSupervisorOverride");
