@@ -220,7 +220,13 @@ namespace Welririx.UI.Web
 		public Result SetComponentProperty(string bind, object value)
 		{
 			string[] path = bind.Split('.');
-			object target = CompList.GetByID(path[0]);
+			return SetProperty(CompList.GetByID(path[0]), path, value);
+		}
+
+		/// <summary>Sets the value at the path of the target (the path's first name is the target's own) and loads
+		/// the record below the target whose key or ID it sets.</summary>
+		private static Result SetProperty(object target, string[] path, object value)
+		{
 			for (int i = 1; target != null && i < path.Length - 1; i++)
 				target = Welririx.Core.Business.Store.GetPath(target, path[i]);
 			if (target == null)
@@ -475,6 +481,19 @@ namespace Welririx.UI.Web
 			{
 				return new Result(ResultValues.INPUT_INVALID, ResultSeverity.Warning, value + " is not a value for " + bound.ID);
 			}
+		}
+
+		/// <summary>A value typed into a cell of a bound grid reaches the record its row shows, as a box's value
+		/// reaches its component.</summary>
+		internal Result Post(Grid grid, GridState.GridRow row, GridState.GridCell cell)
+		{
+			string bind = cell.Column.Bind;
+			if (bind == null || !bind.StartsWith(grid.Bind + "."))
+				return Result.Success;
+			string[] gridPath = grid.Bind.Split('.');
+			IEnumerable records = Welririx.Search.SearchApplet.ValueAt(CompList.GetByID(gridPath[0]), gridPath.Skip(1), true) as IEnumerable;
+			object record = (records ?? new object[0]).OfType<Welririx.Core.Business.Component>().FirstOrDefault(c => Welririx.Core.Business.Store.Format(c.PrimaryKey) == Welririx.Core.Business.Store.Format(row.Key));
+			return record == null ? Result.Success : SetProperty(record, bind.Split('.').Skip(gridPath.Length - 1).ToArray(), cell.Value);
 		}
 
 		public Result SetControlValueContaining(string part, object value)

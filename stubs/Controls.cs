@@ -328,23 +328,32 @@ namespace Welririx.UI.Web.Controls
 			return row;
 		}
 
+		/// <summary>Writes a typed cell into the record its row shows, where the grid is bound (the host sets it).</summary>
+		internal Action<GridRow, GridCell> Write;
+
 		public void UpdateRow(string key, string cells)
 		{
 			GridRow row = Row(key);
-			SetCells(row, cells);
+			if (row == null)
+				throw new ArgumentException(ID + " has no row " + key);
+			foreach (GridCell typed in SetCells(row, cells))
+				Write?.Invoke(row, typed);
 			UpdatedRows.Add(row);
 		}
 
 		/// <summary>Types into cells of a row; a hidden column takes nothing, as a browser posts only what it shows.</summary>
-		private static void SetCells(GridRow row, string cells)
+		private static List<GridCell> SetCells(GridRow row, string cells)
 		{
+			List<GridCell> typedCells = new List<GridCell>();
 			foreach (string cell in cells.Split(';'))
 			{
 				GridCell typed = row.Cells[cell.Substring(0, cell.IndexOf('='))];
 				if (typed.Column != null && !typed.Column.Visible)
 					throw new ArgumentException(typed.Column.ID + " is hidden (a browser posts only the columns it shows)");
 				typed.Value = cell.Substring(cell.IndexOf('=') + 1);
+				typedCells.Add(typed);
 			}
+			return typedCells;
 		}
 		public void ClearData() { Rows.Clear(); }
 		public Result ClearSelections() { SelectedKeys.Clear(); return Result.Success; }

@@ -93,7 +93,8 @@ namespace Welririx.UI.Web
 			return applet;
 		}
 
-		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name;
+		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name
+		/// (a tab's then raises its select event, where its markup names one);
 		/// the source is the control the action comes from (a picker's box), where the user names one.</summary>
 		public object Do(string method, object[] args, string source = null)
 		{
@@ -113,6 +114,9 @@ namespace Welririx.UI.Web
 			Posted(posted);
 			if (result is Result)
 				Report((Result)result, method);
+			TabPage tab = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.SelectRule != null && Pressable(target, p.SelectRule));
+			if (tab != null && !(result is Result && ((Result)result).HasFailed))
+				Report((Result)Invoke(target, tab.SelectRule, new object[0]), tab.SelectRule);
 			Refresh(applet);
 			return result;
 		}
@@ -469,6 +473,7 @@ namespace Welririx.UI.Web
 			{
 				Grid bound = grid;
 				bound.State.Rebind = () => bound.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1), true) as IEnumerable);
+				bound.State.Write = (row, cell) => applet.Host.Report(applet.Post(bound, row, cell), "update");
 				bound.State.Refresh(true);
 			}
 		}

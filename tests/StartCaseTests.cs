@@ -138,8 +138,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.Close(host.Applet, new object[0]);
 
 			AddAssociatedParcel("12-345-02");
+			Do("Rule_swpDetails", "tpgDetails");
+			Assert.Equal("tpgDetails", host.Applet.GetStateValue("CurrentTabSelect"));
+			Grid("gdDetails").UpdateRow("2", "Case.Details.Value=4");
 			Do("OnSaveClick");
 
+			Assert.Contains(Store.Rows("CaseDetail", "Case", 5), r => (string)r["CaseDetailType"] == "2" && (string)r["Value"] == "4");
 			Assert.Equal(Store.Find("Case", "CaseKey", 5)["CaseNumber"], ((TextTemplate)Host.Find(host.Applet.Page, "ttTitle")).Labels[1].Text);
 			Assert.Equal("2", Store.Find("Case", "CaseKey", 5)["Address"]);
 			Assert.Equal("2", Store.Find("CaseContact", "Case", 5)["Contact"]);

@@ -8,6 +8,6 @@
   <wx:TabPage id="tpgSites" runat="server" Title="Sites" Method="Rule_swpSites" SelectRule="OnSelectSitesTab" />
   <wx:TabPage id="tpgContacts" runat="server" Title="Contacts" Method="Rule_swpContacts" SelectRule="OnSelectContactsTab" />
   <wx:TabPage id="tpgCaseInformation" runat="server" Title="Case Information" Method="Rule_swpCaseInformation" SelectRule="OnSelectCaseInformationTab" />
-  <wx:TabPage id="tpgDetails" runat="server" Title="Details" Method="Rule_swpDetails" />
+  <wx:TabPage id="tpgDetails" runat="server" Title="Details" Method="Rule_swpDetails" SelectRule="OnSelectWorkbenchTab" />
 </wx:TabPane>
 <wx:Button id="btnSave" runat="server" />
