@@ -49,8 +49,8 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public virtual string Text { get; set; }
 		private object value;
-		/// <summary>The value; the text shows what the applet puts in.</summary>
-		public object Value { get { return value; } set { this.value = value; Text = value == null ? "" : value as string ?? Host.Show(value); } }
+		/// <summary>The value; the text shows what the applet puts in (a Money box an amount with two decimals).</summary>
+		public object Value { get { return value; } set { this.value = value; Text = value == null ? "" : value as string ?? (DataType == DataType.Money && value is decimal ? ((decimal)value).ToString("N") : Host.Show(value)); } }
 		public bool ReadOnly { get; set; }
 		public bool Required { get; set; }
 		/// <summary>What the value is: a number box gives its value as a number.</summary>
@@ -199,7 +199,7 @@ namespace Welririx.UI.Web.Controls
 	public class MapDrawer : WebControl { }
 	public class GridMapCoordinatorControl : WebControl { }
 
-	public enum DataType { String, Number, Date }
+	public enum DataType { String, Number, Date, Money }
 
 	public class GridColumn : WebControl
 	{

@@ -516,10 +516,7 @@ namespace Welririx.UI.Web
 		{
 			ValueControl valueControl = control as ValueControl;
 			if (valueControl != null)
-			{
 				valueControl.Value = value;
-				valueControl.Text = value == null ? "" : value is string ? (string)value : Show(value);
-			}
 			else if (control is System.Web.UI.ITextControl)
 				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}

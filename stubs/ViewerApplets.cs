@@ -132,7 +132,7 @@ namespace Welririx.CDR
 			return result + SetFeesText();
 		}
 
-		/// <summary>Shows the application's fee totals: charged (its fees), unpaid (what it owes) and paid.</summary>
+		/// <summary>Shows the application's fee totals: charged (its fees), unpaid (what it owes), paid and paid beyond the fees.</summary>
 		public Result SetFeesText()
 		{
 			IApplication application = GetCDRApplicationObject();
@@ -143,7 +143,7 @@ namespace Welririx.CDR
 			object owed = Store.GetPath(application, "TotalUnpaidFees");
 			decimal unpaid = owed == null ? charged : ToDecimal(owed);
 			Result result = Result.Success;
-			foreach (var total in new[] { new { Id = "ebTotalFeesCharged", Amount = charged }, new { Id = "ebUnpaidFees", Amount = unpaid }, new { Id = "ebPaidFees", Amount = Math.Max(0, charged - unpaid) }, new { Id = "ebAmountDueNow", Amount = unpaid } })
+			foreach (var total in new[] { new { Id = "ebTotalFeesCharged", Amount = charged }, new { Id = "ebUnpaidFees", Amount = unpaid }, new { Id = "ebPaidFees", Amount = Math.Max(0, charged - unpaid) }, new { Id = "ebOverPayments", Amount = Math.Max(0, -unpaid) }, new { Id = "ebAmountDueNow", Amount = unpaid } })
 			{
 				Result set = SetControlValueContaining(total.Id, total.Amount.ToString("N"));
 				if (!set.IsNoDataFound)

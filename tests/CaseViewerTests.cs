@@ -192,9 +192,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void OnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
+		public void FeesTabShowsTotalsAndOnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
 		{
-			View(3);
+			View(3, "Rule_swpFees", "tpgFees");
+			Assert.Equal(new[] { "100.00", "0.00", "50.00" }, new[] { "ebPaidFees", "ebOverPayments", "ebUnpaidFees" }.Select(Shown));
 			Do("OnReverseLastPayment");
 			Assert.Contains("message box: Only a paid payment can be reversed.", host.Output);
 			Do("OnVoidLastPayment");

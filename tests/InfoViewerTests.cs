@@ -92,9 +92,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void FeeActionsOpenTheirAppletsWithTheCaseKey()
+		public void FeesTabShowsTotalsAndTransactionsAndFeeActionsOpenWithTheCaseKey()
 		{
-			View(3);
+			View(3, "Rule_swpFees", "tpgFees");
+			Assert.Equal(new[] { "100.00", "0.00", "50.00" }, new[] { "ebPaidFees", "ebOverPayments", "ebUnpaidFees" }.Select(Shown));
+			Assert.Equal(new object[] { 2, 3 }, Keys("gFeeTransactions"));
 			Do("OnCaseVoidPayment");
 			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseFeeVoidApplet (not in this build)(3)", host.Output);
 			host.Close(host.Applet, new object[] { "Close" });

@@ -108,10 +108,13 @@ namespace Welririx.CDR
 		{
 			get
 			{
-				return ((FeeCollection)Fees).Sum(f => f.Amount)
-					- ((FeePaymentCollection)FeePayments).Where(p => p.PaymentStatus == PaymentStatus.Paid).Sum(p => p.Amount);
+				return ((FeeCollection)Fees).Sum(f => f.Amount) - TotalPaidFees;
 			}
 		}
+
+		/// <summary>What has been paid on the fees, and what has been paid beyond them.</summary>
+		public decimal TotalPaidFees { get { return ((FeePaymentCollection)FeePayments).Where(p => p.PaymentStatus == PaymentStatus.Paid).Sum(p => p.Amount); } }
+		public decimal TotalOverPayments { get { return System.Math.Max(0, -TotalUnpaidFees); } }
 
 		/// <summary>Links the attachments of another application to this one as well.</summary>
 		public Result GroupAddAttachments(IApplication source)
