@@ -52,6 +52,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void PickedSiteIsAssociatedOnce()
 		{
 			View(2, "Rule_swpProperty", "tpgApplViewer2");
+			Assert.Equal("100 Main St", Shown("ebStreetNumber") + " " + Shown("ebStreetName"));
 			for (int i = 0; i < 2; i++)
 			{
 				Do("OnAssocPropAdd");

@@ -1,5 +1,6 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:UserControlContainer id="uccAddress" runat="server" AppletMoniker="Welririx.Property.AddressFullApplet" Bind="Case.Address.AddressKey" />
 <wx:EditBox id="ebParcel" runat="server" Bind="Case.Parcel.ParcelID" ReadOnly="true" />
 <wx:EditBox id="ebProperty" runat="server" Bind="Case.Property.PropertyID" ReadOnly="true" />
 <wx:EditBox id="ebLocation" runat="server" Bind="Case.Location" ReadOnly="true" />
