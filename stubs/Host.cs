@@ -344,6 +344,12 @@ namespace Welririx.UI.Web
 					else
 						view.Controls.Add(control);
 				}
+				else if (control is DropDownItem && box != null)
+				{
+					// an item that the code-behind declares is a choice of its box all the same
+					control.Parent.Controls.Remove(control);
+					box.AddItem((DropDownItem)control);
+				}
 				foreach (KeyValuePair<string, string> attribute in attributes)
 				{
 					PropertyInfo property = control.GetType().GetProperty(attribute.Key);
