@@ -404,10 +404,12 @@ namespace Welririx.UI.Web
 
 		/// <summary>Finds a control by ID anywhere under a view, the one shown last where views repeat an ID
 		/// (a tab's grid over the page's own); a decorated ID ("_ctl0_SearchEdit_EBCaseType")
-		/// finds the control of its last part, as the host does not decorate.</summary>
+		/// finds the control of its last part, as the host does not decorate; a control whose ID carries a
+		/// prefix ("SearchEdit_ebCity") is found by its own part too.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
-			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null);
+			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null)
+				?? Controls(root).LastOrDefault(c => c.ID.EndsWith("_" + id));
 		}
 
 		private static System.Web.UI.Control FindExact(System.Web.UI.Control root, string id)

@@ -47,6 +47,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("message box: This is the last case.", host.Output);
 			Do("OnViewPrevious");
 			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+
+			Do("OnClear");
+			Set("ebCity", "Shelbyville");
+			Do("OnSearchCases");
+			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+			Do("OnClear");
+			Assert.Equal("", Shown("ebCity"));
+			Do("OnSearchCases");
+			Assert.Equal(2, host.Output.Count(l => l.EndsWith("message box: Enter a case number, name or address to search.")));
 		}
 
 		[Fact]
