@@ -201,6 +201,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ViewDepositsOpensTheDepositsWindowOfTheCase()
+		{
+			View(3);
+			Do("OnViewAllDeposits");
+
+			Assert.Contains("modal window \"Deposits\" 750x536", host.Output);
+			Assert.IsType<CaseViewDepositsApplet>(host.Applet);
+			Assert.Equal("CE2026-0002", ((ICase)host.Applet.CompList.GetByID("Case")).CaseNumber);
+		}
+
+		[Fact]
 		public void FeesTabShowsTotalsAndOnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
 		{
 			View(3, "Rule_swpFees", "tpgFees");
