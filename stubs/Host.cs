@@ -94,7 +94,8 @@ namespace Welririx.UI.Web
 			return applet;
 		}
 
-		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name;
+		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name
+		/// (a tab's then raises its select event, where its markup names one);
 		/// the source is the control the action comes from (a picker's box), where the user names one.</summary>
 		public object Do(string method, object[] args, string source = null)
 		{
@@ -115,6 +116,9 @@ namespace Welririx.UI.Web
 			Posted(posted);
 			if (result is Result)
 				Report((Result)result, method);
+			TabPage tab = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.SelectRule != null && Pressable(target, p.SelectRule));
+			if (tab != null && !(result is Result && ((Result)result).HasFailed))
+				Report((Result)Invoke(target, tab.SelectRule, new object[0]), tab.SelectRule);
 			Refresh(applet);
 			return result;
 		}
@@ -342,6 +346,12 @@ namespace Welririx.UI.Web
 					else
 						view.Controls.Add(control);
 				}
+				else if (control is DropDownItem && box != null)
+				{
+					// an item that the code-behind declares is a choice of its box all the same
+					control.Parent.Controls.Remove(control);
+					box.AddItem((DropDownItem)control);
+				}
 				foreach (KeyValuePair<string, string> attribute in attributes)
 				{
 					PropertyInfo property = control.GetType().GetProperty(attribute.Key);
@@ -396,10 +406,12 @@ namespace Welririx.UI.Web
 
 		/// <summary>Finds a control by ID anywhere under a view, the one shown last where views repeat an ID
 		/// (a tab's grid over the page's own); a decorated ID ("_ctl0_SearchEdit_EBCaseType")
-		/// finds the control of its last part, as the host does not decorate.</summary>
+		/// finds the control of its last part, as the host does not decorate; a control whose ID carries a
+		/// prefix ("SearchEdit_ebCity") is found by its own part too.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
-			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null);
+			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null)
+				?? Controls(root).LastOrDefault(c => c.ID.EndsWith("_" + id));
 		}
 
 		private static System.Web.UI.Control FindExact(System.Web.UI.Control root, string id)
@@ -471,6 +483,7 @@ namespace Welririx.UI.Web
 			{
 				Grid bound = grid;
 				bound.State.Rebind = () => bound.ListTable(Welririx.Search.SearchApplet.ValueAt(applet.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1), true) as IEnumerable);
+				bound.State.Write = (row, cell) => applet.Host.Report(applet.Post(bound, row, cell), "update");
 				bound.State.Refresh(true);
 			}
 		}
@@ -513,10 +526,7 @@ namespace Welririx.UI.Web
 		{
 			ValueControl valueControl = control as ValueControl;
 			if (valueControl != null)
-			{
 				valueControl.Value = value;
-				valueControl.Text = value == null ? "" : value is string ? (string)value : Show(value);
-			}
 			else if (control is System.Web.UI.ITextControl)
 				((System.Web.UI.ITextControl)control).Text = Converter.CastToString(value);
 		}

@@ -47,6 +47,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("message box: This is the last case.", host.Output);
 			Do("OnViewPrevious");
 			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+
+			Do("OnClear");
+			Set("ebCity", "Shelbyville");
+			Do("OnSearchCases");
+			Assert.Equal("CE2026-0002", Shown("ebCaseNumber"));
+			Do("OnClear");
+			Assert.Equal("", Shown("ebCity"));
+			Do("OnSearchCases");
+			Assert.Equal(2, host.Output.Count(l => l.EndsWith("message box: Enter a case number, name or address to search.")));
 		}
 
 		[Fact]
@@ -203,9 +212,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void OnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
+		public void ViewDepositsOpensTheDepositsWindowOfTheCase()
 		{
 			View(3);
+			Do("OnViewAllDeposits");
+
+			Assert.Contains("modal window \"Deposits\" 750x536", host.Output);
+			Assert.IsType<CaseViewDepositsApplet>(host.Applet);
+			Assert.Equal("CE2026-0002", ((ICase)host.Applet.CompList.GetByID("Case")).CaseNumber);
+		}
+
+		[Fact]
+		public void FeesTabShowsTotalsAndOnlyTheLastPaymentInTheRightStateIsVoidedOrReversed()
+		{
+			View(3, "Rule_swpFees", "tpgFees");
+			Assert.Equal(new[] { "100.00", "0.00", "50.00" }, new[] { "ebPaidFees", "ebOverPayments", "ebUnpaidFees" }.Select(Shown));
 			Do("OnReverseLastPayment");
 			Assert.Contains("message box: Only a paid payment can be reversed.", host.Output);
 			Do("OnVoidLastPayment");

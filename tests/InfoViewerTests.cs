@@ -52,6 +52,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void PickedSiteIsAssociatedOnce()
 		{
 			View(2, "Rule_swpProperty", "tpgApplViewer2");
+			Assert.Equal("100 Main St", Shown("ebStreetNumber") + " " + Shown("ebStreetName"));
 			for (int i = 0; i < 2; i++)
 			{
 				Do("OnAssocPropAdd");
@@ -92,9 +93,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void FeeActionsOpenTheirAppletsWithTheCaseKey()
+		public void FeesTabShowsTotalsAndTransactionsAndFeeActionsOpenWithTheCaseKey()
 		{
-			View(3);
+			View(3, "Rule_swpFees", "tpgFees");
+			Assert.Equal(new[] { "100.00", "0.00", "50.00" }, new[] { "ebPaidFees", "ebOverPayments", "ebUnpaidFees" }.Select(Shown));
+			Assert.Equal(new object[] { 2, 3 }, Keys("gFeeTransactions"));
 			Do("OnCaseVoidPayment");
 			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseFeeVoidApplet (not in this build)(3)", host.Output);
 			host.Close(host.Applet, new object[] { "Close" });
