@@ -325,7 +325,8 @@ namespace Welririx.CDR
 			if (list == null || state == null)
 				return Result.NoDataFound;
 			Result result = Result.Success;
-			foreach (object key in state.SelectedRows.Select(r => r.Key).Concat(state.DeletedKeys.Cast<object>()).ToList())
+			// the rows the grid deleted; the selected ones when it deleted none
+			foreach (object key in (state.DeletedKeys.Count > 0 ? state.DeletedKeys.Cast<object>() : state.SelectedRows.Select(r => r.Key)).ToList())
 			{
 				Component applicant = list.OfType<Component>().FirstOrDefault(a => Store.Format(a.PrimaryKey) == Store.Format(key));
 				if (applicant == null)

@@ -130,8 +130,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnContactModalOK");
 			Assert.Equal("Called twice", Store.Find("CaseContact", "CaseContactKey", 3)["Comments"]);
 
+			Grid("gContacts").Select(new[] { "2" });
 			host.DeleteRow("gContacts", "3");
 			Assert.Null(Store.Find("CaseContact", "CaseContactKey", 3));
+			Assert.NotNull(Store.Find("CaseContact", "CaseContactKey", 2));
 		}
 
 		[Fact]
