@@ -207,6 +207,8 @@ namespace Welririx.UI.Web
 		internal Result RunRetrieveStateSettings() { SaveStateSettings(false); return RetrieveStateSettings(); }
 		internal Result RunInitialLoad() { return InitialLoad(); }
 		internal Result RunInitialLoad(string id) { return InitialLoad(id); }
+		/// <summary>A control in a bound container (the address control) shows its bound value again, as each response does.</summary>
+		internal virtual void ShowBound() { }
 		internal void RunCleanUp() { SaveStateSettings(true); CleanUpStateSettings(); }
 
 		#region Components and state

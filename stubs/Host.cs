@@ -486,6 +486,8 @@ namespace Welririx.UI.Web
 				bound.State.Write = (row, cell) => applet.Host.Report(applet.Post(bound, row, cell), "update");
 				bound.State.Refresh(true);
 			}
+			foreach (VisualDelegate child in applet.ChildDelegates.Where(d => d.Applet != null && d.Bind != null).ToList())
+				child.Applet.ShowBound();
 		}
 
 		/// <summary>Every control with an ID under a view.</summary>

@@ -29,6 +29,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("Low", Shown("ebPriorityDesc"));
 			Do("InfoPreviousButtonClicked", 2, false);
 			Assert.Equal("INSPECT", Shown("ebProcessStatus"));
+			Do("Rule_swpProperty", "tpgApplViewer2");
+			Do("InfoNextButtonClicked", 4, false);
+			Assert.Equal("25 River Rd", Shown("ebStreetNumber") + " " + Shown("ebStreetName"));
 
 			View("CE2026-0002", "Rule_swpLinkSR", "tpgApplViewer8");
 			Assert.Equal("Shed without permit", Shown("ebCaseName"));

@@ -19,16 +19,37 @@ namespace Welririx.Property
 		/// <summary>The parent's delegate of this control (while the control starts, the one being filled).</summary>
 		private VisualDelegate Bound { get { return Parent.ChildDelegates.FirstOrDefault(d => d.Applet == this) ?? Parent.ChildDelegates.LastOrDefault(d => d.Applet == null && d.Moniker == GetType().FullName); } }
 
+		/// <summary>The key that the bound path holds (1 for none).</summary>
+		private int BoundKey
+		{
+			get
+			{
+				VisualDelegate bound = Bound;
+				return bound == null || bound.Bind == null ? 1 : Converter.CastToInt(Welririx.Search.SearchApplet.ValueAt(Parent.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1)));
+			}
+		}
+
+		/// <summary>The bound key the control showed or gave last (1 for none).</summary>
+		private int shownKey = 1;
+
 		/// <summary>Shows the address that the bound path holds (none for a key of 1 or less).</summary>
 		protected override Result InitialLoad()
 		{
-			VisualDelegate bound = Bound;
-			Address address = new Address { AddressKey = bound == null || bound.Bind == null ? 1 : Converter.CastToInt(Welririx.Search.SearchApplet.ValueAt(Parent.CompList.GetByID(bound.Bind.Split('.')[0]), bound.Bind.Split('.').Skip(1))) };
+			Address address = new Address { AddressKey = BoundKey };
+			shownKey = address.AddressKey;
 			if (address.AddressKey <= 1 || !address.LoadByKey().IsSuccess)
-				return Result.Success;
+				return address.AddressKey <= 1 && PrimaryKey > 1 ? ClearAddress() : Result.Success;
 			PrimaryKey = address.AddressKey;
 			SetControlValue("ebStreetNumber", address.StreetNumber);
 			return SetControlValue("ebStreetName", address.StreetName);
+		}
+
+		/// <summary>When the bound path holds another address than the one shown or given last (another record is
+		/// shown), shows that one; what the user typed and has not given stays.</summary>
+		internal override void ShowBound()
+		{
+			if (BoundKey != shownKey)
+				InitialLoad();
 		}
 
 		/// <summary>Finds the typed address; a typed address that is not in the store is a validation error.</summary>
@@ -45,7 +66,7 @@ namespace Welririx.Property
 				SetValidationMessage("ebStreetName", number + " " + street + " is not a known address");
 				return new Result(1, ResultSeverity.Error, "Unknown address");
 			}
-			PrimaryKey = found.AddressKey;
+			PrimaryKey = shownKey = found.AddressKey;
 			VisualDelegate bound = Bound;
 			return bound == null || bound.Bind == null ? Result.Success : Parent.SetComponentProperty(bound.Bind, PrimaryKey);
 		}
