@@ -287,6 +287,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnSiteSelect");
 
 			Assert.Equal("4", Store.Find("AssociatedProperty", "AssociatedPropertyKey", 2)["Parcel"]);
+			Do("OnAssocPropChange", 2);
+			Set("ebRelationship", "OWNER");
+			Do("OnSiteSelect");
+			Assert.Equal("OWNER", Store.Find("AssociatedProperty", "AssociatedPropertyKey", 2)["SiteRelationship"]);
 		}
 
 		[Fact]

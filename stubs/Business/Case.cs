@@ -336,10 +336,11 @@ namespace Welririx.CDR.CodeEnforcement
 			return associatedProperties.Concat(linkedSites.Where(l => isAssocPropADuplicate(l).IsNoDataFound)).ToList();
 		}
 
-		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success).</summary>
+		/// <summary>NoDataFound when the case has no site like this one (a duplicate is a success); the site's own
+		/// record (the edited copy of an associated site has its key) is none.</summary>
 		public Result isAssocPropADuplicate(IAssociatedProperty property)
 		{
-			bool duplicate = associatedProperties.Any(p => p != property && p.Type == property.Type && Store.Format(p.SiteKey) == Store.Format(((AssociatedProperty)property).SiteKey));
+			bool duplicate = associatedProperties.Any(p => p != property && (p.AssociatedPropertyKey != property.AssociatedPropertyKey || linkedSites.Contains(property)) && p.Type == property.Type && Store.Format(p.SiteKey) == Store.Format(((AssociatedProperty)property).SiteKey));
 			return duplicate ? Result.Success : Result.NoDataFound;
 		}
 
