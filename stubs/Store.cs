@@ -403,14 +403,14 @@ namespace Welririx.Core.Business
 		/// <summary>Loads by key when the key is set, else by ID (a case type by its code).</summary>
 		public virtual Result Load() { return Converter.CastToInt(PrimaryKey) > 1 || IDColumn == KeyColumn ? LoadByKey() : LoadByID(); }
 
-		/// <summary>Empties the component: a new, unsaved record, its lists (a case's contacts) empty.</summary>
+		/// <summary>Empties the component: a new, unsaved record, its lists (a case's contacts) and its own parts (a link's capacity) empty.</summary>
 		public virtual Result Clear()
 		{
 			Row = null;
 			Component fresh = (Component)Activator.CreateInstance(GetType());
 			foreach (PropertyInfo property in Store.Properties(this).Values.Where(p => p.CanWrite && p.CanRead))
 				property.SetValue(this, property.GetValue(fresh));
-			foreach (PropertyInfo property in Store.Properties(this).Values.Where(p => p.CanRead && !p.CanWrite && typeof(IComponentCollection).IsAssignableFrom(p.PropertyType)))
+			foreach (PropertyInfo property in Store.Properties(this).Values.Where(p => p.CanRead && !p.CanWrite))
 				(property.GetValue(this) as Component)?.Clear();
 			return Result.Success;
 		}

@@ -153,6 +153,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void RelationNeedsAnotherKnownCaseNotLinkedYet()
 		{
 			View(4);
+			Do("OnParentUpdate", 2);
+			Do("OnRelationClose");
 			Do("OnParentAdd");
 			foreach (string number in new[] { "CE9999", "CE2025-0107", "CE2026-0001", "CE2026-0002" })
 			{
@@ -163,7 +165,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"No application exists with this number.\")", host.Output);
 			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"Cannot make an application a parent or a child of itself.\")", host.Output);
 			Assert.Contains("page command: CmdSetValidationMsg(\"ebAppNo\", \"Case is already a parent.\")", host.Output);
-			Assert.Single(Store.Rows("ParentChildRelationship", "ParentCase", 3));
+			Assert.Equal("", System.Convert.ToString(Store.Rows("ParentChildRelationship", "ParentCase", 3).Single()["Capacity"]));
 		}
 
 		[Fact]
