@@ -570,10 +570,17 @@ namespace Welririx.UI.Web
 			List<System.Web.UI.Control> runners = Controls(applet.Page).Where(c => Rules.Any(r => method.Equals(c.GetType().GetProperty(r)?.GetValue(c)))).ToList();
 			if (runners.Count > 0 && runners.All(c => Refusal(c) != null))
 				throw new ArgumentException(method + " runs from no control the user can press: " + Refusal(runners[0]));
+			if (runners.Count == 0 && Buttons.Value.Contains(method))
+				throw new ArgumentException(method + " is a button of another page (a prompt's answer), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
 			if (from != null && Refusal(from) != null)
 				throw new ArgumentException(Refusal(from));
 		}
+
+		/// <summary>The methods that a view's buttons run (their markup's Rule), on whichever view they stand.</summary>
+		private static readonly Lazy<HashSet<string>> Buttons = new Lazy<HashSet<string>>(() => new HashSet<string>(
+			Directory.GetFiles(Path.Combine(Path.GetDirectoryName(new Uri(Module.CodeBase).LocalPath), "views")).SelectMany(f =>
+				System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(f), @"\sRule=""(\w+)""").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value))));
 
 		/// <summary>The methods that the module hands to OpenMessageBox as the box's answer, read from its code (the
 		/// method's ldftn, then a call of an OpenMessageBox that takes the callback).</summary>

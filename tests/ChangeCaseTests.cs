@@ -145,6 +145,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebContactLastName", "Builder");
 			Do("OnContactSelect");
 			Set("PrimaryApplCheckBox", "True");
+			Assert.Throws<System.ArgumentException>(() => Do("OnPrimaryCheckYesClick"));
 			Do("OnCaseContactEditSave");
 			Do("OnPrimaryCheckYesClick");
 
