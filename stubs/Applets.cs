@@ -547,21 +547,27 @@ namespace Welririx.UI.Web
 				SetValidationMessage(control.ID, control.Text + " is not a " + (control.DataType == DataType.Number ? "number" : "date"));
 				valid = false;
 			}
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && (c.Text ?? "").Trim().Length > 0 && !NamesRecord(c.Bind)))
+			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && Converter.CastToString(GetControlValue(c.ID)).Trim().Length > 0 && !NamesRecord(c.Bind)))
 			{
-				SetValidationMessage(control.ID, control.Text + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());
+				SetValidationMessage(control.ID, Converter.CastToString(GetControlValue(control.ID)) + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());
 				valid = false;
 			}
 			return valid;
 		}
 
-		/// <summary>True when the component that holds the bound value (Condition.ConditionType of
-		/// Condition.ConditionType.Code) is a record: its key is above 1.</summary>
+		/// <summary>True when the bound value, as the box holds it now (a type the applet set from a popup, not the
+		/// text posted before), names a record as the component that holds it (Condition.ConditionType of
+		/// Condition.ConditionType.Code) looks one up, not the key it holds from an earlier value.</summary>
 		private bool NamesRecord(string bind)
 		{
 			string[] steps = bind.Split('.');
 			Welririx.Core.Business.Component holder = Welririx.Search.SearchApplet.ValueAt(CompList.GetByID(steps[0]), steps.Skip(1).Take(steps.Length - 2), true) as Welririx.Core.Business.Component;
-			return holder != null && Converter.CastToInt(holder.PrimaryKey) > 1;
+			if (holder == null)
+				return false;
+			Welririx.Core.Business.Component probe = (Welririx.Core.Business.Component)Activator.CreateInstance(holder.GetType());
+			probe.CopyFrom(holder, false);
+			Result found = probe.LoadByID();
+			return found.IsSuccess && !found.IsNoDataFound;
 		}
 		#endregion
 	}

@@ -44,6 +44,24 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ACaseTypePickedFromThePopupReplacesThePartOneTyped()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "ZON");
+			Do("CodeEnforcementTypePopup");
+			Set("ebApplType", "ZON");
+			Do("PerformSearch");
+			Grid("gdSearch").Select(new[] { "ZONING" });
+			Do("OnSelect");
+
+			Assert.DoesNotContain("validation message on EBCaseType: ZON is an invalid value for CaseType", host.Output);
+			Assert.Contains("page command: CmdSetInternalButtonDisabled(\"btnStartInfo\", False)", host.Output);
+			Set("EBCaseType", "ZON");
+			Do("OnCaseTypeChange");
+			Assert.Contains("validation message on EBCaseType: ZON is an invalid value for CaseType", host.Output);
+		}
+
+		[Fact]
 		public void AnUnknownParcelIsAnInvalidValue()
 		{
 			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
