@@ -112,6 +112,7 @@ namespace Welririx.UI.Web
 			if (source != null)
 				applet.VContext.SourceID = source;
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
+			Dictionary<TabPane, TabPage> shown = Controls(applet.Page).OfType<TabPane>().ToDictionary(p => p, p => p.Current);
 			object result = Invoke(target, method, args);
 			Posted(posted);
 			if (result is Result)
@@ -119,6 +120,12 @@ namespace Welririx.UI.Web
 			TabPage tab = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.SelectRule != null && Pressable(target, p.SelectRule));
 			if (tab != null && !(result is Result && ((Result)result).HasFailed))
 				Report((Result)Invoke(target, tab.SelectRule, new object[0]), tab.SelectRule);
+			// a tab that the applet itself made current (the next tab after the sites tab's validation) is selected
+			// in the browser as a pressed one: filled by its rule when empty, then its select event runs
+			List<TabPane> switched = shown.Keys.Where(p => p.Current != shown[p] && p.Current != tab && Applet == applet).ToList();
+			foreach (TabPane pane in switched.Where(p => p.Current.Controls.Count > 0 && p.Current.SelectRule != null && Pressable(applet, p.Current.SelectRule)).ToList())
+				Report((Result)Invoke(applet, pane.Current.SelectRule, new object[0]), pane.Current.SelectRule);
+			LoadCurrentTabs(applet, switched);
 			Refresh(applet);
 			return result;
 		}

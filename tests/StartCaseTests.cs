@@ -62,6 +62,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void TheDetailsTabTheSitesTabMovesToGivesEachDetailItsKey()
+		{
+			StartNuisanceCase();
+			Do("OnValidateTabPage", "tpgDetails");
+
+			Assert.Equal(new object[] { 2, 3 }, Keys("gdDetails"));
+		}
+
+		[Fact]
 		public void AnUnknownParcelIsAnInvalidValue()
 		{
 			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
