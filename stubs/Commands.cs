@@ -38,7 +38,18 @@ namespace Welririx.UI.Web
 		public Result PreloadChildControls() { return Host.Current.Preload(Host.Current.Applet, (string)values[1], (string)values[2]); }
 	}
 	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
-	public class CmdSetActionButtonAttribute : Command { public CmdSetActionButtonAttribute(params object[] args) : base(args) { } }
+	public class CmdSetActionButtonAttribute : Command
+	{
+		private readonly object[] values;
+		public CmdSetActionButtonAttribute(params object[] args) : base(args) { values = args; }
+		/// <summary>The action button's (button, ..., "enabled", "true"|"false") enabled attribute enables or disables it.</summary>
+		internal override void Apply(Welririx.UI.Web.Controls.Page page)
+		{
+			System.Web.UI.WebControls.WebControl control = Host.Find(page, values[0] as string) as System.Web.UI.WebControls.WebControl;
+			if (control != null && string.Equals(values[values.Length - 2] as string, "enabled", System.StringComparison.OrdinalIgnoreCase))
+				control.Enabled = string.Equals(Converter.CastToString(values[values.Length - 1]), "true", System.StringComparison.OrdinalIgnoreCase);
+		}
+	}
 	public class CmdSetActionButtonCommandsVisibility : Command
 	{
 		public CmdSetActionButtonCommandsVisibility(params object[] args) : base(args) { }

@@ -41,6 +41,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Contains("validation message on EBCaseType: Expired Case Type", host.Output);
 			Assert.Contains("page command: CmdSetActionButtonAttribute(\"btnSave\", True, \"enabled\", \"false\")", host.Output);
+			Assert.Throws<System.ArgumentException>(() => Do("OnSaveClick"));
+			Assert.Throws<System.ArgumentException>(() => Do("OpenStartInstructions"));
 		}
 
 		[Fact]
