@@ -41,6 +41,35 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Contains("validation message on EBCaseType: Expired Case Type", host.Output);
 			Assert.Contains("page command: CmdSetActionButtonAttribute(\"btnSave\", True, \"enabled\", \"false\")", host.Output);
+			Assert.Throws<System.ArgumentException>(() => Do("OnSaveClick"));
+			Assert.Throws<System.ArgumentException>(() => Do("OpenStartInstructions"));
+		}
+
+		[Fact]
+		public void ACaseTypePickedFromThePopupReplacesThePartOneTyped()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "ZON");
+			Do("CodeEnforcementTypePopup");
+			Set("ebApplType", "ZON");
+			Do("PerformSearch");
+			Grid("gdSearch").Select(new[] { "ZONING" });
+			Do("OnSelect");
+
+			Assert.DoesNotContain("validation message on EBCaseType: ZON is an invalid value for CaseType", host.Output);
+			Assert.Contains("page command: CmdSetInternalButtonDisabled(\"btnStartInfo\", False)", host.Output);
+			Set("EBCaseType", "ZON");
+			Do("OnCaseTypeChange");
+			Assert.Contains("validation message on EBCaseType: ZON is an invalid value for CaseType", host.Output);
+		}
+
+		[Fact]
+		public void TheDetailsTabTheSitesTabMovesToGivesEachDetailItsKey()
+		{
+			StartNuisanceCase();
+			Do("OnValidateTabPage", "tpgDetails");
+
+			Assert.Equal(new object[] { 2, 3 }, Keys("gdDetails"));
 		}
 
 		[Fact]
