@@ -113,13 +113,13 @@ namespace Welririx.CDR
 			return Result.Success;
 		}
 
-		/// <summary>Removes the applicants selected in the grid from the application's list.</summary>
+		/// <summary>Removes the applicants the grid deleted (those selected when it deleted none) from the application's list.</summary>
 		public Result DeleteApplicant<T>(T applicants, string gridId) where T : IComponentCollection
 		{
 			GridState state = GetControlValue(gridId) as GridState;
 			if (state == null)
 				return Result.NoDataFound;
-			foreach (object key in state.SelectedRows.Select(r => r.Key).Concat(state.DeletedKeys.Cast<object>()).ToList())
+			foreach (object key in state.RowsToDelete())
 			{
 				object applicant = null;
 				if (applicants.FindByKey(key, ref applicant).IsSuccess)
@@ -325,8 +325,7 @@ namespace Welririx.CDR
 			if (list == null || state == null)
 				return Result.NoDataFound;
 			Result result = Result.Success;
-			// the rows the grid deleted; the selected ones when it deleted none
-			foreach (object key in (state.DeletedKeys.Count > 0 ? state.DeletedKeys.Cast<object>() : state.SelectedRows.Select(r => r.Key)).ToList())
+			foreach (object key in state.RowsToDelete())
 			{
 				Component applicant = list.OfType<Component>().FirstOrDefault(a => Store.Format(a.PrimaryKey) == Store.Format(key));
 				if (applicant == null)

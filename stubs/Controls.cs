@@ -272,6 +272,8 @@ namespace Welririx.UI.Web.Controls
 		public DataTable SubDataSource { get; set; }
 
 		public List<GridRow> SelectedRows { get { return Rows.Where(r => SelectedKeys.Any(k => Same(k, r.Key))).ToList(); } }
+		/// <summary>The keys of the rows the grid deleted; the selected ones when it deleted none.</summary>
+		internal List<object> RowsToDelete() { return (DeletedKeys.Count > 0 ? DeletedKeys.Cast<object>() : SelectedRows.Select(r => r.Key)).ToList(); }
 		public object SelectedKey { get { GridRow row = SelectedRows.FirstOrDefault(); return row == null ? null : row.Key; } }
 
 		public GridRow Row(object key) { return Rows.FirstOrDefault(r => Same(r.Key, key)); }

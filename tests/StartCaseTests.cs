@@ -118,6 +118,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnCaseContactEditSave");
 
 			Assert.Contains(Grid("gContactGrid").Rows, r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Builder" && (string)r.Cells["Case.CaseContacts.ContactType"].Value == "Developer");
+			string builder = Grid("gContactGrid").Rows.Single(r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value == "Builder").Key.ToString();
+			Grid("gContactGrid").Select(Keys("gContactGrid").Select(k => k.ToString()).Where(k => k != builder));
+			host.DeleteRow("gContactGrid", builder);
+			Assert.Equal(new[] { "Owens" }, Grid("gContactGrid").Rows.Select(r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value));
 		}
 
 		[Fact]
