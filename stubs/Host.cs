@@ -150,8 +150,7 @@ namespace Welririx.UI.Web
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
-			if (Refusal(grid) != null)
-				throw new ArgumentException(Refusal(grid));
+			RefuseUnusable(grid);
 			if (grid.State.Row(key) == null)
 			{
 				Print(gridId + " has no row " + key);
@@ -211,8 +210,7 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = Find(Applet.Page, id);
 			if (control == null)
 				throw new ArgumentException("No control " + id + " on the current view");
-			if (Refusal(control) != null)
-				throw new ArgumentException(Refusal(control));
+			RefuseUnusable(control);
 			DropDownBox box = control as DropDownBox;
 			DropDownItem choice = box == null ? null : box.Items.FirstOrDefault(i => string.Equals(Converter.CastToString(i.Value), value, StringComparison.OrdinalIgnoreCase) || string.Equals(i.Text, value, StringComparison.OrdinalIgnoreCase));
 			if (box != null && box.Items.Count > 0 && !string.IsNullOrEmpty(value) && choice == null)
@@ -560,6 +558,14 @@ namespace Welririx.UI.Web
 			return null;
 		}
 
+		/// <summary>Refuses the step when the user can't use the control (see Refusal).</summary>
+		private static void RefuseUnusable(System.Web.UI.Control control)
+		{
+			string refusal = Refusal(control);
+			if (refusal != null)
+				throw new ArgumentException(refusal);
+		}
+
 		/// <summary>The attributes by which a view names the applet's method that a control runs.</summary>
 		private static readonly string[] Rules = { "DeleteRule", "SelectRule", "AddRule", "Rule" };
 
@@ -580,8 +586,8 @@ namespace Welririx.UI.Web
 			if (runners.Count == 0 && Buttons.Value.Contains(method))
 				throw new ArgumentException(method + " is a button of another page (a prompt's answer), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
-			if (from != null && Refusal(from) != null)
-				throw new ArgumentException(Refusal(from));
+			if (from != null)
+				RefuseUnusable(from);
 		}
 
 		/// <summary>The methods that a view's buttons run (their markup's Rule), on whichever view they stand.</summary>
