@@ -101,10 +101,10 @@ public static class CodeEnforcementShell
 		Grid found = Host.Find(host.Applet.Page, rest.Substring(0, dot)) as Grid;
 		if (found == null)
 			throw new ArgumentException("No grid " + rest.Substring(0, dot) + " on the current view");
-		if (Host.Refusal(found) != null)
-			throw new ArgumentException(Host.Refusal(found));
 		GridState grid = found.State;
 		string action = rest.Substring(dot + 1, eq - dot - 1), value = rest.Substring(eq + 1);
+		if (Host.RowRefusal(found, action == "update" ? "edit" : action) != null)
+			throw new ArgumentException(Host.RowRefusal(found, action == "update" ? "edit" : action));
 		switch (action)
 		{
 			case "select":

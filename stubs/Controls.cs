@@ -266,9 +266,10 @@ namespace Welririx.UI.Web.Controls
 		public string PrimaryColumn { get; set; }
 		/// <summary>The column of the last zoom link the user clicked.</summary>
 		public string LastZoomColumn { get; set; }
-		public bool CanAdd { get; set; }
-		public bool CanEdit { get; set; }
-		public bool CanDelete { get; set; }
+		/// <summary>Whether the grid shows its add, edit and delete (its code may turn them off).</summary>
+		public bool CanAdd { get; set; } = true;
+		public bool CanEdit { get; set; } = true;
+		public bool CanDelete { get; set; } = true;
 		public DataTable SubDataSource { get; set; }
 
 		public List<GridRow> SelectedRows { get { return Rows.Where(r => SelectedKeys.Any(k => Same(k, r.Key))).ToList(); } }
@@ -444,6 +445,8 @@ namespace Welririx.UI.Web.Controls
 		public string DeleteRule { get; set; }
 		/// <summary>The applet's method that the grid's add button runs.</summary>
 		public string AddRule { get; set; }
+		/// <summary>The applet's method that a row's edit runs, with the row's key.</summary>
+		public string EditRule { get; set; }
 		public bool FollowsBottomEdge { get; set; }
 		public bool FollowsRightEdge { get; set; }
 

@@ -150,7 +150,8 @@ namespace Welririx.UI.Web
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
-			RefuseUnusable(grid);
+			if (RowRefusal(grid, "delete") != null)
+				throw new ArgumentException(RowRefusal(grid, "delete"));
 			if (grid.State.Row(key) == null)
 			{
 				Print(gridId + " has no row " + key);
@@ -566,8 +567,17 @@ namespace Welririx.UI.Web
 				throw new ArgumentException(refusal);
 		}
 
-		/// <summary>The attributes by which a view names the applet's method that a control runs.</summary>
-		private static readonly string[] Rules = { "DeleteRule", "SelectRule", "AddRule", "Rule" };
+		/// <summary>Why the user can't act on a grid's rows (null when they can): the grid is unusable (see Refusal), or the
+		/// action ("add", "edit", "delete", or the method the markup names for one) is one its code turned off (CanAdd, CanEdit, CanDelete).</summary>
+		public static string RowRefusal(Grid grid, string action)
+		{
+			string off = !grid.CanAdd && (action == "add" || action == grid.AddRule) ? "add" : !grid.CanEdit && (action == "edit" || action == grid.EditRule) ? "edit"
+				: !grid.CanDelete && (action == "delete" || action == grid.DeleteRule) ? "delete" : null;
+			return Refusal(grid) ?? (off == null ? null : grid.ID + " can't " + off + " rows (its code turned that off)");
+		}
+
+		/// <summary>The attributes by which a view names the applet's method that a control runs (a column's zoom runs from its grid).</summary>
+		private static readonly string[] Rules = { "DeleteRule", "SelectRule", "AddRule", "EditRule", "ZoomDelegate", "Rule" };
 
 		/// <summary>The box the user answers now: the callback of the message box open (null when none is).</summary>
 		internal EventDelegate Prompt;
@@ -580,11 +590,13 @@ namespace Welririx.UI.Web
 				throw new ArgumentException(method + " answers a message box, and no prompt is open" + (Prompt == null ? "" : " for it (the open one is answered by " + Prompt.Method.Name + ")"));
 			if (Answers.Value.Contains(method))
 				Prompt = null;
-			List<System.Web.UI.Control> runners = Controls(applet.Page).Where(c => Rules.Any(r => method.Equals(c.GetType().GetProperty(r)?.GetValue(c)))).ToList();
-			if (runners.Count > 0 && runners.All(c => Refusal(c) != null))
-				throw new ArgumentException(method + " runs from no control the user can press: " + Refusal(runners[0]));
+			List<System.Web.UI.Control> runners = Controls(applet.Page).Where(c => Rules.Any(r => method.Equals(c.GetType().GetProperty(r)?.GetValue(c))))
+				.Select(c => c is GridColumn ? Controls(applet.Page).OfType<Grid>().FirstOrDefault(g => g.Columns.Contains(c)) ?? c : c).ToList();
+			Func<System.Web.UI.Control, string> refusal = c => c is Grid ? RowRefusal((Grid)c, method) : Refusal(c);
+			if (runners.Count > 0 && runners.All(c => refusal(c) != null))
+				throw new ArgumentException(method + " runs from no control the user can press: " + refusal(runners[0]));
 			if (runners.Count == 0 && Buttons.Value.Contains(method))
-				throw new ArgumentException(method + " is a button of another page (a prompt's answer), and that page is not open");
+				throw new ArgumentException(method + " is a button of another page (a prompt's answer, a window's OK), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
 			if (from != null)
 				RefuseUnusable(from);

@@ -103,6 +103,25 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void RelatedSitesOfAZoningCaseAreNotAddedChangedOrDeleted()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "ZONING");
+			Do("OnCaseTypeChange");
+			Assert.Contains("can't add rows", Assert.Throws<System.ArgumentException>(() => Do("OnAssocPropAdd")).Message);
+			Assert.Contains("can't edit rows", Assert.Throws<System.ArgumentException>(() => Do("OnAssocPropChange", 4)).Message);
+			Assert.Contains("can't delete rows", Assert.Throws<System.ArgumentException>(() => host.DeleteRow("grAssocProp", "4")).Message);
+
+			StartNuisanceCase();
+			AddAssociatedParcel("12-345-02");
+			Do("OnAssocPropChange", Keys("grAssocProp")[0]);
+			Assert.EndsWith("CaseAssociatedPropertySelectApplet", Host.Name(host.Applet));
+			Do("OnSiteSelect");
+			host.DeleteRow("grAssocProp", Keys("grAssocProp")[0].ToString());
+			Assert.Empty(Grid("grAssocProp").Rows);
+		}
+
+		[Fact]
 		public void AContactAddedInTheEditorJoinsTheCaseAndKeepsItsChange()
 		{
 			StartNuisanceCase();

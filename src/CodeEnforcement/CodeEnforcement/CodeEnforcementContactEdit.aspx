@@ -18,3 +18,4 @@
 <wx:EditBox id="ebEffectiveDate" runat="server" Bind="CaseContact.EffectiveDate" DataType="Date" />
 <wx:EditBox id="ebExpireDate" runat="server" Bind="CaseContact.ExpireDate" DataType="Date" />
 <wx:HTMLComments id="PropOwnerEditComments" runat="server" Bind="CaseContact.Comments" />
+<wx:Button id="button1" runat="server" Rule="OnCaseContactEditSave" />

@@ -1,6 +1,7 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:Grid id="grServiceRequest" runat="server" Bind="ServiceRequest" DeleteRule="RemoveAssociatedServiceRequest" AddRule="AddAssociatedServiceRequest">
+  <wx:GridColumn id="gcServiceRequestNumber" runat="server" Bind="ServiceRequestNumber" ZoomDelegate="OnZoomSRChild" />
   <wx:GridColumn id="gcComments" runat="server" Bind="Comments" />
 </wx:Grid>
 <wx:Grid id="gdLinkedIncidents" runat="server" Bind="Incident" DeleteRule="RemoveLinkedIncident" AddRule="OnLinkIncident">

@@ -12,7 +12,7 @@
   <wx:GridColumn id="gcLinkAddress" runat="server" Bind="Case.LinkedSites.Address.StreetName" />
   <wx:GridColumn id="gcLinkParcel" runat="server" Bind="Case.LinkedSites.Parcel.ParcelID" />
 </wx:Grid>
-<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" DeleteRule="OnAssocPropDelete">
+<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" DeleteRule="OnAssocPropDelete" AddRule="OnAssocPropAdd" EditRule="OnAssocPropChange">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Case.AssociatedProperties.Type" />
   <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Case.AssociatedProperties.Address.StreetName" />
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Case.AssociatedProperties.Parcel.ParcelID" />
