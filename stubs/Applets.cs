@@ -276,12 +276,9 @@ namespace Welririx.UI.Web
 			return SwapView(containerId, path);
 		}
 
-		/// <summary>Fills a page of a tab pane with a view, then loads it; its pane shows that page.</summary>
+		/// <summary>Fills a page of a tab pane with a view, then loads it; the pane shows the page it showed (a pressed one, the one the applet makes current).</summary>
 		public Result FillTab(string tabPaneId, string tabPageId, string path)
 		{
-			TabPage page = FindControl(tabPageId) as TabPage;
-			if (page != null && page.Parent is TabPane)
-				((TabPane)page.Parent).Current = page;
 			return Host.ShowIn(this, tabPageId, path);
 		}
 
@@ -509,7 +506,12 @@ namespace Welririx.UI.Web
 		/// (ID_Outer, which the browser draws around it) is the grid's.</summary>
 		public Result SetControlAttribute(string id, string attribute, object value)
 		{
-			System.Web.UI.Control control = FindControl(id) ?? (id.EndsWith("_Outer") ? FindControl(id.Substring(0, id.Length - "_Outer".Length)) as Grid : null);
+			return SetAttribute(FindControl(id) ?? (id.EndsWith("_Outer") ? FindControl(id.Substring(0, id.Length - "_Outer".Length)) as Grid : null), attribute, value);
+		}
+
+		/// <summary>Sets an attribute of a control, as the applet does and as its page's command to the browser does.</summary>
+		internal static Result SetAttribute(System.Web.UI.Control control, string attribute, object value)
+		{
 			PropertyInfo property = control == null ? null : control.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, attribute, StringComparison.OrdinalIgnoreCase) && p.CanWrite);
 			if (property == null)
 				return Result.NoDataFound;
@@ -529,27 +531,28 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Checks the controls of the view as their markup declares: a required one must hold a value,
+		/// <summary>Checks the controls of the view (on the tab page each pane shows, not those behind) as their markup declares: a required one must hold a value,
 		/// one with lengths must keep to them, a number or date one must hold one, one that validates its record must name a record.</summary>
 		public virtual bool ValidatePageControls()
 		{
 			bool valid = true;
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.Required && Welririx.Core.Business.Store.IsUnset(GetControlValue(c.ID) ?? "", Converter.CastToString(GetControlValue(c.ID)))))
+			List<ValueControl> controls = Host.Controls(Page).OfType<ValueControl>().Where(c => !Host.BehindTab(c)).ToList();
+			foreach (ValueControl control in controls.Where(c => c.Required && Welririx.Core.Business.Store.IsUnset(GetControlValue(c.ID) ?? "", Converter.CastToString(GetControlValue(c.ID)))))
 			{
 				SetValidationMessage(control.ID, control.ID + " is required");
 				valid = false;
 			}
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => (c.Text ?? "").Length > 0 && ((c.Text ?? "").Length < c.MinLength || (c.MaxLength > 0 && c.Text.Length > c.MaxLength))))
+			foreach (ValueControl control in controls.Where(c => (c.Text ?? "").Length > 0 && ((c.Text ?? "").Length < c.MinLength || (c.MaxLength > 0 && c.Text.Length > c.MaxLength))))
 			{
 				SetValidationMessage(control.ID, control.ID + " must have " + control.MinLength + " to " + (control.MaxLength > 0 ? control.MaxLength.ToString() : "any number of") + " characters");
 				valid = false;
 			}
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => (c.Text ?? "").Trim().Length > 0 && (c.DataType == DataType.Number && !decimal.TryParse(c.Text, out _) || c.DataType == DataType.Date && !DateTime.TryParse(c.Text, out _))))
+			foreach (ValueControl control in controls.Where(c => (c.Text ?? "").Trim().Length > 0 && (c.DataType == DataType.Number && !decimal.TryParse(c.Text, out _) || c.DataType == DataType.Date && !DateTime.TryParse(c.Text, out _))))
 			{
 				SetValidationMessage(control.ID, control.Text + " is not a " + (control.DataType == DataType.Number ? "number" : "date"));
 				valid = false;
 			}
-			foreach (ValueControl control in Host.Controls(Page).OfType<ValueControl>().Where(c => c.ValidateRecord && Converter.CastToString(GetControlValue(c.ID)).Trim().Length > 0 && !NamesRecord(c.Bind)))
+			foreach (ValueControl control in controls.Where(c => c.ValidateRecord && Converter.CastToString(GetControlValue(c.ID)).Trim().Length > 0 && !NamesRecord(c.Bind)))
 			{
 				SetValidationMessage(control.ID, Converter.CastToString(GetControlValue(control.ID)) + " is an invalid value for " + control.Bind.Split('.').Reverse().Skip(1).First());
 				valid = false;

@@ -87,6 +87,12 @@ namespace Welririx.UI.Web
 
 namespace Welririx.UI.Web.Controls
 {
-	public class CmdSetControlAttribute : Command { public CmdSetControlAttribute(string id, string attribute, object value) : base(id, attribute, value) { } }
+	public class CmdSetControlAttribute : Command
+	{
+		private readonly object[] values;
+		public CmdSetControlAttribute(string id, string attribute, object value) : base(id, attribute, value) { values = new[] { id, attribute, value }; }
+		/// <summary>The control's attribute (Visible, Required, enabled, checked) takes the value ("true"|"false" as a bool).</summary>
+		internal override void Apply(Page page) { VisualApplet.SetAttribute(Host.Find(page, (string)values[0]), (string)values[1], values[2]); }
+	}
 	public class CmdRemoveDropDownSelection : Command { public CmdRemoveDropDownSelection(string id, string item) : base(id, item) { } }
 }

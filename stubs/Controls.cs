@@ -144,6 +144,9 @@ namespace Welririx.UI.Web.Controls
 		public string Method { get; set; }
 		/// <summary>The applet's method that the browser raises when the tab is shown (the tab's select event).</summary>
 		public string SelectRule { get; set; }
+		/// <summary>The applet's method that the browser raises, with the pressed tab's ID, when the user leaves the tab
+		/// for another (the tab's validation); the pressed tab is shown only when the method makes it current.</summary>
+		public string LeaveRule { get; set; }
 
 		public TabPage() { }
 		public TabPage(string id) { ID = id; }

@@ -112,12 +112,18 @@ namespace Welririx.UI.Web
 			if (source != null)
 				applet.VContext.SourceID = source;
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
+			// a pressed tab is shown; while the tab shown names a leave rule, it is asked of that rule (the sites tab's
+			// validation), which shows it or not
+			TabPage pressed = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.Parent is TabPane && ((TabPane)p.Parent).Current != p);
+			TabPage left = pressed == null || ((TabPane)pressed.Parent).Current.LeaveRule == null ? null : ((TabPane)pressed.Parent).Current;
+			if (pressed != null && left == null)
+				((TabPane)pressed.Parent).Current = pressed;
 			Dictionary<TabPane, TabPage> shown = Controls(applet.Page).OfType<TabPane>().ToDictionary(p => p, p => p.Current);
-			object result = Invoke(target, method, args);
+			object result = left != null ? Invoke(applet, left.LeaveRule, new object[] { pressed.ID }) : Invoke(target, method, args);
 			Posted(posted);
 			if (result is Result)
-				Report((Result)result, method);
-			TabPage tab = Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.SelectRule != null && Pressable(target, p.SelectRule));
+				Report((Result)result, left != null ? left.LeaveRule : method);
+			TabPage tab = left != null ? null : Controls(applet.Page).OfType<TabPage>().FirstOrDefault(p => p.Method == method && p.SelectRule != null && Pressable(target, p.SelectRule));
 			if (tab != null && !(result is Result && ((Result)result).HasFailed))
 				Report((Result)Invoke(target, tab.SelectRule, new object[0]), tab.SelectRule);
 			// a tab that the applet itself made current (the next tab after the sites tab's validation) is selected
@@ -509,8 +515,8 @@ namespace Welririx.UI.Web
 			}
 		}
 
-		/// <summary>The value an applet reads from a control: a grid's state, a check box's bool, a value
-		/// set by the applet, else the text.</summary>
+		/// <summary>The value an applet reads from a control: a grid's state, a check box's bool, a number box's
+		/// number (0 when empty), a value set by the applet, else the text.</summary>
 		public static object ValueOf(System.Web.UI.Control control)
 		{
 			if (control is Grid)
@@ -521,7 +527,7 @@ namespace Welririx.UI.Web
 				return ((CheckBox)control).Checked;
 			ValueControl valueControl = control as ValueControl;
 			int number;
-			if (valueControl != null && valueControl.DataType == DataType.Number && int.TryParse(valueControl.Text, out number))
+			if (valueControl != null && valueControl.DataType == DataType.Number && (int.TryParse(valueControl.Text, out number) || string.IsNullOrWhiteSpace(valueControl.Text)))
 				return number;
 			if (valueControl != null)
 				return valueControl.Value != null && !(valueControl.Value is string) && valueControl.Text == Show(valueControl.Value) ? valueControl.Value : valueControl.Text ?? "";
@@ -545,6 +551,15 @@ namespace Welririx.UI.Web
 		{
 			return target.GetType().GetMethods().Any(m => m.Name == method && !m.IsSpecialName && !m.DeclaringType.IsAssignableFrom(typeof(VisualApplet))
 				&& (parameters < 0 || m.GetParameters().Length == parameters));
+		}
+
+		/// <summary>Whether a control stands on a tab page that its pane does not show (a tab behind the current one).</summary>
+		internal static bool BehindTab(System.Web.UI.Control control)
+		{
+			for (System.Web.UI.Control c = control; c != null; c = c.Parent)
+				if (c is TabPage && c.Parent is TabPane && ((TabPane)c.Parent).Current != c)
+					return true;
+			return false;
 		}
 
 		/// <summary>Why the user can't use a control (null when they can): a browser shows no hidden control and

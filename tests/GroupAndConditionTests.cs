@@ -49,6 +49,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void GroupAddNumberBoxFollowsTheSiteChoice()
+		{
+			Open("CaseViewerApplet", 4);
+			Do("OnGroupAdd");
+			Set("ddbSite", "CopyPrimarySite");
+			Do("OnSelectSiteRule");
+			Do("OnCreateApplicationGroup");
+			Assert.Contains("message box: An address or parcel is required.", host.Output);
+
+			Set("ddbSite", "EnterPrimarySites");
+			Do("OnSelectSiteRule");
+			Assert.Throws<System.ArgumentException>(() => Set("ebNumberToCreate", "3"));
+		}
+
+		[Fact]
 		public void GroupAddTakesADuplicateSiteWhenTheUserSaysYes()
 		{
 			Open("CaseViewerApplet", 4);

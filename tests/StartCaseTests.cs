@@ -73,6 +73,32 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void LeavingTheSitesTabRunsItsValidation()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Set("ebStreetNumber", "7");
+			Set("ebStreetName", "Elm Ave");
+			Do("OnAddressSelect");
+			AddAssociatedParcel("12-345-02");
+			Do("Rule_swpContacts", "tpgContacts");
+			Set("ebContactFirstName", "Ann");
+			Set("ebContactLastName", "Owens");
+			Do("OnContactSelect");
+			Assert.IsType<CreateCodeEnforcementApplet>(host.Applet);
+			Assert.Equal("tpgContacts", host.Applet.GetStateValue("CurrentTabSelect"));
+			Assert.Equal(new[] { "Owens" }, Grid("gContactGrid").Rows.Select(r => (string)r.Cells["Case.CaseContacts.Contact.LastName"].Value));
+
+			Do("Rule_swpSites", "tpgSites");
+			Set("ebStreetNumber", "99");
+			Set("ebStreetName", "Nowhere Ln");
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
+			Assert.Contains("validation message on ebStreetName: 99 Nowhere Ln is not a known address", host.Output);
+			Assert.Equal("tpgSites", host.Applet.GetStateValue("CurrentTabSelect"));
+		}
+
+		[Fact]
 		public void AnUnknownParcelIsAnInvalidValue()
 		{
 			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
