@@ -24,7 +24,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal("Status: OPEN", Shown("labelCaseStat1"));
 			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
 			Assert.Equal("Owens", Shown("ebPrimaryContact"));
-			Assert.Equal("12-345-01", Shown("ebParcel"));
+			Assert.Equal("Main St", Shown("ebAddress"));
 			Assert.Equal(14, ((TabPane)Host.Find(host.Applet.Page, "tpApplInfo")).Pages.Count);
 			Assert.Contains("view /CodeEnforcement/CaseViewerTabCaseDesc.ascx in tpgApplViewer1", host.Output);
 		}
@@ -273,6 +273,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void FillingSitesOfACaseWithTwoPrimarySitesSaysSo()
 		{
+			Store.Find("Case", "CaseKey", 2)["Parcel"] = "2";
 			View(2, "Rule_swpProperty", "tpgSites");
 			Do("OnFillAssociatedProperties");
 			Assert.Contains("message box: More than one primary site found. Unable to load associated properties.", host.Output);

@@ -47,8 +47,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			FromLookup("OnChangeAPInfo", "2", "4");
 			Set("EBPriority", "LOW");
 			Do("OnCaseChangeAPInfoSave");
+			Assert.Equal(new[] { "Junk cars in yard", "Barking dog" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["CaseName"]));
+
+			FromLookup("OnChangeAPInfo", "2", "4");
+			Set("EBCaseName", "Street sweep");
+			Set("hcComments", "Checked in the March sweep");
+			Do("OnCaseChangeAPInfoSave");
 
 			Assert.Equal(new[] { "LOW", "LOW" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["Priority"]));
+			Assert.Equal(new[] { "Street sweep", "Street sweep" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["CaseName"]));
+			Assert.Equal(new[] { "Checked in the March sweep", "Checked in the March sweep" }, new[] { 2, 4 }.Select(k => (string)Store.Find("Case", "CaseKey", k)["Comments"]));
 		}
 
 		[Fact]

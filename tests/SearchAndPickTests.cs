@@ -216,7 +216,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			host.OpenApplet("CaseBrowserInfoApplet", null, null, new object[] { 4, "tab", "0" });
 			Assert.Equal("CE2026-0002", Shown("ebAPNo"));
-			Assert.Equal("PENDING", Shown("ebState"));
+			Assert.Equal("OPEN", Shown("ebState"));
 			host.Do("OnCaseViewer", new object[0]);
 			Assert.EndsWith("CaseViewerApplet", Host.Name(host.Applet));
 

@@ -337,8 +337,8 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>Gives each case of the keys this case's site and case information (group, priority, source,
-		/// resolution code, expire date: those set); the keys left are those whose case type does not have this
-		/// case's group.</summary>
+		/// resolution code, expire date, name, comments: those set); the keys left are those whose case type does
+		/// not have this case's group.</summary>
 		public Result UpdateMultipleCases(ref ArrayList caseKeys)
 		{
 			ArrayList left = new ArrayList();
@@ -361,6 +361,8 @@ namespace Welririx.CDR.CodeEnforcement
 				if (Source.Code.Trim().Length > 0) other.Source.Code = Source.Code;
 				if (ResolutionCode.Code.Trim().Length > 0) other.ResolutionCode.Code = ResolutionCode.Code;
 				if (ExpireDateTime != DateTime.MinValue) other.ExpireDateTime = ExpireDateTime;
+				if (CaseName.Trim().Length > 0) other.CaseName = CaseName;
+				if (Comments.Trim().Length > 0) other.Comments = Comments;
 				if (Address.AddressKey > 1) other.Address.AddressKey = Address.AddressKey;
 				if (Parcel.ParcelKey > 1) other.Parcel.ParcelKey = Parcel.ParcelKey;
 				if (Property.PropertyKey > 1) other.Property.PropertyKey = Property.PropertyKey;
