@@ -145,7 +145,7 @@ public static class CodeEnforcementShell
 			string text = control is ValueControl ? ((ValueControl)control).Text ?? "" : control is System.Web.UI.ITextControl ? ((System.Web.UI.ITextControl)control).Text : control is Grid ? control.ToString() : null;
 			if (control is DropDownBox && ((DropDownBox)control).Items.Count > 0)
 				text += " (choices: " + string.Join(", ", ((DropDownBox)control).Items.Select(i => i.Text)) + ")";
-			if (control.ID != null && text != null)
+			if (control.ID != null && text != null && (!values.ContainsKey(control.ID) || !Host.BehindTab(control)))
 				values[control.ID] = control.Visible ? text : text + " (hidden)";
 			Collect(control, values);
 		}

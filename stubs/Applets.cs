@@ -454,7 +454,7 @@ namespace Welririx.UI.Web
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
 		/// <summary>The posted value of the control whose ID holds the text: before the applet shows its view (in
 		/// its InitView), the request's post is its parent's view, as in VContext.ControlValues.</summary>
-		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.Controls(Page ?? (Parent == null ? null : Parent.Page)).LastOrDefault(c => c.ID.Contains(part))); }
+		public object GetControlValueContaining(string part) { return Host.ValueOf(Host.ShownLast(Host.Controls(Page ?? (Parent == null ? null : Parent.Page)).Where(c => c.ID.Contains(part)))); }
 		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
 		public T GetControlValContaining<T>(string part) { object v = GetControlValueContaining(part); return v is T ? (T)v : default(T); }
 

@@ -417,23 +417,26 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Finds a control by ID anywhere under a view, the one shown last where views repeat an ID
-		/// (a tab's grid over the page's own); a decorated ID ("_ctl0_SearchEdit_EBCaseType")
+		/// (a tab's grid over the page's own, the current tab's over one behind it); a decorated ID ("_ctl0_SearchEdit_EBCaseType")
 		/// finds the control of its last part, as the host does not decorate; a control whose ID carries a
 		/// prefix ("SearchEdit_ebCity") is found by its own part too.</summary>
 		public static System.Web.UI.Control Find(System.Web.UI.Control root, string id)
 		{
 			return FindExact(root, id) ?? (id != null && id.Contains("_") ? FindExact(root, id.Substring(id.LastIndexOf('_') + 1)) : null)
-				?? Controls(root).LastOrDefault(c => c.ID.EndsWith("_" + id));
+				?? ShownLast(Controls(root).Where(c => c.ID.EndsWith("_" + id)));
 		}
 
 		private static System.Web.UI.Control FindExact(System.Web.UI.Control root, string id)
 		{
 			if (root == null)
 				return null;
-			System.Web.UI.Control found = null;
-			foreach (System.Web.UI.Control child in root.Controls)
-				found = FindExact(child, id) ?? (child.ID == id ? child : found);
-			return found;
+			return ShownLast(Controls(root).Where(c => c.ID == id));
+		}
+
+		/// <summary>The last of the controls, one that the user sees over one on a tab page not shown (where views repeat an ID).</summary>
+		public static System.Web.UI.Control ShownLast(IEnumerable<System.Web.UI.Control> controls)
+		{
+			return controls.OrderBy(c => !BehindTab(c)).LastOrDefault();
 		}
 
 		/// <summary>Fills a tab of the page the applet sits in (a container of that ID, added where the page has none).</summary>
@@ -555,7 +558,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Whether a control stands on a tab page that its pane does not show (a tab behind the current one).</summary>
-		internal static bool BehindTab(System.Web.UI.Control control)
+		public static bool BehindTab(System.Web.UI.Control control)
 		{
 			for (System.Web.UI.Control c = control; c != null; c = c.Parent)
 				if (c is TabPage && c.Parent is TabPane && ((TabPane)c.Parent).Current != c)
@@ -563,12 +566,14 @@ namespace Welririx.UI.Web
 			return false;
 		}
 
-		/// <summary>Why the user can't use a control (null when they can): a browser shows no hidden control and
-		/// posts nothing from a disabled one.</summary>
+		/// <summary>Why the user can't use a control (null when they can): a browser shows no hidden control, nor one
+		/// on a tab page that its pane does not show, and posts nothing from a disabled one.</summary>
 		public static string Refusal(System.Web.UI.Control control)
 		{
 			if (!control.Visible)
 				return control.ID + " is hidden (a browser posts only the controls it shows)";
+			if (BehindTab(control))
+				return control.ID + " stands on a tab page that is not shown (a browser shows only the current tab page)";
 			if (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled)
 				return control.ID + " is disabled (a browser posts only the controls the user can change)";
 			return null;
@@ -598,7 +603,7 @@ namespace Welririx.UI.Web
 		internal EventDelegate Prompt;
 
 		/// <summary>Refuses what the user can't press: a message box's answer while no box of it is open, a method that
-		/// the view names only as hidden or disabled controls' action, an event whose source is such a control.</summary>
+		/// the view names only as hidden or disabled controls' action (or a tab's not shown), an event whose source is such a control.</summary>
 		private void Refuse(VisualApplet applet, VisualApplet target, string method, string source)
 		{
 			if (Answers.Value.Contains(method) && (Prompt == null || Prompt.Target != target || Prompt.Method.Name != method))
@@ -607,6 +612,10 @@ namespace Welririx.UI.Web
 				Prompt = null;
 			List<System.Web.UI.Control> runners = Controls(applet.Page).Where(c => Rules.Any(r => method.Equals(c.GetType().GetProperty(r)?.GetValue(c))))
 				.Select(c => c is GridColumn ? Controls(applet.Page).OfType<Grid>().FirstOrDefault(g => g.Columns.Contains(c)) ?? c : c).ToList();
+			// a contained child's own button stands in its view, in the container that holds it (the contact control's select)
+			System.Web.UI.Control holder = target == applet ? null : Find(applet.Page, applet.ChildDelegates.First(d => d.Applet == target).ContainerID);
+			if (runners.Count == 0 && holder != null)
+				runners.Add(holder);
 			Func<System.Web.UI.Control, string> refusal = c => c is Grid ? RowRefusal((Grid)c, method) : Refusal(c);
 			if (runners.Count > 0 && runners.All(c => refusal(c) != null))
 				throw new ArgumentException(method + " runs from no control the user can press: " + refusal(runners[0]));

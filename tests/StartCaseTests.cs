@@ -17,9 +17,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebStreetNumber", "100");
 			Set("ebStreetName", "Main St");
 			Do("OnAddressSelect");
+			Do("Rule_swpContacts", "tpgContacts");
 			Set("ebContactFirstName", "Ann");
 			Set("ebContactLastName", "Owens");
 			Do("OnContactSelect");
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
 			Set("EBPriority", "HIGH");
 		}
 
@@ -82,6 +84,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Set("ebStreetName", "Elm Ave");
 			Do("OnAddressSelect");
 			AddAssociatedParcel("12-345-02");
+			// the contacts tab's select is not shown yet: refused, rather than run on what the site add left (the site picker again)
+			Assert.Contains("not shown", Assert.Throws<System.ArgumentException>(() => Do("OnContactSelect")).Message);
 			Do("Rule_swpContacts", "tpgContacts");
 			Set("ebContactFirstName", "Ann");
 			Set("ebContactLastName", "Owens");
@@ -116,6 +120,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void AssociatedSitesRefuseTheirDuplicateAndThePrimarySite()
 		{
 			StartNuisanceCase();
+			Do("Rule_swpSites", "tpgSites");
 			AddAssociatedParcel("12-345-02");
 			AddAssociatedParcel("12-345-02");
 			Do("OnAssocPropAdd");
@@ -139,6 +144,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Contains("can't delete rows", Assert.Throws<System.ArgumentException>(() => host.DeleteRow("grAssocProp", "4")).Message);
 
 			StartNuisanceCase();
+			Do("Rule_swpSites", "tpgSites");
 			AddAssociatedParcel("12-345-02");
 			Do("OnAssocPropChange", Keys("grAssocProp")[0]);
 			Assert.EndsWith("CaseAssociatedPropertySelectApplet", Host.Name(host.Applet));
@@ -151,6 +157,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		public void AContactAddedInTheEditorJoinsTheCaseAndKeepsItsChange()
 		{
 			StartNuisanceCase();
+			Do("Rule_swpContacts", "tpgContacts");
 			Do("OnContactRowAdd");
 			Set("ddbContactType", "Contractor");
 			Set("ebContactFirstName", "Dave");
@@ -215,6 +222,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Assert.Equal(new object[] { "Associated Site" }, Grid("gdErrors").Rows.Select(r => r.Cells["colError"].Value));
 			host.Close(host.Applet, new object[0]);
 
+			Do("Rule_swpSites", "tpgSites");
 			AddAssociatedParcel("12-345-02");
 			Do("Rule_swpDetails", "tpgDetails");
 			Assert.Equal("tpgDetails", host.Applet.GetStateValue("CurrentTabSelect"));
@@ -237,10 +245,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Grid("gdCodeEnfocementCaseTypeSearchGrid").Select(new[] { "NUISANCE" });
 			Do("OnNextProcessToStartCase");
 			Assert.Equal("River Rd", Shown("ebStreetName"));
+			Do("Rule_swpContacts", "tpgContacts");
 			Set("ebContactFirstName", "Ann");
 			Set("ebContactLastName", "Owens");
 			Do("OnContactSelect");
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
 			Set("EBPriority", "LOW");
+			Do("Rule_swpSites", "tpgSites");
 			AddAssociatedParcel("12-345-01");
 			Do("OnSaveClick");
 
@@ -254,6 +265,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			host.OpenApplet("CreateCodeEnforcementApplet", new StandInChildApplet(), null, new[] { Host.StandInValue("Incident#2"), true });
 			Set("EBCaseType", "ZONING");
 			Do("OnCaseTypeChange");
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
 			Set("EBExpireDateTime", "2027-03-01");
 			Do("OnSaveClick");
 
