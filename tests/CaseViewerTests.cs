@@ -271,6 +271,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void DeletedAssociatedSiteLeavesBothSiteGrids()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			host.DeleteRow("grAssocProp", "4");
+
+			Assert.Null(Store.Find("AssociatedProperty", "AssociatedPropertyKey", 4));
+			Assert.Equal(new object[] { 2 }, Keys("grAssocProp"));
+			Assert.Empty(Keys("grLinkedSites"));
+		}
+
+		[Fact]
 		public void FillingSitesOfACaseWithTwoPrimarySitesSaysSo()
 		{
 			Store.Find("Case", "CaseKey", 2)["Parcel"] = "2";

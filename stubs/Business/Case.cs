@@ -156,7 +156,9 @@ namespace Welririx.CDR.CodeEnforcement
 		public ICaseContactCollection OtherContacts { get { return otherContacts; } }
 		public IAssociatedPropertyCollection AssociatedProperties { get { return associatedProperties; } }
 		public IAssociatedPropertyCollection AssociatedSites { get { return associatedProperties; } }
-		public IAssociatedPropertyCollection LinkedSites { get { return linkedSites; } }
+		/// <summary>The sites FillLinkedProperties found; else, for a stored case, its associated sites that are linked locations, as its list holds them now.</summary>
+		public IAssociatedPropertyCollection LinkedSites { get { if (IsLoaded && !linkedSitesFilled) LoadLinkedSites(); return linkedSites; } }
+		private bool linkedSitesFilled;
 		public ICaseDetailCollection Details { get { details.Case = CaseKey; return details; } }
 		public ICommonApplicationType CommonApplicationType { get { return caseType; } }
 		public IComponentCollection Applicants { get { return caseContacts; } }
@@ -166,11 +168,17 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			caseContacts.LoadWhere("Case", CaseKey);
 			associatedProperties.LoadWhere("Case", CaseKey);
+			linkedSitesFilled = false;
+			LoadLinkedSites();
+			details.LoadWhere("Case", CaseKey);
+			LoadCaseLists();
+		}
+
+		private void LoadLinkedSites()
+		{
 			linkedSites.Clear();
 			foreach (AssociatedProperty site in associatedProperties.Where(p => p.isLinkedLocation).ToList())
 				linkedSites.Add(site);
-			details.LoadWhere("Case", CaseKey);
-			LoadCaseLists();
 		}
 
 		/// <summary>Takes over what a service request says of the place and the complaint.</summary>
@@ -257,6 +265,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>The sites linked to the primary site: the parcels its address stands on, or the addresses on its parcel.</summary>
 		public Result FillLinkedProperties()
 		{
+			linkedSitesFilled = true;
 			linkedSites.Clear();
 			foreach (AssociatedProperty site in SitesLinkedToPrimarySite())
 			{
