@@ -28,7 +28,19 @@ namespace Welririx.UI.Web
 		}
 	}
 
-	public class CmdShowTab : Command { public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { } }
+	public class CmdShowTab : Command
+	{
+		private readonly string tabPane, tabPage;
+		private readonly bool show;
+		public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { this.tabPane = tabPane; this.tabPage = tabPage; this.show = show; }
+		/// <summary>The pane's tab of that ID or title is shown or hidden.</summary>
+		internal override void Apply(Welririx.UI.Web.Controls.Page page)
+		{
+			Welririx.UI.Web.Controls.TabPane pane = Host.Find(page, tabPane) as Welririx.UI.Web.Controls.TabPane;
+			foreach (Welririx.UI.Web.Controls.TabPage tab in pane == null ? Enumerable.Empty<Welririx.UI.Web.Controls.TabPage>() : pane.Pages.Where(p => p.ID == tabPage || p.Title == tabPage))
+				tab.Visible = show;
+		}
+	}
 	public class CmdSetCurrentTab : Command { public CmdSetCurrentTab(string tabPane, string tabPage) : base(tabPane, tabPage) { } }
 	public class CmdFillTab : Command
 	{

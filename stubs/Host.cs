@@ -598,7 +598,7 @@ namespace Welririx.UI.Web
 		internal EventDelegate Prompt;
 
 		/// <summary>Refuses what the user can't press: a message box's answer while no box of it is open, a method that
-		/// the view names only as hidden or disabled controls' action, an event whose source is such a control.</summary>
+		/// the view names only as hidden or disabled controls' action or hidden tabs' rule, an event whose source is such a control.</summary>
 		private void Refuse(VisualApplet applet, VisualApplet target, string method, string source)
 		{
 			if (Answers.Value.Contains(method) && (Prompt == null || Prompt.Target != target || Prompt.Method.Name != method))
@@ -610,6 +610,9 @@ namespace Welririx.UI.Web
 			Func<System.Web.UI.Control, string> refusal = c => c is Grid ? RowRefusal((Grid)c, method) : Refusal(c);
 			if (runners.Count > 0 && runners.All(c => refusal(c) != null))
 				throw new ArgumentException(method + " runs from no control the user can press: " + refusal(runners[0]));
+			List<TabPage> tabs = Controls(applet.Page).OfType<TabPage>().Where(p => p.Method == method).ToList();
+			if (tabs.Count > 0 && tabs.All(p => !p.Visible))
+				throw new ArgumentException(method + " is the rule of a tab the page hides (" + tabs[0].ID + ")");
 			if (runners.Count == 0 && Buttons.Value.Contains(method))
 				throw new ArgumentException(method + " is a button of another page (a prompt's answer, a window's OK), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);

@@ -30,6 +30,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ContactsTabIsHiddenWhereTheMilestoneHidesContacts()
+		{
+			View(3);
+			Assert.Throws<System.ArgumentException>(() => Do("Rule_swpContacts", "tpgContacts"));
+
+			Do("InfoPreviousButtonClicked", 2, false);
+			Do("Rule_swpContacts", "tpgContacts");
+			Assert.Equal(new object[] { 2, 3 }, Keys("gContacts"));
+		}
+
+		[Fact]
 		public void SearchShowsTheFirstHitAndStepsThroughTheRest()
 		{
 			host.OpenApplet("CaseViewerApplet", null, null, new object[0]);
