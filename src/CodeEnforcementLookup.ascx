@@ -1,5 +1,6 @@
 <%@ Control Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CodeEnforcementLookup" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:MenuCommand id="mcChangeContacts" runat="server" Rule="OnChangeContacts" />
 <wx:GroupBox id="GBSearchCriteria" runat="server">
   <wx:EditBox id="EBCaseNumber" runat="server" Bind="Case.CaseNumber" />
   <wx:EditBox id="EBCaseType" runat="server" Bind="Case.CaseType.CaseType" />

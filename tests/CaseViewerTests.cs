@@ -30,14 +30,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void ContactsTabIsHiddenWhereTheMilestoneHidesContacts()
+		public void ContactsTabAndChangeContactsAreHiddenWhereTheMilestoneHidesContacts()
 		{
 			View(3);
 			Assert.Throws<System.ArgumentException>(() => Do("Rule_swpContacts", "tpgContacts"));
+			Assert.Throws<System.ArgumentException>(() => Do("OnChangeContacts"));
 
 			Do("InfoPreviousButtonClicked", 2, false);
 			Do("Rule_swpContacts", "tpgContacts");
 			Assert.Equal(new object[] { 2, 3 }, Keys("gContacts"));
+			Do("OnChangeContacts");
+			Assert.EndsWith("CaseChangeContactsApplet", Host.Name(host.Applet));
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:GroupBox id="GBInformation" runat="server" />
 <wx:MenuCommand id="mcSupervisorOverride" runat="server" Rule="OnSupervisorOverride" />
+<wx:MenuCommand id="mcChangeContacts" runat="server" Rule="OnChangeContacts" />
 <wx:UserControlContainer id="uccHeader" runat="server" />
 <wx:UserControlContainer id="uccTabPages" runat="server" />
 <wx:EditBox id="ebAPNo" runat="server" Bind="Case.CaseNumber" ReadOnly="true" />

@@ -1,5 +1,6 @@
 <%@ Page Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CodeEnforcementInfoViewer" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
+<wx:MenuCommand id="mcChangeContacts" runat="server" Rule="OnChangeContacts" />
 <wx:EditBox id="ebCaseNo" runat="server" Bind="Case.CaseNumber" />
 <wx:EditBox id="ebCaseType" runat="server" Bind="Case.CaseType.CaseType" />
 <wx:EditBox id="ebCaseTypeDesc" runat="server" Bind="Case.CaseType.Description" />

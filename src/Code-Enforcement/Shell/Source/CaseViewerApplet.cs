@@ -350,7 +350,7 @@ namespace Welririx.CDR.CodeEnforcement
                             CDRConstraintsEnum constraint = GetConstraint(Case.ProcessState.ProcessStateKey,
                                                                           CDRConstraintControlEnum.ChangeApplicants);
 
-                            if (constraint != CDRConstraintsEnum.HideDisable && constraint != CDRConstraintsEnum.Disable && constraint != CDRConstraintsEnum.Hide)
+                            if (constraint == CDRConstraintsEnum.HideDisable || constraint == CDRConstraintsEnum.Disable || constraint == CDRConstraintsEnum.Hide)
                             {
                                 res += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcChangeApplicants", false));
                             }
