@@ -30,6 +30,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ContactsTabAndChangeContactsAreHiddenWhereTheMilestoneHidesContacts()
+		{
+			View(3);
+			Assert.Throws<System.ArgumentException>(() => Do("Rule_swpContacts", "tpgContacts"));
+			Assert.Throws<System.ArgumentException>(() => Do("OnChangeContacts"));
+
+			Do("InfoPreviousButtonClicked", 2, false);
+			Do("Rule_swpContacts", "tpgContacts");
+			Assert.Equal(new object[] { 2, 3 }, Keys("gContacts"));
+			Do("OnChangeContacts");
+			Assert.EndsWith("CaseChangeContactsApplet", Host.Name(host.Applet));
+		}
+
+		[Fact]
 		public void SearchShowsTheFirstHitAndStepsThroughTheRest()
 		{
 			host.OpenApplet("CaseViewerApplet", null, null, new object[0]);
@@ -268,6 +282,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		{
 			View(3, "Rule_swpProperty", "tpgSites");
 			Assert.Equal(new object[] { 3 }, Keys("grLinkedSites"));
+		}
+
+		[Fact]
+		public void DeletedAssociatedSiteLeavesBothSiteGrids()
+		{
+			View(2, "Rule_swpProperty", "tpgSites");
+			host.DeleteRow("grAssocProp", "4");
+
+			Assert.Null(Store.Find("AssociatedProperty", "AssociatedPropertyKey", 4));
+			Assert.Equal(new object[] { 2 }, Keys("grAssocProp"));
+			Assert.Empty(Keys("grLinkedSites"));
 		}
 
 		[Fact]
