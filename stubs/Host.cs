@@ -610,17 +610,17 @@ namespace Welririx.UI.Web
 			Func<System.Web.UI.Control, string> refusal = c => c is Grid ? RowRefusal((Grid)c, method) : Refusal(c);
 			if (runners.Count > 0 && runners.All(c => refusal(c) != null))
 				throw new ArgumentException(method + " runs from no control the user can press: " + refusal(runners[0]));
-			if (runners.Count == 0 && Buttons.Value.Contains(method))
-				throw new ArgumentException(method + " is a button of another page (a prompt's answer, a window's OK), and that page is not open");
+			if (runners.Count == 0 && Buttons.Value.Contains(method) && !Controls(applet.Page).OfType<TabPage>().Any(p => p.Method == method))
+				throw new ArgumentException(method + " is a button, grid action or tab of another page (a prompt's answer, a window's OK), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
 			if (from != null)
 				RefuseUnusable(from);
 		}
 
-		/// <summary>The methods that a view's buttons run (their markup's Rule), on whichever view they stand.</summary>
+		/// <summary>The methods that a view's buttons, grids, zooms and tabs run (their markup's Rules and a tab's Method), on whichever view they stand.</summary>
 		private static readonly Lazy<HashSet<string>> Buttons = new Lazy<HashSet<string>>(() => new HashSet<string>(
 			Directory.GetFiles(Path.Combine(Path.GetDirectoryName(new Uri(Module.CodeBase).LocalPath), "views")).SelectMany(f =>
-				System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(f), @"\sRule=""(\w+)""").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value))));
+				System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(f), @"\s(?:" + string.Join("|", Rules) + @"|Method)=""(\w+)""").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value))));
 
 		/// <summary>The methods that the module hands to OpenMessageBox as the box's answer, read from its code (the
 		/// method's ldftn, then a call of an OpenMessageBox that takes the callback).</summary>

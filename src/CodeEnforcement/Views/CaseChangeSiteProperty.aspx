@@ -6,7 +6,7 @@
   <wx:DropDownItem id="ddiProperty" runat="server" Value="property" Text="Property" />
 </wx:DropDownBox>
 <wx:UserControlContainer id="ctlInfo" runat="server" />
-<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete">
+<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete" AddRule="OnAssocPropAdd" EditRule="OnAssocPropChange">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Type" />
   <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Address.StreetName" />
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Parcel.ParcelID" />

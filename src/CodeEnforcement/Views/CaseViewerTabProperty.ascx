@@ -1,6 +1,6 @@
 <%@ Control Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseViewerTabProperty" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:Grid id="grAssocProp" runat="server" DeleteRule="OnAssocPropDelete" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey">
+<wx:Grid id="grAssocProp" runat="server" DeleteRule="OnAssocPropDelete" AddRule="OnAssocPropAdd" EditRule="OnAssocPropChange" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey">
   <wx:GridColumn id="gcAssocType" runat="server" Bind="Type" />
   <wx:GridColumn id="gcAssocAddress" runat="server" Bind="Address.StreetName" />
   <wx:GridColumn id="gcAssocParcel" runat="server" Bind="Parcel.ParcelID" />

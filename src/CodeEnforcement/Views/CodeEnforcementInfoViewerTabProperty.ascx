@@ -7,7 +7,7 @@
 <wx:EditBox id="ebState" runat="server" Bind="Case.CaseInfoStatus.Code" ReadOnly="true" />
 <wx:EditBox id="ebProcessStatus" runat="server" Bind="Case.ProcessState.Code" ReadOnly="true" />
 <wx:EditBox id="ebProcessStatusDesc" runat="server" Bind="Case.ProcessState.Description" ReadOnly="true" />
-<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete">
+<wx:Grid id="grAssocProp" runat="server" Bind="Case.AssociatedProperties" PrimaryColumn="AssociatedPropertyKey" DeleteRule="OnAssocPropDelete" AddRule="OnAssocPropAdd">
   <wx:GridColumn id="gcType" runat="server" Bind="Type" />
   <wx:GridColumn id="gcAddress" runat="server" Bind="Address.StreetName" />
   <wx:GridColumn id="gcParcel" runat="server" Bind="Parcel.ParcelID" />
