@@ -685,7 +685,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>The arguments as the parameters take them (a number or flag typed for a text parameter
-		/// converts when asked), or null when they don't fit.</summary>
+		/// converts when asked, and so does a record where a list of them is asked for), or null when they don't fit.</summary>
 		private static object[] Fit(ParameterInfo[] parameters, object[] args, bool convert = false)
 		{
 			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]))
@@ -700,6 +700,14 @@ namespace Welririx.UI.Web
 				{
 					try { fitted[i] = Convert.ChangeType(args[i], type); continue; }
 					catch (FormatException) { return null; }
+				}
+				if (convert && type == typeof(ComponentList) && args[i] is Welririx.Core.Business.Component)
+				{
+					// one record where a list of records is asked for: one location picked on the map
+					ComponentList one = new ComponentList();
+					one.Add(args[i], "0");
+					fitted[i] = one;
+					continue;
 				}
 				if (args[i] == null ? type.IsValueType : !type.IsInstanceOfType(args[i]))
 					return null;

@@ -197,6 +197,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ASiteRemovedOnTheMapLeavesTheAssociatedSites()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Do("OnSelectFromMapDrawer", Host.StandInValue("Parcel#3+Address#3"));
+			Do("OnRemoveFromMapDrawer", Host.StandInValue("Parcel#3"));
+
+			Assert.Equal("River Rd", Grid("grAssocProp").Rows.Single().Cells["Case.AssociatedProperties.Address.StreetName"].Value);
+		}
+
+		[Fact]
 		public void TheCaseGroupComesFromTheFilterCodesOfTheCaseType()
 		{
 			StartNuisanceCase();
