@@ -622,17 +622,17 @@ namespace Welririx.UI.Web
 			List<TabPage> tabs = Controls(applet.Page).OfType<TabPage>().Where(p => p.Method == method).ToList();
 			if (tabs.Count > 0 && tabs.All(p => !p.Visible))
 				throw new ArgumentException(method + " is the rule of a tab the page hides (" + tabs[0].ID + ")");
-			if (runners.Count == 0 && Buttons.Value.Contains(method))
-				throw new ArgumentException(method + " is a button of another page (a prompt's answer, a window's OK), and that page is not open");
+			if (runners.Count == 0 && Buttons.Value.Contains(method) && tabs.Count == 0)
+				throw new ArgumentException(method + " is a button, grid action or tab of another page (a prompt's answer, a window's OK), and that page is not open");
 			System.Web.UI.Control from = source == null ? null : Find(applet.Page, source);
 			if (from != null)
 				RefuseUnusable(from);
 		}
 
-		/// <summary>The methods that a view's buttons run (their markup's Rule), on whichever view they stand.</summary>
+		/// <summary>The methods that a view's buttons, grids, zooms and tabs run (their markup's Rules and a tab's Method), on whichever view they stand.</summary>
 		private static readonly Lazy<HashSet<string>> Buttons = new Lazy<HashSet<string>>(() => new HashSet<string>(
 			Directory.GetFiles(Path.Combine(Path.GetDirectoryName(new Uri(Module.CodeBase).LocalPath), "views")).SelectMany(f =>
-				System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(f), @"\sRule=""(\w+)""").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value))));
+				System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(f), @"\s(?:" + string.Join("|", Rules) + @"|Method)=""(\w+)""").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value))));
 
 		/// <summary>The methods that the module hands to OpenMessageBox as the box's answer, read from its code (the
 		/// method's ldftn, then a call of an OpenMessageBox that takes the callback).</summary>
@@ -697,7 +697,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>The arguments as the parameters take them (a number or flag typed for a text parameter
-		/// converts when asked), or null when they don't fit.</summary>
+		/// converts when asked, and so does a record where a list of them is asked for), or null when they don't fit.</summary>
 		private static object[] Fit(ParameterInfo[] parameters, object[] args, bool convert = false)
 		{
 			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]))
@@ -712,6 +712,14 @@ namespace Welririx.UI.Web
 				{
 					try { fitted[i] = Convert.ChangeType(args[i], type); continue; }
 					catch (FormatException) { return null; }
+				}
+				if (convert && type == typeof(ComponentList) && args[i] is Welririx.Core.Business.Component)
+				{
+					// one record where a list of records is asked for: one location picked on the map
+					ComponentList one = new ComponentList();
+					one.Add(args[i], "0");
+					fitted[i] = one;
+					continue;
 				}
 				if (args[i] == null ? type.IsValueType : !type.IsInstanceOfType(args[i]))
 					return null;
