@@ -19,3 +19,6 @@
 <wx:EditBox id="ebExpireDate" runat="server" Bind="CaseContact.ExpireDate" DataType="Date" />
 <wx:HTMLComments id="PropOwnerEditComments" runat="server" Bind="CaseContact.Comments" />
 <wx:Button id="button1" runat="server" Rule="OnCaseContactEditSave" />
+<wx:Button id="button2" runat="server" Rule="OnContactModalOK" />
+<wx:Button id="button3" runat="server" Rule="OnContactModalFinish" />
+<wx:Button id="button4" runat="server" Rule="OnContactModalClose" />
