@@ -96,7 +96,8 @@ namespace Welririx.UI.Web
 
 		/// <summary>Presses a button, menu item or tab of the current applet: calls its public method of that name
 		/// (a tab's then raises its select event, where its markup names one);
-		/// the source is the control the action comes from (a picker's box), where the user names one.</summary>
+		/// the source is the control the action comes from (a picker's box), where the user names one; a grid's edit
+		/// names a row that the grid shows.</summary>
 		public object Do(string method, object[] args, string source = null)
 		{
 			VisualApplet applet = Applet;
@@ -109,6 +110,9 @@ namespace Welririx.UI.Web
 			if (target == null)
 				throw new ArgumentException("The current view has no button " + method);
 			Refuse(applet, target, method, source);
+			Grid edited = args.Length == 0 ? null : Controls(applet.Page).OfType<Grid>().FirstOrDefault(g => g.EditRule == method);
+			if (edited != null && edited.State.Row(args[0]) == null)
+				throw new ArgumentException(edited.ID + " shows no row " + args[0] + " to edit");
 			if (source != null)
 				applet.VContext.SourceID = source;
 			List<Grid> posted = Controls(applet.Page).OfType<Grid>().ToList();
