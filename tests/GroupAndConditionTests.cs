@@ -49,6 +49,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void GroupAddLinksEachNewCaseToTheSourceInTheCapacityTypedOnceTheLinkIsTicked()
+		{
+			Open("CaseViewerApplet", 2);
+			Do("OnGroupAdd");
+			Set("ebNumberToCreate", "1");
+			Assert.Throws<System.ArgumentException>(() => Set("ebCapacity", "RELATED"));
+			host.Do("OnSelectCheckBox", new object[0], "cbCreateLink");
+			Set("ebCapacity", "DUPLICATE");
+			Do("OnCreateApplicationGroup");
+
+			Assert.Equal("DUPLICATE", Store.Rows("ParentChildRelationship", "ChildCase", 5).Single()["Capacity"]);
+		}
+
+		[Fact]
 		public void GroupAddNumberBoxFollowsTheSiteChoice()
 		{
 			Open("CaseViewerApplet", 4);

@@ -8,7 +8,7 @@
 <wx:EditBox id="ebNumberToCreate" runat="server" DataType="Number" />
 <wx:EditBox id="APTypeEditBox" runat="server" Bind="CaseTypeComponent.CaseType" />
 <wx:EditBox id="ebApGroupName" runat="server" />
-<wx:EditBox id="ebCapacity" runat="server" />
+<wx:EditBox id="ebCapacity" runat="server" Enabled="false" />
 <wx:CheckBox id="cbCreateAsGroup" runat="server" />
 <wx:CheckBox id="cbCreateLink" runat="server" />
 <wx:CheckBox id="cbContacts" runat="server" />
