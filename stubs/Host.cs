@@ -731,7 +731,7 @@ namespace Welririx.UI.Web
 			return standIn != null ? standIn.Moniker : applet.GetType().Name;
 		}
 
-		/// <summary>A value a user gives: "Name#key" is that record (Incident#2), "A#1+B#2" a list of records,
+		/// <summary>A value a user gives: "Name#key" is that record (Incident#2), "A#1+B#2" a list of records ("A#1+" of one),
 		/// "BIND=V;BIND=V" a picked grid row (a GridState with that row selected), a whole number an int, true
 		/// or false a bool, else the text.</summary>
 		public static object StandInValue(string text)
@@ -741,7 +741,7 @@ namespace Welririx.UI.Web
 			if (text.Contains("+") && text.Contains("#"))
 			{
 				ComponentList list = new ComponentList();
-				foreach (string record in text.Split('+'))
+				foreach (string record in text.Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries))
 					list.Add(StandInValue(record), list.Count.ToString());
 				return list;
 			}

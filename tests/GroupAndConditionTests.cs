@@ -63,6 +63,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void GroupAddTakesTheSitesPickedOnTheMapLessThoseRemoved()
+		{
+			Open("CaseViewerApplet", 4);
+			Do("OnGroupAdd");
+			Set("ddbSite", "EnterPrimarySites");
+			Do("OnSelectSiteRule");
+			Do("OnGroupSelectFromMapDrawer", Host.StandInValue("Address#2+Parcel#4+Address#4"));
+			Do("OnGroupRemoveFromMapDrawer", Host.StandInValue("Parcel#4+"));
+			Do("OnCreateApplicationGroup");
+
+			Assert.Equal(new[] { "2", "4" }, Store.Rows("Case", null, null).Skip(3).Select(r => (string)r["Address"]));
+		}
+
+		[Fact]
 		public void GroupAddNumberBoxFollowsTheSiteChoice()
 		{
 			Open("CaseViewerApplet", 4);
