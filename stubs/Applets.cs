@@ -531,13 +531,14 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Checks the controls of the view (on the tab page each pane shows, not those behind) as their markup declares: a required one must hold a value,
-		/// one with lengths must keep to them, a number or date one must hold one, one that validates its record must name a record.</summary>
+		/// <summary>Checks the controls of the view as their markup declares: a required one (on the tab page each pane shows, not
+		/// those behind) must hold a value; what was typed (on any tab) must keep to its lengths, a number or date one must hold one,
+		/// one that validates its record must name a record.</summary>
 		public virtual bool ValidatePageControls()
 		{
 			bool valid = true;
-			List<ValueControl> controls = Host.Controls(Page).OfType<ValueControl>().Where(c => !Host.BehindTab(c)).ToList();
-			foreach (ValueControl control in controls.Where(c => c.Required && Welririx.Core.Business.Store.IsUnset(GetControlValue(c.ID) ?? "", Converter.CastToString(GetControlValue(c.ID)))))
+			List<ValueControl> controls = Host.Controls(Page).OfType<ValueControl>().ToList();
+			foreach (ValueControl control in controls.Where(c => c.Required && !Host.BehindTab(c) && Welririx.Core.Business.Store.IsUnset(GetControlValue(c.ID) ?? "", Converter.CastToString(GetControlValue(c.ID)))))
 			{
 				SetValidationMessage(control.ID, control.ID + " is required");
 				valid = false;

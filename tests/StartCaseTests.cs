@@ -239,6 +239,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("Rule_swpDetails", "tpgDetails");
 			Assert.Equal("tpgDetails", host.Applet.GetStateValue("CurrentTabSelect"));
 			Grid("gdDetails").UpdateRow("2", "Case.Details.Value=4");
+			// a date typed wrong on a tab not shown still stops the save
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
+			Set("EBExpireDateTime", "soon");
+			Do("Rule_swpDetails", "tpgDetails");
+			Do("OnSaveClick");
+			Assert.Contains("validation message on EBExpireDateTime: soon is not a date", host.Output);
+			Assert.Null(Store.Find("Case", "CaseKey", 5));
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
+			Set("EBExpireDateTime", "");
 			Do("OnSaveClick");
 
 			Assert.Contains(Store.Rows("CaseDetail", "Case", 5), r => (string)r["CaseDetailType"] == "2" && (string)r["Value"] == "4");
