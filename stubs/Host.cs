@@ -592,12 +592,13 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Why the user can't act on a grid's rows (null when they can): the grid is unusable (see Refusal), or the
-		/// action ("add", "edit", "delete", or the method the markup names for one) is one its code turned off (CanAdd, CanEdit, CanDelete).</summary>
+		/// action ("add", "edit", "delete", or the method the markup names for one) is one its code turned off (CanAdd, CanEdit, CanDelete), or a row's zoom with no row selected.</summary>
 		public static string RowRefusal(Grid grid, string action)
 		{
 			string off = !grid.CanAdd && (action == "add" || action == grid.AddRule) ? "add" : !grid.CanEdit && (action == "edit" || action == grid.EditRule) ? "edit"
 				: !grid.CanDelete && (action == "delete" || action == grid.DeleteRule) ? "delete" : null;
-			return Refusal(grid) ?? (off == null ? null : grid.ID + " can't " + off + " rows (its code turned that off)");
+			return Refusal(grid) ?? (off != null ? grid.ID + " can't " + off + " rows (its code turned that off)"
+				: grid.State.SelectedRows.Count == 0 && grid.Columns.Any(c => c.ZoomDelegate == action) ? action + " is the zoom of a row of " + grid.ID + ", and no row is selected" : null);
 		}
 
 		/// <summary>The attributes by which a view names the applet's method that a control runs (a column's zoom runs from its grid).</summary>

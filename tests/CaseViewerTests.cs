@@ -226,6 +226,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void ZoomOpensTheViewerOfTheSelectedRowOnly()
+		{
+			View(2, "Rule_swpReviews", "tpgReviews");
+			Assert.Throws<System.ArgumentException>(() => Do("OnZoomReview"));
+
+			Grid("gReviews").Select(new[] { "4" });
+			Do("OnZoomReview");
+			Assert.Contains("opened plain stand-in child Welririx.CDR.CodeEnforcement.CaseReviewViewerApplet (not in this build)(4)", host.Output);
+		}
+
+		[Fact]
 		public void ViewDepositsOpensTheDepositsWindowOfTheCase()
 		{
 			View(3);

@@ -3,6 +3,6 @@
 <wx:Label id="lbRecordReviewResults" runat="server" />
 <wx:Grid id="gReviews" runat="server" Bind="Case.Reviews">
   <wx:GridColumn id="gcReviewKey" runat="server" Bind="ReviewKey" HideAlways="true" />
-  <wx:GridColumn id="gcDescription" runat="server" Bind="Description" />
+  <wx:GridColumn id="gcDescription" runat="server" Bind="Description" ZoomDelegate="OnZoomReview" />
   <wx:GridColumn id="gcStatus" runat="server" Bind="Status.Code" />
 </wx:Grid>
