@@ -234,6 +234,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			host.DeleteRow("gdServiceRequest", "101");
 			Assert.Null(Store.Find("ApplicationServiceRequest", "ServiceRequest", 101));
+			Do("AddAssociatedServiceRequest");
+			Assert.Contains("opened plain stand-in child Welririx.CRM.SRLookupApplet (not in this build)(4, True, False, Welririx.Core.Data.Paging.DataTablePager)", host.Output);
 		}
 	}
 }
