@@ -89,14 +89,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void CaseMovesOnOnlyWhenItsStatusChecksAreMet()
 		{
-			View(2, "Rule_swpConditions", "tpgConditions");
+			View(2, "Rule_swpLogs", "tpgLogs");
 			Do("OnEventLogRowAdd");
 			Set("ebLogType", "CALL");
 			Set("HTMLComments1", "Owner called back");
 			Do("OnClickSaveEventLog");
 			Assert.Equal("Milestone: INSPECT", Shown("labelCaseStat2"));
 			// BOARDUP held it; the scheduled reinspection and the review are not checks of INSPECT
+			Do("Rule_swpConditions", "tpgConditions");
 			host.DeleteRow("gConditions", "2");
+			Do("Rule_swpLogs", "tpgLogs");
 			Do("OnEventLogRowAdd");
 			Set("ebLogType", "NOTICE");
 			Set("HTMLComments1", "Notice posted on the gate.");
@@ -204,6 +206,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Do("OnClickSaveEventLog");
 			Assert.Equal("2026-02-03T00:00:00", Store.Rows("CaseEventLog", "Comments", "Owner promised to remove the cars").Single()["EventDateTime"]);
 			Assert.Equal(3, Keys("gEventLog").Length);
+			Assert.Throws<System.ArgumentException>(() => Do("OnEventLogRowChange", 99));
+			Do("OnEventLogRowChange", 3);
+			Set("HTMLComments1", "Three cars still there");
+			Do("OnClickSaveEventLog");
+			Assert.Equal("Three cars still there", Store.Find("CaseEventLog", "CaseEventLogKey", 3)["Comments"]);
 
 			Do("OnChangeStatusState");
 			Set("HTMLStatusLogComments", "Owner asked for time");

@@ -1,7 +1,7 @@
 <%@ Control Language="c#" AutoEventWireup="false" Inherits="Welririx.CDR.CodeEnforcement.CaseViewerLogs" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:GroupBox id="gbLog" runat="server">
-  <wx:Grid id="gEventLog" runat="server" Bind="Case.EventLogs" PrimaryColumn="CaseEventLogKey">
+  <wx:Grid id="gEventLog" runat="server" Bind="Case.EventLogs" PrimaryColumn="CaseEventLogKey" AddRule="OnEventLogRowAdd" EditRule="OnEventLogRowChange">
     <wx:GridColumn id="gcApplicationLogKey" runat="server" Bind="CaseEventLogKey" HideAlways="true" />
     <wx:GridColumn id="gcLogType" runat="server" Bind="EventType.Code" />
     <wx:GridColumn id="gcLogDate" runat="server" Bind="EventDateTime" />
