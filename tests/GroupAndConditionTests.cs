@@ -176,9 +176,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void ConditionGridDeletesTheRowTheUserDeletes()
+		public void ConditionGridEditsAndDeletesOnlyTheRowsItShows()
 		{
 			Open("CaseConditionGridApplet", 2);
+			Assert.Throws<System.ArgumentException>(() => Do("OnConditionChange", 99));
+			Do("OnConditionChange", 2);
+			Assert.Contains("opened Welririx.CDR.CodeEnforcement.CaseConditionApplet(2, 2, \"Update\")", host.Output);
+			Do("OnCloseCondition");
 			host.DeleteRow("gConditions", "3");
 
 			Assert.Null(Store.Find("Condition", "CaseConditionKey", 3));

@@ -1,7 +1,7 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
 <wx:Label id="lbApprove" runat="server" />
-<wx:Grid id="gConditions" runat="server" DeleteRule="OnConditionDelete" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey">
+<wx:Grid id="gConditions" runat="server" DeleteRule="OnConditionDelete" AddRule="OnConditionAdd" EditRule="OnConditionChange" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey">
   <wx:GridColumn id="CaseConditionKey" runat="server" Bind="CaseConditionKey" HideAlways="true" />
   <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
   <wx:GridColumn id="gcApproval" runat="server" Bind="ApprovalCode.Code" />

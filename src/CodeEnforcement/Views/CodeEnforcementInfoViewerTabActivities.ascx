@@ -1,6 +1,6 @@
 <%@ Control Language="c#" AutoEventWireup="false" %>
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.CDR.CodeEnforcement" %>
-<wx:Grid id="gConditions" runat="server" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey" DeleteRule="OnConditionDelete">
+<wx:Grid id="gConditions" runat="server" Bind="Case.Conditions" PrimaryColumn="CaseConditionKey" DeleteRule="OnConditionDelete" AddRule="OnConditionAdd" EditRule="OnConditionChange">
   <wx:GridColumn id="CaseConditionKey" runat="server" Bind="CaseConditionKey" HideAlways="true" />
   <wx:GridColumn id="gcConditionType" runat="server" Bind="ConditionType.Code" />
   <wx:GridColumn id="gcApproval" runat="server" Bind="ApprovalCode.Code" />
