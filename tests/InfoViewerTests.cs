@@ -152,7 +152,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		[Fact]
 		public void RelationNeedsAnotherKnownCaseNotLinkedYet()
 		{
-			View(4);
+			View(4, "Rule_swpParentChild", "tpgApplViewer10");
+			Assert.Throws<System.ArgumentException>(() => Do("OnParentUpdate", 99));
 			Do("OnParentUpdate", 2);
 			Do("OnRelationClose");
 			Do("OnParentAdd");

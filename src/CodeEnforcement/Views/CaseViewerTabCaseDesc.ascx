@@ -7,9 +7,9 @@
 <wx:EditBox id="ebResolutionCode" runat="server" Bind="Case.ResolutionCode.Code" />
 <wx:EditBox id="EBExpireDateTime" runat="server" Bind="Case.ExpireDateTime" />
 <wx:HTMLComments id="ebComments" runat="server" Bind="Case.Comments" />
-<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey" AddRule="OnParentAdd" EditRule="OnParentUpdate">
   <wx:GridColumn id="gcParentCase" runat="server" Bind="ParentCase.CaseNumber" />
 </wx:Grid>
-<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey" AddRule="OnChildAdd" EditRule="OnChildUpdate">
   <wx:GridColumn id="gcChildCase" runat="server" Bind="ChildCase.CaseNumber" />
 </wx:Grid>

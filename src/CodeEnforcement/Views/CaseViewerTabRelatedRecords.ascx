@@ -7,10 +7,10 @@
 <wx:Grid id="gdLinkedIncidents" runat="server" Bind="Incident" DeleteRule="RemoveLinkedIncident" AddRule="OnLinkIncident">
   <wx:GridColumn id="gcLocation" runat="server" Bind="Location" />
 </wx:Grid>
-<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+<wx:Grid id="grParents" runat="server" Bind="Case.ParentRelationships" PrimaryColumn="ParentChildRelationshipsKey" AddRule="OnParentAdd" EditRule="OnParentUpdate">
   <wx:GridColumn id="gcParentCase" runat="server" Bind="ParentCase.CaseNumber" />
 </wx:Grid>
-<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey">
+<wx:Grid id="grChildren" runat="server" Bind="Case.ChildRelationships" PrimaryColumn="ParentChildRelationshipsKey" AddRule="OnChildAdd" EditRule="OnChildUpdate">
   <wx:GridColumn id="gcChildCase" runat="server" Bind="ChildCase.CaseNumber" />
 </wx:Grid>
 <wx:Grid id="gCaseGroups" runat="server" Bind="Case.Application.GroupLinks" PrimaryColumn="ApplicationGroupLinkKey">
