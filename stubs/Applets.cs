@@ -394,10 +394,10 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Raises an event of the applet that owns the context: calls its public method of that name.</summary>
+		/// <summary>Raises an event of the applet that owns the context: calls its public method of that name (no arguments where null is passed).</summary>
 		public static Result CallEventProc(VisualContext context, string method, object sender, params object[] args)
 		{
-			return context.Applet.Host.Call(context.Applet, method, args);
+			return context.Applet.Host.Call(context.Applet, method, args ?? new object[0]);
 		}
 		/// <summary>Raises an event of a child applet of the current applet, by its applet ID.</summary>
 		public static Result CallEventProc(string appletId, string moniker, string method, params object[] args)

@@ -154,6 +154,29 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
+		public void TheContactPickedAfterASaveThatLackedItFinishesTheSave()
+		{
+			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
+			Set("EBCaseType", "NUISANCE");
+			Do("OnCaseTypeChange");
+			Set("ebStreetNumber", "25");
+			Set("ebStreetName", "River Rd");
+			Do("OnAddressSelect");
+			AddAssociatedParcel("12-345-02");
+			Do("Rule_swpCaseInformation", "tpgCaseInformation");
+			Set("EBPriority", "LOW");
+			Do("OnSaveClick");
+			Assert.Equal(new object[] { "Contact is required" }, Grid("gdErrors").Rows.Select(r => r.Cells["colDescription"].Value));
+			host.Close(host.Applet, new object[0]);
+			Do("Rule_swpContacts", "tpgContacts");
+			Set("ebContactFirstName", "Cathy");
+			Set("ebContactLastName", "Caller");
+			Do("OnContactSelect");
+
+			Assert.Equal("CodeEnforcementAfterSave", host.Applet.Page.ID);
+		}
+
+		[Fact]
 		public void AContactAddedInTheEditorJoinsTheCaseAndKeepsItsChange()
 		{
 			StartNuisanceCase();
