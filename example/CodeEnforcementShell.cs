@@ -81,6 +81,9 @@ public static class CodeEnforcementShell
 				RunGrid(host, rest);
 				break;
 			case "close":
+				// values are what a stand-in child's user picks; a window of the module closes with its own buttons' values
+				if (rest.Length > 0 && !(host.Applet is StandInChildApplet))
+					throw new ArgumentException(host.Applet.GetType().Name + " is a window of the module: it returns only what its own buttons return (close: with no values closes it)");
 				host.Close(host.Applet, (rest.Length == 0 ? new string[0] : rest.Split(',')).Select(Host.StandInValue).ToArray());
 				break;
 			case "show":
