@@ -7,7 +7,8 @@ namespace Welririx.UI.Web
 {
 	public class Command
 	{
-		private readonly object[] args;
+		/// <summary>The command's values, as the module passed them.</summary>
+		protected readonly object[] args;
 
 		public Command(params object[] args) { this.args = args; }
 
@@ -30,36 +31,32 @@ namespace Welririx.UI.Web
 
 	public class CmdShowTab : Command
 	{
-		private readonly string tabPane, tabPage;
-		private readonly bool show;
-		public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { this.tabPane = tabPane; this.tabPage = tabPage; this.show = show; }
+		public CmdShowTab(string tabPane, string tabPage, bool show) : base(tabPane, tabPage, show) { }
 		/// <summary>The pane's tab of that ID or title is shown or hidden.</summary>
 		internal override void Apply(Welririx.UI.Web.Controls.Page page)
 		{
-			Welririx.UI.Web.Controls.TabPane pane = Host.Find(page, tabPane) as Welririx.UI.Web.Controls.TabPane;
-			foreach (Welririx.UI.Web.Controls.TabPage tab in pane == null ? Enumerable.Empty<Welririx.UI.Web.Controls.TabPage>() : pane.Pages.Where(p => p.ID == tabPage || p.Title == tabPage))
-				tab.Visible = show;
+			Welririx.UI.Web.Controls.TabPane pane = Host.Find(page, (string)args[0]) as Welririx.UI.Web.Controls.TabPane;
+			foreach (Welririx.UI.Web.Controls.TabPage tab in pane == null ? Enumerable.Empty<Welririx.UI.Web.Controls.TabPage>() : pane.Pages.Where(p => p.ID == (string)args[1] || p.Title == (string)args[1]))
+				tab.Visible = (bool)args[2];
 		}
 	}
 	public class CmdSetCurrentTab : Command { public CmdSetCurrentTab(string tabPane, string tabPage) : base(tabPane, tabPage) { } }
 	public class CmdFillTab : Command
 	{
-		private readonly object[] values;
-		public CmdFillTab(params object[] args) : base(args) { values = args; }
+		public CmdFillTab(params object[] args) : base(args) { }
 		/// <summary>Loads the tab's view (its child controls) into the current applet's page before the browser shows it.</summary>
-		public Result PreloadChildControls() { return Host.Current.Preload(Host.Current.Applet, (string)values[1], (string)values[2]); }
+		public Result PreloadChildControls() { return Host.Current.Preload(Host.Current.Applet, (string)args[1], (string)args[2]); }
 	}
 	public class CmdSetControlValue : Command { public CmdSetControlValue(string id, object value) : base(id, value) { } }
 	public class CmdSetActionButtonAttribute : Command
 	{
-		private readonly object[] values;
-		public CmdSetActionButtonAttribute(params object[] args) : base(args) { values = args; }
+		public CmdSetActionButtonAttribute(params object[] args) : base(args) { }
 		/// <summary>The action button's (button, ..., "enabled", "true"|"false") enabled attribute enables or disables it.</summary>
 		internal override void Apply(Welririx.UI.Web.Controls.Page page)
 		{
-			System.Web.UI.WebControls.WebControl control = Host.Find(page, values[0] as string) as System.Web.UI.WebControls.WebControl;
-			if (control != null && string.Equals(values[values.Length - 2] as string, "enabled", System.StringComparison.OrdinalIgnoreCase))
-				control.Enabled = string.Equals(Converter.CastToString(values[values.Length - 1]), "true", System.StringComparison.OrdinalIgnoreCase);
+			System.Web.UI.WebControls.WebControl control = Host.Find(page, args[0] as string) as System.Web.UI.WebControls.WebControl;
+			if (control != null && string.Equals(args[args.Length - 2] as string, "enabled", System.StringComparison.OrdinalIgnoreCase))
+				control.Enabled = string.Equals(Converter.CastToString(args[args.Length - 1]), "true", System.StringComparison.OrdinalIgnoreCase);
 		}
 	}
 	public class CmdSetActionButtonCommandsVisibility : Command
@@ -101,10 +98,9 @@ namespace Welririx.UI.Web.Controls
 {
 	public class CmdSetControlAttribute : Command
 	{
-		private readonly object[] values;
-		public CmdSetControlAttribute(string id, string attribute, object value) : base(id, attribute, value) { values = new[] { id, attribute, value }; }
+		public CmdSetControlAttribute(string id, string attribute, object value) : base(id, attribute, value) { }
 		/// <summary>The control's attribute (Visible, Required, enabled, checked) takes the value ("true"|"false" as a bool).</summary>
-		internal override void Apply(Page page) { VisualApplet.SetAttribute(Host.Find(page, (string)values[0]), (string)values[1], values[2]); }
+		internal override void Apply(Page page) { VisualApplet.SetAttribute(Host.Find(page, (string)args[0]), (string)args[1], args[2]); }
 	}
 	public class CmdRemoveDropDownSelection : Command { public CmdRemoveDropDownSelection(string id, string item) : base(id, item) { } }
 }
