@@ -214,7 +214,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 		}
 
 		[Fact]
-		public void SitesPickedOnTheMapShowTheirIDs()
+		public void SitesPickedOrRemovedOnTheMapShowTheirIDs()
 		{
 			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
 			Set("EBCaseType", "NUISANCE");
@@ -224,15 +224,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
 			Assert.Equal("98-765-00", Shown("ebParcelID"));
 			Assert.Equal("12-345-02", Grid("grAssocProp").Rows[0].Cells["Case.AssociatedProperties.Parcel.ParcelID"].Value);
-		}
 
-		[Fact]
-		public void ASiteRemovedOnTheMapLeavesTheAssociatedSites()
-		{
-			host.OpenApplet("CreateCodeEnforcementApplet", null, null, new object[0]);
-			Set("EBCaseType", "NUISANCE");
-			Do("OnCaseTypeChange");
-			Do("OnSelectFromMapDrawer", Host.StandInValue("Parcel#3+Address#3"));
+			// a site removed on the map leaves the associated sites
 			Do("OnRemoveFromMapDrawer", Host.StandInValue("Parcel#3"));
 
 			Assert.Equal("River Rd", Grid("grAssocProp").Rows.Single().Cells["Case.AssociatedProperties.Address.StreetName"].Value);
