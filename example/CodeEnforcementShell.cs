@@ -106,8 +106,7 @@ public static class CodeEnforcementShell
 			throw new ArgumentException("No grid " + rest.Substring(0, dot) + " on the current view");
 		GridState grid = found.State;
 		string action = rest.Substring(dot + 1, eq - dot - 1), value = rest.Substring(eq + 1);
-		if (Host.RowRefusal(found, action == "update" ? "edit" : action) != null)
-			throw new ArgumentException(Host.RowRefusal(found, action == "update" ? "edit" : action));
+		Host.RefuseUnusable(found, action == "update" ? "edit" : action);
 		switch (action)
 		{
 			case "select":

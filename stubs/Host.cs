@@ -160,8 +160,7 @@ namespace Welririx.UI.Web
 		public void DeleteRow(string gridId, string key)
 		{
 			Grid grid = (Grid)Find(Applet.Page, gridId);
-			if (RowRefusal(grid, "delete") != null)
-				throw new ArgumentException(RowRefusal(grid, "delete"));
+			RefuseUnusable(grid, "delete");
 			if (grid.State.Row(key) == null)
 			{
 				Print(gridId + " has no row " + key);
@@ -583,10 +582,16 @@ namespace Welririx.UI.Web
 			return null;
 		}
 
-		/// <summary>Refuses the step when the user can't use the control (see Refusal).</summary>
-		private static void RefuseUnusable(System.Web.UI.Control control)
+		/// <summary>Why the user can't use the control (see Refusal), or a grid's rows for the action (see RowRefusal).</summary>
+		private static string Refusal(System.Web.UI.Control control, string rowAction)
 		{
-			string refusal = Refusal(control);
+			return rowAction != null && control is Grid ? RowRefusal((Grid)control, rowAction) : Refusal(control);
+		}
+
+		/// <summary>Refuses the step when the user can't use the control (see Refusal), or a grid's rows for the action (see RowRefusal).</summary>
+		public static void RefuseUnusable(System.Web.UI.Control control, string rowAction = null)
+		{
+			string refusal = Refusal(control, rowAction);
 			if (refusal != null)
 				throw new ArgumentException(refusal);
 		}
@@ -621,9 +626,8 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control holder = target == applet ? null : Find(applet.Page, applet.ChildDelegates.First(d => d.Applet == target).ContainerID);
 			if (runners.Count == 0 && holder != null)
 				runners.Add(holder);
-			Func<System.Web.UI.Control, string> refusal = c => c is Grid ? RowRefusal((Grid)c, method) : Refusal(c);
-			if (runners.Count > 0 && runners.All(c => refusal(c) != null))
-				throw new ArgumentException(method + " runs from no control the user can press: " + refusal(runners[0]));
+			if (runners.Count > 0 && runners.All(c => Refusal(c, method) != null))
+				throw new ArgumentException(method + " runs from no control the user can press: " + Refusal(runners[0], method));
 			List<TabPage> tabs = Controls(applet.Page).OfType<TabPage>().Where(p => p.Method == method).ToList();
 			if (tabs.Count > 0 && tabs.All(p => !p.Visible))
 				throw new ArgumentException(method + " is the rule of a tab the page hides (" + tabs[0].ID + ")");
