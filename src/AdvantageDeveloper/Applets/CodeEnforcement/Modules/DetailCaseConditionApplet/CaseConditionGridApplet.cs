@@ -241,7 +241,10 @@ namespace Welririx.CDR.CodeEnforcement
 
 					String key = GetGridCellData("CaseConditionKey", gridName, nAction);
 					condVal.CaseConditionKey = (int)TypeDescriptor.GetConverter(typeof(Int32)).ConvertFromString(key);
-					r = caseVal.UpdateCondition(condVal);
+					if (r.IsSuccess)
+					{
+						r = caseVal.UpdateCondition(condVal);
+					}
 
 				}
 				else
