@@ -1334,7 +1334,7 @@ namespace Welririx.CDR.CodeEnforcement
         {
             Result res = Result.Success;
 
-            NewApp.CaseType = SourceApp.CaseType;
+            NewApp.CaseType.CaseType = SourceApp.CaseType.CaseType;
 
             // Copy case group if it is allowed for the new case type
             if (CDRUtils.ValidateFilterCode(CDRProductFamily.CodeEnforcement, CDRFilterCodeGroupType.BulkAdd, sAppType, SourceApp.CaseGroup.Code, this.CurrentUser))
@@ -1944,13 +1944,14 @@ namespace Welririx.CDR.CodeEnforcement
         public Result OnCaseContactEditSave()
         {
             Result res = Result.Success;
-            this.bIsDefaultCaseContactSelected = true;
 
             if (this.ValidatePageControls())
             {
                 res = this.CallContactOnClose();
                 if (res.IsSuccess && res.Severity != ResultSeverity.AccessDenied)
                 {
+                    this.bIsDefaultCaseContactSelected = true;
+
                     // Restore the page state
                     this.CurrentPage = "CaseBulkAdd.aspx";
 
