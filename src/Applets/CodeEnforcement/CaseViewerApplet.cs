@@ -629,7 +629,7 @@ namespace Welririx.CDR.CodeEnforcement
 					conditions.Comments = GetGridCellData("Comments", grid, nAction);
 				};
 			
-				if (nAction == 2)
+				if (nAction == 2 && res.IsSuccess)
 				{
 					sKey = GetGridCellData("ConditionKey", grid, nAction);
 					conditions.CaseConditionKey = (int)TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sKey);
