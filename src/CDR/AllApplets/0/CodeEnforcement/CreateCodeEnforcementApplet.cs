@@ -321,8 +321,8 @@ namespace Welririx.CDR.CodeEnforcement
             object gAssocProps = GetControlValueContaining("grAssocProp");
             if ((gLinkedSites != null) || (gAssocProps != null))
             {
-                ((GridState)gLinkedSites).Refresh(true);
-                ((GridState)gAssocProps).Refresh(true);
+                if (gLinkedSites != null) ((GridState)gLinkedSites).Refresh(true);
+                if (gAssocProps != null) ((GridState)gAssocProps).Refresh(true);
             }
             else
             {
