@@ -393,7 +393,7 @@ namespace Welririx.CDR.CodeEnforcement
 								}
 								else if(cell.Column.Bind.CompareTo("ConditionType.Code")==0)
 								{
-									SetControlValue(this.VContext.SourceID, cell.Value.ToString());
+									SetControlValue((string)VContext.Session[SessionPopupSource], cell.Value.ToString());
 								}
 							}
 						}
@@ -460,6 +460,11 @@ namespace Welririx.CDR.CodeEnforcement
 							}
 						}
 					}
+				}
+				else if (oCondition.ApprovalCode.Code.Length > 0)
+				{
+					this.SetValidationMessage("ebUserName", "A supervisor user name is required");
+					bUpdate = false;
 				}
 				if ( objResult.IsSuccess ) 
 				{
