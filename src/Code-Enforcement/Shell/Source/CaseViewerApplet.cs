@@ -352,7 +352,7 @@ namespace Welririx.CDR.CodeEnforcement
 
                             if (constraint == CDRConstraintsEnum.HideDisable || constraint == CDRConstraintsEnum.Disable || constraint == CDRConstraintsEnum.Hide)
                             {
-                                res += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcChangeApplicants", false));
+                                res += Page.AddCommand(new CmdSetActionButtonCommandsVisibility("btAction", true, "mcChangeContacts", false));
                             }
                             else
                             {
