@@ -506,7 +506,10 @@ namespace Welririx.CDR.CodeEnforcement
                                     {
                                         // no issue with the change occur... just add/update contact link directly
                                         rResult = AddOrUpdateContactInfo();
-                                        rResult = CloseModalView("OnContactGridReload");
+                                        if (rResult.IsSuccess)
+                                        {
+                                            rResult = CloseModalView("OnContactGridReload");
+                                        }
                                     }
 							    }
                             }
@@ -543,7 +546,7 @@ namespace Welririx.CDR.CodeEnforcement
 				string strContextName = "";
 
                 strAppletId = "Welririx.Resources.ContactControlApplet";
-                strContextName = "CaseContact.Contact.CaseContactKey";
+                strContextName = "CaseContact.Contact.ContactKey";
 
 				string currentSwap = (string)GetStateValue("CurrentSwap");
 
@@ -1298,8 +1301,8 @@ namespace Welririx.CDR.CodeEnforcement
 									string strPassword = "";
 									strPassword = (string)GetControlValue("ebSupPassword");
                                     csAccessUser.UserName = csApproval.Supervisor.UserName;
-                                    csAccessUser.Load();
-                                    bool validPassword = true;
+                                    rResult += csAccessUser.Load();
+                                    bool validPassword = false;
                                     rResult += csAccessUser.ComparePassword(strPassword, ref validPassword); 
 									if (rResult.IsSuccess)
 									{
@@ -1322,6 +1325,14 @@ namespace Welririx.CDR.CodeEnforcement
 											bApproved = false;
 										}
 									}
+									else
+									{
+										bApproved = false;
+									}
+								}
+								else
+								{
+									bApproved = false;
 								}
 							}
 						}
