@@ -28,7 +28,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 sCaseType = oApp.CaseType.CaseType;
             }
-            if ((sCaseType != null))
+            if ((oApp != null) && (sCaseType != null))
             {
                 Label lApp = (Label)this.FindControl(GetDecoratedName("lbApprove"));
                 Grid gCondition = (Grid)this.FindControl(GetDecoratedName("gConditions"));
