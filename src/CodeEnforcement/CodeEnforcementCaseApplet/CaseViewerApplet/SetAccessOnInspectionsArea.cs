@@ -28,7 +28,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 sCaseType = oApp.CaseType.CaseType;
             }
-            if ((sCaseType != null))
+            if ((oApp != null) && (sCaseType != null))
             {
                 #region Manage Access to Record Results Link Button
                 if (this.CurrentUser.HasAccess(new string[] {"CDR", "Code Enforcement", "Case Types", sCaseType, m_CASE, "View Case", "View Inspections", "Record Results"}))
