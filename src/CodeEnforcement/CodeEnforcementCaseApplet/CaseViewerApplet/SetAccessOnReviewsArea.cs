@@ -28,7 +28,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 sCaseType = oApp.CaseType.CaseType;
             }
-            if ((sCaseType != null))
+            if ((oApp != null) && (sCaseType != null))
             {
                 Grid grReviews = (Grid)FindControl(GetDecoratedName("gReviews"));
 
