@@ -298,13 +298,18 @@ namespace Welririx.CDR.CodeEnforcement {
 						}
 						break;
 					}
+					if (!result.IsSuccess) {
+						break;
+					}
 				}
 
 				if (result.IsSuccess) {
 					if (errcode == ValidationErrors.None
 						||errcode == ValidationErrors.AlreadyParent ) {
 						result = cases.CommitTransaction("UpdateParent");
-						result = CloseModalView(true);
+						if (result.IsSuccess) {
+							result = CloseModalView(true);
+						}
 						return result;
 					}
 				}
