@@ -268,8 +268,8 @@ namespace Welririx.Core.Data.Paging
 	/// <summary>Hands a result table to a grid, page by page.</summary>
 	public class DataTablePager
 	{
-		/// <summary>A pager over a copy of the table.</summary>
-		public DataTablePager(DataTable table) { DataTable = table == null ? null : table.Copy(); }
+		/// <summary>A pager over the table.</summary>
+		public DataTablePager(DataTable table) { DataTable = table; }
 		public static implicit operator DataTablePager(DataTable table) { return new DataTablePager(table); }
 		public DataTable DataTable { get; private set; }
 		public DataRowCollection Rows { get { return DataTable.Rows; } }

@@ -71,7 +71,7 @@ namespace Welririx.CDR.CodeEnforcement {
 		protected void FilterOpenCases(ref DataSetPager LookupData) {
 			Result result = Result.Success;
 			// create a data table to which you will add any rows to keep in the order
-			DataTablePager loFilteredTable = new DataTablePager(LookupData.Tables[0].DataTable);
+			DataTablePager loFilteredTable = new DataTablePager(LookupData.Tables[0].DataTable.Clone());
 			
 			IStatusCodeCollection scComp = 
 				(IStatusCodeCollection)NewComponent("Welririx.CDR.CodeEnforcement.StatusCodeCollection", CurrentUser);
@@ -99,6 +99,9 @@ namespace Welririx.CDR.CodeEnforcement {
 								loFilteredTable.DataTable.ImportRow(row);
 						}
 					}
+					LookupData.Tables[0].DataTable.Clear();
+					foreach (DataRow keptRow in loFilteredTable.DataTable.Rows)
+						LookupData.Tables[0].DataTable.ImportRow(keptRow);
 				}
 			}
 		} 
