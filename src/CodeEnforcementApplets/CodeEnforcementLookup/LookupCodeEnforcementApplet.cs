@@ -544,7 +544,7 @@ namespace Welririx.CDR.CodeEnforcement
                         }
                         if (alDeniedCodes.Count > 0)
                             controlSetOpsCollection.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.CaseInfoStatus.Code",
-                                ComparisonOperator.In, alDeniedCodes));
+                                ComparisonOperator.NotIn, alDeniedCodes));
                     }
                 }
 
