@@ -230,8 +230,10 @@ namespace Welririx.CDR.CodeEnforcement {
 		public Result OnConditionSaveClose()
 		{
 			Result oResult = Result.Success;
+			IConditionCollection oCollection = (IConditionCollection)CompList.GetByID(m_Conditions);
+			bool bApproval = oCollection != null && CheckApproval(oCollection);
 			oResult = OnConditionSave();
-			if(oResult.IsSuccess)
+			if(oResult.IsSuccess && !bApproval)
 			{
 				CompList.Clear();
 				oResult = OnCloseCondition();
