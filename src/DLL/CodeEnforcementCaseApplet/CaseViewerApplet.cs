@@ -26,7 +26,8 @@ namespace Welririx.CDR.CodeEnforcement
       ICase searchCase = (ICase)CompList.GetByID(m_COMPID_CASE_Search);
       ICase theCase = (ICase)CompList.GetByID(m_CASE);
       ICaseCollection coll = (ICaseCollection)CompList.GetByID(m_COMPID_CASE_SearchColl);
-      theCase.Clear();
+      if (theCase != null)
+        theCase.Clear();
 
       if ((coll != null) && (searchCase != null) && (theCase != null))
       {
