@@ -1590,7 +1590,7 @@ namespace Welririx.CDR.CodeEnforcement
             if (obj != null && obj.Length > 0 && obj[0] is GridState)
             {
                 GridState gs = obj[0] as GridState;
-                if (gs != null)
+                if (gs != null && gs.SelectedKey != null)
                 {
                     nParcelKey = (int)gs.SelectedKey;
                 }
@@ -1972,7 +1972,7 @@ namespace Welririx.CDR.CodeEnforcement
                                     string sPassword = "";
                                     sPassword = (string)GetControlValue("ebSupPassword");
                                     oApprovalUser.UserName = oSupervisorApproval.Supervisor.UserName;
-                                    oApprovalUser.Load();
+                                    oResult += oApprovalUser.Load();
                                     bool bComparePwdSucess = true;
                                     oResult += oApprovalUser.ComparePassword(sPassword, out bComparePwdSucess);
                                     if (oResult.IsSuccess)
@@ -1996,6 +1996,10 @@ namespace Welririx.CDR.CodeEnforcement
                                             SetValidationMessage("ebSupPassword", sPasswordInvalid);
                                             bValidationSuccess = false;
                                         }
+                                    }
+                                    else
+                                    {
+                                        bValidationSuccess = false;
                                     }
                                 }
                             }
