@@ -177,7 +177,7 @@ namespace Welririx.CDR.CodeEnforcement
                     // 데이터가 찾아졌으면
                     if (result.IsSuccess && result.Code != 100)
                     {
-                        PrimaryKey = caseKey;
+                        PrimaryKey = oCase.CaseKey;
                     }
                     else
                     {
