@@ -272,7 +272,7 @@ namespace Welririx.CDR.CodeEnforcement {
 									}
 									else if(oGC.Column.Bind.CompareTo("ConditionType.Code") == 0)
 									{
-										SetControlValue(VContext.SourceID, oGC.Value.ToString());
+										SetControlValue((string)VContext.Session[SessionPopupSource], oGC.Value.ToString());
 									}
 								}
 							}
