@@ -127,6 +127,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Grid("gConditions").Select(new[] { "2", "3" });
 			Do("OnMultiCondApprv");
 			Assert.EndsWith("CaseConditionMultiApprovalApplet", Host.Name(host.Applet));
+
+			Set("ebApproval", "BOARDED");
+			Do("OnConditionSaveClose");
+			Set("ebUserName", "jsuper");
+			Set("ebPassword", "super1");
+			Do("OnConditionSuperSave");
+			Assert.EndsWith("CaseViewerApplet", Host.Name(host.Applet));
+			Assert.Equal("BOARDED", Grid("gConditions").Rows.Single(r => r.Key.ToString() == "2").Cells.Single(c => c.Column.Bind == "ApprovalCode.Code").Value);
 		}
 
 		[Fact]

@@ -150,13 +150,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 			Open("CaseConditionApplet", 2, 2, "Update");
 			Set("ebApproval", "APPROVED");
 			Do("OnConditionSave");
-			foreach (string[] login in new[] { new[] { "ceofficer", "x" }, new[] { "oldsup", "x" }, new[] { "jsuper", "wrong" }, new[] { "jsuper", "super1" } })
+			foreach (string[] login in new[] { new[] { "", "" }, new[] { "ceofficer", "x" }, new[] { "oldsup", "x" }, new[] { "jsuper", "wrong" }, new[] { "jsuper", "super1" } })
 			{
 				Set("ebUserName", login[0]);
 				Set("ebPassword", login[1]);
 				Do("OnConditionSuperSave");
 			}
 
+			Assert.Contains("validation message on ebUserName: A supervisor user name is required", host.Output);
 			Assert.Contains("validation message on ebUserName: This user name does not belong to a supervisor", host.Output);
 			Assert.Contains("validation message on ebUserName: This supervisor has expired", host.Output);
 			Assert.Contains("validation message on ebPassword: Invalid Password", host.Output);
