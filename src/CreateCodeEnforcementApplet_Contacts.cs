@@ -117,11 +117,11 @@ namespace Welririx.CDR.CodeEnforcement
             ICase objCase = (ICase)CompList.GetByID(m_CDRCASE);
             if (nSelectedKey > 1 && objCase != null)
             {
-                foreach (ICaseContact caseContepLooper in objCase.CaseContacts)
+                foreach (ICaseContact caseContact in objCase.CaseContacts)
                 {
-                    if (caseContepLooper.CaseContactKey == nSelectedKey)
+                    if (caseContact.CaseContactKey == nSelectedKey)
                     {
-                        SetContactInfo(caseContepLooper);
+                        SetContactInfo(caseContact);
                         break;
                     }
                 }
@@ -135,10 +135,10 @@ namespace Welririx.CDR.CodeEnforcement
         {
             ICase objCase = (ICase)CompList.GetByID(m_CDRCASE);
             int nContactKey = 1;
-            foreach (ICaseContact havemorefun2 in objCase.CaseContacts)
+            foreach (ICaseContact caseContact in objCase.CaseContacts)
             {
                 nContactKey++;
-                havemorefun2.CaseContactKey = nContactKey;
+                caseContact.CaseContactKey = nContactKey;
             }
         }
 
@@ -181,11 +181,11 @@ namespace Welririx.CDR.CodeEnforcement
             ICase objCase = (ICase)CompList.GetByID(m_CDRCASE);
             if (objCase != null)
             {
-                foreach (ICaseContact caseContepLooper in objCase.CaseContacts)
+                foreach (ICaseContact caseContact in objCase.CaseContacts)
                 {
-                    if (caseContepLooper.CaseContactKey == appl.CaseContactKey)
+                    if (caseContact.CaseContactKey == appl.CaseContactKey)
                     {
-                        ((IComponentCollection)objCase.CaseContacts).Remove(caseContepLooper);
+                        ((IComponentCollection)objCase.CaseContacts).Remove(caseContact);
                         ((IComponentCollection)objCase.CaseContacts).Add(appl);
                         break;
                     }
@@ -379,19 +379,19 @@ namespace Welririx.CDR.CodeEnforcement
                 objCase.CaseContacts.DisableAutoPage();
 
                 bool hasPrimaryContact = false;
-                foreach (ICaseContact caseContep in objCase.CaseContacts)
+                foreach (ICaseContact caseContact in objCase.CaseContacts)
                 {
-                    if (caseContep.IsPrimaryContact)
+                    if (caseContact.IsPrimaryContact)
                     {
                         if (CompList.GetByID(m_COMPID_PRIMARYCONTACT) != null)
                         {
                             ICaseContact primaryContact = (ICaseContact)CompList.GetByID(m_COMPID_PRIMARYCONTACT);
                             CompList.RemoveByID(m_COMPID_PRIMARYCONTACT);
-                            CompList.Add(caseContep, m_COMPID_PRIMARYCONTACT);
+                            CompList.Add(caseContact, m_COMPID_PRIMARYCONTACT);
                         }
                         else
                         {
-                            CompList.Add(caseContep, m_COMPID_PRIMARYCONTACT);
+                            CompList.Add(caseContact, m_COMPID_PRIMARYCONTACT);
                         }
 
                         hasPrimaryContact = true;
@@ -399,9 +399,9 @@ namespace Welririx.CDR.CodeEnforcement
                         VisualDelegate visDel = FindChild("Welririx.Resources.ContactControlApplet");
                         if (visDel != null)
                         {
-                            msg = CallChildApplet(visDel, "LoadContact", caseContep.Contact.ContactKey);
+                            msg = CallChildApplet(visDel, "LoadContact", caseContact.Contact.ContactKey);
 
-                            switch (caseContep.ContactType)
+                            switch (caseContact.ContactType)
                             {
                                 case CaseContactType.Licensed:
                                     SetControlValueContaining("ddbContactType", "LicensedContact");

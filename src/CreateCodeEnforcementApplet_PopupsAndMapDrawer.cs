@@ -548,7 +548,7 @@ namespace Welririx.CDR.CodeEnforcement
             string caseTypeCode = "";
             string seperator = "|-|";
             int iPercentage = 0;
-            int iInddex = 0;
+            int iIndex = 0;
 
             //configure collection to not automatically set paging so we can get all the records.
             oCases.AutoPage = false;
@@ -593,7 +593,7 @@ namespace Welririx.CDR.CodeEnforcement
 
             foreach (DictionaryEntry item in caseTypes)
             {
-                iInddex = iInddex + 1;
+                iIndex = iIndex + 1;
                 DataRow row = oDataTable.NewRow();
 
                 iPercentage = (((int)item.Value * 100) / oCases.Count);

@@ -135,7 +135,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		private Result SwapInfoControl(CDRConstraintsEnum constraint)
 		{
-			Result YBResult = Result.Success;
+			Result result = Result.Success;
 			if (constraint != CDRConstraintsEnum.None)
 			{
 				VisualDelegate oChildApplet;
@@ -148,31 +148,31 @@ namespace Welririx.CDR.CodeEnforcement
 						oChildApplet = FindChild("Welririx.Property.AddressFullApplet");
 						if (oChildApplet != null)
 							RemoveChild(oChildApplet.AppletID);
-						YBResult = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoAddress.ascx");
-						YBResult += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Address", CurrentUser));
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
+						result = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoAddress.ascx");
+						result += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Address", CurrentUser));
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
 						ccAddress = (AddressControl)FindControl(GetDecoratedName("uccAddress"));
 						if (ccAddress != null)
 							ccAddress.Required = (constraint == CDRConstraintsEnum.Mandatory);
 						break;
 
 					case "property":
-						YBResult = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoProperty.ascx");
-						YBResult += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Property", CurrentUser));
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("hebPropertyID"), "Required", constraint == CDRConstraintsEnum.Mandatory));
+						result = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoProperty.ascx");
+						result += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Property", CurrentUser));
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("hebPropertyID"), "Required", constraint == CDRConstraintsEnum.Mandatory));
 						break;
 
 					case "parcel":
-						YBResult = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoParcel.ascx");
-						YBResult += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Parcel", CurrentUser));
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebParcelID"), "Required", constraint == CDRConstraintsEnum.Mandatory));
+						result = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CodeEnforcementInfoParcel.ascx");
+						result += base.Page.AddCommand(new CmdSetMapDrawerID("mdAddressGIS", "CDR.CodeEnforcement.CreateCodeEnforcementApplet:" + "mdCreateCodeEnforcement-Parcel", CurrentUser));
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebParcelID"), "Required", constraint == CDRConstraintsEnum.Mandatory));
 						break;
 
 					case "asset":
-						YBResult = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/InfoAsset.ascx");
-						YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
+						result = SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/InfoAsset.ascx");
+						result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", true));
 
 						AssetControl oCtrlAsset = (AssetControl)FindControl(GetDecoratedName("AssetControl1"));
 						if (oCtrlAsset != null)
@@ -184,11 +184,11 @@ namespace Welririx.CDR.CodeEnforcement
 			}
 			else
 			{
-				YBResult += SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CaseDetailBlankPage.ascx");
-				YBResult += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", false));
+				result += SwapView(SiteTabDecorator + "ctlInfo", PagePath + "/CaseDetailBlankPage.ascx");
+				result += base.Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ddbSiteType"), "Visible", false));
 			}
 
-			return YBResult;
+			return result;
 		}
 
 		private Result SetPrimarySite(ref string propType)
@@ -290,16 +290,16 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public Result PropertyIDPopupSearch()
 		{
-			Result YBResult = Result.Success;
+			Result result = Result.Success;
 
-			YBResult = CallChildApplet("Welririx.CDR.PropertySearchPopupApplet", new EventDelegate(PropertyIDPopupClosed), true);
+			result = CallChildApplet("Welririx.CDR.PropertySearchPopupApplet", new EventDelegate(PropertyIDPopupClosed), true);
 
-			return YBResult;
+			return result;
 		}
 
 		public Result PropertyIDPopupClosed(params object[] val)
 		{
-			Result YBResult = Result.Success;
+			Result result = Result.Success;
 			ICase oCase = (ICase)CompList.GetByID(m_CDRCASE);
 			oCase.Property.PropertyKey = 1;
 			if (val != null && val.Length > 0 && val[0].ToString() != "null")
@@ -309,31 +309,31 @@ namespace Welririx.CDR.CodeEnforcement
 				if (selectedPropertyKey > 1)
 				{
 					oCase.Property.PropertyKey = selectedPropertyKey;
-					YBResult = oCase.Property.LoadByKey();
+					result = oCase.Property.LoadByKey();
 
-					if (YBResult.IsSuccess && !YBResult.IsNoDataFound)
+					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						YBResult = FillLinkedLocation(ApplicationSiteOption.Property, selectedPropertyKey);
-						if (YBResult.IsSuccess)
+						result = FillLinkedLocation(ApplicationSiteOption.Property, selectedPropertyKey);
+						if (result.IsSuccess)
 						{
-							YBResult = LoadSitesGrids();
+							result = LoadSitesGrids();
 						}
 					}
 				}
 			}
 
-			return YBResult;
+			return result;
 		}
 
 		//on property or parcel id change rule
 		public Result OnPropertyIDChanged()
 		{
-			Result YBResult = Result.Success;
+			Result result = Result.Success;
 			string propertyID = (string)GetControlValueContaining("hebPropertyID");
 			IPropertyInformation oPropertyInfo = (IPropertyInformation)ServerApplication.NewComponent("Welririx.Property.PropertyInformation", null, CurrentUser);
 			oPropertyInfo.PropertyID = propertyID;
-			YBResult = (oPropertyInfo).LoadByID();
-			if (YBResult.IsSuccess && !YBResult.IsNoDataFound)
+			result = (oPropertyInfo).LoadByID();
+			if (result.IsSuccess && !result.IsNoDataFound)
 			{
 				ICase oCase = (ICase)CompList.GetByID(m_CDRCASE);
 				oCase.Property.PropertyKey = 1;
@@ -343,11 +343,11 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				PrimaryFromEntry = true;
 
-				YBResult = FillLinkedLocation(ApplicationSiteOption.Property, oPropertyInfo.PropertyKey);
+				result = FillLinkedLocation(ApplicationSiteOption.Property, oPropertyInfo.PropertyKey);
 
-				if (YBResult.IsSuccess)
+				if (result.IsSuccess)
 				{
-					YBResult = LoadSitesGrids();
+					result = LoadSitesGrids();
 				}
 
 				//Check the site change to remove data miner wait
@@ -358,13 +358,13 @@ namespace Welririx.CDR.CodeEnforcement
 					LastSiteKey = PrimarySiteKey;
 				}
 			}
-			else if (YBResult.IsSuccess)
+			else if (result.IsSuccess)
 			{
 				if (propertyID.Trim() != "")
 				{
 					SetValidationMessage(GetDecoratedName("hebPropertyID"), propertyID + " is an invalid value for Property");
-					YBResult = SetSingleControlValidationMessage(GetDecoratedName("hebPropertyID"));
-					return YBResult;
+					result = SetSingleControlValidationMessage(GetDecoratedName("hebPropertyID"));
+					return result;
 				}
 
 				ICase oCase = (ICase)CompList.GetByID(m_CDRCASE);
@@ -373,7 +373,7 @@ namespace Welririx.CDR.CodeEnforcement
 					oCase.Property.Clear();
 				}
 
-				YBResult = FillLinkedLocation(ApplicationSiteOption.Property, oPropertyInfo.PropertyKey);
+				result = FillLinkedLocation(ApplicationSiteOption.Property, oPropertyInfo.PropertyKey);
 
 				//Check the site change to remove data miner wait
 				PrimarySiteKey = PrimarySite + "_" + oPropertyInfo.PropertyKey;
@@ -384,17 +384,17 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 			}
 
-			return YBResult;
+			return result;
 		}
 
 		public Result OnParcelIDChanged()
 		{
-			Result YBResult = Result.Success;
+			Result result = Result.Success;
 			string parcelID = (string)GetControlValueContaining("ebParcelID");
 			IParcel oParcel = (IParcel)ServerApplication.NewComponent("Welririx.Property.Parcel", null, CurrentUser);
 			oParcel.ParcelID = parcelID;
-			YBResult = oParcel.LoadByID();
-			if (YBResult.IsSuccess && !YBResult.IsNoDataFound)
+			result = oParcel.LoadByID();
+			if (result.IsSuccess && !result.IsNoDataFound)
 			{
 				ICase oCase = (ICase)CompList.GetByID(m_CDRCASE);
 				oCase.Parcel.ParcelKey = 1;
@@ -403,10 +403,10 @@ namespace Welririx.CDR.CodeEnforcement
 					oCase.Parcel.ParcelKey = oParcel.ParcelKey;
 				}
 				PrimaryFromEntry = true;
-				YBResult = FillLinkedLocation(ApplicationSiteOption.Parcel, oParcel.ParcelKey);
-				if (YBResult.IsSuccess)
+				result = FillLinkedLocation(ApplicationSiteOption.Parcel, oParcel.ParcelKey);
+				if (result.IsSuccess)
 				{
-					YBResult = LoadSitesGrids();
+					result = LoadSitesGrids();
 				}
 
 				//Check the site change to remove data miner wait
@@ -417,13 +417,13 @@ namespace Welririx.CDR.CodeEnforcement
 					LastSiteKey = PrimarySiteKey;
 				}
 			}
-			else if (YBResult.IsSuccess)
+			else if (result.IsSuccess)
 			{
 				if (parcelID.Trim() != "")
 				{
 					SetValidationMessage(GetDecoratedName("ebParcelID"), parcelID + " is an invalid value for Parcel");
-					YBResult = SetSingleControlValidationMessage(GetDecoratedName("ebParcelID"));
-					return YBResult;
+					result = SetSingleControlValidationMessage(GetDecoratedName("ebParcelID"));
+					return result;
 				}
 
 				ICase oCase = (ICase)CompList.GetByID(m_CDRCASE);
@@ -432,7 +432,7 @@ namespace Welririx.CDR.CodeEnforcement
 					oCase.Parcel.Clear();
 				}
 
-				YBResult = FillLinkedLocation(ApplicationSiteOption.Parcel, oParcel.ParcelKey);
+				result = FillLinkedLocation(ApplicationSiteOption.Parcel, oParcel.ParcelKey);
 
 
 				//Check the site change to remove data miner wait
@@ -444,7 +444,7 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 			}
 
-			return YBResult;
+			return result;
 		}
 
 		public Result AddAgencyDetailRecords()

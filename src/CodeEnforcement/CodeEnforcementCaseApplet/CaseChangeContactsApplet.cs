@@ -1251,9 +1251,9 @@ namespace Welririx.CDR.CodeEnforcement
 					}
 				}
 			}
-			foreach(int strCasa in aCaseKeysToRemove)
+			foreach(int nCaseKey in aCaseKeysToRemove)
 			{
-				oCases.Remove(strCasa);
+				oCases.Remove(nCaseKey);
 			}
 			if (aCaseKeysToRemove.Count > 0)
 			{
@@ -1498,22 +1498,22 @@ namespace Welririx.CDR.CodeEnforcement
 
         public Result OnFinalBillingAccountChangePromptMultiple(params object[] obj) 
         {
-			Result rrResult = Result.Success;
+			Result rResult = Result.Success;
 			ICaseCollection csCaseCollFailed = CompList.GetById<ICaseCollection>("FailedCases");
             if (obj.Length > 0 && obj[0].ToString().Equals("Ok"))
             {
-				rrResult = UpdateMultipleApplications(csCaseCollFailed);
+				rResult = UpdateMultipleApplications(csCaseCollFailed);
             }
             if (csCaseCollFailed.Count > 0)
             {
-                rrResult = ShowFailedApplications();
+                rResult = ShowFailedApplications();
             }
             else
             {
                 // No failures, close and update main form
                 CloseView(true, "Save");
             }
-            return rrResult;
+            return rResult;
         }
 
 		private Result AddContactInfoForCases()

@@ -72,10 +72,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 
 
-                Grid Grreview = (Grid)FindControl(GetDecoratedName("gReviews"));
-                if (Grreview != null)
+                if (grReviews != null)
                 {
-                    Grreview.CanAdd = this.CurrentUser.HaveAccRight("CDR/Code Enforcement/Case Types/" + sCaseType + "/" + m_CASE + "/View Case/View Reviews/Add",
+                    grReviews.CanAdd = this.CurrentUser.HaveAccRight("CDR/Code Enforcement/Case Types/" + sCaseType + "/" + m_CASE + "/View Case/View Reviews/Add",
                         "CDR/Code Enforcement/Status Codes/" + m_CASE + "/View Case/View Reviews/Add/Status/" + oApp.CaseInfoStatus.Code);
                 }
             }

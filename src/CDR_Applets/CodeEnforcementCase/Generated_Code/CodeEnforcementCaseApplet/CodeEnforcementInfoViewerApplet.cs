@@ -1257,8 +1257,8 @@ namespace Welririx.CDR.CodeEnforcement
 
                     nDetailTypeKey = int.Parse(val[2].ToString());
 
-                    ICase casetyp = (ICase)this.CompList.GetByID(m_CASE);
-                    foreach (ICaseDetail cd in casetyp.Details)
+                    ICase oCase = (ICase)this.CompList.GetByID(m_CASE);
+                    foreach (ICaseDetail cd in oCase.Details)
                     {
                         if (cd.CaseDetailType.CaseDetailTypeKey == nDetailTypeKey)
                         {
@@ -1271,13 +1271,13 @@ namespace Welririx.CDR.CodeEnforcement
                     {
                         ICaseDetail detail = (ICaseDetail)base.NewComponent("Welririx.CDR.CodeEnforcement.CaseDetail");
                         detail.CaseDetailType.CaseDetailTypeKey = nDetailTypeKey;
-                        detail.Case.CaseKey = casetyp.CaseKey;
+                        detail.Case.CaseKey = oCase.CaseKey;
 
                         // Add to Server here
                         res = detail.AddCaseDetail();
                         if (res.IsSuccess)
                         {
-                            casetyp.Details.Add(detail);
+                            oCase.Details.Add(detail);
                             gs.Refresh(true);
                         }
                     }

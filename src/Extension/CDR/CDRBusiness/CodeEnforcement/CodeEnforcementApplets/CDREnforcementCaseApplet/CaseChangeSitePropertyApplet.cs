@@ -902,11 +902,11 @@ namespace Welririx.CDR.CodeEnforcement
         public Result LoadSitesGrids()
         {
             Result oResult = Result.Success;
-            GridState grLinkySite = (GridState)GetControlValueContaining("grLinkSite");
+            GridState grLinkSite = (GridState)GetControlValueContaining("grLinkSite");
             GridState grAssocProp = (GridState)GetControlValueContaining("grAssocProp");
-            if (grLinkySite != null)
+            if (grLinkSite != null)
             {
-                grLinkySite.Refresh(true);
+                grLinkSite.Refresh(true);
             }
             if (grAssocProp != null)
             {
@@ -1409,17 +1409,17 @@ namespace Welririx.CDR.CodeEnforcement
             bool bValid = false;
             string sDuplicateMsg = "AssocLinked";
             string sActiveAsPrimaryMsg = "AssocAsPrimary";
-            ICase oACSE = (ICase)CompList.GetByID(m_APCASE);
-            if (oACSE != null)
+            ICase oCase = (ICase)CompList.GetByID(m_APCASE);
+            if (oCase != null)
             {
-                if (oACSE.isAssocPropADuplicate(oProp).IsNoDataFound)
+                if (oCase.isAssocPropADuplicate(oProp).IsNoDataFound)
                 {
                     bool isActiveAsPrimary = false;
                     switch (oProp.Type)
                     {
                         case ApplicationSiteOption.Address:
                             {
-                                if (oACSE.Address.AddressKey == oProp.Address.AddressKey)
+                                if (oCase.Address.AddressKey == oProp.Address.AddressKey)
                                 {
                                     isActiveAsPrimary = true;
                                 }
@@ -1427,7 +1427,7 @@ namespace Welririx.CDR.CodeEnforcement
                             break;
                         case ApplicationSiteOption.Parcel:
                             {
-                                if (oACSE.Parcel.ParcelKey == oProp.Parcel.ParcelKey)
+                                if (oCase.Parcel.ParcelKey == oProp.Parcel.ParcelKey)
                                 {
                                     isActiveAsPrimary = true;
                                 }
@@ -1435,7 +1435,7 @@ namespace Welririx.CDR.CodeEnforcement
                             break;
                         case ApplicationSiteOption.Property:
                             {
-                                if (oACSE.Property.PropertyKey == oProp.Property.PropertyKey)
+                                if (oCase.Property.PropertyKey == oProp.Property.PropertyKey)
                                 {
                                     isActiveAsPrimary = true;
                                 }
@@ -1443,13 +1443,13 @@ namespace Welririx.CDR.CodeEnforcement
                             break;
                         case ApplicationSiteOption.Asset:
                             {
-                                if (oACSE.Asset.AssetKey == oProp.Asset.AssetKey &&
-                                    oACSE.BuildingFloor.FloorDetailKey == oProp.BuildingFloor.FloorDetailKey &&
-                                    oACSE.BuildingRoom.RoomDetailKey == oProp.BuildingRoom.RoomDetailKey &&
-                                    System.Math.Round(oACSE.LinearFromFeet, 4) == System.Math.Round(oProp.LinearFromFeet, 4) &&
-                                    System.Math.Round(oACSE.LinearFromMeters, 4) == System.Math.Round(oProp.LinearFromMeters, 4) &&
-                                    System.Math.Round(oACSE.LinearToFeet, 4) == System.Math.Round(oProp.LinearToFeet, 4) &&
-                                    System.Math.Round(oACSE.LinearToMeters, 4) == System.Math.Round(oProp.LinearToMeters, 4))
+                                if (oCase.Asset.AssetKey == oProp.Asset.AssetKey &&
+                                    oCase.BuildingFloor.FloorDetailKey == oProp.BuildingFloor.FloorDetailKey &&
+                                    oCase.BuildingRoom.RoomDetailKey == oProp.BuildingRoom.RoomDetailKey &&
+                                    System.Math.Round(oCase.LinearFromFeet, 4) == System.Math.Round(oProp.LinearFromFeet, 4) &&
+                                    System.Math.Round(oCase.LinearFromMeters, 4) == System.Math.Round(oProp.LinearFromMeters, 4) &&
+                                    System.Math.Round(oCase.LinearToFeet, 4) == System.Math.Round(oProp.LinearToFeet, 4) &&
+                                    System.Math.Round(oCase.LinearToMeters, 4) == System.Math.Round(oProp.LinearToMeters, 4))
                                 {
                                     isActiveAsPrimary = true;
                                 }
@@ -1475,14 +1475,14 @@ namespace Welririx.CDR.CodeEnforcement
 
         public Result OnAssocPropChange(params object[] obj)
         {
-            ICase oACSE = (ICase)CompList.GetByID(m_APCASE);
+            ICase oCase = (ICase)CompList.GetByID(m_APCASE);
             Result oResult = Result.Success;
             //First make sure that all of the child elements are valid.
             oResult = this.ValidateChildApplets();
-            if (oResult.IsSuccess && oACSE != null)
+            if (oResult.IsSuccess && oCase != null)
             {
                 IAssociatedProperty oAP = NewComponent<IAssociatedProperty>();
-                oResult = oACSE.AssociatedProperties.FindByKey<IAssociatedProperty>(obj[0], out oAP);
+                oResult = oCase.AssociatedProperties.FindByKey<IAssociatedProperty>(obj[0], out oAP);
                 IAssociatedProperty oAssocNew = NewComponent<IAssociatedProperty>();
                 oResult += oAssocNew.CopyFrom(oAP as IComponent);
 
@@ -1500,11 +1500,11 @@ namespace Welririx.CDR.CodeEnforcement
                 IAssociatedProperty oProp = (IAssociatedProperty)obj[0];
                 if (oProp != null)
                 {
-                    ICase oACSE = (ICase)CompList.GetByID(m_APCASE);
-                    if (oACSE != null && this.ValidateAssociatedSite(oProp))
+                    ICase oCase = (ICase)CompList.GetByID(m_APCASE);
+                    if (oCase != null && this.ValidateAssociatedSite(oProp))
                     {
                         IAssociatedProperty oAP = NewComponent<IAssociatedProperty>();
-                        oResult = oACSE.AssociatedProperties.FindByKey<IAssociatedProperty>(oProp.AssociatedPropertyKey, out oAP);
+                        oResult = oCase.AssociatedProperties.FindByKey<IAssociatedProperty>(oProp.AssociatedPropertyKey, out oAP);
                         oAP.Type = oProp.Type;
                         oAP.SiteRelationship = oProp.SiteRelationship;
                         oAP.SiteStatus = oProp.SiteStatus;
@@ -1554,14 +1554,14 @@ namespace Welririx.CDR.CodeEnforcement
                         (oProp.Type == ApplicationSiteOption.Parcel && oProp.Parcel.ParcelKey > 1) ||
                         (oProp.Type == ApplicationSiteOption.Property && oProp.Property.PropertyKey > 1))
                     {
-                        ICase oACSE = (ICase)CompList.GetByID(m_APCASE);
-                        if (oACSE != null)
+                        ICase oCase = (ICase)CompList.GetByID(m_APCASE);
+                        if (oCase != null)
                         {
-                            oProp.AssociatedPropertyKey = oACSE.AssociatedProperties.NextAvailableKey;
+                            oProp.AssociatedPropertyKey = oCase.AssociatedProperties.NextAvailableKey;
                             oProp.isLinkedLocation = false;
                             if (ValidateAssociatedSite(oProp))
                             {
-                                oACSE.AssociatedProperties.Add(oProp);
+                                oCase.AssociatedProperties.Add(oProp);
                                 oResult = RefreshAssocPropGrid();
                             }
                         }
