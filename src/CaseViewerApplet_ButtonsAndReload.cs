@@ -849,7 +849,7 @@ namespace Welririx.CDR.CodeEnforcement
 					if (oGridState != null)
 					{
 						GridState.GridRowCollection aRows = null;
-						if (nActionFlag == 1)
+						if (nActionFlag == m_nActionAdd)
 							aRows = oGridState.AddedRows;
 						else
 							aRows = oGridState.UpdatedRows;

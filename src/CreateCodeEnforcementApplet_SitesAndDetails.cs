@@ -14,7 +14,7 @@ namespace Welririx.CDR.CodeEnforcement
 {
 	public partial class CreateCodeEnforcementApplet : CDRStartApplicationAppletBase, ILocationBasedStartProcess
 	{
-		#region 081 function callbacks
+		#region function callbacks
 		//------------------------------------------------------------------------------------
 		public Result NewAppSameInfo()
 		{
@@ -678,7 +678,7 @@ namespace Welririx.CDR.CodeEnforcement
 			}
 			return result;
 		}
-		#endregion 081 function callbacks
+		#endregion function callbacks
 
 	}
 }

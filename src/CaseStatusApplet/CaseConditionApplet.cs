@@ -228,7 +228,7 @@ namespace Welririx.CDR.CodeEnforcement
 			m_result = OnConditionSave();
 			if(m_result.IsSuccess)
 			{
-				if(!(m_result.Severity == ResultSeverity.Warning && (m_result.Code == 100 || m_result.Code == 200)))
+				if(!(m_result.Severity == ResultSeverity.Warning && (m_result.Code == m_SUPERVISOR_REQUIRED || m_result.Code == RESULTID_INVALIDPAGECTRL)))
 				{
 					CompList.Clear();	
 					m_result = OnCloseCondition();

@@ -55,8 +55,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// <returns></returns>
         protected override Result RetrieveStateSettings()
         {
-            Result rslt = base.RetrieveStateSettings();
-            return rslt;
+            return base.RetrieveStateSettings();
         }
 
         #endregion

@@ -579,7 +579,7 @@ namespace Welririx.CDR.CodeEnforcement
 				string sConditionTypeKey = GetGridCellData ( "ConditionType.ConditionTypeKey" , grid, nAction);
 				int conditionTypeKey = ( int ) TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sConditionTypeKey);
 				
-				if (nAction == 2)
+				if (nAction == m_nActionUpd)
 				{
 					string sCaseConditionKey = GetGridCellData("CaseConditionKey", grid, nAction);
 					conditions.CaseConditionKey = (int) TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sCaseConditionKey);
@@ -629,7 +629,7 @@ namespace Welririx.CDR.CodeEnforcement
 					conditions.Comments = GetGridCellData("Comments", grid, nAction);
 				};
 			
-				if (nAction == 2 && res.IsSuccess)
+				if (nAction == m_nActionUpd && res.IsSuccess)
 				{
 					sKey = GetGridCellData("ConditionKey", grid, nAction);
 					conditions.CaseConditionKey = (int)TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sKey);

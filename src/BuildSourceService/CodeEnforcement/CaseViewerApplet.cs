@@ -356,8 +356,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		public override Result InitView()
 		{
-			Result r = SetViewPage(this.PageUrl);
-			return r;
+			return SetViewPage(this.PageUrl);
 		}
 
 

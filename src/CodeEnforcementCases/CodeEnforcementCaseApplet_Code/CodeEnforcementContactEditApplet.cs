@@ -444,8 +444,8 @@ namespace Welririx.CDR.CodeEnforcement
         public Result OnCaseContactEditSave()
         {
             Result result = Result.Success;
-            ICommonApplicant commonApplicant = (ICommonApplicant)CompList.GetById<ICommonApplicant>(m_CaseContact);
-            ICommonApplication commonApplication = (ICommonApplication)CompList.GetById<ICommonApplication>(m_CASE);
+            ICommonApplicant commonApplicant = CompList.GetById<ICommonApplicant>(m_CaseContact);
+            ICommonApplication commonApplication = CompList.GetById<ICommonApplication>(m_CASE);
             _ChangeApplicantURL = "";
 
             // Step 1: Run the page control validation routines and display any errors.
